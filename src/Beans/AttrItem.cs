@@ -1,0 +1,53 @@
+using System;
+using UnityEngine;
+
+namespace Beans
+{
+    [Serializable]
+    public struct AttrItem
+    {
+        public static AttrItem empty = new AttrItem { val = string.Empty };
+
+        public string val;
+        public AttrType type;
+        public float price;
+
+        public float discountedPrice => decayedPrice * (1 - discount);
+
+        public float discount;
+
+        [Range(0f, 100f)] public float quality;
+
+        public float decayedQuality => SingletonBehaviour<MooresLawManager>.singleton.GetDecayedQuality(this);
+
+        public float decayedPrice => SingletonBehaviour<MooresLawManager>.singleton.GetDecayedPrice(this);
+
+        public short customData;
+
+        public int startTime;
+        public int endTime;
+
+        public int weight;
+        public float thickness;
+        public float batteryTime;
+
+        public string name
+        {
+            get
+            {
+                if (type == AttrType.DisplaySize && val[0] == '.')
+                {
+                    string[] arr = val.Split(' ');
+                    return Util.Loc(arr[0], arr[1]);
+                }
+
+                if (val[0] != '.')
+                {
+                    return val;
+                }
+
+                return Assets.SimpleLocalization.Scripts.LocalizationManager.Localize(val);
+            }
+        }
+    }
+}

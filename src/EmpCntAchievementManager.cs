@@ -1,0 +1,39 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+public class EmpCntAchievementManager : MonoBehaviour
+{
+    public int[] empCnts;
+    public string[] achievementNames;
+    private List<Steamworks.Data.Achievement> _achievements = new ();
+
+    private void Start()
+    {
+        for (var i = 0; i < achievementNames.Length; i++)
+        {
+            _achievements.Add(new Steamworks.Data.Achievement(achievementNames[i]));
+        }
+        SingletonBehaviour<EmployeeManager>.singleton.onEmployeeHired += OnEmployeeHired;
+        OnEmployeeHired(null);
+    }
+
+    private void OnDestroy()
+    {
+        SingletonBehaviour<EmployeeManager>.singleton.onEmployeeHired -= OnEmployeeHired;
+    }
+
+    private void OnEmployeeHired(EmployeeData _)
+    {
+        for (var i = 0; i < empCnts.Length; i++)
+        {
+            if (SingletonBehaviour<EmployeeManager>.singleton.hiredEmployees.Count < empCnts[i])
+            {
+                break;
+            }
+            if (!Util.IsUnlocked(_achievements[i]))
+            {
+                AchievementManager.TriggerAchievement(_achievements[i]);
+            }
+        }
+    }
+}

@@ -1,0 +1,70 @@
+using Assets.SimpleLocalization.Scripts;
+using TMPro;
+using UnityEngine;
+using DG.Tweening;
+
+public class EmployeeChatManager : MonoBehaviour
+{
+    public Employee employee;
+    public TextMeshPro chatText;
+
+    private string[] workingChats => SingletonBehaviour<ChatDatabase>.singleton.workingChats;
+    private string[] boredChats => SingletonBehaviour<ChatDatabase>.singleton.boredChats;
+
+    private AnimationCurve talkProbByEmpCnt => SingletonBehaviour<ChatDatabase>.singleton.talkProbByEmpCnt;
+
+    private Vector2Int talkTimerRange => SingletonBehaviour<ChatDatabase>.singleton.talkTimerRange;
+    private Vector2Int showDurationRange => SingletonBehaviour<ChatDatabase>.singleton.showDurationRange;
+
+    private int _timer;
+    private int _showTimer;
+
+    private void Reset()
+    {
+        employee = GetComponent<Employee>();
+    }
+
+    void Start()
+    {
+        _timer = UnityEngine.Random.Range(talkTimerRange.x, talkTimerRange.y + 1);
+        SingletonBehaviour<GameManager>.singleton.onDayPassed += OnDayPassed;
+    }
+
+    private void OnDestroy()
+    {
+        SingletonBehaviour<GameManager>.singleton.onDayPassed -= OnDayPassed;
+    }
+
+    private void OnDayPassed()
+    {
+        if (_showTimer > 0)
+        {
+            _showTimer--;
+
+            if (_showTimer <= 0)
+            {
+                transform.DOScale(Vector3.zero, 0.2f).SetEase(Ease.OutSine);
+            }
+        }
+
+        if (--_timer <= 0)
+        {
+            _timer = UnityEngine.Random.Range(talkTimerRange.x, talkTimerRange.y + 1);
+
+            if (UnityEngine.Random.Range(0f, 1f) > talkProbByEmpCnt.Evaluate(SingletonBehaviour<EmployeeManager>.singleton.hiredEmployees.Count))
+                return;
+            if (employee.haveTask && employee.workStateMultiplier > 0)
+            {
+                chatText.text = LocalizationManager.Localize(workingChats[UnityEngine.Random.Range(0, workingChats.Length)]);
+            }
+            else
+            {
+                chatText.text = LocalizationManager.Localize(boredChats[UnityEngine.Random.Range(0, boredChats.Length)]);
+            }
+
+            transform.DOScale(Vector3.one, 0.2f).SetEase(Ease.OutBack);
+
+            _showTimer = UnityEngine.Random.Range(showDurationRange.x, showDurationRange.y);
+        }
+    }
+}

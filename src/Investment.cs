@@ -1,0 +1,9 @@
+using System;
+
+[Serializable]
+public struct Investment
+{
+    public int amount;
+    public float percent;
+    public DateTime investDay;
+}

@@ -1,0 +1,9 @@
+using System;
+using UnityEngine;
+
+[Serializable]
+public struct Loan
+{
+    public int amount;
+    public DateTime dueDay;
+}

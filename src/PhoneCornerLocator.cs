@@ -1,0 +1,60 @@
+using System;
+using UnityEngine;
+
+public class PhoneCornerLocator : MonoBehaviour
+{
+    public bool isPreview;
+    public Transform topLeft;
+    public Transform bottomRight;
+    public Transform topRight;
+    public Transform bottomLeft;
+    public PhoneDeformer face;
+
+    private Vector3 oTopLeft;
+    private Vector3 oBottomRight;
+
+    [NonSerialized]
+    private bool _init;
+
+    private void Awake()
+    {
+        if (_init)
+        {
+            return;
+        }
+        _init = true;
+        oTopLeft = topLeft.localPosition;
+        oBottomRight = bottomRight.localPosition;
+        if (!isPreview)
+        {
+            SingletonBehaviour<PhoneParamController>.singleton.onWidthChanged += Refresh;
+            SingletonBehaviour<PhoneParamController>.singleton.onHeightChanged += Refresh;
+        }
+        Refresh();
+    }
+
+    private void OnDestroy()
+    {
+        if (!isPreview)
+        {
+            SingletonBehaviour<PhoneParamController>.singleton.onWidthChanged -= Refresh;
+            SingletonBehaviour<PhoneParamController>.singleton.onHeightChanged -= Refresh;
+        }
+    }
+
+    public void Refresh()
+    {
+        if (!_init)
+        {
+            Awake();
+        }
+        Vector3 vector = new Vector3(oTopLeft.x * face.width, oTopLeft.y * face.height, oTopLeft.z);
+        Vector3 vector2 = new Vector3(oBottomRight.x * face.width, oBottomRight.y * face.height, oBottomRight.z);
+        Vector3 vector3 = new Vector3(oBottomRight.x * face.width, oTopLeft.y * face.height, oBottomRight.z);
+        Vector3 vector4 = new Vector3(oTopLeft.x * face.width, oBottomRight.y * face.height, oBottomRight.z);
+        topLeft.localPosition = vector;
+        bottomRight.localPosition = vector2;
+        topRight.localPosition = vector3;
+        bottomLeft.localPosition = vector4;
+    }
+}

@@ -1,0 +1,78 @@
+using System.Collections;
+using TMPro;
+using UI;
+using UnityEngine;
+
+public class PhoneGoalManager : SingletonBehaviour<PhoneGoalManager>
+{
+	public RandomPhoneGenerator randomPhoneGenerator;
+	public GameObject goal;
+	public bool gotAward;
+
+	private bool _init;
+	
+	public void Load()
+	{
+		gotAward = ToolBox.Serialization.DataSerializer.Load("goalGotAward", false);
+		goal.SetActive(!gotAward);
+	}
+
+	public void Save()
+	{
+		ToolBox.Serialization.DataSerializer.Save("goalGotAward", gotAward);
+	}
+	
+	private IEnumerator Start()
+	{
+		yield return new WaitUntil(() => SingletonBehaviour<GameTextureManager>.singleton && SingletonBehaviour<GameTextureManager>.singleton.isReady);
+		SingletonBehaviour<GameManager>.singleton.onDayPassed += OnDayPassed;
+		randomPhoneGenerator.Randomize();
+		goal.SetActive(false);
+	}
+
+	void Update()
+	{
+		if (SingletonBehaviour<CheatController>.singleton.activated && Input.GetKeyDown(KeyCode.Alpha2) && goal.activeSelf)
+		{
+			GetAward();
+		}
+	}
+
+	private void OnDestroy()
+	{
+		SingletonBehaviour<GameManager>.singleton.onDayPassed -= OnDayPassed;
+	}
+
+	private void OnDayPassed()
+	{
+		if (SingletonBehaviour<GameManager>.singleton.currentTime.Month % 4 == 0 && SingletonBehaviour<GameManager>.singleton.currentTime.Day == 15)
+		{
+			gotAward = false;
+			randomPhoneGenerator.Randomize();
+			goal.SetActive(true);
+			SingletonBehaviour<MessageUI>.singleton.ShowMessage(Util.Loc("templateAppeared"), 5);
+		}
+	}
+
+	public void GetAward()
+	{
+		gotAward = true;
+		goal.SetActive(false);
+		var now = SingletonBehaviour<GameManager>.singleton.currentTime;
+		if (now.Month % 4 == 0 && now.Day > 15)
+		{
+			now = now.AddMonths(1);
+		}
+
+		while (now.Month % 4 != 0)
+		{
+			now = now.AddMonths(1);
+		}
+
+		now = new System.DateTime(now.Year, now.Month, 15);
+		SingletonBehaviour<Dialog>.singleton.Show(Util.Loc("congrats"), Util.Loc("congratsAward", now.ToShortDateString()), Util.Loc("getAward"), () =>
+		{
+			SingletonBehaviour<GameManager>.singleton.rougeAward.ShowAwards(true, SingletonBehaviour<PhoneSimilarityCalculator>.singleton.isPremium ? 3 : 1);
+		});
+	}
+}

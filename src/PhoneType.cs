@@ -1,0 +1,11 @@
+public enum PhoneType
+{
+    ElderlyPhone,
+    RuggedPhone,
+    BeautifulPhone,
+    CameraPhone,
+    MediaPhone,
+    GamingPhone,
+    BusinessPhone,
+    FlagshipPhone
+}

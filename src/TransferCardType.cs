@@ -1,0 +1,5 @@
+public enum TransferCardType
+{
+    Common,
+    Special,
+}

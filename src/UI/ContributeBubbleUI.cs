@@ -1,0 +1,136 @@
+using DG.Tweening;
+using TMPro;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace UI
+{
+    public class ContributeBubbleUI : MonoBehaviour
+    {
+        public TextMeshProUGUI contributeText;
+        public Image bubble;
+        public Button button;
+
+        private int _amount;
+        private bool _expanded;
+
+        private int _spriteIndex;
+
+        public void Expand()
+        {
+            if (_expanded || !Util.RoughEquals(transform.localScale.x, 1))
+                return;
+
+            _amount += Mathf.Max(1, _amount / 2);
+            _expanded = true;
+            button.interactable = false;
+            contributeText.transform.DOShakeRotation(0.1f, 30f, 10);
+            contributeText.transform.DOShakeScale(0.1f, 0.3f, 10);
+            contributeText.text = $"<sprite={_spriteIndex}>x{_amount}";
+        }
+
+        public void Init(Transform comingFrom, int spriteIndex, int amount, TaskData task, bool isWorldTrans = true)
+        {
+            var pos = comingFrom.position;
+            // the pos is in world space or canvas space
+            if (isWorldTrans)
+                pos = SingletonBehaviour<CanvasManager>.singleton.WorldPosToCanvasPos(comingFrom.transform.position + Vector3.up * 2);
+            else
+                pos += Vector3.up * 2;
+
+            _spriteIndex = spriteIndex;
+            button.interactable = true;
+            _amount = amount;
+            Util.Play(SingletonBehaviour<SoundEffectsManager>.singleton.contribute, Random.Range(0.8f, 1.2f));
+            bubble.color = SingletonBehaviour<ColorPalette>.singleton.colorsByScoreType[spriteIndex - 5];
+            gameObject.SetActive(true);
+            transform.SetParent(SingletonBehaviour<CanvasManager>.singleton.transform);
+            transform.localScale = Vector3.zero;
+            _expanded = false;
+
+            contributeText.text = $"<sprite={spriteIndex}>x{amount}";
+            contributeText.alpha = 1;
+            transform.position = pos;
+
+            var seq = DOTween.Sequence();
+            seq.Append(transform.DOScale(Vector3.one, 0.2f).SetEase(Ease.OutBack).OnUpdate(() =>
+            {
+                // recompute the position to align with other ui after the transformation
+                if (isWorldTrans)
+                    pos = SingletonBehaviour<CanvasManager>.singleton.WorldPosToCanvasPos(comingFrom.transform.position + Vector3.up * 2);
+                transform.position = pos;
+            }));
+
+            seq.Append(transform.DOMove(Vector3.zero, 0.8f).SetRelative().SetEase(Ease.OutCubic).OnUpdate(() =>
+            {
+                // recompute the position to align with other ui after the transformation
+                if (isWorldTrans)
+                    pos = SingletonBehaviour<CanvasManager>.singleton.WorldPosToCanvasPos(comingFrom.transform.position + Vector3.up * 2);
+                transform.position = pos;
+            }));
+
+            seq.Append(transform.DOMove(GetTargetPos(task, spriteIndex), 0.4f).SetEase(Ease.InCubic).OnComplete(() =>
+            {
+                switch (spriteIndex)
+                {
+                    case 5:
+                        task.phoneData.hardwareScore += _amount;
+                        break;
+                    case 6:
+                        task.phoneData.softwareScore += _amount;
+                        break;
+                    case 7:
+                        task.phoneData.appearanceScore += _amount;
+                        break;
+                    case 8:
+                        SingletonBehaviour<GameManager>.singleton.researchCnt += _amount;
+                        break;
+                    case 9:
+                        task.attrDevelopData.developScore += _amount;
+                        break;
+                    case 10:
+                        SingletonBehaviour<GameManager>.singleton.refreshTokens += _amount;
+                        break;
+
+                }
+
+                _expanded = true;
+            }));
+
+            seq.Append(bubble.DOFade(0, 0.1f));
+            seq.Join(contributeText.DOFade(0, 0.1f));
+            seq.Join(transform.DOScale(Vector3.one * 1.1f, 0.1f));
+            seq.OnComplete(() =>
+            {
+                gameObject.SetActive(false);
+            });
+        }
+
+        private Vector3 GetTargetPos(TaskData task, int index)
+        {
+            if (index == 8)
+                return SingletonBehaviour<UIManager>.singleton.research.transform.position + Vector3.up * 0.1f;
+
+            if (index == 10)
+                return SingletonBehaviour<UIManager>.singleton.refreshTokens.transform.position + Vector3.up * 0.1f;
+
+            foreach (var p in SingletonBehaviour<PhoneListUI>.singleton.phoneUIItems)
+            {
+                if (p.isActiveAndEnabled && p.phoneState == PhoneUIItem.PhoneState.Normal && p.taskUIItem.task == task)
+                {
+                    var target = p.taskUIItem.hardwareScore;
+                    if (index == 6) target = p.taskUIItem.softwareScore;
+                    if (index == 7) target = p.taskUIItem.appearanceScore;
+                    return target.rectTransform.position - Vector3.up * 0.1f;
+                }
+            }
+
+            if (index == 9 && SingletonBehaviour<AttrDevelopUIItem>.singleton)
+            {
+                return SingletonBehaviour<AttrDevelopUIItem>.singleton.scoreText.rectTransform.position - Vector3.up * 0.1f;
+            }
+
+            return Vector3.zero;
+        }
+    }
+}

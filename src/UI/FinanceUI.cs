@@ -1,0 +1,115 @@
+using System.Linq;
+using System.Text;
+using TMPro;
+using UnityEngine;
+
+namespace UI
+{
+    public class FinanceUI : MonoBehaviour
+    {
+        public TextMeshProUGUI loanText;
+        public TextMeshProUGUI investmentText;
+        public TextMeshProUGUI infos;
+        public TextMeshProUGUI ledger;
+        public TextMeshProUGUI ledgerIncome;
+        public TextMeshProUGUI ledgerExpenses;
+
+        public GameObject ledgerLPage;
+        public GameObject ledgerRPage;
+        private int _ledgerYear;
+        public TextMeshProUGUI ledgerTitle;
+        private StringBuilder _stringBuilder = new StringBuilder();
+
+        private void OnEnable()
+        {
+            RefreshLoans();
+            RefreshInvestments();
+            RefreshInfos();
+            _ledgerYear = SingletonBehaviour<GameManager>.singleton.currentTime.Year;
+            RefreshLedger();
+        }
+
+        private void RefreshInfos()
+        {
+            _stringBuilder.Clear();
+            _stringBuilder.AppendLine(Util.Loc("companyRegion",
+                Util.Loc(SingletonBehaviour<SellCountCalculator>.singleton.currentContinent.continentName)));
+            _stringBuilder.AppendLine(Util.Loc("companyDirection") + ": " +
+                                      Util.Loc(SingletonBehaviour<PerkManager>.singleton.currentPerk.perkName));
+            _stringBuilder.AppendLine(string.Format(Assets.SimpleLocalization.Scripts.LocalizationManager.Localize("totalEmployeeAbility"), SingletonBehaviour<EmployeeManager>.singleton.hiredEmployees.Sum(emp => emp.employeeData.ability)));
+            _stringBuilder.AppendLine(Util.Loc("salesBonus",StatAdditionManager.GetAddition(StatAddition.Stat.Sales)*100f));
+            _stringBuilder.AppendLine(Util.Loc("fanConversionRateBonus", StatAdditionManager.GetAddition(StatAddition.Stat.Fan)*100f));
+            _stringBuilder.AppendLine(Util.Loc("luckBonus", StatAdditionManager.GetAddition(StatAddition.Stat.Luck)*100f));
+            infos.text = _stringBuilder.ToString();
+        }
+
+        private void RefreshLoans()
+        {
+            _stringBuilder.Clear();
+            foreach (Loan loan in SingletonBehaviour<LoanManager>.singleton.loans)
+            {
+                _stringBuilder.AppendLine( string.Format(Assets.SimpleLocalization.Scripts.LocalizationManager.Localize("repaymentFunds"), loan.dueDay, loan.amount));
+            }
+            if (_stringBuilder.Length <= 0)
+            {
+                _stringBuilder.AppendLine(Assets.SimpleLocalization.Scripts.LocalizationManager.Localize("nothingHere"));
+            }
+            loanText.text = _stringBuilder.ToString();
+        }
+
+        private void RefreshInvestments()
+        {
+            _stringBuilder.Clear();
+            foreach (Investment investment in SingletonBehaviour<LoanManager>.singleton.investments)
+            {
+                _stringBuilder.AppendLine(string.Format(Assets.SimpleLocalization.Scripts.LocalizationManager.Localize("sellEquityPercentageGetFunding"), investment.investDay,investment.percent*100,investment.amount));
+            }
+            if (_stringBuilder.Length <= 0)
+            {
+                _stringBuilder.AppendLine(Assets.SimpleLocalization.Scripts.LocalizationManager.Localize("nothingHere"));
+            }
+            investmentText.text = _stringBuilder.ToString();
+        }
+        void RefreshLedger()
+        {
+            long income = 0;
+            long expense = 0;
+            ledgerTitle.text = Util.Loc("ledger",_ledgerYear);
+            ledgerLPage.SetActive(
+                _ledgerYear > SingletonBehaviour<GameManager>.singleton.startTime.Year);
+            ledgerRPage.SetActive(
+                _ledgerYear < SingletonBehaviour<GameManager>.singleton.currentTime.Year);
+            _stringBuilder.Clear();
+            foreach (StatisticsManager.Ledger ledger in SingletonBehaviour<StatisticsManager>.singleton.ledger)
+            {
+                if (ledger.date.Year == _ledgerYear)
+                {
+                    _stringBuilder.AppendLine(
+                        $"{ledger.date.ToShortDateString()}  {Assets.SimpleLocalization.Scripts.LocalizationManager.Localize(ledger.reason)}  {ledger.amount:n0}");
+                    if (ledger.amount > 0)
+                    {
+                        income += ledger.amount;
+                    }
+                    else
+                    {
+                        expense -= ledger.amount;
+                    }
+                }
+            }
+            if (_stringBuilder.Length <= 0)
+            {
+                _stringBuilder.AppendLine(Assets.SimpleLocalization.Scripts.LocalizationManager.Localize("nothingHere"));
+            }
+            ledger.text = _stringBuilder.ToString();
+            ledgerIncome.text = $"{Util.Loc("income")}: {income:n0}";
+            ledgerExpenses.text = $"{Util.Loc("expense")}: {expense:n0}";
+        }
+        public void AddLedgerYear(int delta)
+        {
+            _ledgerYear += delta;
+            _ledgerYear = Mathf.Clamp(_ledgerYear, SingletonBehaviour<GameManager>.singleton.startTime.Year,
+                SingletonBehaviour<GameManager>.singleton.currentTime.Year);
+            RefreshLedger();
+        }
+    }
+}

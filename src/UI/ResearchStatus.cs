@@ -1,0 +1,9 @@
+namespace UI
+{
+    public enum ResearchStatus
+    {
+        UnResearched,
+        Researching,
+        Researched,
+    }
+}

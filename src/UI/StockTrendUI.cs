@@ -1,0 +1,45 @@
+using System;
+using Beans;
+using DG.Tweening;
+using UnityEngine;
+using XCharts.Runtime;
+
+namespace UI
+{
+    public class StockTrendUI : MonoBehaviour
+    {
+        public LineChart lineChart;
+
+        public long[] valueDic = new long[20];
+
+        public void Show(CompanyInfo companyInfo)
+        {
+            gameObject.SetActive(true);
+            transform.DOScale(UnityEngine.Vector3.one, 0.2f).SetEase(Ease.OutBack);
+            lineChart.EnsureChartComponent<Title>().text = companyInfo.name;
+            lineChart.GetSerie(0).serieName = companyInfo.name;
+            var axis = lineChart.EnsureChartComponent<XAxis>();
+            var startPos = SingletonBehaviour<GameManager>.singleton.gameTimeRatio;
+            var middle = startPos - 0.1f;
+            var deltaTime = (startPos - middle) / 20;
+            for (int i = 0; i < 20; i++)
+            {
+                middle += deltaTime;
+                if (middle >= startPos) middle = startPos;
+                valueDic[i] = (long) (companyInfo.moneyCurve.Evaluate(middle) * 100000);
+                lineChart.UpdateData(0, i, valueDic[i]);
+                DateTime camNow = new DateTime(Util.Lerp(SingletonBehaviour<GameManager>.singleton.startTime.Ticks,
+                    SingletonBehaviour<GameManager>.singleton.endTime.Ticks, middle));
+                axis.UpdateData(i, camNow.ToString("yyyy/MM/dd"));
+            }
+        }
+
+        public void Hide()
+        {
+            transform.DOScale(UnityEngine.Vector3.zero, 0.2f).SetEase(Ease.OutSine).OnComplete(() =>
+            {
+                gameObject.SetActive(false);
+            });
+        }
+    }
+}
