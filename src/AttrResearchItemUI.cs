@@ -31,7 +31,7 @@ public class AttrResearchItemUI : MonoBehaviour
             Mathf.Max(0, attrItem.startTime / 10000 - GameManager.singleton.startTime.Year)));
         priceText.text = $"<sprite=0>{_price:n0}";
         _addResearchAttrUI = addResearchAttrUI;
-        if (status == ResearchStatus.CanResearch)
+        if (status == ResearchStatus.UnResearched)
         {
             researchButton.interactable = _price <= GameManager.singleton.currentMoney;
             buttonText.text = researchButton.interactable ? Util.Loc("researchAttr") : Util.Loc("insufficientFunds");
@@ -68,7 +68,7 @@ public class AttrResearchItemUI : MonoBehaviour
 
     public void StartResearch()
     {
-        if (_researchStatus == ResearchStatus.CanResearch) {
+        if (_researchStatus == ResearchStatus.UnResearched) {
             if (_price >= GameManager.singleton.currentMoney)
             {
                 Toast.instance.Show(Util.Loc("insufficientFunds"), 3.0f);

@@ -31,7 +31,7 @@ public class Dialog : SingletonBehaviour<Dialog>
         gameObject.SetActive(false);
     }
 
-    public void Show(string title, string txt, string confirmText, Action onConfirmed, string cancelText = null, Action onCancel = null, bool blur = true, int characterIndex = -1)
+    public void Show(string title, string txt, string confirmText, Action onConfirmed = null, string cancelText = null, Action onCancel = null, bool blur = true, int characterIndex = -1, int highlightBtnIndex = -1)
     {
         _onConfirmed = _onCanceled = null;
         if (characters != null)
@@ -71,6 +71,11 @@ public class Dialog : SingletonBehaviour<Dialog>
         titleTxt.text = title;
         msgTxt.text = txt;
         btnTxt.text = confirmText;
+        // highlightBtnIndex 0 selects the confirm button, 1 the cancel button; -1 leaves both plain.
+        if (highlightBtnIndex >= 0)
+        {
+            (highlightBtnIndex == 0 ? btnTxt.gameObject : cancelBtn).GetComponentInParent<Button>()?.Select();
+        }
         _onConfirmed = onConfirmed;
         _onCanceled = onCancel;
         _showing = true;

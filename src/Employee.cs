@@ -43,7 +43,7 @@ public class Employee : MonoBehaviour
 
     public int workStateMultiplier; //嗑药值
 
-    public float specialtyBoost => haveTask && currentTask.taskType == TaskType.Task && (int)currentTask.phoneData.phoneType == employeeData.specialty ? specialtyBoostValue : 1f;
+    public float specialtyBoost => haveTask && currentTask.taskType == TaskType.PhoneDevelop && (int)currentTask.phoneData.phoneType == employeeData.specialty ? specialtyBoostValue : 1f;
 
     public TaskData currentTask
     {
@@ -116,9 +116,8 @@ public class Employee : MonoBehaviour
         transform.position = SingletonBehaviour<EmployeeManager>.singleton.GetEmployeeStartSpot();
         if (autoAssignDesk)
         {
-            for (int i = 0; i < SingletonBehaviour<OfficeFurnitureManager>.singleton.desks.Count; ++i)
+            foreach (var d in SingletonBehaviour<OfficeFurnitureManager>.singleton.desks)
             {
-                var d = SingletonBehaviour<OfficeFurnitureManager>.singleton.desks[i];
                 if (d.employeeOnDesk == null)
                 {
                     AssignDesk(d);
@@ -216,7 +215,7 @@ public class Employee : MonoBehaviour
 
         if (currentTask is not null)
         {
-            if (currentTask.taskType == TaskType.Task)
+            if (currentTask.taskType == TaskType.PhoneDevelop)
             {
                 switch (employeeData.type)
                 {

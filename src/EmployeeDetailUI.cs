@@ -15,14 +15,14 @@ public class EmployeeDetailUI : SingletonBehaviour<EmployeeDetailUI> {
         _employee = employee;
         transform.position = CanvasManager.singleton.WorldPosToCanvasPos(employee.transform.position + Vector3.up);
         nameText.text =
-            $"<sprite={employee.employeeData.type + 4} tint> {employee.employeeData.name.Localize()}";
+            $"<sprite={employee.employeeData.type + 4} tint> {employee.employeeData.name.Loc()}";
         if (DOTween.IsTweening(transform)) {
             transform.DOKill(true);
         }
 
-        boostText.text = string.Format("ability".Localize(), employee.employeeData.ability) +
+        boostText.text = string.Format("ability".Loc(), employee.employeeData.ability) +
                          Util.Loc("efficiency", employee.boostMultiplier * 100);
-        personalityText.text = $"personality{employee.employeeData.personality}".Localize();
+        personalityText.text = $"personality{employee.employeeData.personality}".Loc();
         specialtyText.text = Util.Loc(((PhoneType)employee.employeeData.specialty).ToString());
 
         Util.ShowBounced(transform);

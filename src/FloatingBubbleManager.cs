@@ -28,7 +28,7 @@ public class FloatingBubbleManager : MonoBehaviour
                 (int)maxAmountByEmpAbility.Evaluate(EmployeeManager.singleton.hiredEmployeesData.Sum(
                     x => x.ability));
             targetAmount = Random.Range(1, targetAmount + 1);
-            var bubbleType = randomTask.taskType == TaskType.SellingPhone ? Random.Range(5, 8) : 9;
+            var bubbleType = randomTask.taskType == TaskType.PhoneDevelop ? Random.Range(5, 8) : 9;
             bubble.Show(bubbleType, randomTask, targetAmount);
         }
     }

@@ -133,7 +133,7 @@ public class FloatingBubbleUI : MonoBehaviour {
         }
 
         foreach (var phoneUIItem in PhoneListUI.singleton.phoneUIItems) {
-            if (phoneUIItem.isActiveAndEnabled && phoneUIItem.phoneState == PhoneState.developing &&
+            if (phoneUIItem.isActiveAndEnabled && phoneUIItem.phoneState == PhoneUIItem.PhoneState.Developing &&
                 phoneUIItem.taskUIItem.task == task) {
                 var text = phoneUIItem.taskUIItem.hardwareScore;
                 if (index == 6) {

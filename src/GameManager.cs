@@ -6,7 +6,6 @@ using ToolBox.Serialization;
 using UI;
 using UnityEngine;
 using UnityEngine.UI;
-using Util = UI.Util;
 
 public class GameManager : SingletonBehaviour<GameManager>
 {
@@ -149,7 +148,7 @@ public class GameManager : SingletonBehaviour<GameManager>
         DataSerializer.Save("refreshTokens", refreshTokens);
         DataSerializer.Save("transferCards", _transferCards);
         DataSerializer.Save("brokenDays", _brokenDays);
-        UI.Util.SetInt("researchPoint", researchCnt);
+        Util.SetInt("researchPoint", researchCnt);
     }
 
     public void Load()
@@ -254,7 +253,7 @@ public class GameManager : SingletonBehaviour<GameManager>
 
     public float GetCertainTimeRatio(int time)
     {
-        return (float)(Beans.Util.ParseIntDate(time).Ticks - startTime.Ticks) / (endTime.Ticks - startTime.Ticks);
+        return (float)(Util.ParseIntDate(time).Ticks - startTime.Ticks) / (endTime.Ticks - startTime.Ticks);
     }
 
     public float GetTimeRatio()

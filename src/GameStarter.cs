@@ -59,7 +59,7 @@ public class GameStarter : SingletonBehaviour<GameStarter>
                 defaultEmployeeIds = DataSerializer.Load2<int[]>("SelectedEmployees", null).ToList();
             }
 
-            var startEmp = UI.Util.GetInt("startEmp", 3);
+            var startEmp = Util.GetInt("startEmp", 3);
             if (defaultEmployeeIds.Count < startEmp)
             {
                 var extra = startEmp - defaultEmployeeIds.Count;

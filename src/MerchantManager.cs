@@ -73,7 +73,7 @@ public class MerchantManager : SingletonBehaviour<MerchantManager>
             Util.Loc(merchant.merchantName + "Text", Util.Loc(award.title), Util.Loc(award.description)),
             Util.Loc("purchaseFunding", price), () =>
             {
-                award.GiveAward(() => { GameManager.singleton.currentMoney -= price; });
+                award.GiveAward(() => { GameManager.singleton.currentMoney -= price; }, null);
             }, Util.Loc("nope"), 
             highlightBtnIndex:award.awardType == AwardItem.AwardType.AddEmployee ? 1 : 0);
     }

@@ -57,7 +57,7 @@ public class MonitorScreenController : MonoBehaviour
                     meshRenderer.SetPropertyBlock(_materialPropertyBlock, matIndex);
                 }
             }
-            else if (desk.employeeOnDesk.employeeAnimator.employeeState == EmployeeState.Idle)
+            else
             {
                 if (_timer > 0 || _isOff)
                 {

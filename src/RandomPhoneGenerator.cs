@@ -7,6 +7,7 @@
  * one of them has moved by more than 0.001.
  */
 using System;
+using System.Linq;
 using UnityEngine;
 
 public class RandomPhoneGenerator : MonoBehaviour

@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
-using Assets.Scripts.Beans;
-using Assets.Scripts.SingletonManagers;
 using Beans;
 using Assets.SimpleLocalization.Scripts;
 using ScriptableObjects;

@@ -22,7 +22,7 @@ public class SellStockUI : MonoBehaviour {
         gameObject.SetActive(true);
         transform.DOScale(Vector3.one, 0.2f).SetEase(Ease.OutBack);
         _companyInfo = companyInfo;
-        title.text = LocalizationManager.Localize("tradeOutComp", companyInfo.name.Localize());
+        title.text = LocalizationManager.Localize("tradeOutComp", companyInfo.name.Loc());
         slider.maxValue = StockManager.singleton.GetBoughtPercent(companyInfo);
         slider.value = slider.maxValue / 2;
         handlingFeeText.text = Util.Loc("handlingFee", handlingPercentage * 100);
@@ -46,12 +46,12 @@ public class SellStockUI : MonoBehaviour {
 
     public void Sell() {
         Refresh();
-        Dialog.singleton.Show(string.Format("tradeOutComp".Localize(), _companyInfo.name),
-            string.Format("sureSell".Localize(), _companyInfo.name, slider.value.ToString("0"), _cost), "tradeOut".Localize(), () => {
+        Dialog.singleton.Show(string.Format("tradeOutComp".Loc(), _companyInfo.name),
+            string.Format("sureSell".Loc(), _companyInfo.name, slider.value.ToString("0"), _cost), "tradeOut".Loc(), () => {
                 StockManager.singleton.SellStock(_companyInfo, (int)slider.value);
                 GameManager.singleton.currentMoney -= _handling;
                 Hide();
                 CompanyRankUI.singleton.Refresh();
-            }, "cancel".Localize());
+            }, "cancel".Loc());
     }
 }

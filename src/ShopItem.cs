@@ -1,4 +1,3 @@
-using Assets.Scripts.Beans;
 using Beans;
 using TMPro;
 using UI;

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Assets.Scripts.Beans;
 using Beans;
 using ScriptableObjects;
 using UnityEngine;

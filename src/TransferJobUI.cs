@@ -22,7 +22,7 @@ public class TransferJobUI : SingletonBehaviour<TransferJobUI>
     {
         switch (job)
         {
-            case EmployeeType.Producer:
+            case EmployeeType.ProductManager:
                 return TransferCardType.Special;
             default:
                 return TransferCardType.Common;

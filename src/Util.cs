@@ -11,10 +11,8 @@ using UnityEngine.UI;
 using Steamworks.Data;
 using ToolBox.Serialization;
 using Office;
-using DepartmentSystem;
 using Steamworks;
 using UI;
-using UI.Operation;
 
 public static class Util
 {
@@ -92,7 +90,7 @@ public static class Util
 		PhoneData phoneData = null;
 		for (int num = SingletonBehaviour<TaskManager>.singleton.onGoingTasks.Count - 1; num >= 0; num--)
 		{
-			if (SingletonBehaviour<TaskManager>.singleton.onGoingTasks[num].taskType == TaskType.Produce)
+			if (SingletonBehaviour<TaskManager>.singleton.onGoingTasks[num].taskType == TaskType.PhoneDevelop)
 			{
 				phoneData = SingletonBehaviour<TaskManager>.singleton.onGoingTasks[num].phoneData;
 				break;
@@ -123,7 +121,7 @@ public static class Util
 		return (value - from1) / (to1 - from1) * (to2 - from2) + from2;
 	}
 
-	public static string Loc(string key, params object[] args)
+	public static string Loc(this string key, params object[] args)
 	{
 		try
 		{
@@ -136,7 +134,7 @@ public static class Util
 		}
 	}
 
-	public static string Loc(string key)
+	public static string Loc(this string key)
 	{
 		try
 		{
@@ -370,7 +368,7 @@ public static class Util
 		return;
     }
 
-	public static DateTime ParseIntDate(int dateNum)
+	public static DateTime ParseIntDate(this int dateNum)
     {
 		if (dateNum == 0) return DateTime.MinValue;
 		return new DateTime(dateNum / 10000, dateNum / 100 % 100, dateNum % 100);

@@ -44,7 +44,7 @@ public class WarehouseManager : SingletonBehaviour<WarehouseManager>
 	{
 		if (!ItemPlaceManager.singleton || !ItemPlaceManager.singleton.isPlacing) return;
 		warehouseItems.Add(ItemPlaceManager.singleton.itemToPlace.furnitureId);
-		ItemPlaceManager.singleton.Cancel(eliminateEffect: true);
+		ItemPlaceManager.singleton.Cancel(callSuccess: true);
 	}
 
 	public void AddGridItemToWarehouse(GridItem gridItem)
@@ -59,7 +59,7 @@ public class WarehouseManager : SingletonBehaviour<WarehouseManager>
 
 	public void ExtractFromWarehouse(int furId)
     {
-		UIManager.singleton.ClearShowing(clearWarehouse: true);
+		UIManager.singleton.ClearShowing(hideBtn: true);
 		ItemPlaceManager.singleton.StartPlacing(OfficeFurnitureManager.singleton.allFurniturePrefabs[furId], () => RemoveFromWarehouse(furId));
 	}
 

@@ -35,7 +35,7 @@ namespace Beans
         {
             get
             {
-                if (type == AttrType.DisplaySize && val[0] == '.')
+                if (type == AttrType.TouchScreen && val[0] == '.')
                 {
                     string[] arr = val.Split(' ');
                     return Util.Loc(arr[0], arr[1]);

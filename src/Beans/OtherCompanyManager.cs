@@ -56,7 +56,7 @@ namespace Beans
         /// </summary>
         private IEnumerator Start()
         {
-            SingletonBehaviour<Beans.GameManager>.singleton.onDayPassed += OnDayPassed;
+            SingletonBehaviour<GameManager>.singleton.onDayPassed += OnDayPassed;
             foreach (var info in companyInfoList)
             {
                 foreach (var pSellInfo in info.phoneSellInfos)
@@ -70,7 +70,7 @@ namespace Beans
 
             companyInfoList.Add(new CompanyInfo()
             {
-                name = SingletonBehaviour<Beans.GameManager>.singleton.companyName,
+                name = SingletonBehaviour<GameManager>.singleton.companyName,
                 phoneSellInfos = new List<PhoneSellInfo>(), isSelf = true
             });
 
@@ -78,11 +78,11 @@ namespace Beans
             yield return null;
             yield return null;
 
-            foreach (var phoneData in SingletonBehaviour<Beans.PhoneGalleryManager>.singleton.phoneParams)
+            foreach (var phoneData in SingletonBehaviour<PhoneGalleryManager>.singleton.phoneParams)
             {
                  companyInfoList.Last().phoneSellInfos.Add(new PhoneSellInfo()
                 {
-                    companyName = SingletonBehaviour<Beans.GameManager>.singleton.companyName, phoneName = phoneData.phoneName, price = phoneData.price,
+                    companyName = SingletonBehaviour<GameManager>.singleton.companyName, phoneName = phoneData.phoneName, price = phoneData.price,
                     publishTime = Util.DateToInt(phoneData.publishTime)
                 });
             }
@@ -185,15 +185,15 @@ namespace Beans
             PhoneData phoneData = obj.phoneData;
              companyInfoList.Last().phoneSellInfos.Add(new PhoneSellInfo()
             {
-                companyName = SingletonBehaviour<Beans.GameManager>.singleton.companyName, phoneName = phoneData.phoneName, price = phoneData.price,
+                companyName = SingletonBehaviour<GameManager>.singleton.companyName, phoneName = phoneData.phoneName, price = phoneData.price,
                 publishTime = Util.DateToInt(phoneData.publishTime)
             });
         }
 
         private void OnDestroy()
         {
-            SingletonBehaviour<Beans.GameManager>.singleton.onDayPassed -= OnDayPassed;
-            SingletonBehaviour<Beans.SellCountCalculator>.singleton.onSellingProductAdded -= OnSellingProductAdded;
+            SingletonBehaviour<GameManager>.singleton.onDayPassed -= OnDayPassed;
+            SingletonBehaviour<SellCountCalculator>.singleton.onSellingProductAdded -= OnSellingProductAdded;
         }
 
         /// <summary>
@@ -219,7 +219,7 @@ namespace Beans
 
                 PhoneSellInfo phoneSellInfo = info.phoneSellInfos[info.currentSellingIndex];
                 var phoneSellDate = Util.ParseIntDate(phoneSellInfo.publishTime);
-                while (phoneSellDate <= SingletonBehaviour<Beans.GameManager>.singleton.currentTime.AddDays(-1))
+                while (phoneSellDate <= SingletonBehaviour<GameManager>.singleton.currentTime.AddDays(-1))
                 {
                     info.currentSellingIndex++;
                     if (info.currentSellingIndex >= info.phoneSellInfos.Count)
@@ -232,7 +232,7 @@ namespace Beans
                 }
 
                 if (info.currentSellingIndex >= info.phoneSellInfos.Count ||
-                    phoneSellDate > SingletonBehaviour<Beans.GameManager>.singleton.currentTime)
+                    phoneSellDate > SingletonBehaviour<GameManager>.singleton.currentTime)
                     continue;
 
                 onStartSelling?.Invoke(info, phoneSellInfo);
@@ -251,9 +251,9 @@ namespace Beans
         /// </summary>
         private void CheckEstablished(CompanyInfo companyInfo)
         {
-            var preDay = SingletonBehaviour<Beans.GameManager>.singleton.currentTime.AddDays(-1);
+            var preDay = SingletonBehaviour<GameManager>.singleton.currentTime.AddDays(-1);
             if (companyInfo.isEstablished && companyInfo.moneyCurve.Evaluate(
-                    SingletonBehaviour<Beans.GameManager>.singleton.GetCertainTimeRatio(Util.DateToInt(preDay))) <= 0)
+                    SingletonBehaviour<GameManager>.singleton.GetCertainTimeRatio(Util.DateToInt(preDay))) <= 0)
             {
                 SingletonBehaviour<NewsManager>.singleton.Show(Util.Loc("companyEstablished", companyInfo.name), false);
             }
@@ -287,9 +287,9 @@ namespace Beans
         /// </summary>
         public float currentMoney =>
             isSelf
-                ? (float)SingletonBehaviour<Beans.GameManager>.singleton.currentMoney /
+                ? (float)SingletonBehaviour<GameManager>.singleton.currentMoney /
                   (float)SingletonBehaviour<OtherCompanyManager>.singleton.moneyMulti
-                : moneyCurve?.Evaluate(SingletonBehaviour<Beans.GameManager>.singleton.GetTimeRatio()) ?? 0;
+                : moneyCurve?.Evaluate(SingletonBehaviour<GameManager>.singleton.GetTimeRatio()) ?? 0;
 
         public int CompareTo(CompanyInfo other)
         {

@@ -1,5 +1,4 @@
 using Beans;
-using Manufacturing;
 using Office;
 
 namespace Missions

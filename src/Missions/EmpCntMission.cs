@@ -1,5 +1,4 @@
 using Assets.SimpleLocalization.Scripts;
-using Manufacturing;
 using Office;
 using UnityEngine;
 

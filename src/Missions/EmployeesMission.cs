@@ -1,5 +1,4 @@
 using System.Linq;
-using Manufacturing;
 using Office;
 
 namespace Missions

@@ -1,4 +1,3 @@
-using Manufacturing;
 using Office;
 
 namespace Missions

@@ -5,7 +5,6 @@ using Beans;
 using DG.Tweening;
 using Sirenix.OdinInspector;
 using TMPro;
-using UI.PhoneEditor;
 using UnityEngine;
 using UnityEngine.UI;
 

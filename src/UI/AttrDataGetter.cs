@@ -3,7 +3,6 @@ using Beans;
 using Cysharp.Threading.Tasks;
 using ScriptableObjects;
 using TMPro;
-using UI.PhoneEditor;
 using UnityEngine;
 using UnityEngine.Networking;
 using UnityEngine.UI;

@@ -5,7 +5,6 @@ using Beans;
 using Cysharp.Threading.Tasks;
 using Sirenix.Utilities;
 using TMPro;
-using UI.PhoneEditor;
 using UnityEngine;
 using UnityEngine.UI;
 using Assets.SimpleLocalization.Scripts;

@@ -1,8 +1,7 @@
 using Cysharp.Threading.Tasks;
 using DG.Tweening;
 using TMPro;
-using UI.Office;
-using UI.PhoneEditor;
+using Office;
 using UnityEngine;
 using UnityEngine.UI;
 using Assets.SimpleLocalization.Scripts;

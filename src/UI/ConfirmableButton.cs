@@ -1,3 +1,4 @@
+using Assets.SimpleLocalization.Scripts;
 using DG.Tweening;
 using TMPro;
 using UnityEngine;

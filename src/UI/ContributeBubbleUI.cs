@@ -116,7 +116,7 @@ namespace UI
 
             foreach (var p in SingletonBehaviour<PhoneListUI>.singleton.phoneUIItems)
             {
-                if (p.isActiveAndEnabled && p.phoneState == PhoneUIItem.PhoneState.Normal && p.taskUIItem.task == task)
+                if (p.isActiveAndEnabled && p.phoneState == PhoneUIItem.PhoneState.Developing && p.taskUIItem.task == task)
                 {
                     var target = p.taskUIItem.hardwareScore;
                     if (index == 6) target = p.taskUIItem.softwareScore;

@@ -65,13 +65,13 @@ namespace UI
             filterDropdown.ClearOptions();
             orderDropdown.ClearOptions();
 
-            orderDropdown.AddOptions(new()
+            orderDropdown.AddOptions(new List<string>
             {
                 "ability2".Loc(),
                 "personality".Loc()
             });
 
-            filterDropdown.AddOptions(new()
+            filterDropdown.AddOptions(new List<string>
             {
                 "all".Loc(),
                 "prodMgr".Loc(),
@@ -122,7 +122,7 @@ namespace UI
             _onClosed = onClosed;
             if (!gameObject.activeSelf)
             {
-                SingletonBehaviour<UIManager>.singleton.Switch(gameObject);
+                SingletonBehaviour<UIManager>.singleton.Switch(gameObject, true);
             }
         }
 

@@ -188,7 +188,7 @@ namespace UI
         public void OnTransferClicked()
         {
 
-            if (employeeData.type == EmployeeType.Novice)
+            if (employeeData.type == EmployeeType.ProductManager)
             {
                 if (SingletonBehaviour<GameManager>.singleton.GetTransferCardCnt(TransferCardType.Common) <= 0)
                 {

@@ -60,7 +60,7 @@ namespace UI
 
         void OnTaskAdded(TaskData task)
         {
-            if (task.taskType == TaskType.Develop)
+            if (task.taskType == TaskType.PhoneDevelop)
             {
                 var item = Instantiate(uiItemPrefab, container);
                 item.Init(task);

@@ -44,7 +44,7 @@ namespace UI
 
         public void Show()
         {
-            MaterialCustomizer.instance.Show(materialChangers, showColor: true, title: "Material");
+            MaterialCustomizer.instance.Show(materialChangers, changeTexture: true, titleText: "Material");
         }
     }
 }

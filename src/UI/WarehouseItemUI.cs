@@ -35,7 +35,7 @@ namespace UI
             if (isSandboxItem)
             {
                 UIManager.singleton.ClearShowing();
-                ItemPlaceManager.singleton.StartPlacing(OfficeFurnitureManager.singleton.allFurniturePrefabs[_gridItem.furnitureId]);
+                ItemPlaceManager.singleton.StartPlacing(OfficeFurnitureManager.singleton.allFurniturePrefabs[_gridItem.furnitureId], null);
             }
             else
             {

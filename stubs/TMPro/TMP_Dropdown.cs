@@ -1,0 +1,124 @@
+// Stand-in for TextMeshPro's TMPro.TMP_Dropdown: a list of options and the chosen index. Setting value
+// clamps it to the options, shows the option's text in captionText and raises onValueChanged when it
+// changes. No list is drawn: Show/Hide only mark it expanded.
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.UI;
+
+namespace TMPro
+{
+    public class TMP_Dropdown : Selectable
+    {
+        [Serializable]
+        public class OptionData
+        {
+            [SerializeField] private string m_Text;
+            [SerializeField] private Sprite m_Image;
+
+            public OptionData() { }
+            public OptionData(string text) { m_Text = text; }
+            public OptionData(Sprite image) { m_Image = image; }
+            public OptionData(string text, Sprite image) { m_Text = text; m_Image = image; }
+
+            public string text { get => m_Text; set => m_Text = value; }
+            public Sprite image { get => m_Image; set => m_Image = value; }
+        }
+
+        [Serializable]
+        public class OptionDataList
+        {
+            [SerializeField] private List<OptionData> m_Options = new List<OptionData>();
+            public List<OptionData> options { get => m_Options; set => m_Options = value ?? new List<OptionData>(); }
+        }
+
+        [Serializable] public class DropdownEvent : UnityEvent<int> { }
+
+        [SerializeField] private RectTransform m_Template;
+        [SerializeField] private TMP_Text m_CaptionText;
+        [SerializeField] private Image m_CaptionImage;
+        [SerializeField] private TMP_Text m_ItemText;
+        [SerializeField] private Image m_ItemImage;
+        [SerializeField] private int m_Value;
+        [SerializeField] private OptionDataList m_Options = new OptionDataList();
+        [SerializeField] private DropdownEvent m_OnValueChanged = new DropdownEvent();
+        [NonSerialized] private bool _expanded;
+
+        public RectTransform template { get => m_Template; set => m_Template = value; }
+        public TMP_Text captionText { get => m_CaptionText; set { m_CaptionText = value; RefreshShownValue(); } }
+        public Image captionImage { get => m_CaptionImage; set { m_CaptionImage = value; RefreshShownValue(); } }
+        public TMP_Text itemText { get => m_ItemText; set => m_ItemText = value; }
+        public Image itemImage { get => m_ItemImage; set => m_ItemImage = value; }
+        public DropdownEvent onValueChanged { get => m_OnValueChanged; set => m_OnValueChanged = value; }
+        public bool IsExpanded => _expanded;
+
+        public List<OptionData> options
+        {
+            get => m_Options.options;
+            set { m_Options.options = value; RefreshShownValue(); }
+        }
+
+        /// <summary>Clamped to the options; a change shows the option and raises onValueChanged.</summary>
+        public int value
+        {
+            get => m_Value;
+            set => Set(value, true);
+        }
+
+        public void SetValueWithoutNotify(int input) => Set(input, false);
+
+        private void Set(int input, bool notify)
+        {
+            input = Math.Max(0, Math.Min(input, options.Count - 1));
+            if (input == m_Value) return;
+            m_Value = input;
+            RefreshShownValue();
+            if (notify) m_OnValueChanged.Invoke(m_Value);
+        }
+
+        /// <summary>Puts the chosen option's text and image into captionText and captionImage.</summary>
+        public void RefreshShownValue()
+        {
+            OptionData shown = options.Count > 0 ? options[Math.Max(0, Math.Min(m_Value, options.Count - 1))] : null;
+            if (m_CaptionText != null) m_CaptionText.text = shown?.text ?? string.Empty;
+            if (m_CaptionImage != null)
+            {
+                m_CaptionImage.sprite = shown?.image;
+                m_CaptionImage.enabled = m_CaptionImage.sprite != null;
+            }
+        }
+
+        public void AddOptions(List<OptionData> options)
+        {
+            this.options.AddRange(options);
+            RefreshShownValue();
+        }
+
+        public void AddOptions(List<string> options)
+        {
+            foreach (var s in options) this.options.Add(new OptionData(s));
+            RefreshShownValue();
+        }
+
+        public void AddOptions(List<Sprite> options)
+        {
+            foreach (var s in options) this.options.Add(new OptionData(s));
+            RefreshShownValue();
+        }
+
+        public void ClearOptions()
+        {
+            options.Clear();
+            m_Value = 0;
+            RefreshShownValue();
+        }
+
+        public void Show()
+        {
+            if (IsActive() && IsInteractable()) _expanded = true;
+        }
+
+        public void Hide() => _expanded = false;
+    }
+}

@@ -1,0 +1,101 @@
+// Stand-in for Unity's UnityEngine.JsonUtility, on Newtonsoft.Json. Game types (and stand-in
+// components) serialize as Unity does: their public fields and [SerializeField] fields, no properties,
+// no static/readonly/[NonSerialized] fields, no UnityEngine.Object references. Stand-in data types
+// (Vector3, Color, AnimationCurve...) use the JSON shape their own Newtonsoft attributes give.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Serialization;
+
+namespace UnityEngine
+{
+    public static class JsonUtility
+    {
+        sealed class UnityFieldsResolver : DefaultContractResolver
+        {
+            static readonly Assembly s_stubs = typeof(Object).Assembly;
+            static readonly HashSet<Type> s_core = new HashSet<Type>
+            {
+                typeof(Object), typeof(Component), typeof(Behaviour), typeof(MonoBehaviour), typeof(ScriptableObject),
+                typeof(GameObject), typeof(Transform), typeof(RectTransform),
+            };
+
+            static bool UsesUnityRules(Type t) => t.Assembly != s_stubs || typeof(Object).IsAssignableFrom(t);
+
+            static bool HoldsObjects(Type t)
+            {
+                if (typeof(Object).IsAssignableFrom(t)) return true;
+                if (t.IsArray) return HoldsObjects(t.GetElementType());
+                if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) return HoldsObjects(t.GetGenericArguments()[0]);
+                return false;
+            }
+
+            protected override List<MemberInfo> GetSerializableMembers(Type objectType)
+            {
+                if (!UsesUnityRules(objectType)) return base.GetSerializableMembers(objectType);
+                var chain = new List<Type>();
+                for (var t = objectType; t != null && t != typeof(object) && t != typeof(ValueType) && !s_core.Contains(t); t = t.BaseType)
+                    chain.Insert(0, t);
+                var members = new List<MemberInfo>();
+                foreach (var t in chain)
+                    foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                    {
+                        if (f.IsInitOnly || f.IsLiteral || f.IsNotSerialized) continue;
+                        if (typeof(Delegate).IsAssignableFrom(f.FieldType) || HoldsObjects(f.FieldType)) continue;
+                        if (f.IsPublic || f.IsDefined(typeof(SerializeField), false) || f.IsDefined(typeof(SerializeReference), false))
+                            members.Add(f);
+                    }
+                return members;
+            }
+
+            protected override JsonProperty CreateProperty(MemberInfo member, MemberSerialization memberSerialization)
+            {
+                var p = base.CreateProperty(member, memberSerialization);
+                if (member is FieldInfo && UsesUnityRules(member.DeclaringType))
+                {
+                    p.Readable = true;
+                    p.Writable = true;
+                    p.Ignored = false;
+                }
+                return p;
+            }
+        }
+
+        static readonly JsonSerializerSettings s_settings = new JsonSerializerSettings
+        {
+            ContractResolver = new UnityFieldsResolver(),
+            ObjectCreationHandling = ObjectCreationHandling.Replace,
+            MissingMemberHandling = MissingMemberHandling.Ignore,
+            ReferenceLoopHandling = ReferenceLoopHandling.Ignore,
+            ConstructorHandling = ConstructorHandling.AllowNonPublicDefaultConstructor,
+        };
+
+        public static string ToJson(object obj) => ToJson(obj, false);
+
+        public static string ToJson(object obj, bool prettyPrint)
+        {
+            if (obj == null) return "";
+            return JsonConvert.SerializeObject(obj, prettyPrint ? Formatting.Indented : Formatting.None, s_settings);
+        }
+
+        public static T FromJson<T>(string json) => (T)FromJson(json, typeof(T));
+
+        public static object FromJson(string json, Type type)
+        {
+            if (typeof(Object).IsAssignableFrom(type))
+                throw new ArgumentException($"Cannot deserialize JSON to new instances of type '{type.Name}.'");
+            if (string.IsNullOrEmpty(json)) return type.IsValueType ? Activator.CreateInstance(type) : null;
+            return JsonConvert.DeserializeObject(json, type, s_settings);
+        }
+
+        /// <summary>Fills the fields named in the JSON on an existing object (MonoBehaviour, ScriptableObject or plain).</summary>
+        public static void FromJsonOverwrite(string json, object objectToOverwrite)
+        {
+            if (objectToOverwrite == null) throw new ArgumentNullException(nameof(objectToOverwrite));
+            if (string.IsNullOrEmpty(json)) return;
+            JsonConvert.PopulateObject(json, objectToOverwrite, s_settings);
+        }
+    }
+}
