@@ -27,8 +27,20 @@ namespace Tests
             public List<WorkDesk> desks = new List<WorkDesk>();
         }
 
+        /// <summary>Errors and exceptions the game logged since the last NewOffice.</summary>
+        private static readonly List<string> Errors = new List<string>();
+
+        static EmployeeManagerTests()
+        {
+            Debug.onLog += (type, text) =>
+            {
+                if (type == LogType.Error || type == LogType.Exception) Errors.Add(text);
+            };
+        }
+
         private static TestOffice NewOffice(int deskCnt)
         {
+            Errors.Clear();
             var office = new TestOffice();
             var prefab = NewEmployeePrefab();
             UnityHost.Build(() =>
@@ -160,6 +172,7 @@ namespace Tests
                 Assert.Equal((int)(manager.expNeededByAbility.Evaluate(data.ability / 100f) * manager.expGainMultiplier),
                     data.neededExperience);
             }
+            Assert.Empty(Errors);
         }
 
         [Fact]
@@ -187,6 +200,7 @@ namespace Tests
             Assert.True(fired == null);
             Assert.Equal(new[] { 1 }, manager.hiredEmployees.Select(x => x.id));
             Assert.True(manager.freeEmployees.ContainsKey(0));
+            Assert.Empty(Errors);
         }
 
         [Fact]
@@ -216,6 +230,7 @@ namespace Tests
             // An employee already hired is refused.
             manager.TryHireEmployee(4, () => success++, () => cancel++);
             Assert.Equal((2, 3), (success, cancel));
+            Assert.Empty(Errors);
         }
 
         [Fact]
@@ -255,6 +270,7 @@ namespace Tests
             Assert.Equal(new[] { 9 }, manager.backupEmployees.Select(x => x.id));
             Assert.Equal(0.5f, manager.overtimeBoost);
             Assert.False(manager.freeEmployees.ContainsKey(0));
+            Assert.Empty(Errors);
         }
 
         [Fact]

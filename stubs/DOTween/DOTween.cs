@@ -52,7 +52,7 @@ namespace DG.Tweening
         public static int KillAll(bool complete = false)
         {
             int n = 0;
-            foreach (var t in TweenManager.Matching(null)) { t.Kill(complete); n++; }
+            foreach (var t in TweenManager.Matching(null, true)) { t.Kill(complete); n++; }
             return n;
         }
 
@@ -105,14 +105,15 @@ namespace DG.Tweening
             _hooked = false;
         }
 
-        /// <summary>Live top-level tweens whose target or id is <paramref name="targetOrId"/> (all when null).</summary>
-        internal static List<Tween> Matching(object targetOrId)
+        /// <summary>Live top-level tweens whose target or id is <paramref name="targetOrId"/> (every one when all).</summary>
+        internal static List<Tween> Matching(object targetOrId, bool all = false)
         {
             var list = new List<Tween>();
+            if (targetOrId == null && !all) return list;
             foreach (var t in _tweens)
             {
                 if (!t.active || t.parent != null) continue;
-                if (targetOrId == null || ReferenceEquals(t.target, targetOrId) || (t.id != null && t.id.Equals(targetOrId)))
+                if (all || ReferenceEquals(t.target, targetOrId) || (t.id != null && t.id.Equals(targetOrId)))
                     list.Add(t);
             }
             return list;

@@ -10,7 +10,6 @@ namespace Lean.Touch
 {
     public class LeanFinger
     {
-        public int Index;
         public Vector2 StartScreenPosition;
         public Vector2 LastScreenPosition;
         public Vector2 ScreenPosition;

@@ -39,8 +39,5 @@ namespace SFB
             if (!multiselect && paths.Length > 1) paths = new[] { paths[0] };
             return paths;
         }
-
-        public static string[] OpenFilePanel(string title, string directory, string extension, bool multiselect)
-            => OpenFilePanel(title, directory, new[] { new ExtensionFilter("", extension) }, multiselect);
     }
 }

@@ -34,7 +34,7 @@ namespace Assets.SimpleLocalization.Scripts
         }
 
         /// <summary>The folder the sheets are read from: &lt;Assets&gt;/Resources/Localization.</summary>
-        public static string SheetFolder => Path.Combine(UnityHost.assetsPath ?? ".", "Resources", "Localization");
+        private static string SheetFolder => Path.Combine(UnityHost.assetsPath ?? ".", "Resources", "Localization");
 
         public static string Language
         {
@@ -54,12 +54,6 @@ namespace Assets.SimpleLocalization.Scripts
 
         /// <summary>Chooses the saved "language" setting if the sheet has it, else the system language's column.</summary>
         public static void AutoLanguage() => Language = PickLanguage();
-
-        public static bool HasKey(string key)
-        {
-            EnsureRead();
-            return Dictionary.TryGetValue(Language, out var d) && d.ContainsKey(key);
-        }
 
         public static string Localize(string localizationKey)
         {

@@ -11,17 +11,11 @@ namespace Steamworks
     public struct SteamId
     {
         public ulong Value;
-
-        public static implicit operator ulong(SteamId id) => id.Value;
-        public static implicit operator SteamId(ulong value) => new SteamId { Value = value };
-        public override string ToString() => Value.ToString();
     }
 
     public static class SteamClient
     {
         public static bool IsValid { get; private set; }
-
-        public static uint AppId { get; private set; }
 
         /// <summary>Always fails: no Steam client runs on this machine.</summary>
         public static void Init(uint appid, bool asyncCallbacks = true)
@@ -62,17 +56,12 @@ namespace Steamworks.Data
 
         public Achievement(string name) => Identifier = name;
 
-        public string Name => Identifier;
-
         /// <summary>Unlocked on Steam; always false without Steam.</summary>
         public bool State => false;
 
         /// <summary>Unlocks it on Steam; without Steam nothing is stored and it returns false.</summary>
         public bool Trigger(bool apply = true) => false;
 
-        public bool Clear() => false;
-
-        public override string ToString() => Identifier;
     }
 
     public struct Color

@@ -58,9 +58,6 @@ namespace ToolBox.Serialization
             };
         }
 
-        /// <summary>The profile whose store the non-"2" members use (0 until changed).</summary>
-        public static int CurrentProfile => _profile;
-
         private static Store ProfileStore => _profileStore ??= new Store(Path.Combine(Application.persistentDataPath, $"profile{_profile}.json"));
         private static Store GlobalStore => _globalStore ??= new Store(Path.Combine(Application.persistentDataPath, "global.json"));
 

@@ -1,7 +1,6 @@
 // Stand-in for the UniTask package (namespace Cysharp.Threading.Tasks): UniTask / UniTask<T> as awaitable
-// async return types with Forget, UniTask.Delay / Yield / NextFrame / WaitUntil on the frame loop's
-// virtual time, and awaiting a UnityWebRequest's SendWebRequest(). Waits are ticked from UnityHost.onUpdate
-// and continuations run there (or inline), so game code stays on the one frame-loop thread.
+// async return types with Forget, and UniTask.Delay on the frame loop's virtual time. Waits are ticked from
+// UnityHost.onUpdate and continuations run there (or inline), so game code stays on the one frame-loop thread.
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -12,7 +11,7 @@ using UnityEngine;
 
 namespace Cysharp.Threading.Tasks
 {
-    public enum UniTaskStatus { Pending, Succeeded, Faulted, Canceled }
+    public enum UniTaskStatus { Pending, Succeeded, Faulted }
 
     /// <summary>The completion source behind a pending UniTask.</summary>
     public class UniTaskPromise<T>
@@ -37,7 +36,7 @@ namespace Cysharp.Threading.Tasks
         {
             if (IsCompleted) return;
             _error = ExceptionDispatchInfo.Capture(e);
-            Status = e is OperationCanceledException ? UniTaskStatus.Canceled : UniTaskStatus.Faulted;
+            Status = UniTaskStatus.Faulted;
             RunContinuations();
         }
 
@@ -129,8 +128,6 @@ namespace Cysharp.Threading.Tasks
 
         public static UniTask CompletedTask => default;
 
-        public UniTaskStatus Status => _promise?.Status ?? UniTaskStatus.Succeeded;
-
         public Awaiter GetAwaiter() => new Awaiter(_promise);
 
         /// <summary>Runs without being awaited; an exception it ends with is logged.</summary>
@@ -144,16 +141,16 @@ namespace Cysharp.Threading.Tasks
             });
         }
 
-        public static UniTask Delay(int millisecondsDelay, bool ignoreTimeScale = false, PlayerLoopTiming delayTiming = PlayerLoopTiming.Update, CancellationToken cancellationToken = default)
-            => Delay(TimeSpan.FromMilliseconds(millisecondsDelay), ignoreTimeScale, delayTiming, cancellationToken);
+        /// <summary>Completes once that much game time (scaled, or unscaled when ignoreTimeScale) has passed.</summary>
+        public static UniTask Delay(int millisecondsDelay, bool ignoreTimeScale = false)
+            => Delay(TimeSpan.FromMilliseconds(millisecondsDelay), ignoreTimeScale);
 
-        public static UniTask Delay(TimeSpan delayTimeSpan, bool ignoreTimeScale = false, PlayerLoopTiming delayTiming = PlayerLoopTiming.Update, CancellationToken cancellationToken = default)
+        public static UniTask Delay(TimeSpan delayTimeSpan, bool ignoreTimeScale = false)
         {
             var promise = new UniTaskPromise<AsyncUnit>();
             double left = delayTimeSpan.TotalSeconds;
             UniTaskLoop.AddWait(() =>
             {
-                if (cancellationToken.IsCancellationRequested) { promise.SetException(new OperationCanceledException(cancellationToken)); return true; }
                 left -= ignoreTimeScale ? Time.unscaledDeltaTime : Time.deltaTime;
                 if (left > 1e-6) return false;
                 promise.SetResult(default);
@@ -161,32 +158,6 @@ namespace Cysharp.Threading.Tasks
             });
             return new UniTask(promise);
         }
-
-        /// <summary>Completes on the next frame.</summary>
-        public static UniTask Yield(PlayerLoopTiming timing = PlayerLoopTiming.Update) => NextFrame(timing);
-
-        public static UniTask NextFrame(PlayerLoopTiming timing = PlayerLoopTiming.Update)
-        {
-            var promise = new UniTaskPromise<AsyncUnit>();
-            UniTaskLoop.AddWait(() => { promise.SetResult(default); return true; });
-            return new UniTask(promise);
-        }
-
-        public static UniTask WaitUntil(Func<bool> predicate, PlayerLoopTiming timing = PlayerLoopTiming.Update, CancellationToken cancellationToken = default)
-        {
-            if (predicate()) return CompletedTask;
-            var promise = new UniTaskPromise<AsyncUnit>();
-            UniTaskLoop.AddWait(() =>
-            {
-                if (cancellationToken.IsCancellationRequested) { promise.SetException(new OperationCanceledException(cancellationToken)); return true; }
-                if (!predicate()) return false;
-                promise.SetResult(default);
-                return true;
-            });
-            return new UniTask(promise);
-        }
-
-        public static UniTask<T> FromResult<T>(T value) => new UniTask<T>(value);
 
         public readonly struct Awaiter : ICriticalNotifyCompletion
         {
@@ -208,32 +179,7 @@ namespace Cysharp.Threading.Tasks
         public UniTask(T result) { _result = result; _promise = null; }
         public UniTask(UniTaskPromise<T> promise) { _promise = promise; _result = default; }
 
-        public UniTaskStatus Status => _promise?.Status ?? UniTaskStatus.Succeeded;
-
         public Awaiter GetAwaiter() => new Awaiter(this);
-
-        public void Forget()
-        {
-            var p = _promise;
-            if (p == null) return;
-            p.OnCompleted(() =>
-            {
-                if (p.Status == UniTaskStatus.Faulted && !p.errorObserved) Debug.LogException(p.Error);
-            });
-        }
-
-        public static implicit operator UniTask(UniTask<T> task)
-        {
-            if (task._promise == null) return UniTask.CompletedTask;
-            var p = new UniTaskPromise<AsyncUnit>();
-            var source = task._promise;
-            source.OnCompleted(() =>
-            {
-                try { source.GetResult(); p.SetResult(default); }
-                catch (Exception e) { p.SetException(e); }
-            });
-            return new UniTask(p);
-        }
 
         public readonly struct Awaiter : ICriticalNotifyCompletion
         {
@@ -247,6 +193,4 @@ namespace Cysharp.Threading.Tasks
     }
 
     public readonly struct AsyncUnit { }
-
-    public enum PlayerLoopTiming { Initialization, EarlyUpdate, FixedUpdate, PreUpdate, Update, PreLateUpdate, PostLateUpdate }
 }

@@ -17,9 +17,6 @@ namespace Cysharp.Threading.Tasks
     public static class UnityAsyncExtensions
     {
         public static UniTask<UnityWebRequest>.Awaiter GetAwaiter(this UnityWebRequestAsyncOperation asyncOperation)
-            => ToUniTask(asyncOperation).GetAwaiter();
-
-        public static UniTask<UnityWebRequest> ToUniTask(this UnityWebRequestAsyncOperation asyncOperation)
         {
             var promise = new UniTaskPromise<UnityWebRequest>();
             asyncOperation.completed += _ =>
@@ -31,7 +28,7 @@ namespace Cysharp.Threading.Tasks
                 else
                     promise.SetResult(request);
             };
-            return new UniTask<UnityWebRequest>(promise);
+            return new UniTask<UnityWebRequest>(promise).GetAwaiter();
         }
     }
 }

@@ -212,7 +212,12 @@ namespace UnityEngine
             if (c._done) return;
             c._done = true;
             c._stack.Clear();
-            // A coroutine waiting for this one continues at once, as in Unity.
+            ResumeWaiters(c);
+        }
+
+        // A coroutine waiting for c continues at once, as in Unity.
+        static void ResumeWaiters(Coroutine c)
+        {
             foreach (var w in s_running.ToArray())
                 if (!w._done && w._wait == Wait.Coroutine && w._waitOn == c)
                 {
@@ -223,11 +228,27 @@ namespace UnityEngine
 
         internal static void Stop(MonoBehaviour owner, Func<Coroutine, bool> match)
         {
-            foreach (var c in s_running.ToArray())
-                if (!c._done && c._owner == (object)owner && match(c)) Finish(c);
+            // All of them stop first, so that none resumes another one that is being stopped.
+            var stopped = new List<Coroutine>();
+            foreach (var c in s_running)
+                if (!c._done && c._owner == (object)owner && match(c))
+                {
+                    c._done = true;
+                    c._stack.Clear();
+                    stopped.Add(c);
+                }
+            foreach (var c in stopped) ResumeWaiters(c);
         }
 
-        internal static void StopAll(MonoBehaviour owner) => Stop(owner, c => true);
+        internal static void StopAll(MonoBehaviour owner)
+        {
+            foreach (var c in s_running)
+                if (!c._done && c._owner == (object)owner)
+                {
+                    Stop(owner, x => true);
+                    return;
+                }
+        }
 
         /// <summary>Resumes the coroutines whose wait of this kind is over.</summary>
         internal static void Resume(Wait phase)

@@ -88,7 +88,7 @@ namespace UnityEngine
         {
             if (e is TargetInvocationException tie && tie.InnerException != null) e = tie.InnerException;
             Debug.LogException(e);
-            if (UnityHost.rethrowExceptions) ExceptionDispatchInfo.Capture(e).Throw();
+            if (UnityHost.rethrowExceptions && !s_resetting) ExceptionDispatchInfo.Capture(e).Throw();
         }
 
         // ---- objects ----
@@ -176,12 +176,13 @@ namespace UnityEngine
             {
                 if (go._destroyed) continue;
                 bool live = IsLive(go);
-                if (!live && go._live)
+                if (!live)
                 {
+                    bool was = go._live;
                     go._live = false;
                     foreach (var c in go._components.ToArray())
                     {
-                        if (c is Behaviour b && b._enabledCalled) Disable(b);
+                        if (was && c is Behaviour b && b._enabledCalled) Disable(b);
                         if (c is MonoBehaviour mb) CoroutineRunner.StopAll(mb);
                     }
                 }
@@ -456,7 +457,16 @@ namespace UnityEngine
         }
 
         /// <summary>Destroys everything (prefabs and DontDestroyOnLoad objects too) and clears the loop.</summary>
+        static bool s_resetting;
+
         internal static void ResetAll()
+        {
+            s_resetting = true;
+            try { DestroyAll(); }
+            finally { s_resetting = false; }
+        }
+
+        static void DestroyAll()
         {
             s_buildDepth = 0;
             s_cloneDepth = 0;

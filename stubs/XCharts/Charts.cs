@@ -34,40 +34,23 @@ namespace XCharts.Runtime
             return c;
         }
 
-        public T AddChartComponent<T>() where T : MainComponent, new()
-        {
-            var c = new T();
-            components.Add(c);
-            return c;
-        }
-
-        public T AddSerie<T>(string serieName = null) where T : Serie, new()
-        {
-            var s = new T { serieName = serieName, index = series.Count };
-            series.Add(s);
-            return s;
-        }
-
         public T GetSerie<T>() where T : Serie, new()
         {
             foreach (var s in series)
                 if (s is T t) return t;
-            return AddSerie<T>();
+            var added = new T();
+            series.Add(added);
+            return added;
         }
 
         public Serie GetSerie(int serieIndex)
         {
             if (serieIndex < 0) return null;
-            while (series.Count <= serieIndex)
-            {
-                var s = NewDefaultSerie();
-                s.index = series.Count;
-                series.Add(s);
-            }
+            while (series.Count <= serieIndex) series.Add(NewDefaultSerie());
             return series[serieIndex];
         }
 
-        public SerieData AddData(int serieIndex, double data, string dataName = null) => GetSerie(serieIndex)?.AddData(data, dataName);
+        public SerieData AddData(int serieIndex, double data) => GetSerie(serieIndex)?.AddData(data);
 
         public bool UpdateData(int serieIndex, int dataIndex, double value)
         {
@@ -86,16 +69,6 @@ namespace XCharts.Runtime
         {
             foreach (var s in series) s.ClearData();
         }
-
-        /// <summary>Removes the data points of the series and the axes' category labels.</summary>
-        public void ClearData()
-        {
-            ClearSerieData();
-            foreach (var c in components)
-                if (c is Axis a) a.ClearData();
-        }
-
-        public void RefreshChart() { }
     }
 
     public class LineChart : BaseChart { protected override Serie NewDefaultSerie() => new Line(); }

@@ -6,16 +6,12 @@ using System.Collections.Generic;
 namespace XCharts.Runtime
 {
     [Serializable]
-    public abstract class MainComponent
-    {
-        public bool show = true;
-    }
+    public abstract class MainComponent { }
 
     [Serializable]
     public class Title : MainComponent
     {
         public string text;
-        public string subText;
     }
 
     [Serializable]
@@ -33,8 +29,6 @@ namespace XCharts.Runtime
             while (data.Count <= index) data.Add("");
             data[index] = category;
         }
-
-        public string GetData(int index) => index >= 0 && index < data.Count ? data[index] : null;
 
         public void ClearData() => data.Clear();
     }
@@ -55,13 +49,6 @@ namespace XCharts.Runtime
 
         public List<Indicator> indicatorList = new List<Indicator>();
 
-        public Indicator AddIndicator(string name, double min, double max)
-        {
-            var i = new Indicator { name = name, min = min, max = max };
-            indicatorList.Add(i);
-            return i;
-        }
-
         /// <summary>Sets the indicator at index, adding indicators up to it when missing.</summary>
         public bool UpdateIndicator(int indicatorIndex, string name, double min, double max)
         {
@@ -73,8 +60,5 @@ namespace XCharts.Runtime
             i.max = max;
             return true;
         }
-
-        public Indicator GetIndicator(int indicatorIndex) =>
-            indicatorIndex >= 0 && indicatorIndex < indicatorList.Count ? indicatorList[indicatorIndex] : null;
     }
 }

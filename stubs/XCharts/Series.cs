@@ -9,7 +9,6 @@ namespace XCharts.Runtime
     [Serializable]
     public class SerieData
     {
-        public int index;
         public string name;
         public List<double> data = new List<double>();
 
@@ -29,33 +28,21 @@ namespace XCharts.Runtime
     [Serializable]
     public abstract class Serie
     {
-        public int index;
         public string serieName;
-        public bool show = true;
         public List<SerieData> data = new List<SerieData>();
 
         public int dataCount => data.Count;
 
-        public SerieData GetSerieData(int dataIndex) => dataIndex >= 0 && dataIndex < data.Count ? data[dataIndex] : null;
-
         private SerieData Ensure(int dataIndex)
         {
-            while (data.Count <= dataIndex) data.Add(new SerieData { index = data.Count });
+            while (data.Count <= dataIndex) data.Add(new SerieData());
             return data[dataIndex];
         }
 
-        public SerieData AddData(double value, string dataName = null)
+        public SerieData AddData(double value)
         {
-            var d = new SerieData { index = data.Count, name = dataName };
+            var d = new SerieData();
             d.data.Add(value);
-            data.Add(d);
-            return d;
-        }
-
-        public SerieData AddData(List<double> values, string dataName = null)
-        {
-            var d = new SerieData { index = data.Count, name = dataName };
-            d.data.AddRange(values);
             data.Add(d);
             return d;
         }
