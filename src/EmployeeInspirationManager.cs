@@ -1,6 +1,6 @@
 /*
  * Owns the employee inspiration dialog. ShowInspireDialog opens inspireUI; while it is open,
- * UIManager ignores Escape. HideInspireDialog is the dialog's close button.
+ * UIManager ignores Escape.
  */
 using UnityEngine;
 
@@ -11,10 +11,5 @@ public class EmployeeInspirationManager : SingletonBehaviour<EmployeeInspiration
     public void ShowInspireDialog()
     {
         Util.ShowBounced(inspireUI.transform);
-    }
-
-    public void HideInspireDialog()
-    {
-        inspireUI.SetActive(false);
     }
 }
