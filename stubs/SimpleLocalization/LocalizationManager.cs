@@ -22,6 +22,7 @@ namespace Assets.SimpleLocalization.Scripts
 
         private static string _language;
         private static bool _read;
+        private static string _firstLanguage;
 
         static LocalizationManager()
         {
@@ -59,7 +60,10 @@ namespace Assets.SimpleLocalization.Scripts
         {
             EnsureRead();
             if (localizationKey == null) return null;
+            // A cell left empty in the chosen language shows the sheet's first language, then the key.
             if (Dictionary.TryGetValue(Language, out var texts) && texts.TryGetValue(localizationKey, out var text))
+                return text;
+            if (_firstLanguage != null && Dictionary[_firstLanguage].TryGetValue(localizationKey, out text))
                 return text;
             return localizationKey;
         }
@@ -73,6 +77,7 @@ namespace Assets.SimpleLocalization.Scripts
         public static void Read()
         {
             Dictionary.Clear();
+            _firstLanguage = null;
             _read = true;
             var folder = SheetFolder;
             if (!Directory.Exists(folder)) return;
@@ -81,6 +86,7 @@ namespace Assets.SimpleLocalization.Scripts
                 var rows = ParseCsv(File.ReadAllText(file, Encoding.UTF8));
                 if (rows.Count == 0) continue;
                 var header = rows[0];
+                if (header.Count > 1) _firstLanguage ??= header[1];
                 for (int c = 1; c < header.Count; c++)
                     if (!Dictionary.ContainsKey(header[c])) Dictionary[header[c]] = new Dictionary<string, string>();
                 for (int r = 1; r < rows.Count; r++)
@@ -88,7 +94,7 @@ namespace Assets.SimpleLocalization.Scripts
                     var row = rows[r];
                     if (row.Count == 0 || string.IsNullOrEmpty(row[0])) continue;
                     for (int c = 1; c < header.Count; c++)
-                        Dictionary[header[c]][row[0]] = c < row.Count ? row[c] : "";
+                        if (c < row.Count && row[c] != "") Dictionary[header[c]][row[0]] = row[c];
                 }
             }
         }

@@ -50,6 +50,15 @@ namespace UnityEngine
                 return members;
             }
 
+            // Unity makes a [Serializable] class that has no parameterless constructor without running one.
+            protected override JsonObjectContract CreateObjectContract(Type objectType)
+            {
+                var c = base.CreateObjectContract(objectType);
+                if (UsesUnityRules(objectType) && !objectType.IsValueType && !objectType.IsAbstract && c.DefaultCreator == null)
+                    (c.DefaultCreator, c.DefaultCreatorNonPublic) = (() => System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(objectType), false);
+                return c;
+            }
+
             protected override JsonProperty CreateProperty(MemberInfo member, MemberSerialization memberSerialization)
             {
                 var p = base.CreateProperty(member, memberSerialization);

@@ -1,0 +1,231 @@
+// Scene 1, the game: every manager and panel on its own object, the maps under GameStarter.maps, the
+// furniture and employee prefabs, and the wiring the field types can't tell. The rest is SceneBuilder's
+// auto-fill plus the editor values in Assets/Data/<Type>.json.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Beans;
+using DefaultNamespace;
+using Office;
+using UI;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+using static Example.SceneBuilder;
+using Object = UnityEngine.Object;
+
+namespace Example
+{
+    public static class GameScene
+    {
+        const int PlacerLayer = 8; // ItemPlaceManager.json: targetLayer {"value":256}
+
+        // Managers: one root object each, active from the start.
+        static readonly Type[] Managers =
+        {
+            typeof(TranslationManager), typeof(GameManager), typeof(GameStarter), typeof(SaveManager), typeof(EmployeeManager),
+            typeof(ItemPlaceManager), typeof(OfficeFurnitureManager), typeof(RentManager), typeof(TaskManager),
+            typeof(SellCountCalculator), typeof(StatisticsManager), typeof(MissionManager), typeof(PhoneGalleryManager),
+            typeof(LoanManager), typeof(SalesmanManager), typeof(PhoneGoalManager), typeof(PhoneAttrDevelopManager),
+            typeof(DecorationManager), typeof(StockManager), typeof(AttrResearchManager), typeof(ProficiencyManager),
+            typeof(NewsManager), typeof(PhoneDataManager), typeof(RougeLikeManager), typeof(WarehouseManager),
+            typeof(MerchantManager), typeof(OtherCompanyManager), typeof(BuyStockAwardManager), typeof(PerkManager),
+            typeof(MooresLawManager), typeof(MarketPreferenceManager), typeof(OSMarketManager), typeof(ProductionManager),
+            typeof(ConferenceManager), typeof(ConferenceStarter), typeof(PressConfManager), typeof(RatingManager),
+            typeof(EmployeeInspirationManager), typeof(ChatDatabase), typeof(SoundEffectsManager), typeof(BGMManager),
+            typeof(ParticlesManager), typeof(MonitorScreenTextures), typeof(PhoneParamController),
+            typeof(PhoneAnimationController), typeof(PhoneThumbnailMaker), typeof(ColorPalette), typeof(DragMoveManager),
+            typeof(RectangleSplitter), typeof(RougeMapGenerator), typeof(CheatController), typeof(DemoLimiter),
+            typeof(SelectionManager), typeof(HoverOutline), typeof(FansLetterManager), typeof(FloatingBubbleManager),
+            typeof(AttrPublishManager), typeof(TutorialManager), typeof(AcquireCompanyAchievementManager),
+            typeof(EarnMoneyAchievementManager), typeof(EmpCntAchievementManager), typeof(MarketShareAchievementManager),
+            typeof(SellAchievementManager), typeof(ObjectPooler),
+        };
+
+        // Panels under the canvas that are live from the start (their singletons are called from elsewhere;
+        // dialogs hide themselves in Awake).
+        static readonly Type[] Panels =
+        {
+            typeof(Dialog), typeof(Toast), typeof(MessageUI), typeof(MoneyChangeUI), typeof(Hint), typeof(ButtonHint),
+            typeof(CancelButton), typeof(GridItemSelectionUI), typeof(EmployeeDetailUI), typeof(TransferJobUI),
+            typeof(PhoneListUI), typeof(AdvertiseUI), typeof(DiscountDialog), typeof(PublicityDialog),
+            typeof(SelectFactoryDialog), typeof(ChooseTextureDialog), typeof(FansLetter), typeof(BuyItemPopout),
+        };
+
+        // Panels opened later by SetActive(true) (Awake/OnEnable on first show): they start hidden.
+        static readonly Type[] Hidden =
+        {
+            typeof(PauseMenu), typeof(BrokeUI), typeof(HistoryNewsUI), typeof(WarehouseUI), typeof(AddResearchAttrUI),
+            typeof(CompanyRankUI), typeof(FinanceUI), typeof(EmployeeListUI), typeof(PhoneGalleryUI), typeof(ProductionUI),
+            typeof(MissionUI), typeof(SandboxUI), typeof(ShopManager),
+        };
+
+        // The top bar's buttons and the panels they toggle (UIManager.buttonItemPairs).
+        static readonly (string button, Type panel, bool disableBefore)[] TopBar =
+        {
+            ("financeBtn", typeof(FinanceUI), true), ("staffBtn", typeof(EmployeeListUI), true),
+            ("galleryBtn", typeof(PhoneGalleryUI), true), ("rankBtn", typeof(CompanyRankUI), true),
+            ("missionBtn", typeof(MissionUI), false), ("shopBtn", typeof(ShopManager), true),
+        };
+
+        // Furniture prefabs (OfficeFurnitureManager.allFurniturePrefabs; index 0 is GameStarter's desk).
+        static readonly (string name, int w, int h, AwardItem.Rarity rarity, Type effect)[] Furniture =
+        {
+            ("desk", 2, 1, AwardItem.Rarity.Common, typeof(WorkDesk)),
+            ("plant", 1, 1, AwardItem.Rarity.Uncommon, typeof(BoostArea)),
+            ("bookshelf", 1, 2, AwardItem.Rarity.Rare, typeof(StatAddition)),
+            ("whiteboard", 2, 1, AwardItem.Rarity.Rare, typeof(ResearchAddition)),
+            ("arcade", 1, 1, AwardItem.Rarity.VeryRare, typeof(TokenAddition)),
+        };
+
+        // Maps under GameStarter.maps: the OfficeUnlocker indices of each map's rooms (0 and 5 start unlocked;
+        // RentManager.rentControllers is indexed by them).
+        static readonly int[][] Offices = { new[] { 0, 1, 2, 3, 4 }, new[] { 5 } };
+
+        // References Unity leaves empty in the editor (runtime state): the auto-fill must not invent them.
+        static readonly string[] Empty =
+        {
+            "Employee.desk", "WorkDesk.employeeOnDesk", "GridItem.parentPlacer", "ItemPlaceManager.itemToPlace",
+            "ItemPlaceManager.movingItem", "AwardItemUI.awardSelectionUI",
+        };
+
+        // Components that sit on a mesh: every object carrying the first gets the others.
+        static readonly (Type on, Type[] with)[] Companions =
+        {
+            (typeof(PhoneDeformer), new[] { typeof(MeshFilter), typeof(MeshRenderer) }),
+            (typeof(RoundnessShaper), new[] { typeof(MeshFilter), typeof(MeshRenderer) }),
+        };
+
+        public static void Build()
+        {
+            emptyFields.UnionWith(Empty);
+            var rig = Obj("CameraRig", null, typeof(CameraManager)).GetComponent<CameraManager>();
+            var cam = Obj("Main Camera", rig.transform, typeof(Camera)).GetComponent<Camera>();
+            cam.tag = "MainCamera";
+            cam.transform.position = new Vector3(3.5f, 12f, -4f);
+            cam.transform.rotation = Quaternion.Euler(60f, 0f, 0f);
+            (rig.officeCam, rig.officeCamMover, rig.canvasCamera) = (cam.gameObject, rig.transform, cam);
+            Add<EventSystem>();
+
+            var canvas = Obj("Canvas", null, typeof(RectTransform), typeof(Canvas), typeof(CanvasManager)).transform;
+            foreach (var t in Managers) Obj(t.Name, null, t);
+            foreach (var t in Panels) Obj(t.Name, canvas, t);
+            foreach (var t in Hidden) Obj(t.Name, canvas, t).SetActive(false);
+            Single<Toast>().gameObject.AddComponent<CanvasGroup>().alpha = 0;
+
+            // The top bar: speed toggles with their hover hints, and the panel buttons.
+            var ui = Add<UIManager>(null, canvas);
+            Toggle SpeedToggle(string name) => Obj(name, ui.transform, typeof(Toggle), typeof(HoverHintUI)).GetComponent<Toggle>();
+            (ui.pauseToggle, ui.playToggle, ui.fastToggle) = (SpeedToggle("pause"), SpeedToggle("play"), SpeedToggle("fast"));
+            ui.buttonItemPairs = TopBar.Select(p => new UIManager.ButtonItemPair
+            {
+                button = Obj(p.button, ui.transform, typeof(Button)).GetComponent<Button>(),
+                itemToShow = Single(p.panel).gameObject, disableBefore = p.disableBefore,
+            }).ToList();
+
+            // The designer starts closed (PhoneScreenController waits for its singleton); the phone-goal stars live in it.
+            var designer = Add<PhoneDataCreator>(null, canvas, active: false);
+            Add<PhoneSimilarityCalculator>(null, designer.transform);
+
+            // Reward cards (GameManager.rougeAward) and the salesman's shop cards (inside the shop panel).
+            var award = Add<AwardSelectionUI>("RougeAward", canvas, active: false);
+            award.isAward = true;
+            Single<GameManager>().rougeAward = award;
+            var shop = Add<AwardSelectionUI>("SalesmanCards", Single<ShopManager>().transform);
+            shop.multiSelection = true;
+            Single<SalesmanManager>().awardSelectionUI = shop;
+            foreach (var cards in new[] { award, shop }) // the card slots stand in the container (SetAwards reuses them)
+                Many<AwardItemUI>(cards.container = Obj("container", cards.transform).transform, cards.awardCnt);
+
+            // The phone goal: one random phone, shown by PhoneGoalManager and compared by PhoneSimilarityCalculator.
+            Single<PhoneGoalManager>().goal = Add<RandomPhoneGenerator>("goalPhone", Single<PhoneGoalManager>().transform).gameObject;
+
+            // The menu's GameTextureManager comes along (DontDestroyOnLoad); this one stands in without it.
+            Single<GameStarter>().backup = Add<GameTextureManager>(null, null, active: false);
+
+            // Maps, offices and their grids.
+            var maps = new GameObject("Maps").transform;
+            var placers = new List<ItemPlacer>();
+            var rents = new RentController[Offices.SelectMany(x => x).Max() + 1];
+            for (int m = 0; m < Offices.Length; m++)
+            {
+                var env = Add<EnvironmentManager>("map" + m, maps);
+                env.min = Obj("min", env.transform).transform;
+                env.min.position = new Vector3(-2, 5, -8);
+                env.max = Obj("max", env.transform).transform;
+                env.max.position = new Vector3(45, 20, 10);
+                foreach (var i in Offices[m])
+                {
+                    var office = Obj("office" + i, env.transform, typeof(OfficeUnlocker), typeof(RentController));
+                    office.transform.position = new Vector3(9 * (i % 5), 0, 0);
+                    var unlocker = office.GetComponent<OfficeUnlocker>();
+                    unlocker.index = i;
+                    unlocker.buyButton = Obj("buyButton", Obj("buyPanel", office.transform).transform, typeof(Button)).GetComponent<Button>();
+                    var placer = Obj("grid", office.transform, typeof(ItemPlacer), typeof(BoxCollider)).GetComponent<ItemPlacer>();
+                    placer.gameObject.layer = PlacerLayer;
+                    placer.boxCollider = placer.GetComponent<BoxCollider>();
+                    Obj("floor", placer.transform, typeof(FloorTextureChanger)); // floor.parent.parent: the office
+                    unlocker.itemPlacers = new[] { placer };
+                    placers.Add(placer);
+                    rents[i] = office.GetComponent<RentController>();
+                    rents[i].officeUnlocker = unlocker;
+                }
+            }
+            Single<GameStarter>().maps = maps;
+            Single<ItemPlaceManager>().itemPlacers = placers.ToArray();
+            Single<RentManager>().rentControllers = rents;
+
+            // Furniture prefabs.
+            Single<OfficeFurnitureManager>().allFurniturePrefabs = Furniture.Select(f =>
+            {
+                var item = Prefab<GridItem>(f.name, typeof(SelectableObject), typeof(Outline), typeof(MeshRenderer), f.effect);
+                (item.width, item.height, item.rarity, item.furName) = (f.w, f.h, f.rarity, f.name);
+                item.selectableObject = item.GetComponent<SelectableObject>();
+                item.selectableObject.outline = item.outline = item.GetComponent<Outline>();
+                if (item.GetComponent<WorkDesk>() is WorkDesk desk)
+                    (desk.gridItem, desk.chair) = (item, Obj("chair", item.transform).transform);
+                return item;
+            }).ToArray();
+
+            // The employee prefab: child 0 holds one skin per skinIndex.
+            var emp = Prefab<Employee>("employee", typeof(Animator), typeof(EmployeeAnimator), typeof(EmployeeChemistryManager), typeof(EmployeeChatManager));
+            Skins(Obj("model", emp.transform).transform);
+            emp.animator = emp.GetComponent<Animator>();
+            emp.employeeAnimator = emp.GetComponent<EmployeeAnimator>();
+            (emp.employeeAnimator.employee, emp.employeeAnimator.animator) = (emp, emp.animator);
+            emp.employeeChemistryManager = emp.GetComponent<EmployeeChemistryManager>();
+            emp.employeeChemistryManager.employee = emp;
+            emp.GetComponent<EmployeeChatManager>().employee = emp;
+            Single<EmployeeManager>().employeePrefab = emp;
+
+            // ObjectPooler pools: 0 boost lines, 1 contribution bubbles, 2 floor texture counters.
+            Single<ObjectPooler>().objectsToPool = new[]
+            {
+                Prefab("line", typeof(LineRenderer)), Prefab<ContributeBubbleUI>().gameObject, Prefab<FloorTextureChangeUI>().gameObject,
+            };
+
+            Fill();
+            foreach (var g in Resources.FindObjectsOfTypeAll<EmployeeMeshGenerator>()) Skins(g.character);
+            // The awards ceremony's volume profile holds the colour adjustment it dims.
+            foreach (var v in Resources.FindObjectsOfTypeAll<UnityEngine.Rendering.Volume>())
+                (v.sharedProfile = ScriptableObject.CreateInstance<UnityEngine.Rendering.VolumeProfile>())
+                    .Add<UnityEngine.Rendering.Universal.ColorAdjustments>();
+            foreach (var go in Resources.FindObjectsOfTypeAll<GameObject>())
+                foreach (var (on, with) in Companions)
+                    if (go.GetComponent(on))
+                        foreach (var t in with)
+                            if (!go.GetComponent(t)) go.AddComponent(t);
+        }
+
+        /// <summary>One inactive skinned mesh per EmployeeData.skinIndex (the employee prefab, EmployeeMeshGenerator).</summary>
+        static void Skins(Transform parent)
+        {
+            for (int i = 0; i < 2; i++) Obj("skin" + i, parent, typeof(SkinnedMeshRenderer)).SetActive(false);
+        }
+
+        static T Single<T>() where T : Component => (T)Single(typeof(T));
+
+        static Component Single(Type t) =>
+            (Component)Object.FindObjectsByType(t, FindObjectsInactive.Include, FindObjectsSortMode.None)[0];
+    }
+}
