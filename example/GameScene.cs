@@ -19,6 +19,7 @@ namespace Example
     public static class GameScene
     {
         const int PlacerLayer = 8; // ItemPlaceManager.json: targetLayer {"value":256}
+        const int FurnitureLayer = 9; // SelectionManager.json: layerMask {"value":512}
 
         // Managers: one root object each, active from the start.
         static readonly Type[] Managers =
@@ -57,7 +58,7 @@ namespace Example
         {
             typeof(PauseMenu), typeof(BrokeUI), typeof(HistoryNewsUI), typeof(WarehouseUI), typeof(AddResearchAttrUI),
             typeof(CompanyRankUI), typeof(FinanceUI), typeof(EmployeeListUI), typeof(PhoneGalleryUI), typeof(ProductionUI),
-            typeof(MissionUI), typeof(SandboxUI), typeof(ShopManager),
+            typeof(MissionUI), typeof(SandboxUI), typeof(ShopManager), typeof(AttrDevelopUI),
         };
 
         // The top bar's buttons and the panels they toggle (UIManager.buttonItemPairs).
@@ -65,7 +66,7 @@ namespace Example
         {
             ("financeBtn", typeof(FinanceUI), true), ("staffBtn", typeof(EmployeeListUI), true),
             ("galleryBtn", typeof(PhoneGalleryUI), true), ("rankBtn", typeof(CompanyRankUI), true),
-            ("missionBtn", typeof(MissionUI), false), ("shopBtn", typeof(ShopManager), true),
+            ("missionBtn", typeof(MissionUI), false), ("shopBtn", typeof(ShopManager), true), // shop: the salesman's cards, set below
         };
 
         // Furniture prefabs (OfficeFurnitureManager.allFurniturePrefabs; index 0 is GameStarter's desk).
@@ -127,11 +128,42 @@ namespace Example
             var designer = Add<PhoneDataCreator>(null, canvas, active: false);
             Add<PhoneSimilarityCalculator>(null, designer.transform);
 
+            // Its part selectors: GameManager.Start has each AttrDataGetter make one AttrSelector per parts list.
+            var selector = Prefab<AttrSelector>("attrSelector");
+            foreach (var parts in new[] { typeof(ScriptableObjects.HardwareAttrs), typeof(ScriptableObjects.ScreenAttr), typeof(ScriptableObjects.CameraAttrs) })
+            {
+                var getter = Add<AttrDataGetter>(parts.Name, designer.transform);
+                Set(getter, "data", Asset(parts));
+                Set(getter, "dropDownPrefab", selector.gameObject);
+            }
+            designer.scoreRatios = Many<Slider>(designer.transform, 3);
+            foreach (var s in designer.scoreRatios) s.fillRect = Obj("fill", s.transform, typeof(RectTransform), typeof(Image)).GetComponent<RectTransform>();
+            designer.scoreTexts = Many<TMPro.TextMeshProUGUI>(designer.transform, 3);
+            designer.phoneTypeDropdown = Add<TMPro.TMP_Dropdown>("phoneType", designer.transform);
+            designer.phoneTypeDropdown.AddOptions(Enum.GetNames(typeof(PhoneType)).ToList());
+
+            // Part research: the part lists (the designer's assets); a part-type tab strip built from a tab button
+            // prefab (label, icon as child 1); two list tabs, to research and in research.
+            var partLists = new ScriptableObjects.MobileAttr[] { Asset<ScriptableObjects.HardwareAttrs>(), Asset<ScriptableObjects.ScreenAttr>(), Asset<ScriptableObjects.CameraAttrs>() };
+            var research = Single<AddResearchAttrUI>();
+            research.mobileAttrs = Single<AttrPublishManager>().mobileAttrs = partLists;
+            research.tabButtonManager = Add<TabButtonManager>("typeTabs", research.transform);
+            var tab = research.tabButtonManager.buttonPrefab = Prefab("tab", typeof(Button));
+            Obj("label", tab.transform, typeof(TMPro.TextMeshProUGUI));
+            Obj("icon", tab.transform, typeof(Image));
+            research.showTypeTab = Add<TabButtonManager>("listTabs", research.transform);
+            research.showTypeTab.buttons = Many<Button>(research.showTypeTab.transform, 2).ToList();
+            research.showTypeTab.tabContents = new[] { Obj("attrs", research.transform), Obj("researching", research.transform) };
+            (research.attrsContainer, research.researchingAttrsContainer) = (research.showTypeTab.tabContents[0].transform, research.showTypeTab.tabContents[1].transform);
+
             // Reward cards (GameManager.rougeAward) and the salesman's shop cards (inside the shop panel).
             var award = Add<AwardSelectionUI>("RougeAward", canvas, active: false);
             award.isAward = true;
             Single<GameManager>().rougeAward = award;
-            var shop = Add<AwardSelectionUI>("SalesmanCards", Single<ShopManager>().transform);
+            var shop = Add<AwardSelectionUI>("SalesmanCards", canvas, active: false); // the panel the shop button toggles (Hide switches it)
+            var shopPair = ui.buttonItemPairs[5];
+            shopPair.itemToShow = shop.gameObject;
+            ui.buttonItemPairs[5] = shopPair;
             shop.multiSelection = true;
             Single<SalesmanManager>().awardSelectionUI = shop;
             foreach (var cards in new[] { award, shop }) // the card slots stand in the container (SetAwards reuses them)
@@ -181,6 +213,9 @@ namespace Example
                 var item = Prefab<GridItem>(f.name, typeof(SelectableObject), typeof(Outline), typeof(MeshRenderer), f.effect);
                 (item.width, item.height, item.rarity, item.furName) = (f.w, f.h, f.rarity, f.name);
                 item.selectableObject = item.GetComponent<SelectableObject>();
+                item.gameObject.layer = FurnitureLayer; // the box the hover/click ray meets, over the item's cells
+                var box = item.gameObject.AddComponent<BoxCollider>();
+                (box.center, box.size) = (new Vector3(f.w / 2f - 0.5f, 0.5f, f.h / 2f - 0.5f), new Vector3(f.w, 1, f.h));
                 item.selectableObject.outline = item.outline = item.GetComponent<Outline>();
                 if (item.GetComponent<WorkDesk>() is WorkDesk desk)
                     (desk.gridItem, desk.chair) = (item, Obj("chair", item.transform).transform);
@@ -188,7 +223,8 @@ namespace Example
             }).ToArray();
 
             // The employee prefab: child 0 holds one skin per skinIndex.
-            var emp = Prefab<Employee>("employee", typeof(Animator), typeof(EmployeeAnimator), typeof(EmployeeChemistryManager), typeof(EmployeeChatManager));
+            var emp = Prefab<Employee>("employee", typeof(Animator), typeof(EmployeeAnimator), typeof(EmployeeChemistryManager), typeof(EmployeeChatManager), typeof(EmployeeWorkUI));
+            emp.GetComponent<EmployeeWorkUI>().employee = emp;
             Skins(Obj("model", emp.transform).transform);
             emp.animator = emp.GetComponent<Animator>();
             emp.employeeAnimator = emp.GetComponent<EmployeeAnimator>();
@@ -205,6 +241,10 @@ namespace Example
             };
 
             Fill();
+            // A rival's product row (CompanyProductUI): name, date and price texts as children 0-2.
+            var row = Prefab("productRow");
+            foreach (var n in new[] { "name", "date", "price" }) Obj(n, row.transform, typeof(TMPro.TextMeshProUGUI));
+            Single<CompanyProductUI>().itemPrefab = row;
             foreach (var g in Resources.FindObjectsOfTypeAll<EmployeeMeshGenerator>()) Skins(g.character);
             // The awards ceremony's volume profile holds the colour adjustment it dims.
             foreach (var v in Resources.FindObjectsOfTypeAll<UnityEngine.Rendering.Volume>())

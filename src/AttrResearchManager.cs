@@ -24,7 +24,7 @@ public class AttrResearchManager : SingletonBehaviour<AttrResearchManager>
 
     public List<AttrResearchData> onGoingResearches = new();
     public AttrResearchData onGoingResearch => onGoingResearches.Count > 0 ? onGoingResearches[0] : null;
-    public bool isResearching => onGoingResearch is { totalDays: > 0 };
+    public bool isResearching => onGoingResearch != null;
 
     public AttrResearchData IsResearchingAttr(AttrItem attrItem)
     {
@@ -76,6 +76,7 @@ public class AttrResearchManager : SingletonBehaviour<AttrResearchManager>
     {
         _researchedAttrs = DataSerializer.Load("researchedAttrs", _researchedAttrs);
         onGoingResearches = DataSerializer.Load("onGoingResearch", onGoingResearches);
+        if (isResearching) onGoingResearch.days--; // OnDayPassed below only refreshes the HUD: loading is no new day
         OnDayPassed();
     }
 

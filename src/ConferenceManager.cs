@@ -28,8 +28,9 @@ public class ConferenceManager : SingletonBehaviour<ConferenceManager>
     public string[] titles;
     private List<System.Func<KeyValuePair<string, string>>> _getAwardMethods = new();
 
-    public int[] fanAwards = new[] { 5000000, 5000000, 5000000, 5000000, 500000, 20000000 };
-    public int[] researchAward = new[] { 300, 300, 300, 300, 100, 1500 };
+    // one entry per award, in the order Awake adds them (4 best company, 5 worst phone, 6 best phone)
+    public int[] fanAwards = new[] { 5000000, 5000000, 5000000, 5000000, 5000000, 500000, 20000000 };
+    public int[] researchAward = new[] { 300, 300, 300, 300, 300, 100, 1500 };
 
     private int _currentState = -1;
 

@@ -68,6 +68,7 @@ public class ItemPlaceManager : SingletonBehaviour<ItemPlaceManager>
 
     private void OnItemPlaced(GridItem obj)
     {
+        if (!isPlacing) { onItemPlaced?.Invoke(obj); return; } // placed from code (new game, load): not the end of a player's placement
         SingletonBehaviour<WarehouseManager>.singleton.HideWarehouseButton();
         
         GameManager.singleton.ResumeGame();

@@ -223,7 +223,6 @@ public class ItemPlacer : MonoBehaviour
         var instantiated = isInstantiate
             ? Instantiate(itemPrefab, worldPos, itemPrefab.transform.rotation)
             : itemPrefab;
-        if (!isInstantiate) instantiated.transform.position = worldPos;
 
         for (var k = 0; k < rotation; k++)
         {
@@ -254,7 +253,8 @@ public class ItemPlacer : MonoBehaviour
         {
             y = y - (yMax - height + 1);
         }
-        
+
+        instantiated.transform.position = new Vector3(_startPos.x + x * gridSize, _startPos.y, _startPos.z + y * gridSize);
         var currentArea = GetCurrentArea(instantiated, x, y);
 
         for (var k = currentArea.xMin; k < currentArea.xMax; k++)

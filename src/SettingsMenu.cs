@@ -65,7 +65,7 @@ public class SettingsMenu : MonoBehaviour
 
     private void ChangeGraphics(int index)
     {
-        PlayerPrefs.SetInt("graphics", index);
+        Util.SetInt("graphics", index);
         QualitySettings.SetQualityLevel(index);
     }
 
@@ -86,13 +86,13 @@ public class SettingsMenu : MonoBehaviour
         var resolution = Util.GetResolutions()[value];
         Screen.SetResolution(resolution.width, resolution.height, fullScreenMode);
 
-        PlayerPrefs.SetInt("resolution", value);
+        Util.SetInt("resolution", value);
     }
 
     private void ChangeScreenMode(int value)
     {
         Screen.fullScreenMode = fullScreenMode;
-        PlayerPrefs.SetInt("fullScreenMode", value);
+        Util.SetInt("fullScreenMode", value);
     }
 
     private void OnDestroy()

@@ -88,9 +88,9 @@ namespace Beans
         }
 
         /// <summary>
-        /// Only a positive savedData counts as a restored value. The default -1 and zero both roll
-        /// a fresh result. Branches that never read savedData recompute from current state every
-        /// time.
+        /// A savedData of 0 or more is a restored value (employee id 0 and furniture 0 are valid);
+        /// the default -1 rolls a fresh result. Branches that never read savedData recompute from
+        /// current state every time.
         /// </summary>
         public void Refresh(int savedData = -1)
         {
@@ -119,7 +119,7 @@ namespace Beans
 
                     // The clamp keeps the result at or below 125,000,000, so the cast to int
                     // cannot overflow.
-                    _customData = savedData > 0 ? savedData : (int)investCnt;
+                    _customData = savedData >= 0 ? savedData : (int)investCnt;
                     description = Util.Loc("acquireFunding", _customData);
                     break;
                 case AwardType.AddFans:
@@ -151,8 +151,8 @@ namespace Beans
                             fanCnt = 50000;
                         }
                     }
-                    _customData = savedData > 0 ? savedData : (int)fanCnt;
-                    description = Util.Loc("acquireFans", fanCnt);
+                    _customData = savedData >= 0 ? savedData : (int)fanCnt;
+                    description = Util.Loc("acquireFans", _customData);
                     break;
                 case AwardType.GainMoney:
                     // Income is clamped to 3,000,000..1,000,000,000 and divided by 3 for Uncommon
@@ -181,7 +181,7 @@ namespace Beans
                     
                     getMoney = getMoney / 10000 * 10000;
 
-                    _customData = savedData > 0 ? savedData : (int)getMoney;
+                    _customData = savedData >= 0 ? savedData : (int)getMoney;
                     description = Util.Loc("FoundMoney", _customData);
                     break;
                 case AwardType.AddEmployee:
@@ -189,7 +189,7 @@ namespace Beans
                     // replaces it with the stored employee's data.
                     EmployeeData employeeData =
                         SingletonBehaviour<EmployeeManager>.singleton.GetRandomFreeEmployee(extraData / 10f);
-                    if (savedData > 0)
+                    if (savedData >= 0)
                     {
                         employeeData = SingletonBehaviour<EmployeeManager>.singleton.GetEmpDataById(savedData);
                     }
@@ -215,7 +215,7 @@ namespace Beans
                     // runs.
                     var randomOrder = Enumerable.OrderBy(Enumerable.Range(0, SingletonBehaviour<EmployeeManager>.singleton.hiredEmployees.Count), x => random.Next());
 
-                    if (savedData > 0)
+                    if (savedData >= 0)
                     {
                         var empl = SingletonBehaviour<EmployeeManager>.singleton.hiredEmployees.Find(empl => empl.id == savedData);
                         // This uses the element's implicit bool conversion, so a missing id leaves
@@ -287,7 +287,7 @@ namespace Beans
                     // instead stores the chosen item's furnitureId, and GiveAward indexes
                     // allFurniturePrefabs with it. The two paths agree only when a prefab's
                     // furnitureId equals its position in that array.
-                    if (savedData > 0)
+                    if (savedData >= 0)
                     {
                         _customData = savedData;
                         title = SingletonBehaviour<Office.OfficeFurnitureManager>.singleton
@@ -369,8 +369,7 @@ namespace Beans
 
         /// <summary>
         /// Most branches apply the payload and call onSuccess at once. AddEmployee and the two
-        /// placement branches hand both callbacks to the managers, which finish later. The
-        /// GetTransferCard and WorkOvertime branches call neither callback.
+        /// placement branches hand both callbacks to the managers, which finish later.
         /// </summary>
         public void GiveAward(Action onSuccess, Action onCancel)
         {
@@ -445,9 +444,11 @@ namespace Beans
                     break;
                 case AwardType.GetTransferCard:
                     SingletonBehaviour<GameManager>.singleton.AddTransferCard((TransferCardType)customData, 1);
+                    onSuccess?.Invoke();
                     break;
                 case AwardType.WorkOvertime:
                     SingletonBehaviour<EmployeeManager>.singleton.WorkOvertime(60, extraData / 100f);
+                    onSuccess?.Invoke();
                     break;
             }
         }

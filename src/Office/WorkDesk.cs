@@ -26,7 +26,8 @@ namespace Office
             1.05f,
             1.1f,
             1.2f,
-            1.3f
+            1.3f,
+            1.5f
         };
 
         public float boostMultiplier = 1f;

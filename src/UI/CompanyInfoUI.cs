@@ -69,7 +69,7 @@ namespace UI
             Util.SetInt("tutorialShown", 1);
             DataSerializer.Save("sandboxMode", sandboxToggle.isOn);
             DataSerializer.Save("companyName", inputField.text);
-            DataSerializer.Save("perkIndex", _chosenPerk.id);
+            DataSerializer.Save("perkIndex", Array.IndexOf(perkData.perks, _chosenPerk));
             SingletonBehaviour<MenuUI>.singleton.StartGame(true);
         }
 

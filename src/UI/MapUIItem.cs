@@ -2,7 +2,7 @@
  * One entry in the map list. Shows the title, the preview and a lock, and a button that buys the
  * map with research points or selects it once it is bought. Buying subtracts the price through
  * Util.SetResearch, stores a bought flag, and triggers the UNLOCK_CITY Steam achievement for map
- * id 1 if it is not already unlocked. Selecting saves the map id as "mapIndex", closes the list
+ * id 1 if it is not already unlocked. Selecting saves the map's index in the list as "mapIndex", closes the list
  * and opens company info editing.
  */
 using UnityEngine;
@@ -39,11 +39,11 @@ namespace UI
         public void OnButtonClicked()
         {
             //select
-            if (Util.GetInt(string.Format("isMapBought{0}", transform.GetSiblingIndex()), 0) == 1)
+            if (Util.GetInt(string.Format("isMapBought{0}", mapItem.id), 0) == 1)
             {
                 // Hides the panel two levels up before saving the choice.
                 transform.parent.parent.gameObject.SetActive(false);
-                ToolBox.Serialization.DataSerializer.Save("mapIndex", mapItem.id);
+                ToolBox.Serialization.DataSerializer.Save("mapIndex", transform.GetSiblingIndex());
                 MenuUI.singleton.EditCompanyInfo();
             }
             else //buy
@@ -57,7 +57,7 @@ namespace UI
                     Util.SetResearch(research);
 
                     //buy
-                    Util.SetInt(string.Format("isMapBought{0}", transform.GetSiblingIndex()), 1);
+                    Util.SetInt(string.Format("isMapBought{0}", mapItem.id), 1);
                     // The button switches to the select label in place without running Init again.
                     buttonText.text = Assets.SimpleLocalization.Scripts.LocalizationManager.Localize("select");
                     locked.SetActive(false);

@@ -26,7 +26,7 @@ namespace UI
             {
                 middle += deltaTime;
                 if (middle >= startPos) middle = startPos;
-                valueDic[i] = (long) (companyInfo.moneyCurve.Evaluate(middle) * 100000);
+                valueDic[i] = (long) (companyInfo.moneyCurve.Evaluate(middle) * OtherCompanyManager.singleton.moneyMulti);
                 lineChart.UpdateData(0, i, valueDic[i]);
                 DateTime camNow = new DateTime(Util.Lerp(SingletonBehaviour<GameManager>.singleton.startTime.Ticks,
                     SingletonBehaviour<GameManager>.singleton.endTime.Ticks, middle));
