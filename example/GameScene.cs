@@ -87,7 +87,7 @@ namespace Example
         static readonly string[] Empty =
         {
             "Employee.desk", "WorkDesk.employeeOnDesk", "GridItem.parentPlacer", "ItemPlaceManager.itemToPlace",
-            "ItemPlaceManager.movingItem", "AwardItemUI.awardSelectionUI",
+            "ItemPlaceManager.movingItem", "ItemPlaceManager.cam", "AwardItemUI.awardSelectionUI", "AttrSelector.defaultData",
         };
 
         // Components that sit on a mesh: every object carrying the first gets the others.
@@ -105,19 +105,34 @@ namespace Example
             cam.tag = "MainCamera";
             cam.transform.position = new Vector3(3.5f, 12f, -4f);
             cam.transform.rotation = Quaternion.Euler(60f, 0f, 0f);
-            (rig.officeCam, rig.officeCamMover, rig.canvasCamera) = (cam.gameObject, rig.transform, cam);
+            (rig.officeCam, rig.officeCamMover, rig.canvasCamera, rig.rotatePivot) = (cam.gameObject, rig.transform, cam, rig.transform);
+            rig.designCam = Obj("Design Camera", rig.transform, typeof(Camera));
+            (rig.designCam.tag, rig.designCam.transform.position) = ("MainCamera", new Vector3(0, 0, -10));
+            rig.designCam.SetActive(false);
             Add<EventSystem>();
 
             var canvas = Obj("Canvas", null, typeof(RectTransform), typeof(Canvas), typeof(CanvasManager)).transform;
             foreach (var t in Managers) Obj(t.Name, null, t);
+            Set(Single<SelectionManager>(), "cam", cam); // the office camera picks furniture (ItemPlaceManager takes Camera.main)
             foreach (var t in Panels) Obj(t.Name, canvas, t);
             foreach (var t in Hidden) Obj(t.Name, canvas, t).SetActive(false);
+            Add<FinanceChart>(null, Single<FinanceUI>().transform); // the finance panel's charts
             Single<Toast>().gameObject.AddComponent<CanvasGroup>().alpha = 0;
+            var messages = Single<MessageUI>().messageItemUIContainer = Obj("items", Single<MessageUI>().transform).transform;
+            foreach (var slot in Many<MessageItemUI>(messages, 3)) slot.gameObject.SetActive(false);   // three message slots, shown in turn
 
             // The top bar: speed toggles with their hover hints, and the panel buttons.
             var ui = Add<UIManager>(null, canvas);
             Toggle SpeedToggle(string name) => Obj(name, ui.transform, typeof(Toggle), typeof(HoverHintUI)).GetComponent<Toggle>();
             (ui.pauseToggle, ui.playToggle, ui.fastToggle) = (SpeedToggle("pause"), SpeedToggle("play"), SpeedToggle("fast"));
+            var speeds = ui.gameObject.AddComponent<ToggleGroup>();    // one of the three is on: play at first
+            foreach (var t in new[] { ui.pauseToggle, ui.playToggle, ui.fastToggle }) t.group = speeds;
+            ui.playToggle.isOn = true;
+            ui.pauseToggle.onValueChanged.AddListener(ui.TogglePause);  // the editor's persistent calls
+            ui.playToggle.onValueChanged.AddListener(_ => ui.SetGameSpeed(0.75f));
+            ui.fastToggle.onValueChanged.AddListener(_ => ui.SetGameSpeed(1.5f));
+            var pauseSettings = Single<PauseMenu>().settingsMenu = Add<SettingsMenu>(null, Single<PauseMenu>().transform);
+            pauseSettings.transform.localScale = Vector3.zero;         // closed until shown (Show scales it up)
             ui.buttonItemPairs = TopBar.Select(p => new UIManager.ButtonItemPair
             {
                 button = Obj(p.button, ui.transform, typeof(Button)).GetComponent<Button>(),
@@ -139,8 +154,22 @@ namespace Example
             designer.scoreRatios = Many<Slider>(designer.transform, 3);
             foreach (var s in designer.scoreRatios) s.fillRect = Obj("fill", s.transform, typeof(RectTransform), typeof(Image)).GetComponent<RectTransform>();
             designer.scoreTexts = Many<TMPro.TextMeshProUGUI>(designer.transform, 3);
+            Add<PhoneRadarChartUI>("radar", designer.transform).isDesignChart = true;
             designer.phoneTypeDropdown = Add<TMPro.TMP_Dropdown>("phoneType", designer.transform);
             designer.phoneTypeDropdown.AddOptions(Enum.GetNames(typeof(PhoneType)).ToList());
+            // Camera placement: a row per camera (fronts from 0, backs from backCamStartIndex), as the editor's Reset lists them.
+            var camUI = designer.cameraParamsUI = Add<CameraParamsUI>(null, designer.transform);
+            camUI.cameraParams = Obj("cameraParams", camUI.transform).transform;
+            var camRows = Enumerable.Range(0, 4).Select(i => Obj("row", Obj("param" + i, camUI.cameraParams).transform).transform).ToArray();
+            camUI.cameraParamUIItems = camRows.Select(r => Obj("slider", r, typeof(Slider2D)).GetComponent<Slider2D>()).ToArray();
+            camUI.paramTexts = camRows.Select(r => Obj("text", r, typeof(TMPro.TextMeshProUGUI)).GetComponent<TMPro.TextMeshProUGUI>()).ToArray();
+            var lens = Prefab("camera", typeof(DragMover), typeof(CameraAttrController), typeof(Outline));
+            foreach (var side in new[] { "frontCameras", "backCameras" })
+            {
+                var gen = Add<CameraGenerator>(side, camUI.transform);
+                gen.cameraPrefab = gen.flatCameraPrefab = lens;
+                if (side == "frontCameras") camUI.frontCameraGenerator = gen; else camUI.backCameraGenerator = gen;
+            }
 
             // Part research: the part lists (the designer's assets); a part-type tab strip built from a tab button
             // prefab (label, icon as child 1); two list tabs, to research and in research.
@@ -155,11 +184,18 @@ namespace Example
             research.showTypeTab.buttons = Many<Button>(research.showTypeTab.transform, 2).ToList();
             research.showTypeTab.tabContents = new[] { Obj("attrs", research.transform), Obj("researching", research.transform) };
             (research.attrsContainer, research.researchingAttrsContainer) = (research.showTypeTab.tabContents[0].transform, research.showTypeTab.tabContents[1].transform);
+            var researchRow = research.uiItemPrefab = Prefab<AttrResearchItemUI>("researchItem"); // its button is tinted through its Image
+            researchRow.researchButton = Obj("button", researchRow.transform, typeof(Image), typeof(Button)).GetComponent<Button>();
+            researchRow.researchButton.targetGraphic = researchRow.researchButton.GetComponent<Image>();
 
             // Reward cards (GameManager.rougeAward) and the salesman's shop cards (inside the shop panel).
             var award = Add<AwardSelectionUI>("RougeAward", canvas, active: false);
             award.isAward = true;
             Single<GameManager>().rougeAward = award;
+            // After bankruptcy: the employee choice for the next game, beside (not under) the broke screen it follows.
+            var choice = Single<BrokeUI>().employeeSelectionUI = Add<UI.EmployeeSelectionUI>(null, canvas, active: false);
+            var rows = Enumerable.Range(0, 4).Select(i => Obj("emp" + i, choice.transform, typeof(EmployeeStatUI), typeof(UI.ToggleButton))).ToArray();
+            (choice.employeeStatUis, choice.toggleButtons) = (rows.Select(r => r.GetComponent<EmployeeStatUI>()).ToArray(), rows.Select(r => r.GetComponent<UI.ToggleButton>()).ToArray());
             var shop = Add<AwardSelectionUI>("SalesmanCards", canvas, active: false); // the panel the shop button toggles (Hide switches it)
             var shopPair = ui.buttonItemPairs[5];
             shopPair.itemToShow = shop.gameObject;
@@ -218,12 +254,17 @@ namespace Example
                 (box.center, box.size) = (new Vector3(f.w / 2f - 0.5f, 0.5f, f.h / 2f - 0.5f), new Vector3(f.w, 1, f.h));
                 item.selectableObject.outline = item.outline = item.GetComponent<Outline>();
                 if (item.GetComponent<WorkDesk>() is WorkDesk desk)
+                {
                     (desk.gridItem, desk.chair) = (item, Obj("chair", item.transform).transform);
+                    var monitor = Obj("monitor", item.transform, typeof(MeshRenderer), typeof(MonitorScreenController)).GetComponent<MonitorScreenController>();
+                    (monitor.desk, monitor.meshRenderer, monitor.progressBar) = (desk, monitor.GetComponent<MeshRenderer>(), Obj("progressBar", monitor.transform).transform);
+                    monitor.meshRenderer.sharedMaterials = new[] { (Material)Placeholder(typeof(Material)) };
+                }
                 return item;
             }).ToArray();
 
             // The employee prefab: child 0 holds one skin per skinIndex.
-            var emp = Prefab<Employee>("employee", typeof(Animator), typeof(EmployeeAnimator), typeof(EmployeeChemistryManager), typeof(EmployeeChatManager), typeof(EmployeeWorkUI));
+            var emp = Prefab<Employee>("employee", typeof(Animator), typeof(EmployeeAnimator), typeof(EmployeeChemistryManager), typeof(EmployeeWorkUI));
             emp.GetComponent<EmployeeWorkUI>().employee = emp;
             Skins(Obj("model", emp.transform).transform);
             emp.animator = emp.GetComponent<Animator>();
@@ -231,7 +272,7 @@ namespace Example
             (emp.employeeAnimator.employee, emp.employeeAnimator.animator) = (emp, emp.animator);
             emp.employeeChemistryManager = emp.GetComponent<EmployeeChemistryManager>();
             emp.employeeChemistryManager.employee = emp;
-            emp.GetComponent<EmployeeChatManager>().employee = emp;
+            Add<EmployeeChatManager>("chat", emp.transform).employee = emp; // the speech bubble over the head scales itself
             Single<EmployeeManager>().employeePrefab = emp;
 
             // ObjectPooler pools: 0 boost lines, 1 contribution bubbles, 2 floor texture counters.
@@ -240,12 +281,49 @@ namespace Example
                 Prefab("line", typeof(LineRenderer)), Prefab<ContributeBubbleUI>().gameObject, Prefab<FloorTextureChangeUI>().gameObject,
             };
 
+            // The staff list's rows, and the employee panel opened from a desk.
+            Single<EmployeeListUI>().employeeStatUis = Many<EmployeeStatUI>(Single<EmployeeListUI>().transform, 4);
+            Single<EmployeeManager>().statUIPrefab = Prefab<EmployeeStatUI>("statUI").gameObject;
+            // The warehouse's page of stored items: the rows are the container's children.
+            var wh = Single<WarehouseUI>();
+            wh.itemUis = Many<WarehouseItemUI>(wh.container = Obj("container", wh.transform).transform, 4);
+            // The selected furniture's buttons (0, move, hides while placing); three are also named fields.
+            var sel = Single<GridItemSelectionUI>();
+            GameObject SelButton(string name) => Obj(name, sel.transform, typeof(Button));
+            (sel.warehouseButton, sel.showStatButton, sel.swapEmpButton) = (SelButton("warehouse"), SelButton("showStat"), SelButton("swapEmp"));
+            sel.buttons = new[] { SelButton("move"), SelButton("delete"), sel.warehouseButton, sel.showStatButton, sel.swapEmpButton }
+                .Select(b => b.transform).ToArray();
+
+            // The review screen: three rating items (hardware, software, looks) and the written review.
+            var rating = Single<RatingManager>();
+            rating.rateUI = Obj("rateUI", canvas);
+            rating.ratingItemUis = Many<RatingItemUI>(rating.rateUI.transform, 3);
+            for (int i = 0; i < 3; i++) rating.ratingItemUis[i].rateScoreIndex = i;
+            rating.rateUI.SetActive(false);
+            // The gallery: two phones a page.
+            Single<PhoneGalleryUI>().phoneGalleryItemUis = Many<PhoneGalleryItemUI>(Single<PhoneGalleryUI>().transform, 2);
+            // The phone list's row: its development part shows three score bars.
+            var phoneRow = Single<PhoneListUI>().uiItemPrefab = Prefab<PhoneUIItem>("phoneRow");
+            phoneRow.taskUIItem = Add<TaskUIItem>("task", phoneRow.transform);
+            phoneRow.taskUIItem.ratioImages = Many<Image>(phoneRow.taskUIItem.transform, 3);
+
             Fill();
+            // Every phone model (list rows, gallery, advert, review) bends one body mesh: its deformer 0.
+            foreach (var g in Resources.FindObjectsOfTypeAll<PhoneMeshGenerator>())
+                if (g.phoneDeformers.Length == 0) g.phoneDeformers = Many<PhoneDeformer>(g.transform, 1);
+            Fill();
+            Single<AdvertiseUI>().radarChartUI.phoneMeshGenerator = Single<AdvertiseUI>().phoneMeshGenerator; // the chart reads the advertised phone
+            Single<EmployeeInspirationManager>().inspireUI.SetActive(false); // a dialog, shown by ShowInspireDialog (while open, Escape is ignored)
             // A rival's product row (CompanyProductUI): name, date and price texts as children 0-2.
-            var row = Prefab("productRow");
-            foreach (var n in new[] { "name", "date", "price" }) Obj(n, row.transform, typeof(TMPro.TextMeshProUGUI));
-            Single<CompanyProductUI>().itemPrefab = row;
+            var productRow = Prefab("productRow");
+            foreach (var n in new[] { "name", "date", "price" }) Obj(n, productRow.transform, typeof(TMPro.TextMeshProUGUI));
+            Single<CompanyProductUI>().itemPrefab = productRow;
+            // The ranking row's sell button tints its Image (an editor-made button's target graphic).
+            var sell = Single<CompanyRankUI>().itemPrefab.sell;
+            sell.image = sell.gameObject.AddComponent<Image>();
             foreach (var g in Resources.FindObjectsOfTypeAll<EmployeeMeshGenerator>()) Skins(g.character);
+            foreach (var c in Resources.FindObjectsOfTypeAll<ConfirmableButton>()) // a button's own image is its target graphic
+                c.button.image = c.button.GetComponent<Image>() ? c.button.GetComponent<Image>() : c.button.gameObject.AddComponent<Image>();
             // The awards ceremony's volume profile holds the colour adjustment it dims.
             foreach (var v in Resources.FindObjectsOfTypeAll<UnityEngine.Rendering.Volume>())
                 (v.sharedProfile = ScriptableObject.CreateInstance<UnityEngine.Rendering.VolumeProfile>())

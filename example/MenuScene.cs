@@ -58,7 +58,13 @@ namespace Example
             var upgrades = Add<UnlockChecker>("Upgrades", canvas);       // meta upgrades: open after a first game
             upgrades.key = "tutorialShown";
             Add<UpgradeManager>(upgrades.gameObject);
-            Add<SettingsMenu>(null, canvas, false);
+            var settings = Add<SettingsMenu>(null, canvas, false);        // the editor's dropdown options
+            foreach (var (field, options) in new[] { ("screenMode", new[] { "Full screen", "Windowed" }), ("graphics", QualitySettings.names) })
+            {
+                var dropdown = Obj(field, settings.transform, typeof(TMPro.TMP_Dropdown)).GetComponent<TMPro.TMP_Dropdown>();
+                dropdown.AddOptions(new System.Collections.Generic.List<string>(options));
+                Set(settings, field, dropdown);
+            }
             var language = Add<ChangeLanguageUI>(null, canvas);
             language.languages = Obj("Languages", language.transform).transform;
             foreach (var _ in LanguageManager.languageData ? LanguageManager.languageData.languageData : Array.Empty<LanguageData.LanguageItem>())

@@ -265,9 +265,9 @@ public class ItemPlacer : MonoBehaviour
             }
         }
 
-        onGridChanged?.Invoke();
-
         instantiated.GetPlaced(this, currentArea);
+
+        onGridChanged?.Invoke();
 
         onItemPlaced?.Invoke(instantiated);
     }

@@ -49,7 +49,7 @@ public class LoanManager : SingletonBehaviour<LoanManager>
     {
         for (int i = 0; i < _loans.Count; i++)
         {
-            if (_loans[i].dueDay == GameManager.singleton.currentTime.AddMonths(2) && 
+            if (_loans[i].dueDay.AddMonths(-2) == GameManager.singleton.currentTime && 
                 GameManager.singleton.currentMoney <= loans[i].amount)
             {
                 Dialog.singleton.Show(LocalizationManager.Localize("loanReminder"), string.Format(LocalizationManager.Localize("bankruptcyRisk"), _loans[i].amount), LocalizationManager.Localize("Noted"));

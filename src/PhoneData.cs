@@ -130,7 +130,7 @@ public class PhoneData
         thickness += allAttrs[index].thickness;
         batteryTime += allAttrs[index].batteryTime;
         quality += allAttrs[index].decayedQuality * attrImportance;
-        _attrDic[attrItem.type] = attrItem;
+        if (!string.IsNullOrEmpty(attrItem.val)) _attrDic[attrItem.type] = attrItem; // AttrItem.empty (an empty selector) carries type 0, the SoC
     }
 
     public float GetHardwareQuality()
@@ -256,9 +256,9 @@ public class PhoneData
             case 14:
                 return GetHardwareQuality() / 100f >= 0.9f;
             case 15:
-                return attrDic[AttrType.FingerLock].decayedQuality >= 0.8f;
+                return attrDic[AttrType.FingerLock].decayedQuality / 100f >= 0.8f;
             case 16:
-                return attrDic[AttrType.Vibrator].decayedQuality >= 0.8f;
+                return attrDic[AttrType.Vibrator].decayedQuality / 100f >= 0.8f;
             case 17:
                 return qualityRatio >= 0.9f;
             case 18:

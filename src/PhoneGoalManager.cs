@@ -59,7 +59,7 @@ public class PhoneGoalManager : SingletonBehaviour<PhoneGoalManager>
 		gotAward = true;
 		goal.SetActive(false);
 		var now = SingletonBehaviour<GameManager>.singleton.currentTime;
-		if (now.Month % 4 == 0 && now.Day > 15)
+		if (now.Month % 4 == 0 && now.Day >= 15)
 		{
 			now = now.AddMonths(1);
 		}

@@ -73,7 +73,7 @@ public class ProficiencyManager : SingletonBehaviour<ProficiencyManager>
     private void OnAddedToGallery(PhoneData phoneData)
     {
         var expAddition = (int)expAdditionByTypeMatchRatio.Evaluate(phoneData.GetPhoneTypeMatchRatio());
-        expAddition = Mathf.RoundToInt(expAddition * expAdditionRatioByRateScore.Evaluate(phoneData.averageRate / 100));
+        expAddition = Mathf.RoundToInt(expAddition * expAdditionRatioByRateScore.Evaluate(phoneData.averageRate / 100f));
         AddExp(phoneData, expAddition);
     }
 

@@ -160,7 +160,7 @@ public class TaskManager : SingletonBehaviour<TaskManager>
                     {
                         // Without enough money the phone is rated at once.
                         RatingManager.singleton.Rate(task.phoneData);
-                        onGoingTasks.RemoveAt(i);
+                        onGoingTasks.RemoveAt(i--);
                         onTaskRemoved?.Invoke(task);   
                     }
                 }
@@ -168,7 +168,7 @@ public class TaskManager : SingletonBehaviour<TaskManager>
                 {
                     // Attribute tasks finish by creating the researched attribute.
                     PhoneAttrDevelopManager.singleton.CreateAttr(task.attrDevelopData);
-                    onGoingTasks.RemoveAt(i);
+                    onGoingTasks.RemoveAt(i--);
                     onTaskRemoved?.Invoke(task);
                 }
             }

@@ -185,7 +185,7 @@ namespace Beans
                     description = Util.Loc("FoundMoney", _customData);
                     break;
                 case AwardType.AddEmployee:
-                    // A random free employee is drawn first, and a positive savedData then
+                    // A random free employee is drawn first, and a saved id (0 or more) then
                     // replaces it with the stored employee's data.
                     EmployeeData employeeData =
                         SingletonBehaviour<EmployeeManager>.singleton.GetRandomFreeEmployee(extraData / 10f);
