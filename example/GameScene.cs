@@ -50,7 +50,7 @@ namespace Example
             typeof(Dialog), typeof(Toast), typeof(MessageUI), typeof(MoneyChangeUI), typeof(Hint), typeof(ButtonHint),
             typeof(CancelButton), typeof(GridItemSelectionUI), typeof(EmployeeDetailUI), typeof(TransferJobUI),
             typeof(PhoneListUI), typeof(AdvertiseUI), typeof(DiscountDialog), typeof(PublicityDialog),
-            typeof(SelectFactoryDialog), typeof(ChooseTextureDialog), typeof(FansLetter), typeof(BuyItemPopout),
+            typeof(SelectFactoryDialog), typeof(ChooseTextureDialog), typeof(FansLetter), typeof(BuyItemPopout), typeof(ProficiencyUI),
         };
 
         // Panels opened later by SetActive(true) (Awake/OnEnable on first show): they start hidden.
@@ -120,6 +120,17 @@ namespace Example
             Single<Toast>().gameObject.AddComponent<CanvasGroup>().alpha = 0;
             var messages = Single<MessageUI>().messageItemUIContainer = Obj("items", Single<MessageUI>().transform).transform;
             foreach (var slot in Many<MessageItemUI>(messages, 3)) slot.gameObject.SetActive(false);   // three message slots, shown in turn
+            var dialog = Single<Dialog>();                              // its two buttons: confirm Hide(true), cancel Hide(false)
+            var ok = Obj("confirm", dialog.transform, typeof(Button));
+            dialog.btnTxt = Obj("text", ok.transform, typeof(TMPro.TextMeshProUGUI)).GetComponent<TMPro.TextMeshProUGUI>();
+            dialog.cancelBtn = Obj("cancel", dialog.transform, typeof(Button));
+            dialog.cancel = Obj("text", dialog.cancelBtn.transform, typeof(TMPro.TextMeshProUGUI)).GetComponent<TMPro.TextMeshProUGUI>();
+            ok.GetComponent<Button>().onClick.AddListener(() => dialog.Hide());
+            dialog.cancelBtn.GetComponent<Button>().onClick.AddListener(() => dialog.Hide(false));
+            Single<DemoLimiter>().demoUI = Obj("DemoUI", canvas);          // the demo's end screen: hidden until the end date
+            Single<DemoLimiter>().demoUI.SetActive(false);
+            var saved = Single<SaveManager>().saveSuccess = Obj("SaveSuccess", canvas, typeof(CanvasGroup), typeof(TMPro.TextMeshProUGUI), typeof(Assets.SimpleLocalization.Scripts.LocalizedTMP));
+            (saved.GetComponent<CanvasGroup>().alpha, saved.GetComponent<Assets.SimpleLocalization.Scripts.LocalizedTMP>().localizationKey) = (0, "saved");   // "saved", faded out
 
             // The top bar: speed toggles with their hover hints, and the panel buttons.
             var ui = Add<UIManager>(null, canvas);
@@ -321,6 +332,8 @@ namespace Example
             // The ranking row's sell button tints its Image (an editor-made button's target graphic).
             var sell = Single<CompanyRankUI>().itemPrefab.sell;
             sell.image = sell.gameObject.AddComponent<Image>();
+            foreach (var p in Resources.FindObjectsOfTypeAll<PhoneSimilarityCalculator>()) // the goal's award button is coloured by its Image
+                p.awardButton.gameObject.AddComponent<Image>();
             foreach (var g in Resources.FindObjectsOfTypeAll<EmployeeMeshGenerator>()) Skins(g.character);
             foreach (var c in Resources.FindObjectsOfTypeAll<ConfirmableButton>()) // a button's own image is its target graphic
                 c.button.image = c.button.GetComponent<Image>() ? c.button.GetComponent<Image>() : c.button.gameObject.AddComponent<Image>();

@@ -83,7 +83,9 @@ namespace Example
 
         public static GameObject Obj(string name, Transform parent, params Type[] components)
         {
-            var go = new GameObject(name, parent is RectTransform ? new[] { typeof(RectTransform) } : Type.EmptyTypes);
+            // Under a canvas, or carrying a *UI component, an object is a UI element with a RectTransform.
+            var ui = parent is RectTransform || components.Any(t => t.Name.EndsWith("UI"));
+            var go = new GameObject(name, ui ? new[] { typeof(RectTransform) } : Type.EmptyTypes);
             if (parent) go.transform.SetParent(parent, false);
             foreach (var t in components) Add(go, t);
             return go;

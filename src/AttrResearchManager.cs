@@ -76,6 +76,7 @@ public class AttrResearchManager : SingletonBehaviour<AttrResearchManager>
     {
         _researchedAttrs = DataSerializer.Load("researchedAttrs", _researchedAttrs);
         onGoingResearches = DataSerializer.Load("onGoingResearch", onGoingResearches);
+        if (isResearching) onGoingResearch.days--; // OnDayPassed below only refreshes the HUD: loading is no new day
         OnDayPassed();
     }
 

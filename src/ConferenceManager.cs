@@ -73,7 +73,8 @@ public class ConferenceManager : SingletonBehaviour<ConferenceManager>
                     }
                     else
                     {
-                        hostSpeechText.text = Util.Loc("congratulations", next.Value);
+                        // the company award names the company in Key and leaves Value empty
+                        hostSpeechText.text = Util.Loc("congratulations", string.IsNullOrEmpty(next.Value) ? next.Key : next.Value);
                         onAwardWon?.Invoke(Mathf.Max(0.5f, currentState / 10f));
                     }
 

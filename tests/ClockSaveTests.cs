@@ -73,13 +73,13 @@ namespace Tests
             ui.Show(a, true);
             Play("key Escape");                                         // closes the panel first
             Assert.False(a.activeSelf);
-            Assert.False(PauseMenu.singleton.gameObject.activeSelf);
+            Assert.False(ui.pauseMenu.gameObject.activeSelf);
             Assert.Equal(0.75f, game.gameSpeed);
             Play("key Escape");                                         // then opens the pause menu
-            Assert.True(PauseMenu.singleton.gameObject.activeSelf);
+            Assert.True(ui.pauseMenu.gameObject.activeSelf);
             Assert.Equal(0, game.gameSpeed);
             Play("key Escape");
-            Assert.False(PauseMenu.singleton.gameObject.activeSelf);
+            Assert.False(ui.pauseMenu.gameObject.activeSelf);
             Assert.Equal(0.75f, game.gameSpeed);
         }
 
@@ -90,19 +90,28 @@ namespace Tests
             int confirmed = 0, cancelled = 0;
             Dialog.singleton.Show("T", "Body", "Yes", () => confirmed++, "No", () => cancelled++);
             Assert.Equal(0, game.gameSpeed);
-            Dialog.singleton.Hide(false);
+            Play("call Dialog.cancelBtn.transform.Button");                            // the cancel button
             Assert.Equal((0, 1), (confirmed, cancelled));
             Assert.Equal(0.75f, game.gameSpeed);
             Dialog.singleton.Show("T", "Body", "Yes", () => confirmed++, "No", () => cancelled++);
             Dialog.singleton.Hide();
             Assert.Equal((1, 1), (confirmed, cancelled));
 
+            Dialog.singleton.Show("T", "Body", "Yes", null, "No", null, highlightBtnIndex: 1);
+            Assert.Equal("No", UnityEngine.EventSystems.EventSystem.current.currentSelectedGameObject.GetComponentInChildren<TMPro.TMP_Text>().text);
+            Dialog.singleton.Hide();
+
+            Play("call UIManager.pauseToggle.HoverHintUI.OnPointerEnter");   // hovering the pause button
+            Assert.Contains("[", ButtonHint.singleton.text.text);
+            Assert.True(ButtonHint.singleton.gameObject.activeInHierarchy);
+            Hint.singleton.Show("tip");
+            Assert.Equal("tip", Hint.singleton.hintText.text);
             Toast.instance.Show("hello", 3);
             Assert.Contains("hello", TextOf(Toast.instance));
-            for (int i = 0; i < 5; i++) MessageUI.singleton.ShowMessage("m" + i, 1);
+            for (int i = 0; i < 5; i++) MessageUI.singleton.ShowMessage("m" + i, 2);
             UnityHost.Run(0.5f);
             Assert.Equal("m0|m1|m2", TextOf(MessageUI.singleton));     // three slots
-            UnityHost.Run(2f);
+            UnityHost.Run(2.2f);
             Assert.Equal("m3|m4", TextOf(MessageUI.singleton));
         }
 
@@ -112,7 +121,9 @@ namespace Tests
         public void SaveThenContinueFromTheMenuRestoresEveryManager()
         {
             var game = Game();
-            UnityHost.Run(5);
+            SaveManager.singleton.autoSaveDays = 3;                     // the autosave
+            Assert.False(DataSerializer.HasKey("money"));
+            Assert.True(UnityHost.RunUntil(() => DataSerializer.HasKey("money"), 6));
             game.AddMoney(4321);
             game.fanCnt = 1234;
             game.refreshTokens = 7;
@@ -121,6 +132,8 @@ namespace Tests
             Assert.True(income > 0);
             Play("key Space", "call SaveManager.Save");
             var saved = Store();
+            UnityHost.Run(0.3f);
+            Assert.Equal(1, SaveManager.singleton.saveSuccess.GetComponent<CanvasGroup>().alpha);   // "saved" shows
             long money = game.currentMoney;
             var staff = EmployeeManager.singleton.hiredEmployeesData.Select(e => (e.id, e.ability)).ToList();
 
@@ -148,8 +161,9 @@ namespace Tests
             var game = Game();
             game.maxBrokenDays = 3;
             game.AddMoney(-(int)game.currentMoney - 100);
+            UnityHost.Frame();
             Assert.True(Dialog.singleton.isShowing);
-            Assert.Contains("3 days", TextOf(Dialog.singleton));
+            Assert.True(TextOf(Dialog.singleton).Contains("3 days"), TextOf(Dialog.singleton));
             Play("call Dialog.Hide");
             UnityHost.RunUntil(() => game.untilBankruptDays < 3, 5);
             game.AddMoney(1000);                                        // back above zero: the count starts again
@@ -190,7 +204,7 @@ namespace Tests
             Assert.Contains("demo", TextOf(Toast.instance).ToLowerInvariant());
             game.currentTime = new DateTime(2015, 1, 1);
             Assert.True(UnityHost.RunUntil(() => DemoLimiter.singleton.demoUI.activeSelf, 3));
-            Assert.Equal(0, game.gameSpeed);
+            Assert.True(game.gameSpeed == 0, $"{game.currentTime} {Dialog.singleton.isShowing} {TextOf(Dialog.singleton)}");
             UIManager.singleton.TogglePause(false);                     // no way round it
             UIManager.singleton.SetGameSpeed(2);
             game.ResumeGame();

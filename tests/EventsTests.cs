@@ -231,8 +231,10 @@ namespace Tests
             {
                 UnityHost.PressMouse(0);
                 UnityHost.Run(0.1f);
-                if (conf.currentState == 10)
-                    Assert.Equal(game.companyName, conf.phoneName.text);
+                if (conf.currentState != 10) continue; // best company: ours
+                Assert.Equal(game.companyName, conf.phoneName.text);
+                conf.hostSpeechText.ForceComplete();
+                Assert.Contains(game.companyName, conf.hostSpeechText.text);
             }
             Assert.True(conf.resultDialog.activeSelf);
             Assert.Equal(fans + conf.fanAwards[4], game.fanCnt);

@@ -112,6 +112,46 @@ namespace Tests
             Assert.True(UI.GridItemSelectionUI.singleton.gameObject.activeInHierarchy);
         }
 
+        static void Click(GridItem item)
+        {
+            MouseAt(item.transform.position + Vector3.up);
+            UnityHost.Run(0.1f);
+            UnityHost.PressMouse(0);
+            UnityHost.Run(0.3f);
+        }
+
+        [Fact]
+        public void SelectedFurnitureIsSwappedMovedAndDeleted()
+        {
+            NewGame();
+            var sel = UI.GridItemSelectionUI.singleton;
+            var (a, b) = (DeskAt(1, 0), DeskAt(0, 3));
+            var (ea, eb) = (a.employeeOnDesk, b.employeeOnDesk);
+            Click(a.gridItem);
+            sel.OnSwapEmployeeClicked();
+            Click(b.gridItem);
+            Assert.Same(ea, b.employeeOnDesk);
+            Assert.Same(eb, a.employeeOnDesk);
+
+            Click(a.gridItem);
+            sel.OnMoveItemClicked(); // then cancel: the desk stays where it was and the game runs on
+            Assert.True(ItemPlaceManager.singleton.isPlacing);
+            UI.CancelButton.singleton.OnClicked();
+            UnityHost.Run(0.2f);
+            Assert.False(ItemPlaceManager.singleton.isPlacing);
+            Assert.Same(a.gridItem, Placer.GetItem(1, 0));
+            Assert.True(GameManager.singleton.gameSpeed > 0);
+
+            Placer.TryPlaceItem(Prefab("plant"), 5, 5);
+            var plant = Placer.GetItem(5, 5);
+            Click(plant);
+            sel.OnDeleteClicked();
+            Assert.NotNull(Placer.GetItem(5, 5)); // asks first
+            Dialog.singleton.Hide();
+            Assert.Null(Placer.GetItem(5, 5));
+            Assert.DoesNotContain(plant, OfficeFurnitureManager.singleton.furnitures);
+        }
+
         [Fact]
         public void WithTheWarehouseExtraStartingDesksAreStoredListedPlacedAndDeleted()
         {
@@ -184,6 +224,21 @@ namespace Tests
         }
 
         [Fact]
+        public void TheRoomMapBuysARoomAndOpensItsNeighbours()
+        {
+            NewGame();
+            var rooms = RectangleSplitter.singleton.roomGenerators;
+            Assert.True(rooms.Where(r => r.currentState == RoomGenerator.RoomState.Bought).Sum(r => r.area.width * r.area.height) >= 24);
+            var room = rooms.First(r => r.currentState != RoomGenerator.RoomState.Bought && r.buyUI.activeSelf); // offered for purchase
+            Assert.True(room.price > 0);
+            var money = GameManager.singleton.currentMoney;
+            room.button3D.selectableObject.OnLeftMouseUp(); // the room's 3D buy button
+            Assert.Equal(RoomGenerator.RoomState.Bought, room.currentState);
+            Assert.Equal(money - room.price, GameManager.singleton.currentMoney);
+            Assert.All(RougeMapGenerator.singleton.GetAdjacentRooms(room), r => Assert.True(r.floorGenerator.gameObject.activeSelf));
+        }
+
+        [Fact]
         public void TheCameraPansWithinTheBoundsAndRotatesAsSet()
         {
             NewGame(() => Util.SetInt("reversedRotating", 1));
@@ -223,8 +278,11 @@ namespace Tests
             Assert.Same(shelf, placer.GetItem(7, 1));
             Assert.Equal(2, shelf.rotation);
 
-            // Out of the grid: moved in before it is put down, where its cells are.
+            // Out of the grid: moved in before it is put down, where its cells are. Placed by code, it ends no
+            // player's placement: the paused game stays paused.
+            GameManager.singleton.PauseGame();
             placer.TryPlaceItem(Prefab("desk"), placer.width - 1, 7);
+            Assert.Equal(0, GameManager.singleton.gameSpeed);
             var desk = placer.GetItem(placer.width - 1, 7);
             Assert.Equal(new RectInt(placer.width - 2, 7, 2, 1), desk.area);
             Assert.Equal(placer.transform.position.x + placer.width - 2, desk.transform.position.x, 3);

@@ -62,6 +62,12 @@ namespace Tests
             Assert.Equal(LocalizationManager.Localize("noDevelopWhileHardware"), ToastText);
 
             TaskManager.singleton.onGoingTasks.Clear();
+            for (int i = 0; i < 3; i++) TaskManager.singleton.onGoingTasks.Add(new TaskData(new PhoneData(), 5));
+            Play("call PhoneDataCreator.OnCreateButtonClicked");
+            Assert.False(Designer.gameObject.activeSelf);
+            Assert.Equal(LocalizationManager.Localize("maxThreePhones"), ToastText);
+
+            TaskManager.singleton.onGoingTasks.Clear();
             Play("call PhoneDataCreator.OnCreateButtonClicked");
             var d = Designer;
             Assert.True(d.gameObject.activeSelf);
@@ -173,6 +179,24 @@ namespace Tests
         }
 
         [Fact]
+        public void ThePaidLaunchEventAddsFansAndEndsInTheReview()
+        {
+            NewGame();
+            Specify(0, 1, 199);
+            Play("call PhoneDataCreator.CreateTask");
+            Assert.True(UnityHost.RunUntil(() => Dialog.singleton.isShowing, 30));
+            var (money, fans) = (Game.currentMoney, Game.fanCnt);
+            Play("call Dialog.Hide"); // the launch event
+            Assert.Equal(money - 200000, Game.currentMoney);
+            Assert.Equal(-200000, StatisticsManager.singleton.ledger.Single(l => l.reason == "presConf").amount);
+            Assert.True(UnityHost.RunUntil(() => Dialog.singleton.isShowing, 30));
+            Assert.False(PressConfManager.singleton.gameObject.activeSelf);
+            Play("call Dialog.Hide"); // see the reviews
+            Assert.True(Game.fanCnt > fans);
+            Assert.True(RatingManager.singleton.rateUI.activeSelf);
+        }
+
+        [Fact]
         public void ADaySellsMoreBelowTheExpectedPriceThanAboveAndPaysTheProfit()
         {
             NewGame();
@@ -185,6 +209,7 @@ namespace Tests
             Assert.True(cheap.totalSellCntByDiscount[10] > dear.totalSellCntByDiscount[10]);
             NextDay();
             Assert.True(cheap.currentSoldCnt > dear.currentSoldCnt && dear.currentSoldCnt > 0);
+            Assert.True(Game.fanCnt > 0 && SellCountCalculator.singleton.GetMarketShare(PhoneType.ElderlyPhone) > 0, "buyers become fans");
             Assert.Equal(cheap.totalProfit, cheap.currentSoldCnt * (cheap.phoneData.price - cheap.phoneData.discountedCost));
             Assert.Equal((int)cheap.currentSoldCnt, cheap.soldCntByWeek[0]);
             var row = PhoneListUI.singleton.phoneUIItems.First(r => r.phoneData == cheap.phoneData).sellUIItem;
@@ -212,6 +237,9 @@ namespace Tests
                                        * pm.expAdditionRatioByRateScore.Evaluate(0.8f));
             Assert.True(exp > 0);
             Assert.Equal(exp, pm.levels[0].currentExp);
+            var shown = UnityEngine.Object.FindObjectsByType<ProficiencyUI>(FindObjectsSortMode.None).Single();
+            Assert.Equal(string.Format(LocalizationManager.Localize("proficiencyIncrease"), "Senior One",
+                LocalizationManager.Localize(nameof(PhoneType.ElderlyPhone)), exp), shown.descText.text);
         }
 
         [Fact]

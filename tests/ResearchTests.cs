@@ -60,7 +60,7 @@ namespace Tests
         static AttrResearchItemUI Row(string part) =>
             Object.FindObjectsByType<AttrResearchItemUI>(FindObjectsSortMode.None).Single(r => r.attrName.text.EndsWith(part));
 
-        static AttrItem Part(string val) => AddResearchAttrUI.singleton.mobileAttrs
+        static AttrItem Part(string val) => Object.FindObjectOfType<AttrPublishManager>().mobileAttrs
             .SelectMany(m => Util.GetListOfType<List<AttrItem>>(m, m.GetType().GetFields())).SelectMany(l => l).First(a => a.val == val);
 
         static void RunDays(GameManager game, int days)
