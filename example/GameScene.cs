@@ -168,6 +168,11 @@ namespace Example
             Add<PhoneRadarChartUI>("radar", designer.transform).isDesignChart = true;
             designer.phoneTypeDropdown = Add<TMPro.TMP_Dropdown>("phoneType", designer.transform);
             designer.phoneTypeDropdown.AddOptions(Enum.GetNames(typeof(PhoneType)).ToList());
+            // Label, Arrow, Template (its item: background, checkmark, label, lock icon); Update counts on three children.
+            Obj("Label", designer.phoneTypeDropdown.transform, typeof(TMPro.TextMeshProUGUI)); Obj("Arrow", designer.phoneTypeDropdown.transform, typeof(Image));
+            var typeItem = Obj("Item", Obj("Template", designer.phoneTypeDropdown.transform, typeof(RectTransform)).transform, typeof(Toggle)).transform;
+            foreach (var part in new[] { "Item Background", "Item Checkmark", "Item Label", "Lock" }) Obj(part, typeItem, part == "Item Label" ? typeof(TMPro.TextMeshProUGUI) : typeof(Image));
+            designer.phoneTypeDropdown.template = typeItem.parent.GetComponent<RectTransform>(); typeItem.parent.gameObject.SetActive(false);
             // Camera placement: a row per camera (fronts from 0, backs from backCamStartIndex), as the editor's Reset lists them.
             var camUI = designer.cameraParamsUI = Add<CameraParamsUI>(null, designer.transform);
             camUI.cameraParams = Obj("cameraParams", camUI.transform).transform;
@@ -322,7 +327,22 @@ namespace Example
             // Every phone model (list rows, gallery, advert, review) bends one body mesh: its deformer 0.
             foreach (var g in Resources.FindObjectsOfTypeAll<PhoneMeshGenerator>())
                 if (g.phoneDeformers.Length == 0) g.phoneDeformers = Many<PhoneDeformer>(g.transform, 1);
+            // Attachments (a fold-out toggle and a shaper row each; one shaped mesh), the logo's size and place.
+            for (int i = 0; i < 2; i++)
+            {
+                var fold = Add<UI.ClickToggle>("attachment" + i, designer.transform);
+                var shape = Add<UI.RoundnessUI>("attachmentShape" + i, designer.transform);
+                fold.attachmentIndex = i; fold.expandItems = new[] { shape.gameObject };
+                shape.attachmentIndex = i; shape.roundnessShapers = new[] { Obj("shaper", shape.transform, typeof(MeshFilter), typeof(RoundnessShaper)).GetComponent<RoundnessShaper>() };
+            }
+            Add<UI.LogoAdjustUI>("logoAdjust", designer.transform);
+            // Colours: a previewer of the body's first material opens the material customizer on it.
+            Add<MaterialCustomizer>(null, designer.transform);
+            Add<MaterialPreviewer>("bodyMaterial", designer.transform).materialChangers = Single<PhoneParamController>().materialChangers.Take(1).ToArray();
             Fill();
+            var customizer = Single<MaterialCustomizer>(); // the colour picker's persistent call; the texture dialog's grid of 4 texture buttons
+            customizer.colorPicker.onValueChanged.AddListener(customizer.ChangeColor);
+            foreach (var b in Many<Button>(Single<UI.ChooseTextureDialog>().grid, 4)) { Obj("preview", b.transform, typeof(RawImage)); Obj("name", b.transform, typeof(TMPro.TextMeshProUGUI)); }
             Single<AdvertiseUI>().radarChartUI.phoneMeshGenerator = Single<AdvertiseUI>().phoneMeshGenerator; // the chart reads the advertised phone
             Single<EmployeeInspirationManager>().inspireUI.SetActive(false); // a dialog, shown by ShowInspireDialog (while open, Escape is ignored)
             // A rival's product row (CompanyProductUI): name, date and price texts as children 0-2.

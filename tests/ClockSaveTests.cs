@@ -18,7 +18,7 @@ namespace Tests
         static GameManager Game(string name = "Acme")
         {
             Menu();
-            Play(NewGame(0, name));
+            Engine.Play(NewGame(0, name));
             WaitForGame();
             return GameManager.singleton;
         }
@@ -32,17 +32,17 @@ namespace Tests
         {
             var game = Game();
             var ui = UIManager.singleton;
-            Play("key Space");
+            Engine.Play("key Space");
             Assert.Equal(0, game.gameSpeed);
             var day = game.currentTime;
             UnityHost.Run(3);
             Assert.Equal(day, game.currentTime);
-            Play("key Alpha2");
+            Engine.Play("key Alpha2");
             Assert.Equal(1.5f, game.gameSpeed);
             UnityHost.Run(2);                                          // 2 s at 1.5 days a second
             Assert.InRange((game.currentTime - day).TotalDays, 2, 3);
             Assert.Equal(game.currentTime.ToShortDateString(), ui.date.text);
-            Play("key Alpha1");
+            Engine.Play("key Alpha1");
             Assert.Equal(0.75f, game.gameSpeed);
 
             game.AddMoney(-5000);
@@ -71,14 +71,14 @@ namespace Tests
             Assert.Equal(0.75f, game.gameSpeed);
 
             ui.Show(a, true);
-            Play("key Escape");                                         // closes the panel first
+            Engine.Play("key Escape");                                         // closes the panel first
             Assert.False(a.activeSelf);
             Assert.False(ui.pauseMenu.gameObject.activeSelf);
             Assert.Equal(0.75f, game.gameSpeed);
-            Play("key Escape");                                         // then opens the pause menu
+            Engine.Play("key Escape");                                         // then opens the pause menu
             Assert.True(ui.pauseMenu.gameObject.activeSelf);
             Assert.Equal(0, game.gameSpeed);
-            Play("key Escape");
+            Engine.Play("key Escape");
             Assert.False(ui.pauseMenu.gameObject.activeSelf);
             Assert.Equal(0.75f, game.gameSpeed);
         }
@@ -90,7 +90,7 @@ namespace Tests
             int confirmed = 0, cancelled = 0;
             Dialog.singleton.Show("T", "Body", "Yes", () => confirmed++, "No", () => cancelled++);
             Assert.Equal(0, game.gameSpeed);
-            Play("call Dialog.cancelBtn.transform.Button");                            // the cancel button
+            Engine.Play("call Dialog.cancelBtn.transform.Button");                            // the cancel button
             Assert.Equal((0, 1), (confirmed, cancelled));
             Assert.Equal(0.75f, game.gameSpeed);
             Dialog.singleton.Show("T", "Body", "Yes", () => confirmed++, "No", () => cancelled++);
@@ -101,7 +101,7 @@ namespace Tests
             Assert.Equal("No", UnityEngine.EventSystems.EventSystem.current.currentSelectedGameObject.GetComponentInChildren<TMPro.TMP_Text>().text);
             Dialog.singleton.Hide();
 
-            Play("call UIManager.pauseToggle.HoverHintUI.OnPointerEnter");   // hovering the pause button
+            Engine.Play("call UIManager.pauseToggle.HoverHintUI.OnPointerEnter");   // hovering the pause button
             Assert.Contains("[", ButtonHint.singleton.text.text);
             Assert.True(ButtonHint.singleton.gameObject.activeInHierarchy);
             Hint.singleton.Show("tip");
@@ -130,17 +130,17 @@ namespace Tests
             game.currentTime = new DateTime(2014, 1, 2);              // so 2013's income is last year's
             var income = game.GetLastYearIncome();
             Assert.True(income > 0);
-            Play("key Space", "call SaveManager.Save");
+            Engine.Play("key Space", "call SaveManager.Save");
             var saved = Store();
             UnityHost.Run(0.3f);
             Assert.Equal(1, SaveManager.singleton.saveSuccess.GetComponent<CanvasGroup>().alpha);   // "saved" shows
             long money = game.currentMoney;
             var staff = EmployeeManager.singleton.hiredEmployeesData.Select(e => (e.id, e.ability)).ToList();
 
-            Play("call SaveManager.SaveAndQuit");
+            Engine.Play("call SaveManager.SaveAndQuit");
             BackToMenu();
             Assert.Contains("Acme", TextOf(UnityEngine.Object.FindObjectsByType<SaveSlotUIItem>(FindObjectsSortMode.None).Single(s => s.transform.GetSiblingIndex() == 0)));
-            Play("call SaveSlotUIItem.0.StartGame");
+            Engine.Play("call SaveSlotUIItem.0.StartGame");
             Assert.True(UnityHost.RunUntil(() => SceneManager.GetActiveScene().buildIndex == 1 && GameManager.singleton, 5));
             GameManager.singleton.PauseGame();                          // no day may pass before the second save
             UnityHost.Run(1);
@@ -164,24 +164,24 @@ namespace Tests
             UnityHost.Frame();
             Assert.True(Dialog.singleton.isShowing);
             Assert.True(TextOf(Dialog.singleton).Contains("3 days"), TextOf(Dialog.singleton));
-            Play("call Dialog.Hide");
+            Engine.Play("call Dialog.Hide");
             UnityHost.RunUntil(() => game.untilBankruptDays < 3, 5);
             game.AddMoney(1000);                                        // back above zero: the count starts again
             UnityHost.Run(1.5f);
             Assert.Equal(3, game.untilBankruptDays);
             game.AddMoney(-2000);
-            Play("call Dialog.Hide");
+            Engine.Play("call Dialog.Hide");
             Assert.True(UnityHost.RunUntil(() => game.brokeUI.activeSelf, 10));
             Assert.Equal(0, game.gameSpeed);
             Assert.Contains("Days in business", TextOf(game.brokeUI.transform));
 
-            Play("call BrokeUI.OnClicked", "call EmployeeSelectionUI.toggleButtons.2.OnClicked",
+            Engine.Play("call BrokeUI.OnClicked", "call EmployeeSelectionUI.toggleButtons.2.OnClicked",
                 "call EmployeeSelectionUI.toggleButtons.0.OnClicked", "call EmployeeSelectionUI.toggleButtons.1.OnClicked",
                 "call EmployeeSelectionUI.confirmButton.OnClicked", "call EmployeeSelectionUI.confirmButton.OnClicked");
             BackToMenu();
             var chosen = DataSerializer.Load2<int[]>("SelectedEmployees", null);
             Assert.Equal(3, chosen.Length);
-            Play(NewGame(0, "Again"));
+            Engine.Play(NewGame(0, "Again"));
             WaitForGame();
             Assert.Equal(chosen.OrderBy(i => i), EmployeeManager.singleton.hiredEmployees.Select(e => e.id).OrderBy(i => i));
         }
@@ -190,7 +190,7 @@ namespace Tests
         public void GiveUpForcesBankruptcy()
         {
             var game = Game();
-            Play("key Escape", "call PauseMenu.GiveUp");
+            Engine.Play("key Escape", "call PauseMenu.GiveUp");
             Assert.True(game.brokeUI.activeSelf);
             Assert.Equal(0, game.gameSpeed);
         }
@@ -210,9 +210,9 @@ namespace Tests
             game.ResumeGame();
             UnityHost.Run(3);
             Assert.Equal(new DateTime(2015, 1, 2), game.currentTime);
-            Play("call DemoLimiter.JoinCommunity");
+            Engine.Play("call DemoLimiter.JoinCommunity");
             Assert.Single(Application.openedURLs);
-            Play("call DemoLimiter.BackToMenu");
+            Engine.Play("call DemoLimiter.BackToMenu");
             BackToMenu();
             DataSerializer.ChangeProfile(0);
             Assert.Equal(new DateTime(2015, 1, 2), DataSerializer.Load<DateTime>("time"));
@@ -222,17 +222,17 @@ namespace Tests
         public void SandboxSetsValuesAndTheCheatCodeHires()
         {
             var game = Game();
-            Play("call SandboxUI.Show");
+            Engine.Play("call SandboxUI.Show");
             Assert.Equal(0, game.gameSpeed);
-            Play("type SandboxUI.money 123456", "type SandboxUI.fanCnt 777", "type SandboxUI.refreshTokens 9", "call SandboxUI.Confirm");
+            Engine.Play("type SandboxUI.money 123456", "type SandboxUI.fanCnt 777", "type SandboxUI.refreshTokens 9", "call SandboxUI.Confirm");
             Assert.Equal((123456L, 777L, 9, 0.75f), (game.currentMoney, game.fanCnt, game.refreshTokens, game.gameSpeed));
 
             var staff = EmployeeManager.singleton;
-            Play("key Escape", "type CheatController.cheatInput WRONG", "call CheatController.ConfirmCheatCode");
+            Engine.Play("key Escape", "type CheatController.cheatInput WRONG", "call CheatController.ConfirmCheatCode");
             Assert.Contains("Invalid", TextOf(Toast.instance));
             staff.FireEmployee(staff.hiredEmployeesData[0]);            // a free desk for the code's employee
             UnityHost.Frame();
-            Play("key Escape", "type CheatController.cheatInput GENIUS", "call CheatController.ConfirmCheatCode");
+            Engine.Play("key Escape", "type CheatController.cheatInput GENIUS", "call CheatController.ConfirmCheatCode");
             Assert.Contains(staff.hiredEmployees, e => e.id == 20);
         }
     }

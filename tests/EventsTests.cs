@@ -20,30 +20,14 @@ namespace Tests
 
         static GameManager NewGame()
         {
-            Engine.Fresh();
-            s_errors.Clear();
             Debug.onLog -= OnLog;
             Debug.onLog += OnLog;
-            Example.Program.RegisterScenes();
-            UnityHost.LoadScene(0);
-            foreach (var line in new[]
-            {
-                "call SaveSlotUIItem.0.StartGame", "call ContinentSelectionUI.buttons.1", "call Dialog.Hide",
-                "call MapUIItem.0.OnButtonClicked", "call MapUIItem.0.OnButtonClicked",
-                "type CompanyInfoUI.inputField Phonetastic", "pick CompanyInfoUI.tutorialToggle 0", "call CompanyInfoUI.StartGame",
-            }) Play(line);
-            Assert.True(UnityHost.RunUntil(() => SceneManager.GetActiveScene().buildIndex == 1 && GameManager.singleton, 5));
+            Engine.NewGame(s_errors.Clear); // what the last test's objects log as they go is not this game's
             Assert.True(UnityHost.RunUntil(() => MissionManager.singleton.currentMission != null, 5));
             return GameManager.singleton;
         }
 
         static void OnLog(LogType t, string s) { if (t == LogType.Exception) s_errors.Add(s); }
-
-        static void Play(string line)
-        {
-            Example.Program.Run(line);
-            UnityHost.Frame();
-        }
 
         static void NoErrors() => Assert.True(s_errors.Count == 0, string.Join("\n", s_errors));
 
@@ -101,7 +85,7 @@ namespace Tests
             long paid = 0;
             for (int i = 0; i < 3; i++)
             {
-                Play("call UIManager.buttonItemPairs.5.button"); // open the shop
+                Engine.Play("call UIManager.buttonItemPairs.5.button"); // open the shop
                 Assert.True(shop.gameObject.activeInHierarchy);
                 var price = shop.awardItems[i].price;
                 var money = game.currentMoney;
@@ -135,7 +119,7 @@ namespace Tests
             var price = (long)(offer.sellingAwards[0].price * merchant.priceMultiplier);
             Assert.True(Dialog.singleton.isShowing);
             Assert.Equal(Util.Loc("purchaseFunding", price), Dialog.singleton.btnTxt.text);
-            Play("call Dialog.Hide");
+            Engine.Play("call Dialog.Hide");
             Assert.Equal(money - price, game.currentMoney);
             Assert.Equal(research + offer.sellingAwards[0].extraData, game.researchCnt);
             NoErrors();
@@ -160,8 +144,8 @@ namespace Tests
             game.currentMoney += mission.targetAmount;
             Assert.True(mission.isFinished);
 
-            Play("call UIManager.buttonItemPairs.4.button"); // the mission panel
-            Play("call MissionUI.OnGetAwardClicked");
+            Engine.Play("call UIManager.buttonItemPairs.4.button"); // the mission panel
+            Engine.Play("call MissionUI.OnGetAwardClicked");
             Assert.True(game.rougeAward.gameObject.activeSelf);
             Assert.Equal(3, game.rougeAward.awardItems.Count);
             Assert.Equal(difficulty + 2 * missions.difficultyAddition, missions.currentDifficulty);
@@ -207,7 +191,7 @@ namespace Tests
             goals.GetAward();
             UnityHost.Run(5);
             Assert.Contains(new DateTime(2013, 8, 15).ToShortDateString(), Dialog.singleton.msgTxt.text);
-            Play("call Dialog.Hide");
+            Engine.Play("call Dialog.Hide");
             Assert.True(goals.gotAward);
             Assert.False(goals.goal.activeSelf);
             Assert.True(game.rougeAward.gameObject.activeSelf);
@@ -224,7 +208,7 @@ namespace Tests
             RunTo(game, new DateTime(2014, 2, 1));
             Assert.True(Dialog.singleton.isShowing);
             var (fans, research) = (game.fanCnt, game.researchCnt);
-            Play("call Dialog.Hide");
+            Engine.Play("call Dialog.Hide");
             var conf = ConferenceManager.singleton;
             Assert.True(UnityHost.RunUntil(() => conf.currentState == 0, 3));
             for (int i = 0; i < 16; i++)
@@ -259,10 +243,10 @@ namespace Tests
             Assert.True(FansLetter.singleton.gameObject.activeSelf);
             Assert.Contains("Tester", FansLetter.singleton.letterText.text);
             var fans = game.fanCnt;
-            Play("call FansLetter.Close");
+            Engine.Play("call FansLetter.Close");
             Assert.True(Dialog.singleton.isShowing);
             Assert.Equal(fans, game.fanCnt);
-            Play("call Dialog.Hide");
+            Engine.Play("call Dialog.Hide");
             Assert.Equal(fans + Object.FindObjectOfType<FansLetterManager>().fanAdd, game.fanCnt);
             NoErrors();
         }

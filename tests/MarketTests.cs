@@ -13,27 +13,10 @@ namespace Tests
     /// <summary>The market: rivals, ranking, stocks, products, loans, the finance panel, running costs and news.</summary>
     public class MarketTests
     {
-        static readonly string[] NewGameLines =
-        {
-            "call SaveSlotUIItem.0.StartGame", "call ContinentSelectionUI.buttons.1", "call Dialog.Hide",
-            "call MapUIItem.0.OnButtonClicked", "call MapUIItem.0.OnButtonClicked",
-            "type CompanyInfoUI.inputField Phonetastic", "pick CompanyInfoUI.tutorialToggle 0", "call CompanyInfoUI.StartGame",
-        };
-
-        /// <summary>Plays command lines, one frame after each, as the example does.</summary>
-        static void Play(params string[] lines)
-        {
-            foreach (var line in lines)
-            {
-                Example.Program.Run(line);
-                UnityHost.Frame();
-            }
-        }
-
         /// <summary>From the menu into the game scene (a new game in slot 1, or the saved one), until the rivals are set up.</summary>
         static void EnterGame(params string[] lines)
         {
-            Play(lines);
+            Engine.Play(lines);
             Assert.True(UnityHost.RunUntil(() => SceneManager.GetActiveScene().buildIndex == 1 && GameManager.singleton
                 && OtherCompanyManager.singleton.GetCompanyByName("Pear") != null && EmployeeManager.singleton.hiredEmployees.Count > 0, 5));
             UnityHost.Run(0.2f);
@@ -41,10 +24,8 @@ namespace Tests
 
         static void NewGame()
         {
-            Engine.Fresh();
-            Example.Program.RegisterScenes();
-            UnityHost.LoadScene(0);
-            EnterGame(NewGameLines);
+            Engine.NewGame();
+            EnterGame();
         }
 
         static GameManager Game => GameManager.singleton;
@@ -81,7 +62,7 @@ namespace Tests
             // Future curve steps are saved and rebuilt the same on load.
             var keys = list.Where(c => !c.isSelf).Select(c => c.moneyCurve.keys.Select(k => (k.time, k.value)).ToList()).ToList();
             Assert.True(keys[0].Count > 4); // steps after time 1 were added
-            Play("call SaveManager.SaveAndQuit");
+            Engine.Play("call SaveManager.SaveAndQuit");
             UnityHost.Run(1);
             EnterGame("call SaveSlotUIItem.0.StartGame");
             var loaded = OtherCompanyManager.singleton.companyInfoList;

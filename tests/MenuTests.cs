@@ -24,15 +24,6 @@ namespace Tests
             UnityHost.Frame();
         }
 
-        internal static void Play(params string[] lines)
-        {
-            foreach (var line in lines)
-            {
-                Example.Program.Run(line);
-                UnityHost.Frame();
-            }
-        }
-
         internal static string[] NewGame(int slot = 0, string name = "Acme") => new[]
         {
             $"call SaveSlotUIItem.{slot}.StartGame", "call ContinentSelectionUI.buttons.0", "call Dialog.Hide",
@@ -52,9 +43,9 @@ namespace Tests
         public void SaveSlotsShowTheirProfileContinueItAndDeleteOnlyIt()
         {
             Menu();
-            Play(NewGame(1));
+            Engine.Play(NewGame(1));
             WaitForGame();
-            Play("call SaveManager.SaveAndQuit");
+            Engine.Play("call SaveManager.SaveAndQuit");
             Assert.True(UnityHost.RunUntil(() => SceneManager.GetActiveScene().buildIndex == 0 && MenuUI.singleton, 5));
             var slots = UnityEngine.Object.FindObjectsByType<SaveSlotUIItem>(FindObjectsSortMode.None).OrderBy(s => s.transform.GetSiblingIndex()).ToArray();
             Assert.Equal("Empty", slots[0].companyName.text);
@@ -69,7 +60,7 @@ namespace Tests
             Assert.True(Dialog.singleton.gameObject.activeSelf);        // asks first
             DataSerializer.ChangeProfile(1);
             Assert.True(DataSerializer.HasKey("money"));
-            Play("call Dialog.Hide");
+            Engine.Play("call Dialog.Hide");
             Assert.Equal("Empty", slots[1].companyName.text);
             Assert.False(DataSerializer.HasKey("money"));
             DataSerializer.ChangeProfile(2);
@@ -80,12 +71,12 @@ namespace Tests
         public void ContinuingASavedSlotLoadsItsGame()
         {
             Menu();
-            Play(NewGame(0, "Keeper"));
+            Engine.Play(NewGame(0, "Keeper"));
             WaitForGame();
             GameManager.singleton.currentMoney = 1234567;
-            Play("call SaveManager.SaveAndQuit");
+            Engine.Play("call SaveManager.SaveAndQuit");
             Assert.True(UnityHost.RunUntil(() => SceneManager.GetActiveScene().buildIndex == 0 && MenuUI.singleton, 5));
-            Play("call SaveSlotUIItem.0.StartGame");
+            Engine.Play("call SaveSlotUIItem.0.StartGame");
             Assert.False(ContinentSelectionUI.singleton && ContinentSelectionUI.singleton.gameObject.activeInHierarchy);
             WaitForGame();
             Assert.False(GameStarter.isNewGame);
@@ -97,30 +88,30 @@ namespace Tests
         {
             Menu();
             Util.SetResearch(100);
-            Play("call SaveSlotUIItem.0.StartGame", "call ContinentSelectionUI.buttons.2.EventTrigger.OnPointerEnter");
+            Engine.Play("call SaveSlotUIItem.0.StartGame", "call ContinentSelectionUI.buttons.2.EventTrigger.OnPointerEnter");
             var continentUI = UnityEngine.Object.FindObjectsByType<ContinentSelectionUI>(FindObjectsInactive.Include, FindObjectsSortMode.None)[0];
             Assert.Contains("North America", Texts(continentUI));
-            Play("call ContinentSelectionUI.buttons.2");
+            Engine.Play("call ContinentSelectionUI.buttons.2");
             Assert.True(Dialog.singleton.gameObject.activeSelf);       // asks before saving
-            Play("call Dialog.Hide");
+            Engine.Play("call Dialog.Hide");
             Assert.Equal(2, DataSerializer.Load("continentIndex", -1));
 
             Util.SetResearch(20);                                       // too few for the city map: nothing bought
-            Play("call MapUIItem.1.OnButtonClicked");
+            Engine.Play("call MapUIItem.1.OnButtonClicked");
             Assert.Equal(20, Util.GetInt("researchPoint", 0));
             Util.SetResearch(100);
-            Play("call MapUIItem.1.OnButtonClicked");                   // buy: 30 points
+            Engine.Play("call MapUIItem.1.OnButtonClicked");                   // buy: 30 points
             Assert.Equal(70, Util.GetInt("researchPoint", 0));
-            Play("call MapUIItem.1.OnButtonClicked");                   // select
+            Engine.Play("call MapUIItem.1.OnButtonClicked");                   // select
             Assert.Equal(1, DataSerializer.Load("mapIndex", -1));
 
-            Play("type CompanyInfoUI.inputField", "call CompanyInfoUI.StartGame");   // an empty name: refused, a name offered
+            Engine.Play("type CompanyInfoUI.inputField", "call CompanyInfoUI.StartGame");   // an empty name: refused, a name offered
             Assert.Equal("My Phone Company", CompanyInfoUI.singleton.inputField.text);
             Assert.NotEqual(1, SceneManager.GetActiveScene().buildIndex);
-            Play("type CompanyInfoUI.inputField Acme", "call CompanyInfoUI.ChangePerk",
+            Engine.Play("type CompanyInfoUI.inputField Acme", "call CompanyInfoUI.ChangePerk",
                 "call CompanyInfoUI.perkItemsContainer.5.EventTrigger.OnPointerEnter");
             Assert.Equal("Phones of 80% quality or more sell 20% more.", CompanyInfoUI.singleton.perkItemDesc.text);
-            Play("call CompanyInfoUI.perkItemsContainer.5.EventTrigger.OnPointerClick", "pick CompanyInfoUI.sandboxToggle 1",
+            Engine.Play("call CompanyInfoUI.perkItemsContainer.5.EventTrigger.OnPointerClick", "pick CompanyInfoUI.sandboxToggle 1",
                 "pick CompanyInfoUI.tutorialToggle 0", "call CompanyInfoUI.StartGame");
             WaitForGame();
 
@@ -140,7 +131,7 @@ namespace Tests
         public void ALogoIsChosenAddedFromAFileAndDeleted()
         {
             Menu();
-            Play("call SaveSlotUIItem.0.StartGame", "call ContinentSelectionUI.buttons.0", "call Dialog.Hide",
+            Engine.Play("call SaveSlotUIItem.0.StartGame", "call ContinentSelectionUI.buttons.0", "call Dialog.Hide",
                 "call MapUIItem.0.OnButtonClicked", "call MapUIItem.0.OnButtonClicked",
                 "call MenuUI.logoManager.gameObject.SetActive true", "call LogoManager.grid.2");
             var logos = GameTextureManager.singleton.logos;
@@ -151,14 +142,14 @@ namespace Tests
             var tex = new Texture2D(3, 2);
             File.WriteAllBytes(png, tex.EncodeToPNG());
             int before = logos.Count;
-            Play("call MenuUI.logoManager.gameObject.SetActive true", "file " + png, "call LogoManager.OnAddTextureClicked");
+            Engine.Play("call MenuUI.logoManager.gameObject.SetActive true", "file " + png, "call LogoManager.OnAddTextureClicked");
             UnityHost.Run(0.1f);
             Assert.Equal(before + 1, logos.Count);
             Assert.Equal(3, logos[^1].width);
-            Play($"call LogoManager.grid.{before}");
+            Engine.Play($"call LogoManager.grid.{before}");
             Assert.Same(logos[before], CompanyInfoUI.singleton.icon.texture);
 
-            Play("call MenuUI.logoManager.gameObject.SetActive true", "call LogoManager.OnCustomLogoDeleted");
+            Engine.Play("call MenuUI.logoManager.gameObject.SetActive true", "call LogoManager.OnCustomLogoDeleted");
             Assert.Equal(before, logos.Count);
             Assert.False(Util.HasKey("CustomLogo"));
             Assert.Equal(0, DataSerializer.Load("ChosenLogoIndex", -1));
@@ -178,7 +169,7 @@ namespace Tests
 
             var items = UnityEngine.Object.FindObjectsByType<UpgradeUIItem>(FindObjectsSortMode.None).OrderBy(u => u.transform.GetSiblingIndex()).ToArray();
             var fund = items.Single(i => i.upgradeItem.title == "startFund");
-            Play($"call UpgradeUIItem.{Array.IndexOf(items, fund)}.OnUpgradeClicked");
+            Engine.Play($"call UpgradeUIItem.{Array.IndexOf(items, fund)}.OnUpgradeClicked");
             Assert.Equal(20, Util.GetInt("researchPoint", 0));
             Assert.Equal(9000000, Util.GetInt("startFund", 0));
 
@@ -205,7 +196,7 @@ namespace Tests
         {
             Menu();
             Util.SetResearch(55);
-            Play("call MenuUI.ShowDeletePrefDialog", "call Dialog.Hide");
+            Engine.Play("call MenuUI.ShowDeletePrefDialog", "call Dialog.Hide");
             Assert.Equal("<sprite=8> 0", MenuUI.singleton.researchText.text);
             Assert.False(Util.HasKey("researchPoint"));
         }
@@ -216,12 +207,12 @@ namespace Tests
             Menu();
             foreach (var (mode, quality, music) in new[] { (1, 0, 0.2f), (0, 1, 0.7f) })
             {
-                Play("call SettingsMenu.Show", $"pick SettingsMenu.screenMode {mode}", $"pick SettingsMenu.graphics {quality}",
+                Engine.Play("call SettingsMenu.Show", $"pick SettingsMenu.screenMode {mode}", $"pick SettingsMenu.graphics {quality}",
                     $"pick SettingsMenu.musicVolume {music}", $"pick SettingsMenu.reversedRotating {1 - mode}");
                 Menu(false);                                             // the next start
                 Assert.Equal(mode == 0 ? FullScreenMode.FullScreenWindow : FullScreenMode.Windowed, Screen.fullScreenMode);
                 Assert.Equal(quality, QualitySettings.GetQualityLevel());
-                Play("call SettingsMenu.Show");
+                Engine.Play("call SettingsMenu.Show");
                 var settings = UnityEngine.Object.FindObjectsByType<SettingsMenu>(FindObjectsSortMode.None)[0];
                 Assert.Equal(mode, settings.screenMode.value);
                 Assert.Equal(music, settings.musicVolume.value, 3);
@@ -233,7 +224,7 @@ namespace Tests
         public void AChosenLanguageIsSavedAndShownAtTheNextStart()
         {
             Menu();
-            Play("call ChangeLanguageUI.SetLanguage 简体中文");
+            Engine.Play("call ChangeLanguageUI.SetLanguage 简体中文");
             Assert.Equal("简体中文", Util.GetString("language"));
             Menu(false);
             Assert.Equal("简体中文", Assets.SimpleLocalization.Scripts.LocalizationManager.Language);

@@ -14,22 +14,7 @@ namespace Tests
         /// <summary>A new game started from the menu as example/new-game.txt does, the game scene running.</summary>
         internal static void NewGame(Action before = null)
         {
-            Engine.Fresh();
-            before?.Invoke();
-            Example.Program.RegisterScenes();
-            UnityHost.LoadScene(0);
-            foreach (var line in new[]
-            {
-                "call SaveSlotUIItem.0.StartGame", "call ContinentSelectionUI.buttons.1", "call Dialog.Hide",
-                "call MapUIItem.0.OnButtonClicked", "call MapUIItem.0.OnButtonClicked",
-                "type CompanyInfoUI.inputField Phonetastic", "pick CompanyInfoUI.tutorialToggle 0", "call CompanyInfoUI.StartGame",
-            })
-            {
-                Example.Program.Run(line);
-                UnityHost.Frame();
-            }
-            Assert.True(UnityHost.RunUntil(() => SceneManager.GetActiveScene().buildIndex == 1 && GameManager.singleton
-                && EmployeeManager.singleton.hiredEmployees.Count > 0, 5));
+            Engine.NewGame(before);
             UnityHost.Run(0.5f);
         }
 

@@ -102,6 +102,20 @@ namespace Tests
         }
 
         [Fact]
+        public void APhoneTypeLockedUntilALaterYearCannotBeChosenInTheList()
+        {
+            NewGame();
+            Game.currentTime = new DateTime(2013, 2, 3); // FlagshipPhone unlocks in 2014, BusinessPhone in 2011
+            Play("call PhoneDataCreator.OnCreateButtonClicked", "call PhoneDataCreator.phoneTypeDropdown.Show");
+            var items = Designer.phoneTypeDropdown.GetComponentsInChildren<UnityEngine.UI.Toggle>();
+            Assert.Equal((false, true), (items[7].interactable, items[7].transform.GetChild(3).gameObject.activeSelf));
+            items[7].OnSubmit(null); // a click on the locked flagship does nothing
+            Assert.Equal(PhoneType.ElderlyPhone, Designer.phoneData.phoneType);
+            items[6].OnSubmit(null);
+            Assert.Equal(PhoneType.BusinessPhone, Designer.phoneData.phoneType);
+        }
+
+        [Fact]
         public void TheShapeSlidersBendTheBodyAndTheDevelopedPhoneKeepsTheShape()
         {
             NewGame();
@@ -115,6 +129,25 @@ namespace Tests
             var shape = TaskManager.singleton.onGoingTasks.Single().phoneData.phoneAppearanceParam;
             Assert.Equal((0.9f, 0.7f), (shape.width, shape.sideRoundness));
             Assert.NotSame(pc.phoneParam, shape);
+        }
+
+        [Fact]
+        public void AttachmentsLogoAndMaterialsEndInThePhoneParamTheDevelopedPhoneKeeps()
+        {
+            NewGame();
+            Specify(0, 1, 199);
+            Play("call ClickToggle.1.Toggle", "call RoundnessUI.0.SetWidth 0.3", "call RoundnessUI.0.SetRoundness 0.5", // the second attachment's row
+                "pick LogoAdjustUI.sizeSlider.slider 0.8", "call LogoAdjustUI.sizeSlider.OnSlided",
+                "call MaterialPreviewer.Show", "call MaterialCustomizer.ChangeMetallic 0.6", "call MaterialCustomizer.OnChangeTextureClicked");
+            ChooseTextureDialog.singleton.grid.GetChild(2).GetComponent<UnityEngine.UI.Button>().onClick.Invoke(); // the third texture
+            MaterialCustomizer.instance.colorPicker.AssignColor(Color.blue);
+            Play("call PhoneDataCreator.CreateTask");
+            var look = TaskManager.singleton.onGoingTasks.Single().phoneData.phoneAppearanceParam;
+            var a = look.phoneAttachmentParams[1];
+            Assert.Equal((true, 0.3f, 0.5f, 0.8f), (a.isActive, a.size.x, a.roundness, look.logoSize));
+            var c = look.phoneColorParams[0];
+            Assert.Equal((0.6f, 2, Color.blue), (c.metallic, c.textureId, c.color));
+            Assert.False(ChooseTextureDialog.singleton.gameObject.activeSelf);
         }
 
         [Fact]

@@ -18,20 +18,9 @@ namespace Tests
 
         static GameManager NewGame()
         {
-            Engine.Fresh();
-            s_errors.Clear();
             Debug.onLog -= OnLog;
             Debug.onLog += OnLog;
-            Example.Program.RegisterScenes();
-            UnityHost.LoadScene(0);
-            foreach (var line in new[]
-            {
-                "call SaveSlotUIItem.0.StartGame", "call ContinentSelectionUI.buttons.1", "call Dialog.Hide",
-                "call MapUIItem.0.OnButtonClicked", "call MapUIItem.0.OnButtonClicked",
-                "type CompanyInfoUI.inputField Phonetastic", "pick CompanyInfoUI.tutorialToggle 0", "call CompanyInfoUI.StartGame",
-            }) Play(line);
-            Assert.True(UnityHost.RunUntil(() => SceneManager.GetActiveScene().buildIndex == 1 && GameManager.singleton, 5));
-            Assert.True(UnityHost.RunUntil(() => EmployeeManager.singleton.hiredEmployees.Count > 0, 5));
+            Engine.NewGame(s_errors.Clear); // what the last test's objects log as they go is not this game's
             return GameManager.singleton;
         }
 
@@ -39,12 +28,6 @@ namespace Tests
         {
             if (t == LogType.Exception && new[] { "AttrResearch", "AddResearchAttrUI", "AttrDevelop", "MooresLaw", "AttrPublish", "MarketPreference" }.Any(s.Contains))
                 s_errors.Add(s);
-        }
-
-        static void Play(string line)
-        {
-            Example.Program.Run(line);
-            UnityHost.Frame();
         }
 
         /// <summary>The dialog's message once its text has finished typing out.</summary>
@@ -74,36 +57,36 @@ namespace Tests
         {
             var game = NewGame();
             var research = AttrResearchManager.singleton;
-            Play("call AddResearchAttrUI.Show 0"); // processors
+            Engine.Play("call AddResearchAttrUI.Show 0"); // processors
             var money = game.currentMoney;
             var soc = Row("S2 dual-core 1.5 GHz");
             Assert.Equal("Research", soc.buttonText.text);
             soc.StartResearch();
-            Play("call Dialog.Hide");
+            Engine.Play("call Dialog.Hide");
             var socPrice = money - game.currentMoney;
             Assert.True(socPrice > 0);
-            Play("call AddResearchAttrUI.tabButtonManager.buttons.1"); // RAM
+            Engine.Play("call AddResearchAttrUI.tabButtonManager.buttons.1"); // RAM
             Row("1 GB RAM").StartResearch();
             Assert.Contains("queue", Message());
-            Play("call Dialog.Hide");
-            Play("call AddResearchAttrUI.tabButtonManager.buttons.16"); // rear cameras
+            Engine.Play("call Dialog.Hide");
+            Engine.Play("call AddResearchAttrUI.tabButtonManager.buttons.16"); // rear cameras
             money = game.currentMoney;
             Row("8 MP camera").StartResearch();
-            Play("call Dialog.Hide");
+            Engine.Play("call Dialog.Hide");
             var camPrice = money - game.currentMoney;
             Assert.Equal(new[] { "S2 dual-core 1.5 GHz", "1 GB RAM", "8 MP camera" }, research.onGoingResearches.Select(r => r.attrToResearch.val));
 
             // Cancelling from the in-research tab refunds the price.
-            Play("call AddResearchAttrUI.showTypeTab.buttons.1");
+            Engine.Play("call AddResearchAttrUI.showTypeTab.buttons.1");
             Assert.Equal("Cancel research", Row("8 MP camera").buttonText.text);
             Row("8 MP camera").StartResearch();
-            Play("call Dialog.Hide"); // confirm the cancel
+            Engine.Play("call Dialog.Hide"); // confirm the cancel
             Assert.Equal(money, game.currentMoney);
             Assert.Equal(camPrice > 0, true);
             Assert.Equal(2, research.onGoingResearches.Count);
 
             // Only the first in the queue advances; when done it is researched and listed by the designer.
-            Play("key Escape");
+            Engine.Play("key Escape");
             var first = research.onGoingResearch;
             var days = first.totalDays;
             RunDays(game, 3);
@@ -114,8 +97,8 @@ namespace Tests
             Assert.False(research.IsResearched(Part("1 GB RAM")));
             Assert.Equal("1 GB RAM", research.onGoingResearch.attrToResearch.val);
             Assert.Contains("S2 dual-core 1.5 GHz", Message());
-            Play("call Dialog.Hide");
-            Play("call PhoneDataCreator.OnCreateButtonClicked");
+            Engine.Play("call Dialog.Hide");
+            Engine.Play("call PhoneDataCreator.OnCreateButtonClicked");
             UnityHost.Run(0.5f);
             Assert.Contains(Object.FindObjectsByType<AttrSelector>(FindObjectsInactive.Include, FindObjectsSortMode.None),
                 s => s.GetComponentInChildren<TMPro.TMP_Dropdown>(true).options.Any(o => o.text.StartsWith("S2 dual-core")));
@@ -131,7 +114,7 @@ namespace Tests
             research.AddResearchItem(Part("8 MP camera"), 10);
             Assert.True(UnityHost.RunUntil(() => research.IsResearched(Part("1 GB RAM")), 5));
             Assert.Equal("8 MP camera", research.onGoingResearch.attrToResearch.val);
-            Play("call Dialog.Hide");
+            Engine.Play("call Dialog.Hide");
             RunDays(game, 2);
             var days = research.onGoingResearch.days;
             Assert.True(days > 0);
@@ -145,12 +128,12 @@ namespace Tests
         public void OwnPartIsPaidDevelopedAndSelectable()
         {
             var game = NewGame();
-            Play("call AttrDevelopUI.TryShow");
-            Play("pick AttrDevelopUI.dropdown 1"); // battery
-            Play("call AttrDevelopUI.RefreshPrice");
-            Play("type AttrDevelopUI.nameInput PowerCell");
+            Engine.Play("call AttrDevelopUI.TryShow");
+            Engine.Play("pick AttrDevelopUI.dropdown 1"); // battery
+            Engine.Play("call AttrDevelopUI.RefreshPrice");
+            Engine.Play("type AttrDevelopUI.nameInput PowerCell");
             var money = game.currentMoney;
-            Play("call AttrDevelopUI.TryCreateTask");
+            Engine.Play("call AttrDevelopUI.TryCreateTask");
             Assert.True(game.currentMoney < money);
             var task = TaskManager.singleton.onGoingTasks.Single();
             Assert.Equal(AttrType.Battery, task.attrDevelopData.attrTypeToDevelop);
@@ -162,8 +145,8 @@ namespace Tests
             Assert.Equal(PhoneAttrDevelopManager.singleton.GetExpectedQualityByScore(AttrType.Battery, task.attrDevelopData.developScore), part.quality, 3);
             Assert.Equal(Math.Round(Mathf.Lerp(8, 20, part.quality / 100), 1), part.batteryTime, 3); // PhoneAttrDevelopManager.json: battery 8..20
             Assert.Contains("PowerCell", Message());
-            Play("call Dialog.Hide");
-            Play("call PhoneDataCreator.OnCreateButtonClicked");
+            Engine.Play("call Dialog.Hide");
+            Engine.Play("call PhoneDataCreator.OnCreateButtonClicked");
             UnityHost.Run(0.5f);
             Assert.Contains(Object.FindObjectsByType<AttrSelector>(FindObjectsInactive.Include, FindObjectsSortMode.None),
                 s => s.GetComponentInChildren<TMPro.TMP_Dropdown>(true).options.Any(o => o.text.StartsWith("PowerCell")));

@@ -15,25 +15,12 @@ namespace Tests
         [Fact]
         public void NewGameFromTheMenuRunsTheGameScene()
         {
-            Engine.Fresh();
             var errors = new List<string>();
             Action<LogType, string> onLog = (t, s) => { if (t == LogType.Exception) errors.Add(s); };
             Debug.onLog += onLog;
             try
             {
-                Example.Program.RegisterScenes();
-                UnityHost.LoadScene(0);
-                foreach (var line in new[]
-                {
-                    "call SaveSlotUIItem.0.StartGame", "call ContinentSelectionUI.buttons.1", "call Dialog.Hide",
-                    "call MapUIItem.0.OnButtonClicked", "call MapUIItem.0.OnButtonClicked",
-                    "type CompanyInfoUI.inputField Phonetastic", "pick CompanyInfoUI.tutorialToggle 0", "call CompanyInfoUI.StartGame",
-                })
-                {
-                    Example.Program.Run(line);
-                    UnityHost.Frame();
-                }
-                Assert.True(UnityHost.RunUntil(() => SceneManager.GetActiveScene().buildIndex == 1 && GameManager.singleton, 5));
+                Engine.NewGame(errors.Clear);
                 Assert.Equal("Phonetastic", DataSerializer.Load("companyName", ""));
                 Assert.Equal(1, DataSerializer.Load("continentIndex", -1));
 

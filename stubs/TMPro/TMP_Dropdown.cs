@@ -1,6 +1,7 @@
 // Stand-in for TextMeshPro's TMPro.TMP_Dropdown: a list of options and the chosen index. Setting value
 // clamps it to the options, shows the option's text in captionText and raises onValueChanged when it
-// changes. No list is drawn: Show/Hide only mark it expanded.
+// changes. Show copies the template as a child "Dropdown List" with one copy of its Toggle item per option
+// (choosing one sets value and hides the list); Hide destroys that list.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -114,11 +115,38 @@ namespace TMPro
             RefreshShownValue();
         }
 
+        [NonSerialized] private GameObject _list;
+
         public void Show()
         {
-            if (IsActive() && IsInteractable()) _expanded = true;
+            if (!IsActive() || !IsInteractable() || _expanded) return;
+            _expanded = true;
+            if (m_Template == null) return;
+            _list = Instantiate(m_Template.gameObject, transform);
+            _list.name = "Dropdown List";
+            _list.SetActive(true);
+            var item = _list.GetComponentInChildren<Toggle>(true);
+            if (item == null) return;
+            for (int i = 0; i < options.Count; i++)
+            {
+                int index = i;
+                var copy = Instantiate(item.gameObject, item.transform.parent);
+                copy.name = "Item " + i + ": " + options[i].text;
+                copy.SetActive(true);
+                var label = copy.GetComponentInChildren<TMP_Text>(true);
+                if (label != null) label.text = options[i].text;
+                var toggle = copy.GetComponent<Toggle>();
+                toggle.SetIsOnWithoutNotify(i == m_Value);
+                toggle.onValueChanged.AddListener(on => { value = index; Hide(); });
+            }
+            item.gameObject.SetActive(false);
         }
 
-        public void Hide() => _expanded = false;
+        public void Hide()
+        {
+            _expanded = false;
+            if (_list != null) DestroyImmediate(_list);
+            _list = null;
+        }
     }
 }
