@@ -137,12 +137,14 @@ namespace Tests
             Assert.True(game.currentMoney < money);
             var task = TaskManager.singleton.onGoingTasks.Single();
             Assert.Equal(AttrType.Battery, task.attrDevelopData.attrTypeToDevelop);
+            var scoreAtEnd = -1; // bubbles still in flight land on the task after it is done
+            TaskManager.singleton.onTaskRemoved += t => { if (t == task) scoreAtEnd = t.attrDevelopData.developScore; };
             RunDays(game, 20);
             Assert.True(task.attrDevelopData.developScore > 0, "employees add develop score");
             Assert.True(UnityHost.RunUntil(() => TaskManager.singleton.onGoingTasks.Count == 0, task.totalDays * 2));
             var part = PhoneAttrDevelopManager.singleton.developedAttrs[AttrType.Battery].Single();
             Assert.Equal("PowerCell", part.val);
-            Assert.Equal(PhoneAttrDevelopManager.singleton.GetExpectedQualityByScore(AttrType.Battery, task.attrDevelopData.developScore), part.quality, 3);
+            Assert.Equal(PhoneAttrDevelopManager.singleton.GetExpectedQualityByScore(AttrType.Battery, scoreAtEnd), part.quality, 3);
             Assert.Equal(Math.Round(Mathf.Lerp(8, 20, part.quality / 100), 1), part.batteryTime, 3); // PhoneAttrDevelopManager.json: battery 8..20
             Assert.Contains("PowerCell", Message());
             Engine.Play("call Dialog.Hide");

@@ -87,7 +87,8 @@ namespace Tests
             Assert.True(e.employeeAnimator.isWorking);
             var monitor = e.desk.GetComponentInChildren<MonitorScreenController>();
             Assert.InRange(monitor.progressBar.localScale.x, 0.0001f, 1f); // the progress bar follows the work ratio (a frame behind at most)
-            Assert.True(Math.Abs(e.currentWorkRatio - monitor.progressBar.localScale.x) < 0.05f);
+            var lag = Math.Abs(e.currentWorkRatio - monitor.progressBar.localScale.x);
+            Assert.True(lag < 0.05f || lag > 0.95f, $"{lag}"); // or the ratio has just wrapped to a new contribution
             Assert.True(fb.bubble.isActive);
 
             TaskManager.singleton.onGoingTasks.Clear(); // work stops; the bubble still belongs to the phone
