@@ -1,6 +1,6 @@
 // Stand-in for Unity's Addressables package (UnityEngine.AddressableAssets, and the handle types of
-// UnityEngine.ResourceManagement.AsyncOperations): InstantiateAsync copies a prefab the host registered under
-// that address (Addressables.RegisterPrefab) and completes at once; an unknown address gives a failed handle.
+// UnityEngine.ResourceManagement.AsyncOperations): InstantiateAsync completes at once; an
+// unknown address gives a failed handle.
 using System;
 using System.Collections.Generic;
 using UnityEngine.ResourceManagement.AsyncOperations;
@@ -15,9 +15,6 @@ namespace UnityEngine.AddressableAssets
         {
             UnityHost.onReset += () => _prefabs.Clear();
         }
-
-        /// <summary>Host side: the prefab an address stands for.</summary>
-        public static void RegisterPrefab(string address, GameObject prefab) => _prefabs[address] = prefab;
 
         public static AsyncOperationHandle<GameObject> InstantiateAsync(object key)
         {

@@ -1,5 +1,5 @@
 // Stand-in for DOTween's static DOTween class and its frame-loop manager: running tweens advance once
-// per frame on UnityHost.onUpdate (Time.deltaTime, or Time.unscaledDeltaTime for SetUpdate(true)),
+// per frame on UnityHost.onUpdate (Time.deltaTime),
 // and are cleared on UnityHost.onReset. A tween whose Unity target was destroyed is dropped silently.
 using System;
 using System.Collections.Generic;
@@ -8,8 +8,6 @@ using DG.Tweening.Core;
 
 namespace DG.Tweening.Core
 {
-    public delegate T DOGetter<out T>();
-    public delegate void DOSetter<in T>(T pNewValue);
 }
 
 namespace DG.Tweening
@@ -20,8 +18,6 @@ namespace DG.Tweening
         public static Ease defaultEaseType = Ease.OutQuad;
         public static bool defaultAutoKill = true;
 
-        public static void Init() { }
-
         public static Sequence Sequence()
         {
             var s = new DG.Tweening.Sequence();
@@ -29,30 +25,11 @@ namespace DG.Tweening
             return s;
         }
 
-        public static Tweener To(DOGetter<float> getter, DOSetter<float> setter, float endValue, float duration) =>
-            TweenManager.Value(null, () => getter(), v => setter(v), endValue, duration, (a, b, u) => a + (b - a) * u, (a, b) => a + b);
-
-        public static Tweener To(DOGetter<int> getter, DOSetter<int> setter, int endValue, float duration) =>
-            TweenManager.Value(null, () => getter(), v => setter(v), endValue, duration, (a, b, u) => (int)Math.Round(a + (b - a) * u), (a, b) => a + b);
-
-        public static Tweener To(DOGetter<Vector3> getter, DOSetter<Vector3> setter, Vector3 endValue, float duration) =>
-            TweenManager.Value(null, () => getter(), v => setter(v), endValue, duration, Vector3.LerpUnclamped, (a, b) => a + b);
-
-        public static Tweener To(DOGetter<Color> getter, DOSetter<Color> setter, Color endValue, float duration) =>
-            TweenManager.Value(null, () => getter(), v => setter(v), endValue, duration, Color.LerpUnclamped, (a, b) => a + b);
-
         /// <summary>Kills the running tweens whose target or id is <paramref name="targetOrId"/>; returns how many.</summary>
         public static int Kill(object targetOrId, bool complete = false)
         {
             int n = 0;
             foreach (var t in TweenManager.Matching(targetOrId)) { t.Kill(complete); n++; }
-            return n;
-        }
-
-        public static int KillAll(bool complete = false)
-        {
-            int n = 0;
-            foreach (var t in TweenManager.Matching(null, true)) { t.Kill(complete); n++; }
             return n;
         }
 
@@ -70,9 +47,6 @@ namespace DG.Tweening
                 if (!alsoCheckIfIsPlaying || t.playing) return true;
             return false;
         }
-
-        /// <summary>Drops every tween without callbacks.</summary>
-        public static void Clear(bool destroy = false) => TweenManager.Clear();
     }
 
     internal static class TweenManager

@@ -23,9 +23,6 @@ namespace DG.Tweening
         public static Tweener DOScale(this Transform target, Vector3 endValue, float duration) =>
             TweenManager.Value(target, () => target.localScale, v => target.localScale = v, endValue, duration, Vector3.LerpUnclamped, Add);
 
-        public static Tweener DOScale(this Transform target, float endValue, float duration) =>
-            target.DOScale(new Vector3(endValue, endValue, endValue), duration);
-
         public static Tweener DOScaleZ(this Transform target, float endValue, float duration) =>
             TweenManager.Value(target, () => target.localScale.z,
                 v => { var s = target.localScale; target.localScale = new Vector3(s.x, s.y, v); }, endValue, duration, Lerp, Add);

@@ -8,7 +8,6 @@ using UnityEngine;
 namespace DG.Tweening
 {
     public delegate void TweenCallback();
-    public delegate void TweenCallback<in T>(T value);
 
     public enum LoopType { Restart, Yoyo, Incremental }
 
@@ -26,7 +25,7 @@ namespace DG.Tweening
         internal bool isIndependentUpdate;
         internal bool autoKill = DOTween.defaultAutoKill;
         internal bool isRelative;
-        internal TweenCallback onStart, onPlay, onPause, onUpdate, onStepComplete, onComplete, onKill;
+        internal TweenCallback onStart, onUpdate, onStepComplete, onComplete, onKill;
 
         internal Sequence parent;
         internal bool active = true;            // false once killed
@@ -198,17 +197,6 @@ namespace DG.Tweening
 
         internal Sequence DoAppend(Tween t) => DoInsert(duration, t);
         internal Sequence DoJoin(Tween t) => DoInsert(_lastInsertAt, t);
-
-        internal Sequence DoPrepend(Tween t)
-        {
-            if (!Adopt(t)) return this;
-            float shift = t.Span;
-            foreach (var e in _entries) e.at += shift;
-            _entries.Insert(0, new Entry { at = 0f, tween = t });
-            _lastInsertAt = 0f;
-            duration += shift;
-            return this;
-        }
 
         internal Sequence DoInsertCallback(float at, TweenCallback cb)
         {

@@ -93,8 +93,5 @@ namespace Lean.Touch
     public class LeanSelectableByFinger : MonoBehaviour
     {
         public bool IsSelected { get; private set; }
-
-        public void Select() => IsSelected = true;
-        public void Deselect() => IsSelected = false;
     }
 }

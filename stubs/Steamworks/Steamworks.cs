@@ -10,7 +10,6 @@ namespace Steamworks
 {
     public struct SteamId
     {
-        public ulong Value;
     }
 
     public static class SteamClient

@@ -20,8 +20,6 @@ namespace TMPro
 
             public OptionData() { }
             public OptionData(string text) { m_Text = text; }
-            public OptionData(Sprite image) { m_Image = image; }
-            public OptionData(string text, Sprite image) { m_Text = text; m_Image = image; }
 
             public string text { get => m_Text; set => m_Text = value; }
             public Sprite image { get => m_Image; set => m_Image = value; }
@@ -39,20 +37,13 @@ namespace TMPro
         [SerializeField] private RectTransform m_Template;
         [SerializeField] private TMP_Text m_CaptionText;
         [SerializeField] private Image m_CaptionImage;
-        [SerializeField] private TMP_Text m_ItemText;
-        [SerializeField] private Image m_ItemImage;
         [SerializeField] private int m_Value;
         [SerializeField] private OptionDataList m_Options = new OptionDataList();
         [SerializeField] private DropdownEvent m_OnValueChanged = new DropdownEvent();
         [NonSerialized] private bool _expanded;
 
         public RectTransform template { get => m_Template; set => m_Template = value; }
-        public TMP_Text captionText { get => m_CaptionText; set { m_CaptionText = value; RefreshShownValue(); } }
-        public Image captionImage { get => m_CaptionImage; set { m_CaptionImage = value; RefreshShownValue(); } }
-        public TMP_Text itemText { get => m_ItemText; set => m_ItemText = value; }
-        public Image itemImage { get => m_ItemImage; set => m_ItemImage = value; }
         public DropdownEvent onValueChanged { get => m_OnValueChanged; set => m_OnValueChanged = value; }
-        public bool IsExpanded => _expanded;
 
         public List<OptionData> options
         {
@@ -66,8 +57,6 @@ namespace TMPro
             get => m_Value;
             set => Set(value, true);
         }
-
-        public void SetValueWithoutNotify(int input) => Set(input, false);
 
         private void Set(int input, bool notify)
         {
@@ -90,19 +79,7 @@ namespace TMPro
             }
         }
 
-        public void AddOptions(List<OptionData> options)
-        {
-            this.options.AddRange(options);
-            RefreshShownValue();
-        }
-
         public void AddOptions(List<string> options)
-        {
-            foreach (var s in options) this.options.Add(new OptionData(s));
-            RefreshShownValue();
-        }
-
-        public void AddOptions(List<Sprite> options)
         {
             foreach (var s in options) this.options.Add(new OptionData(s));
             RefreshShownValue();

@@ -31,20 +31,6 @@ namespace TMPro
         public OnChangeEvent onValueChanged { get => m_OnValueChanged; set => m_OnValueChanged = value; }
         public SubmitEvent onEndEdit { get => m_OnEndEdit; set => m_OnEndEdit = value; }
         public SubmitEvent onSubmit { get => m_OnSubmit; set => m_OnSubmit = value; }
-        public SelectionEvent onSelect { get => m_OnSelect; set => m_OnSelect = value; }
-        public SelectionEvent onDeselect { get => m_OnDeselect; set => m_OnDeselect = value; }
-
-        public TMP_Text textComponent { get => m_TextComponent; set { m_TextComponent = value; Show(); } }
-        public Graphic placeholder { get => m_Placeholder; set { m_Placeholder = value; Show(); } }
-        public ContentType contentType { get => m_ContentType; set => m_ContentType = value; }
-        public bool isFocused => _focused;
-
-        /// <summary>0 means no limit; a longer text is cut to the limit.</summary>
-        public int characterLimit
-        {
-            get => m_CharacterLimit;
-            set { m_CharacterLimit = Math.Max(0, value); SetText(m_Text, false); }
-        }
 
         /// <summary>Setting a different text raises onValueChanged.</summary>
         public string text
@@ -52,8 +38,6 @@ namespace TMPro
             get => m_Text;
             set => SetText(value, true);
         }
-
-        public void SetTextWithoutNotify(string input) => SetText(input, false);
 
         private void SetText(string value, bool notify)
         {

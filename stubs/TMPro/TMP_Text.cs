@@ -9,27 +9,6 @@ using UnityEngine.UI;
 
 namespace TMPro
 {
-    [Flags]
-    public enum FontStyles
-    {
-        Normal = 0, Bold = 1, Italic = 2, Underline = 4, LowerCase = 8, UpperCase = 16,
-        SmallCaps = 32, Strikethrough = 64, Superscript = 128, Subscript = 256, Highlight = 512
-    }
-
-    public enum TextAlignmentOptions
-    {
-        TopLeft, Top, TopRight, TopJustified,
-        Left, Center, Right, Justified,
-        BottomLeft, Bottom, BottomRight, BottomJustified,
-        BaselineLeft, Baseline, BaselineRight,
-        MidlineLeft, Midline, MidlineRight,
-        CaplineLeft, Capline, CaplineRight
-    }
-
-    public enum TextOverflowModes { Overflow, Ellipsis, Masking, Truncate, ScrollRect, Page, Linked }
-
-    /// <summary>A font asset: only its name matters here.</summary>
-    public class TMP_FontAsset : ScriptableObject { }
 
     /// <summary>One &lt;link="id"&gt;text&lt;/link&gt; of a text.</summary>
     public struct TMP_LinkInfo
@@ -41,7 +20,6 @@ namespace TMPro
         internal string linkText;
 
         public string GetLinkID() => id ?? string.Empty;
-        public string GetLinkText() => linkText ?? string.Empty;
     }
 
     /// <summary>What the text holds once its rich-text tags are parsed.</summary>
@@ -58,14 +36,8 @@ namespace TMPro
     public abstract class TMP_Text : MaskableGraphic
     {
         [SerializeField] protected string m_text = string.Empty;
-        [SerializeField] protected TMP_FontAsset m_fontAsset;
         [SerializeField] protected float m_fontSize = 36f;
-        [SerializeField] protected FontStyles m_fontStyle = FontStyles.Normal;
-        [SerializeField] protected TextAlignmentOptions m_textAlignment = TextAlignmentOptions.TopLeft;
-        [SerializeField] protected bool m_enableWordWrapping = true;
-        [SerializeField] protected TextOverflowModes m_overflowMode = TextOverflowModes.Overflow;
         [SerializeField] protected bool m_isRichText = true;
-        [SerializeField] protected int m_maxVisibleCharacters = 99999;
 
         [NonSerialized] private string _parsedFrom;
         [NonSerialized] private bool _parsedRich;
@@ -77,17 +49,7 @@ namespace TMPro
             get => m_text;
             set => m_text = value ?? string.Empty;
         }
-
-        public void SetText(string sourceText) => text = sourceText;
-
-        public TMP_FontAsset font { get => m_fontAsset; set => m_fontAsset = value; }
         public float fontSize { get => m_fontSize; set => m_fontSize = value; }
-        public FontStyles fontStyle { get => m_fontStyle; set => m_fontStyle = value; }
-        public TextAlignmentOptions alignment { get => m_textAlignment; set => m_textAlignment = value; }
-        public bool enableWordWrapping { get => m_enableWordWrapping; set => m_enableWordWrapping = value; }
-        public TextOverflowModes overflowMode { get => m_overflowMode; set => m_overflowMode = value; }
-        public bool richText { get => m_isRichText; set => m_isRichText = value; }
-        public int maxVisibleCharacters { get => m_maxVisibleCharacters; set => m_maxVisibleCharacters = value; }
 
         /// <summary>The colour's alpha.</summary>
         public float alpha
@@ -100,13 +62,6 @@ namespace TMPro
 
         /// <summary>The text with its rich-text tags taken out.</summary>
         public string GetParsedText() { Parse(); return _parsed; }
-
-        /// <summary>Nothing is drawn; the text info is rebuilt from the current text.</summary>
-        public void ForceMeshUpdate(bool ignoreActiveState = false, bool forceTextReparsing = false)
-        {
-            _parsedFrom = null;
-            Parse();
-        }
 
         /// <summary>Estimate: half the font size per character on the longest line.</summary>
         public float preferredWidth

@@ -72,16 +72,12 @@ namespace ToolBox.Serialization
         public static void Save<T>(string key, T value) => Put(ProfileStore, key, value);
         public static T Load<T>(string key) => Get(ProfileStore, key, default(T));
         public static T Load<T>(string key, T defaultValue) => Get(ProfileStore, key, defaultValue);
-        public static bool TryLoad<T>(string key, out T value) => TryGet(ProfileStore, key, out value);
         public static bool HasKey(string key) => ProfileStore.values.ContainsKey(key);
-        public static void DeleteKey(string key) => Remove(ProfileStore, key);
         public static void DeleteAll() => Clear(ProfileStore);
 
         // ---- global store ----
         public static void Save2<T>(string key, T value) => Put(GlobalStore, key, value);
-        public static T Load2<T>(string key) => Get(GlobalStore, key, default(T));
         public static T Load2<T>(string key, T defaultValue) => Get(GlobalStore, key, defaultValue);
-        public static bool TryLoad2<T>(string key, out T value) => TryGet(GlobalStore, key, out value);
         public static bool HasKey2(string key) => GlobalStore.values.ContainsKey(key);
         public static void DeleteKey2(string key) => Remove(GlobalStore, key);
         public static void DeleteAll2() => Clear(GlobalStore);

@@ -6,12 +6,6 @@ using System.IO;
 
 namespace UnityEngine
 {
-    public enum RuntimePlatform
-    {
-        OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11,
-        LinuxPlayer = 13, LinuxEditor = 16, WebGLPlayer = 17, WSAPlayerX86 = 18, WSAPlayerX64 = 19, WSAPlayerARM = 20,
-        PS4 = 25, XboxOne = 27, tvOS = 31, Switch = 32, GameCoreXboxSeries = 36, GameCoreXboxOne = 37, PS5 = 38,
-    }
 
     public enum SystemLanguage
     {
@@ -23,9 +17,6 @@ namespace UnityEngine
         Turkish = 37, Ukrainian = 38, Vietnamese = 39, ChineseSimplified = 40, ChineseTraditional = 41,
         Hindi = 42, Unknown = 43,
     }
-
-    public enum ApplicationInstallMode { Unknown = 0, Store = 1, DeveloperBuild = 2, Adhoc = 3, Enterprise = 4, Editor = 5 }
-    public enum NetworkReachability { NotReachable = 0, ReachableViaCarrierDataNetwork = 1, ReachableViaLocalAreaNetwork = 2 }
 
     public static class Application
     {
@@ -60,30 +51,10 @@ namespace UnityEngine
             }
         }
 
-        public static string dataPath => UnityHost.assetsPath.Replace('\\', '/');
-        public static string streamingAssetsPath => Path.Combine(UnityHost.assetsPath, "StreamingAssets").Replace('\\', '/');
-        public static string temporaryCachePath => Path.Combine(persistentDataPath, "Temp").Replace('\\', '/');
-        public static string consoleLogPath => "";
-
         public static bool isEditor => false;
-        public static bool isPlaying => true;
-        public static bool isBatchMode => true;
-        public static bool isMobilePlatform => false;
-        public static bool isConsolePlatform => false;
         public static bool isFocused { get; internal set; } = true;
-        public static bool runInBackground { get; set; }
         public static int targetFrameRate { get; set; } = -1;
-        public static RuntimePlatform platform => RuntimePlatform.WindowsPlayer;
         public static string version { get; internal set; } = "1.0.0";
-        public static string unityVersion => "2022.3.0f1";
-        public static string productName { get; internal set; } = "Game";
-        public static string companyName { get; internal set; } = "Company";
-        public static string identifier => "com.company.game";
-        public static string buildGUID => "";
-        public static bool genuine => true;
-        public static bool genuineCheckAvailable => false;
-        public static ApplicationInstallMode installMode => ApplicationInstallMode.Store;
-        public static NetworkReachability internetReachability => NetworkReachability.NotReachable;
         public static SystemLanguage systemLanguage => UnityHost.systemLanguage;
 
         public static void OpenURL(string url)

@@ -17,7 +17,6 @@ namespace UnityEngine
 
     public abstract class PropertyAttribute : Attribute
     {
-        public int order { get; set; }
     }
 
     [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
@@ -36,79 +35,11 @@ namespace UnityEngine
     }
 
     [AttributeUsage(AttributeTargets.Field)]
-    public sealed class MinAttribute : PropertyAttribute
-    {
-        public readonly float min;
-        public MinAttribute(float min) { this.min = min; }
-    }
-
-    [AttributeUsage(AttributeTargets.Field | AttributeTargets.Property)]
-    public class TooltipAttribute : PropertyAttribute
-    {
-        public readonly string tooltip;
-        public TooltipAttribute(string tooltip) { this.tooltip = tooltip; }
-    }
-
-    [AttributeUsage(AttributeTargets.Field | AttributeTargets.Class | AttributeTargets.Struct, AllowMultiple = true)]
-    public class SpaceAttribute : PropertyAttribute
-    {
-        public readonly float height;
-        public SpaceAttribute() { height = 8f; }
-        public SpaceAttribute(float height) { this.height = height; }
-    }
-
-    [AttributeUsage(AttributeTargets.Field)]
-    public sealed class TextAreaAttribute : PropertyAttribute
-    {
-        public readonly int minLines;
-        public readonly int maxLines;
-        public TextAreaAttribute() { minLines = 3; maxLines = 3; }
-        public TextAreaAttribute(int minLines, int maxLines) { this.minLines = minLines; this.maxLines = maxLines; }
-    }
-
-    [AttributeUsage(AttributeTargets.Field)]
-    public sealed class MultilineAttribute : PropertyAttribute
-    {
-        public readonly int lines;
-        public MultilineAttribute() { lines = 3; }
-        public MultilineAttribute(int lines) { this.lines = lines; }
-    }
-
-    [AttributeUsage(AttributeTargets.Field)]
     public sealed class ColorUsageAttribute : PropertyAttribute
     {
         public readonly bool showAlpha;
         public readonly bool hdr;
-        public ColorUsageAttribute(bool showAlpha) { this.showAlpha = showAlpha; }
         public ColorUsageAttribute(bool showAlpha, bool hdr) { this.showAlpha = showAlpha; this.hdr = hdr; }
-    }
-
-    [AttributeUsage(AttributeTargets.Field)]
-    public sealed class GradientUsageAttribute : PropertyAttribute
-    {
-        public readonly bool hdr;
-        public GradientUsageAttribute(bool hdr) { this.hdr = hdr; }
-    }
-
-    [AttributeUsage(AttributeTargets.Field)]
-    public sealed class DelayedAttribute : PropertyAttribute { }
-
-    [AttributeUsage(AttributeTargets.Field)]
-    public sealed class NonReorderableAttribute : PropertyAttribute { }
-
-    [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
-    public sealed class ContextMenuItemAttribute : PropertyAttribute
-    {
-        public readonly string name;
-        public readonly string function;
-        public ContextMenuItemAttribute(string name, string function) { this.name = name; this.function = function; }
-    }
-
-    [AttributeUsage(AttributeTargets.Field)]
-    public sealed class InspectorNameAttribute : PropertyAttribute
-    {
-        public readonly string displayName;
-        public InspectorNameAttribute(string displayName) { this.displayName = displayName; }
     }
 
     [AttributeUsage(AttributeTargets.Class)]
@@ -127,10 +58,6 @@ namespace UnityEngine
         public Type m_Type2;
         public RequireComponent(Type requiredComponent) { m_Type0 = requiredComponent; }
         public RequireComponent(Type requiredComponent, Type requiredComponent2) { m_Type0 = requiredComponent; m_Type1 = requiredComponent2; }
-        public RequireComponent(Type requiredComponent, Type requiredComponent2, Type requiredComponent3)
-        {
-            m_Type0 = requiredComponent; m_Type1 = requiredComponent2; m_Type2 = requiredComponent3;
-        }
     }
 
     [AttributeUsage(AttributeTargets.Class)]
@@ -163,40 +90,7 @@ namespace UnityEngine
     public sealed class AddComponentMenu : Attribute
     {
         public string componentMenu { get; }
-        public int componentOrder { get; }
         public AddComponentMenu(string menuName) { componentMenu = menuName; }
-        public AddComponentMenu(string menuName, int order) { componentMenu = menuName; componentOrder = order; }
-    }
-
-    [AttributeUsage(AttributeTargets.Method, AllowMultiple = true)]
-    public sealed class ContextMenu : Attribute
-    {
-        public readonly string menuItem;
-        public readonly bool validate;
-        public readonly int priority;
-        public ContextMenu(string itemName) { menuItem = itemName; }
-        public ContextMenu(string itemName, bool isValidateFunction) { menuItem = itemName; validate = isValidateFunction; }
-        public ContextMenu(string itemName, bool isValidateFunction, int priority) { menuItem = itemName; validate = isValidateFunction; this.priority = priority; }
-    }
-
-    [AttributeUsage(AttributeTargets.Class)]
-    public sealed class ExecuteInEditMode : Attribute { }
-
-    [AttributeUsage(AttributeTargets.Class)]
-    public sealed class ExecuteAlways : Attribute { }
-
-    [AttributeUsage(AttributeTargets.Class)]
-    public sealed class HelpURLAttribute : Attribute
-    {
-        public string URL { get; }
-        public HelpURLAttribute(string url) { URL = url; }
-    }
-
-    [AttributeUsage(AttributeTargets.Class)]
-    public sealed class IconAttribute : Attribute
-    {
-        public string path { get; }
-        public IconAttribute(string path) { this.path = path; }
     }
 }
 
@@ -212,6 +106,4 @@ namespace UnityEngine.Serialization
 
 namespace UnityEngine.Scripting
 {
-    [AttributeUsage(AttributeTargets.All)]
-    public class PreserveAttribute : Attribute { }
 }

@@ -34,37 +34,14 @@ namespace UnityEngine
 
         public T GetComponent<T>() => _gameObject.GetComponent<T>();
         public Component GetComponent(Type type) => _gameObject.GetComponent(type);
-        public Component GetComponent(string type) => _gameObject.GetComponent(type);
-        public bool TryGetComponent<T>(out T component) => _gameObject.TryGetComponent(out component);
-        public bool TryGetComponent(Type type, out Component component) => _gameObject.TryGetComponent(type, out component);
         public T[] GetComponents<T>() => _gameObject.GetComponents<T>();
-        public void GetComponents<T>(List<T> results) => _gameObject.GetComponents(results);
-        public Component[] GetComponents(Type type) => _gameObject.GetComponents(type);
         public T GetComponentInChildren<T>() => _gameObject.GetComponentInChildren<T>();
         public T GetComponentInChildren<T>(bool includeInactive) => _gameObject.GetComponentInChildren<T>(includeInactive);
-        public Component GetComponentInChildren(Type type) => _gameObject.GetComponentInChildren(type);
-        public Component GetComponentInChildren(Type type, bool includeInactive) => _gameObject.GetComponentInChildren(type, includeInactive);
         public T[] GetComponentsInChildren<T>() => _gameObject.GetComponentsInChildren<T>();
         public T[] GetComponentsInChildren<T>(bool includeInactive) => _gameObject.GetComponentsInChildren<T>(includeInactive);
-        public void GetComponentsInChildren<T>(List<T> results) => _gameObject.GetComponentsInChildren(results);
-        public void GetComponentsInChildren<T>(bool includeInactive, List<T> results) => _gameObject.GetComponentsInChildren(includeInactive, results);
-        public Component[] GetComponentsInChildren(Type type, bool includeInactive = false) => _gameObject.GetComponentsInChildren(type, includeInactive);
         public T GetComponentInParent<T>() => _gameObject.GetComponentInParent<T>();
-        public T GetComponentInParent<T>(bool includeInactive) => _gameObject.GetComponentInParent<T>(includeInactive);
-        public Component GetComponentInParent(Type type) => _gameObject.GetComponentInParent(type);
         public T[] GetComponentsInParent<T>() => _gameObject.GetComponentsInParent<T>();
-        public T[] GetComponentsInParent<T>(bool includeInactive) => _gameObject.GetComponentsInParent<T>(includeInactive);
-
-        public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-            => _gameObject.SendMessage(methodName, value, options);
-        public void SendMessage(string methodName, SendMessageOptions options) => _gameObject.SendMessage(methodName, null, options);
-        public void BroadcastMessage(string methodName, object parameter = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-            => _gameObject.BroadcastMessage(methodName, parameter, options);
-        public void SendMessageUpwards(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-            => _gameObject.SendMessageUpwards(methodName, value, options);
     }
-
-    public enum SendMessageOptions { RequireReceiver = 0, DontRequireReceiver = 1 }
 
     /// <summary>A component that can be switched on and off. Behaviours (MonoBehaviours and the stand-ins'
     /// own Behaviours) receive the lifecycle messages (Awake, OnEnable, Start, Update...) found by name.</summary>

@@ -49,32 +49,6 @@ namespace UnityEngine
         public override bool keepWaiting => !_predicate();
     }
 
-    public sealed class WaitWhile : CustomYieldInstruction
-    {
-        readonly Func<bool> _predicate;
-        public WaitWhile(Func<bool> predicate) { _predicate = predicate; }
-        public override bool keepWaiting => _predicate();
-    }
-
-    /// <summary>Waits in unscaled time (Time.realtimeSinceStartup), counted from the first check.</summary>
-    public class WaitForSecondsRealtime : CustomYieldInstruction
-    {
-        double _until = double.NaN;
-        public float waitTime { get; set; }
-        public WaitForSecondsRealtime(float time) { waitTime = time; }
-        public override bool keepWaiting
-        {
-            get
-            {
-                if (double.IsNaN(_until)) _until = Time.s_unscaledTime + waitTime;
-                if (Time.s_unscaledTime < _until - 1e-6) return true;
-                _until = double.NaN;
-                return false;
-            }
-        }
-        public override void Reset() { _until = double.NaN; }
-    }
-
     /// <summary>A background operation (scene load, resource load...). Stand-ins complete it with
     /// Complete(); a coroutine yielding it resumes once isDone.</summary>
     public class AsyncOperation : YieldInstruction
@@ -82,7 +56,6 @@ namespace UnityEngine
         Action<AsyncOperation> _completed;
         public bool isDone { get; internal set; }
         public float progress { get; internal set; }
-        public int priority { get; set; }
         public bool allowSceneActivation { get; set; } = true;
 
         /// <summary>Raised when the operation completes; a handler added afterwards is called at once.</summary>
@@ -300,13 +273,6 @@ namespace UnityEngine
             foreach (var e in s_invokes)
                 if (e.owner == (object)owner && (name == null || e.name == name)) e.cancelled = true;
             s_invokes.RemoveAll(e => e.cancelled);
-        }
-
-        internal static bool IsInvoking(MonoBehaviour owner, string name)
-        {
-            foreach (var e in s_invokes)
-                if (!e.cancelled && e.owner == (object)owner && (name == null || e.name == name)) return true;
-            return false;
         }
 
         internal static void RunInvokes()

@@ -36,8 +36,6 @@ namespace UnityEngine
         static readonly List<(Object obj, double time)> s_destroyQueue = new List<(Object, double)>();
         static readonly Dictionary<Type, TypeInfo> s_types = new Dictionary<Type, TypeInfo>();
 
-        internal static bool building => s_buildDepth > 0;
-
         // ---- types and calls ----
         static readonly Type[] s_coreTypes =
             { typeof(MonoBehaviour), typeof(Behaviour), typeof(Component), typeof(Object), typeof(ScriptableObject) };

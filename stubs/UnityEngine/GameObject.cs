@@ -125,34 +125,7 @@ namespace UnityEngine
 
         public Component GetComponent(Type type) => FindComponent(type);
 
-        public Component GetComponent(string type)
-        {
-            foreach (var c in _components)
-                if (!c._destroyed && (c.GetType().Name == type || c.GetType().FullName == type)) return c;
-            return null;
-        }
-
-        public bool TryGetComponent<T>(out T component)
-        {
-            component = GetComponent<T>();
-            return component != null;
-        }
-
-        public bool TryGetComponent(Type type, out Component component)
-        {
-            component = FindComponent(type);
-            return component != null;
-        }
-
         public T[] GetComponents<T>() => _components.Where(c => !c._destroyed).OfType<T>().ToArray();
-
-        public void GetComponents<T>(List<T> results)
-        {
-            results.Clear();
-            results.AddRange(_components.Where(c => !c._destroyed).OfType<T>());
-        }
-
-        public Component[] GetComponents(Type type) => _components.Where(c => !c._destroyed && type.IsInstanceOfType(c)).ToArray();
 
         // Depth-first, this object first; inactive objects are skipped unless includeInactive.
         internal IEnumerable<GameObject> Subtree(bool includeInactive)
@@ -190,20 +163,8 @@ namespace UnityEngine
             return default;
         }
 
-        public Component GetComponentInChildren(Type type) => GetComponentInChildren(type, false);
-        public Component GetComponentInChildren(Type type, bool includeInactive)
-            => Subtree(includeInactive).Select(go => go.FindComponent(type)).FirstOrDefault(c => c != null);
-
         public T[] GetComponentsInChildren<T>() => GetComponentsInChildren<T>(false);
         public T[] GetComponentsInChildren<T>(bool includeInactive) => Subtree(includeInactive).SelectMany(go => go.GetComponents<T>()).ToArray();
-        public void GetComponentsInChildren<T>(List<T> results) => GetComponentsInChildren(false, results);
-        public void GetComponentsInChildren<T>(bool includeInactive, List<T> results)
-        {
-            results.Clear();
-            results.AddRange(GetComponentsInChildren<T>(includeInactive));
-        }
-        public Component[] GetComponentsInChildren(Type type, bool includeInactive = false)
-            => Subtree(includeInactive).SelectMany(go => go.GetComponents(type)).ToArray();
 
         public T GetComponentInParent<T>() => GetComponentInParent<T>(false);
         public T GetComponentInParent<T>(bool includeInactive)
@@ -215,74 +176,7 @@ namespace UnityEngine
             }
             return default;
         }
-        public Component GetComponentInParent(Type type) => GetComponentInParent(type, false);
-        public Component GetComponentInParent(Type type, bool includeInactive)
-            => Ancestry(includeInactive).Select(go => go.FindComponent(type)).FirstOrDefault(c => c != null);
         public T[] GetComponentsInParent<T>() => GetComponentsInParent<T>(false);
         public T[] GetComponentsInParent<T>(bool includeInactive) => Ancestry(includeInactive).SelectMany(go => go.GetComponents<T>()).ToArray();
-
-        // ---- messages ----
-        public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-        {
-            if (!Deliver(this, methodName, value) && options == SendMessageOptions.RequireReceiver)
-                Debug.LogError($"SendMessage {methodName} has no receiver!");
-        }
-
-        public void SendMessage(string methodName, SendMessageOptions options) => SendMessage(methodName, null, options);
-
-        public void BroadcastMessage(string methodName, object parameter = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-        {
-            bool any = false;
-            foreach (var go in Subtree(false).ToList()) any |= Deliver(go, methodName, parameter);
-            if (!any && options == SendMessageOptions.RequireReceiver) Debug.LogError($"BroadcastMessage {methodName} has no receiver!");
-        }
-
-        public void SendMessageUpwards(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-        {
-            bool any = false;
-            foreach (var go in Ancestry(false).ToList()) any |= Deliver(go, methodName, value);
-            if (!any && options == SendMessageOptions.RequireReceiver) Debug.LogError($"SendMessageUpwards {methodName} has no receiver!");
-        }
-
-        static bool Deliver(GameObject go, string methodName, object value)
-        {
-            if (!go.activeInHierarchy) return false;
-            bool any = false;
-            foreach (var mb in go._components.OfType<MonoBehaviour>().ToList())
-            {
-                if (mb._destroyed) continue;
-                var m = MonoBehaviour.FindMethod(mb.GetType(), methodName, 1) is MethodInfo m1 && value != null
-                    ? m1 : MonoBehaviour.FindMethod(mb.GetType(), methodName, 0) ?? MonoBehaviour.FindMethod(mb.GetType(), methodName, 1);
-                if (m == null) continue;
-                any = true;
-                EngineLoop.Call(mb, m, m.GetParameters().Length == 1 ? new[] { value } : null);
-            }
-            return any;
-        }
-
-        // ---- finding scene objects (active ones, not prefabs) ----
-        public static GameObject Find(string name)
-        {
-            if (string.IsNullOrEmpty(name)) return null;
-            bool rooted = name.StartsWith("/");
-            var parts = name.TrimStart('/').Split('/');
-            foreach (var go in EngineLoop.SceneObjects())
-            {
-                if (go.name != parts[0] || !go.activeInHierarchy) continue;
-                if (rooted && go._transform._parent != null) continue;
-                if (parts.Length == 1) return go;
-                var t = go._transform.Find(string.Join("/", parts.Skip(1)));
-                if (t != null && t.gameObject.activeInHierarchy) return t.gameObject;
-            }
-            return null;
-        }
-
-        public static GameObject FindWithTag(string tag) => FindGameObjectWithTag(tag);
-
-        public static GameObject FindGameObjectWithTag(string tag)
-            => EngineLoop.SceneObjects().FirstOrDefault(go => go._tag == tag && go.activeInHierarchy);
-
-        public static GameObject[] FindGameObjectsWithTag(string tag)
-            => EngineLoop.SceneObjects().Where(go => go._tag == tag && go.activeInHierarchy).ToArray();
     }
 }

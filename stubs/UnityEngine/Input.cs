@@ -1,5 +1,5 @@
 // Stand-in for Unity's UnityEngine.Input (legacy input manager): fed by the host (UnityHost.PressKey,
-// HoldKey, PressMouse, mousePosition, Scroll, SetAxis). A press is down for one frame, up the next.
+// HoldKey, PressMouse, mousePosition, Scroll). A press is down for one frame, up the next.
 using System;
 using System.Collections.Generic;
 
@@ -44,13 +44,6 @@ namespace UnityEngine
         internal static void QueueTap(KeyCode k) => s_queuedTap.Add(k);
         internal static void QueueHold(KeyCode k) => s_queuedHold.Add(k);
         internal static void QueueRelease(KeyCode k) => s_queuedRelease.Add(k);
-        internal static void QueueScroll(float notches) => s_queuedScroll += notches;
-
-        internal static void SetAxis(string name, float? value)
-        {
-            if (value.HasValue) s_axisOverride[name] = value.Value;
-            else s_axisOverride.Remove(name);
-        }
 
         internal static void BeginFrame()
         {
@@ -86,33 +79,17 @@ namespace UnityEngine
         public static bool GetKey(KeyCode key) => s_held.Contains(key);
         public static bool GetKeyDown(KeyCode key) => s_down.Contains(key);
         public static bool GetKeyUp(KeyCode key) => s_up.Contains(key);
-        public static bool GetKey(string name) => GetKey(KeyFromName(name));
-        public static bool GetKeyDown(string name) => GetKeyDown(KeyFromName(name));
-        public static bool GetKeyUp(string name) => GetKeyUp(KeyFromName(name));
 
         public static bool GetMouseButton(int button) => GetKey(KeyCode.Mouse0 + button);
         public static bool GetMouseButtonDown(int button) => GetKeyDown(KeyCode.Mouse0 + button);
         public static bool GetMouseButtonUp(int button) => GetKeyUp(KeyCode.Mouse0 + button);
-
-        public static bool anyKey => s_held.Count > 0;
-        public static bool anyKeyDown => s_down.Count > 0;
-        public static string inputString => "";
         public static Vector3 mousePosition => s_mousePosition;
-        public static Vector2 mouseScrollDelta => new Vector2(0f, s_scroll);
-        public static bool mousePresent => true;
-        public static int touchCount => 0;
-        public static bool touchSupported => false;
-        public static bool multiTouchEnabled { get; set; }
-        public static bool simulateMouseWithTouches { get; set; } = true;
-        public static bool imeIsSelected => false;
-        public static string compositionString => "";
 
         static float KeyAxis(KeyCode pos, KeyCode pos2, KeyCode neg, KeyCode neg2) =>
             (GetKey(pos) || GetKey(pos2) ? 1f : 0f) - (GetKey(neg) || GetKey(neg2) ? 1f : 0f);
 
         /// <summary>The default input-manager axes: Horizontal/Vertical from the arrow and WASD keys,
-        /// Mouse X/Y from the mouse movement this frame (0.1 per pixel), Mouse ScrollWheel (0.1 per notch).
-        /// UnityHost.SetAxis overrides any axis.</summary>
+        /// Mouse X/Y from the mouse movement this frame (0.1 per pixel), Mouse ScrollWheel (0.1 per notch).</summary>
         public static float GetAxis(string axisName)
         {
             if (s_axisOverride.TryGetValue(axisName, out var v)) return v;
@@ -130,12 +107,6 @@ namespace UnityEngine
             }
         }
 
-        public static float GetAxisRaw(string axisName)
-        {
-            var v = GetAxis(axisName);
-            return v > 0f ? Mathf.Ceil(v) : v < 0f ? Mathf.Floor(v) : 0f;
-        }
-
         static KeyCode[] ButtonKeys(string name) => name switch
         {
             "Fire1" => new[] { KeyCode.Mouse0, KeyCode.LeftControl },
@@ -148,37 +119,5 @@ namespace UnityEngine
         };
 
         public static bool GetButton(string buttonName) => Array.Exists(ButtonKeys(buttonName), GetKey);
-        public static bool GetButtonDown(string buttonName) => Array.Exists(ButtonKeys(buttonName), GetKeyDown);
-        public static bool GetButtonUp(string buttonName) => Array.Exists(ButtonKeys(buttonName), GetKeyUp);
-
-        public static void ResetInputAxes()
-        {
-            s_held.Clear(); s_down.Clear(); s_up.Clear();
-        }
-
-        static KeyCode KeyFromName(string name)
-        {
-            var n = (name ?? "").Trim().ToLowerInvariant();
-            switch (n)
-            {
-                case "up": return KeyCode.UpArrow;
-                case "down": return KeyCode.DownArrow;
-                case "left": return KeyCode.LeftArrow;
-                case "right": return KeyCode.RightArrow;
-                case "enter": case "return": return KeyCode.Return;
-                case "esc": case "escape": return KeyCode.Escape;
-                case "left shift": return KeyCode.LeftShift;
-                case "right shift": return KeyCode.RightShift;
-                case "left ctrl": return KeyCode.LeftControl;
-                case "right ctrl": return KeyCode.RightControl;
-                case "left alt": return KeyCode.LeftAlt;
-                case "right alt": return KeyCode.RightAlt;
-            }
-            if (n.Length == 1 && char.IsDigit(n[0])) return KeyCode.Alpha0 + (n[0] - '0');
-            if (n.StartsWith("[") && n.EndsWith("]") && n.Length == 3 && char.IsDigit(n[1])) return KeyCode.Keypad0 + (n[1] - '0');
-            if (n.StartsWith("mouse ") && int.TryParse(n.Substring(6), out var b)) return KeyCode.Mouse0 + b;
-            if (Enum.TryParse(n.Replace(" ", ""), true, out KeyCode k)) return k;
-            throw new ArgumentException($"Input Key named: {name} is unknown");
-        }
     }
 }

@@ -81,24 +81,6 @@ namespace UnityEngine
             ConstructorHandling = ConstructorHandling.AllowNonPublicDefaultConstructor,
         };
 
-        public static string ToJson(object obj) => ToJson(obj, false);
-
-        public static string ToJson(object obj, bool prettyPrint)
-        {
-            if (obj == null) return "";
-            return JsonConvert.SerializeObject(obj, prettyPrint ? Formatting.Indented : Formatting.None, s_settings);
-        }
-
-        public static T FromJson<T>(string json) => (T)FromJson(json, typeof(T));
-
-        public static object FromJson(string json, Type type)
-        {
-            if (typeof(Object).IsAssignableFrom(type))
-                throw new ArgumentException($"Cannot deserialize JSON to new instances of type '{type.Name}.'");
-            if (string.IsNullOrEmpty(json)) return type.IsValueType ? Activator.CreateInstance(type) : null;
-            return JsonConvert.DeserializeObject(json, type, s_settings);
-        }
-
         /// <summary>Fills the fields named in the JSON on an existing object (MonoBehaviour, ScriptableObject or plain).</summary>
         public static void FromJsonOverwrite(string json, object objectToOverwrite)
         {

@@ -8,7 +8,6 @@ namespace UnityEngine
 {
     public class MonoBehaviour : Behaviour
     {
-        public bool useGUILayout { get; set; } = true;
 
         public Coroutine StartCoroutine(IEnumerator routine)
         {
@@ -20,30 +19,6 @@ namespace UnityEngine
             }
             return CoroutineRunner.Start(this, routine, null);
         }
-
-        public Coroutine StartCoroutine(string methodName) => StartCoroutine(methodName, null);
-
-        public Coroutine StartCoroutine(string methodName, object value)
-        {
-            var m = FindMethod(GetType(), methodName, value == null ? 0 : 1);
-            if (m == null || !typeof(IEnumerator).IsAssignableFrom(m.ReturnType))
-            {
-                Debug.LogError($"Coroutine '{methodName}' couldn't be started!");
-                return null;
-            }
-            var routine = (IEnumerator)m.Invoke(this, value == null ? null : new[] { value });
-            var c = StartCoroutine(routine);
-            if (c != null) c._methodName = methodName;
-            return c;
-        }
-
-        public void StopCoroutine(IEnumerator routine) => CoroutineRunner.Stop(this, c => c._root == routine);
-        public void StopCoroutine(Coroutine routine)
-        {
-            if (routine != null) CoroutineRunner.Stop(this, c => c == routine);
-        }
-        public void StopCoroutine(string methodName) => CoroutineRunner.Stop(this, c => c._methodName == methodName);
-        public void StopAllCoroutines() => CoroutineRunner.Stop(this, c => true);
 
         // Invoke calls a method by name on this behaviour after a delay in scaled time; it keeps running
         // while the behaviour is disabled, and stops when the behaviour is destroyed.
@@ -59,13 +34,6 @@ namespace UnityEngine
             }
             CoroutineRunner.AddInvoke(this, methodName, m, time, repeatRate);
         }
-
-        public void CancelInvoke() => CoroutineRunner.CancelInvoke(this, null);
-        public void CancelInvoke(string methodName) => CoroutineRunner.CancelInvoke(this, methodName);
-        public bool IsInvoking() => CoroutineRunner.IsInvoking(this, null);
-        public bool IsInvoking(string methodName) => CoroutineRunner.IsInvoking(this, methodName);
-
-        public static void print(object message) => Debug.Log(message);
 
         internal static MethodInfo FindMethod(Type type, string name, int paramCount)
         {

@@ -66,20 +66,8 @@ namespace UnityEngine
             => (T)Cloner.Instantiate(original, null, false, null, null);
         public static T Instantiate<T>(T original, Transform parent) where T : Object
             => (T)Cloner.Instantiate(original, parent, false, null, null);
-        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object
-            => (T)Cloner.Instantiate(original, parent, worldPositionStays, null, null);
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
             => (T)Cloner.Instantiate(original, null, true, position, rotation);
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
-            => (T)Cloner.Instantiate(original, parent, true, position, rotation);
-        public static Object Instantiate(Object original) => Cloner.Instantiate(original, null, false, null, null);
-        public static Object Instantiate(Object original, Transform parent) => Cloner.Instantiate(original, parent, false, null, null);
-        public static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace)
-            => Cloner.Instantiate(original, parent, instantiateInWorldSpace, null, null);
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
-            => Cloner.Instantiate(original, null, true, position, rotation);
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent)
-            => Cloner.Instantiate(original, parent, true, position, rotation);
 
         // ---- Destroy ----
         public static void Destroy(Object obj) => Destroy(obj, 0f);
@@ -120,13 +108,9 @@ namespace UnityEngine
         public static T FindObjectOfType<T>() where T : Object => FindObjectOfType<T>(false);
         public static T FindObjectOfType<T>(bool includeInactive) where T : Object
             => (T)FindAll(typeof(T), includeInactive).FirstOrDefault();
-        public static Object FindObjectOfType(Type type) => FindObjectOfType(type, false);
-        public static Object FindObjectOfType(Type type, bool includeInactive) => FindAll(type, includeInactive).FirstOrDefault();
         public static T[] FindObjectsOfType<T>() where T : Object => FindObjectsOfType<T>(false);
         public static T[] FindObjectsOfType<T>(bool includeInactive) where T : Object
             => FindAll(typeof(T), includeInactive).Cast<T>().ToArray();
-        public static Object[] FindObjectsOfType(Type type) => FindAll(type, false).ToArray();
-        public static Object[] FindObjectsOfType(Type type, bool includeInactive) => FindAll(type, includeInactive).ToArray();
 
         public static T[] FindObjectsByType<T>(FindObjectsSortMode sortMode) where T : Object
             => FindObjectsByType<T>(FindObjectsInactive.Exclude, sortMode);
@@ -136,22 +120,11 @@ namespace UnityEngine
             if (sortMode == FindObjectsSortMode.InstanceID) list = list.OrderBy(o => o.GetInstanceID());
             return list.ToArray();
         }
-        public static Object[] FindObjectsByType(Type type, FindObjectsSortMode sortMode)
-            => FindObjectsByType(type, FindObjectsInactive.Exclude, sortMode);
         public static Object[] FindObjectsByType(Type type, FindObjectsInactive findObjectsInactive, FindObjectsSortMode sortMode)
         {
             var list = FindAll(type, findObjectsInactive == FindObjectsInactive.Include).AsEnumerable();
             if (sortMode == FindObjectsSortMode.InstanceID) list = list.OrderBy(o => o.GetInstanceID());
             return list.ToArray();
         }
-
-        public static T FindFirstObjectByType<T>() where T : Object => FindObjectOfType<T>(false);
-        public static T FindFirstObjectByType<T>(FindObjectsInactive findObjectsInactive) where T : Object
-            => FindObjectOfType<T>(findObjectsInactive == FindObjectsInactive.Include);
-        public static T FindAnyObjectByType<T>() where T : Object => FindObjectOfType<T>(false);
-        public static T FindAnyObjectByType<T>(FindObjectsInactive findObjectsInactive) where T : Object
-            => FindObjectOfType<T>(findObjectsInactive == FindObjectsInactive.Include);
-        public static Object FindFirstObjectByType(Type type) => FindObjectOfType(type, false);
-        public static Object FindAnyObjectByType(Type type) => FindObjectOfType(type, false);
     }
 }

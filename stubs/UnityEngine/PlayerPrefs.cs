@@ -7,10 +7,6 @@ using Newtonsoft.Json.Linq;
 
 namespace UnityEngine
 {
-    public class PlayerPrefsException : System.Exception
-    {
-        public PlayerPrefsException(string error) : base(error) { }
-    }
 
     public class PlayerPrefs
     {
@@ -59,12 +55,8 @@ namespace UnityEngine
         public static void SetInt(string key, int value) => Set(key, value);
         public static void SetFloat(string key, float value) => Set(key, value);
         public static void SetString(string key, string value) => Set(key, value ?? "");
-
-        public static int GetInt(string key) => GetInt(key, 0);
         public static int GetInt(string key, int defaultValue) => Values.TryGetValue(key, out var v) && v is int i ? i : defaultValue;
-        public static float GetFloat(string key) => GetFloat(key, 0f);
         public static float GetFloat(string key, float defaultValue) => Values.TryGetValue(key, out var v) && v is float f ? f : defaultValue;
-        public static string GetString(string key) => GetString(key, "");
         public static string GetString(string key, string defaultValue) => Values.TryGetValue(key, out var v) && v is string s ? s : defaultValue;
 
         public static bool HasKey(string key) => Values.ContainsKey(key);

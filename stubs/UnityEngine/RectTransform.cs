@@ -5,8 +5,6 @@ namespace UnityEngine
 {
     public sealed class RectTransform : Transform
     {
-        public enum Axis { Horizontal = 0, Vertical = 1 }
-        public enum Edge { Left = 0, Right = 1, Top = 2, Bottom = 3 }
 
         Vector2 _anchorMin = new Vector2(0.5f, 0.5f);
         Vector2 _anchorMax = new Vector2(0.5f, 0.5f);
@@ -51,22 +49,8 @@ namespace UnityEngine
                 _localPosition = new Vector3(0f, 0f, value.z);
             }
         }
-
-        public Vector2 anchorMin { get => _anchorMin; set => _anchorMin = value; }
-        public Vector2 anchorMax { get => _anchorMax; set => _anchorMax = value; }
-        public Vector2 pivot { get => _pivot; set => _pivot = value; }
         public Vector2 sizeDelta { get => _sizeDelta; set => _sizeDelta = value; }
         public Vector2 anchoredPosition { get => _anchoredPosition; set => _anchoredPosition = value; }
-
-        public Vector3 anchoredPosition3D
-        {
-            get => new Vector3(_anchoredPosition.x, _anchoredPosition.y, _localPosition.z);
-            set
-            {
-                _anchoredPosition = new Vector2(value.x, value.y);
-                _localPosition = new Vector3(0f, 0f, value.z);
-            }
-        }
 
         public Rect rect
         {
@@ -77,56 +61,6 @@ namespace UnityEngine
                 float h = pr.height * (_anchorMax.y - _anchorMin.y) + _sizeDelta.y;
                 return new Rect(-_pivot.x * w, -_pivot.y * h, w, h);
             }
-        }
-
-        public Vector2 offsetMin
-        {
-            get => _anchoredPosition - Vector2.Scale(_sizeDelta, _pivot);
-            set
-            {
-                var d = value - offsetMin;
-                _sizeDelta -= d;
-                _anchoredPosition += Vector2.Scale(d, Vector2.one - _pivot);
-            }
-        }
-
-        public Vector2 offsetMax
-        {
-            get => _anchoredPosition + Vector2.Scale(_sizeDelta, Vector2.one - _pivot);
-            set
-            {
-                var d = value - offsetMax;
-                _sizeDelta += d;
-                _anchoredPosition += Vector2.Scale(d, _pivot);
-            }
-        }
-
-        public void SetSizeWithCurrentAnchors(Axis axis, float size)
-        {
-            var pr = ParentRect;
-            var s = _sizeDelta;
-            if (axis == Axis.Horizontal) s.x = size - pr.width * (_anchorMax.x - _anchorMin.x);
-            else s.y = size - pr.height * (_anchorMax.y - _anchorMin.y);
-            _sizeDelta = s;
-        }
-
-        public void SetInsetAndSizeFromParentEdge(Edge edge, float inset, float size)
-        {
-            bool horizontal = edge == Edge.Left || edge == Edge.Right;
-            bool fromMax = edge == Edge.Right || edge == Edge.Top;
-            float anchor = fromMax ? 1f : 0f;
-            var amin = _anchorMin; var amax = _anchorMax; var sd = _sizeDelta; var ap = _anchoredPosition;
-            if (horizontal)
-            {
-                amin.x = amax.x = anchor; sd.x = size;
-                ap.x = fromMax ? -inset - size * (1f - _pivot.x) : inset + size * _pivot.x;
-            }
-            else
-            {
-                amin.y = amax.y = anchor; sd.y = size;
-                ap.y = fromMax ? -inset - size * (1f - _pivot.y) : inset + size * _pivot.y;
-            }
-            _anchorMin = amin; _anchorMax = amax; _sizeDelta = sd; _anchoredPosition = ap;
         }
 
         /// <summary>Corners in local space: bottom-left, top-left, top-right, bottom-right.</summary>
@@ -144,7 +78,5 @@ namespace UnityEngine
             GetLocalCorners(fourCornersArray);
             for (int i = 0; i < 4; i++) fourCornersArray[i] = TransformPoint(fourCornersArray[i]);
         }
-
-        public void ForceUpdateRectTransforms() { }
     }
 }

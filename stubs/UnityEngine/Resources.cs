@@ -1,7 +1,6 @@
 // Stand-in for Unity's UnityEngine.Resources and TextAsset: Load reads Assets/Resources/<path>.* —
 // any file as a TextAsset, a .json file as a ScriptableObject of the asked type (JsonUtility rules);
-// objects the host registered (UnityHost.RegisterResource) come first; other asset kinds go through
-// the loaders stand-ins add (UnityHost.AddResourceLoader). A path loads to the same object each time.
+// a path loads to the same object each time.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -21,14 +20,7 @@ namespace UnityEngine
         internal static TextAsset FromBytes(string name, byte[] bytes) => new TextAsset { _bytes = bytes, _text = null, name = name };
 
         public string text => _text ??= Encoding.UTF8.GetString(_bytes ?? Array.Empty<byte>());
-        public byte[] bytes => _bytes ??= Encoding.UTF8.GetBytes(_text ?? "");
-        public long dataSize => bytes.LongLength;
         public override string ToString() => text;
-    }
-
-    public class ResourceRequest : AsyncOperation
-    {
-        public Object asset { get; internal set; }
     }
 
     public static class Resources
@@ -36,8 +28,6 @@ namespace UnityEngine
         static readonly Dictionary<string, Object> s_registered = new Dictionary<string, Object>();
         static readonly Dictionary<(string, Type), Object> s_cache = new Dictionary<(string, Type), Object>();
         internal static readonly List<Func<string, Type, Object>> s_loaders = new List<Func<string, Type, Object>>();
-
-        internal static void Register(string path, Object asset) => s_registered[Normalize(path)] = asset;
 
         internal static void ResetCache()
         {
@@ -50,8 +40,6 @@ namespace UnityEngine
         static string Root => Path.Combine(UnityHost.assetsPath, "Resources");
 
         public static T Load<T>(string path) where T : Object => Load(path, typeof(T)) as T;
-
-        public static Object Load(string path) => Load(path, typeof(Object));
 
         public static Object Load(string path, Type systemTypeInstance)
         {
@@ -89,43 +77,6 @@ namespace UnityEngine
             return null;
         }
 
-        public static T[] LoadAll<T>(string path) where T : Object => LoadAll(path, typeof(T)).Cast<T>().ToArray();
-
-        public static Object[] LoadAll(string path) => LoadAll(path, typeof(Object));
-
-        /// <summary>Every asset of that type in the folder and its subfolders.</summary>
-        public static Object[] LoadAll(string path, Type systemTypeInstance)
-        {
-            path = Normalize(path);
-            var result = new List<Object>();
-            var dir = Path.Combine(Root, path);
-            if (Directory.Exists(dir))
-            {
-                var root = Root;
-                foreach (var file in Directory.GetFiles(dir, "*", SearchOption.AllDirectories).Where(f => !f.EndsWith(".meta")).OrderBy(f => f))
-                {
-                    var rel = Path.GetRelativePath(root, file).Replace('\\', '/');
-                    rel = rel.Substring(0, rel.Length - Path.GetExtension(rel).Length);
-                    var o = Load(rel, systemTypeInstance);
-                    if (o != null && !result.Contains(o)) result.Add(o);
-                }
-            }
-            foreach (var kv in s_registered)
-                if ((path.Length == 0 || kv.Key.StartsWith(path + "/")) && kv.Value && systemTypeInstance.IsInstanceOfType(kv.Value) && !result.Contains(kv.Value))
-                    result.Add(kv.Value);
-            return result.ToArray();
-        }
-
-        public static ResourceRequest LoadAsync<T>(string path) where T : Object => LoadAsync(path, typeof(T));
-        public static ResourceRequest LoadAsync(string path) => LoadAsync(path, typeof(Object));
-
-        public static ResourceRequest LoadAsync(string path, Type type)
-        {
-            var r = new ResourceRequest { asset = Load(path, type) };
-            r.Complete();
-            return r;
-        }
-
         public static T[] FindObjectsOfTypeAll<T>() where T : Object
         {
             var list = new List<T>();
@@ -135,15 +86,6 @@ namespace UnityEngine
                 list.AddRange(go._components.Where(c => !c._destroyed).OfType<T>());
             }
             return list.ToArray();
-        }
-
-        public static void UnloadAsset(Object assetToUnload) { }
-
-        public static AsyncOperation UnloadUnusedAssets()
-        {
-            var op = new AsyncOperation();
-            op.Complete();
-            return op;
         }
     }
 }

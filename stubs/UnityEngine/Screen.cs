@@ -9,17 +9,6 @@ namespace UnityEngine
     public enum CursorMode { Auto = 0, ForceSoftware = 1 }
     public enum CursorLockMode { None = 0, Locked = 1, Confined = 2 }
 
-    public struct RefreshRate : IEquatable<RefreshRate>
-    {
-        public uint numerator;
-        public uint denominator;
-        public double value => denominator == 0 ? 0 : (double)numerator / denominator;
-        public bool Equals(RefreshRate o) => numerator == o.numerator && denominator == o.denominator;
-        public override bool Equals(object obj) => obj is RefreshRate r && Equals(r);
-        public override int GetHashCode() => HashCode.Combine(numerator, denominator);
-        public override string ToString() => value.ToString("0.##");
-    }
-
     public struct Resolution : IEquatable<Resolution>
     {
         public int width;
@@ -30,12 +19,6 @@ namespace UnityEngine
         {
             get => m_RefreshRate;
             set => m_RefreshRate = value;
-        }
-
-        public RefreshRate refreshRateRatio
-        {
-            get => new RefreshRate { numerator = (uint)m_RefreshRate, denominator = 1 };
-            set => m_RefreshRate = (int)Math.Round(value.value);
         }
 
         public bool Equals(Resolution o) => width == o.width && height == o.height && m_RefreshRate == o.m_RefreshRate;
@@ -70,18 +53,10 @@ namespace UnityEngine
 
         public static int width => s_width;
         public static int height => s_height;
-        public static float dpi => 96f;
         public static Resolution currentResolution => R(1920, 1080);
         public static Resolution[] resolutions => (Resolution[])s_resolutions.Clone();
-        public static Rect safeArea => new Rect(0f, 0f, s_width, s_height);
         public static ScreenOrientation orientation { get; set; }
         public static int sleepTimeout { get; set; }
-
-        public static bool fullScreen
-        {
-            get => s_mode != FullScreenMode.Windowed;
-            set => s_mode = value ? (s_mode == FullScreenMode.Windowed ? FullScreenMode.FullScreenWindow : s_mode) : FullScreenMode.Windowed;
-        }
 
         public static FullScreenMode fullScreenMode
         {
@@ -89,18 +64,12 @@ namespace UnityEngine
             set => s_mode = value;
         }
 
-        public static void SetResolution(int width, int height, bool fullscreen)
-            => SetResolution(width, height, fullscreen ? FullScreenMode.FullScreenWindow : FullScreenMode.Windowed);
-
         public static void SetResolution(int width, int height, FullScreenMode fullscreenMode)
         {
             s_width = width;
             s_height = height;
             s_mode = fullscreenMode;
         }
-
-        public static void SetResolution(int width, int height, FullScreenMode fullscreenMode, int preferredRefreshRate)
-            => SetResolution(width, height, fullscreenMode);
     }
 
     public static class Cursor

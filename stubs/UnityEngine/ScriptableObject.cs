@@ -20,24 +20,11 @@ namespace UnityEngine
             return so;
         }
 
-        public static ScriptableObject CreateInstance(string className)
-        {
-            foreach (var asm in AppDomain.CurrentDomain.GetAssemblies())
-            {
-                var t = asm.GetType(className, false);
-                if (t != null && typeof(ScriptableObject).IsAssignableFrom(t)) return CreateInstance(t);
-            }
-            Debug.LogError($"Instance of {className} couldn't be created because there is no script with that name.");
-            return null;
-        }
-
         internal static void RunCreated(ScriptableObject so)
         {
             var info = EngineLoop.Info(so.GetType());
             EngineLoop.Call(so, info.Awake);
             EngineLoop.Call(so, info.OnEnable);
         }
-
-        public void SetDirty() { }
     }
 }

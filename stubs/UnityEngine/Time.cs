@@ -25,25 +25,10 @@ namespace UnityEngine
             maximumDeltaTime = 0.3333333f;
             captureFramerate = 0;
         }
-
-        /// <summary>Scaled game time; inside FixedUpdate the fixed-step time, as in Unity.</summary>
-        public static float time => (float)(s_inFixedStep ? s_fixedTime : s_time);
-        public static double timeAsDouble => s_inFixedStep ? s_fixedTime : s_time;
         public static float deltaTime => s_inFixedStep ? s_fixedDeltaTime : s_deltaTime;
-        public static float unscaledTime => (float)(s_inFixedStep ? s_fixedUnscaledTime : s_unscaledTime);
         public static double unscaledTimeAsDouble => s_unscaledTime;
         public static float unscaledDeltaTime => s_inFixedStep ? s_fixedDeltaTime : s_unscaledDeltaTime;
-        public static float smoothDeltaTime => s_deltaTime;
-        public static float fixedTime => (float)s_fixedTime;
-        public static double fixedTimeAsDouble => s_fixedTime;
-        public static float fixedUnscaledTime => (float)s_fixedUnscaledTime;
-        public static float fixedUnscaledDeltaTime => s_fixedDeltaTime;
-        public static float realtimeSinceStartup => (float)s_unscaledTime;
-        public static double realtimeSinceStartupAsDouble => s_unscaledTime;
-        public static float timeSinceLevelLoad => (float)(s_time - s_levelLoadTime);
-        public static double timeSinceLevelLoadAsDouble => s_time - s_levelLoadTime;
         public static int frameCount => s_frameCount;
-        public static bool inFixedTimeStep => s_inFixedStep;
         public static float maximumDeltaTime { get; set; } = 0.3333333f;
         public static int captureFramerate { get; set; }
 

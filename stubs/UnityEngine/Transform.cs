@@ -103,8 +103,6 @@ namespace UnityEngine
             return cur;
         }
 
-        public Transform FindChild(string n) => Find(n);
-
         public bool IsChildOf(Transform p)
         {
             for (var t = this; t != null; t = t._parent)
@@ -131,11 +129,6 @@ namespace UnityEngine
 
         public void SetAsFirstSibling() => SetSiblingIndex(0);
         public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
-
-        public void DetachChildren()
-        {
-            foreach (var c in _children.ToArray()) c.SetParent(null, true);
-        }
 
         // Enumerates a snapshot, so children may be reparented or destroyed while iterating.
         public IEnumerator GetEnumerator() => _children.ToArray().GetEnumerator();
@@ -198,41 +191,6 @@ namespace UnityEngine
             set => rotation = Quaternion.FromToRotation(Vector3.right, value);
         }
 
-        public Vector3 up
-        {
-            get => rotation * Vector3.up;
-            set => rotation = Quaternion.FromToRotation(Vector3.up, value);
-        }
-
-        public Matrix4x4 localToWorldMatrix
-        {
-            get
-            {
-                var local = Matrix4x4.TRS(LocalPos, _localRotation, _localScale);
-                return _parent != null ? _parent.localToWorldMatrix * local : local;
-            }
-        }
-
-        public Matrix4x4 worldToLocalMatrix => Matrix4x4.Inverse(localToWorldMatrix);
-
-        public void SetPositionAndRotation(Vector3 position, Quaternion rotation)
-        {
-            this.rotation = rotation;
-            this.position = position;
-        }
-
-        public void SetLocalPositionAndRotation(Vector3 localPosition, Quaternion localRotation)
-        {
-            this.localRotation = localRotation;
-            this.localPosition = localPosition;
-        }
-
-        public void GetPositionAndRotation(out Vector3 position, out Quaternion rotation)
-        {
-            position = this.position;
-            rotation = this.rotation;
-        }
-
         // ---- space conversions ----
         public Vector3 TransformPoint(Vector3 p)
         {
@@ -240,49 +198,11 @@ namespace UnityEngine
             return _parent != null ? _parent.TransformPoint(v) : v;
         }
 
-        public Vector3 TransformPoint(float x, float y, float z) => TransformPoint(new Vector3(x, y, z));
-
         public Vector3 InverseTransformPoint(Vector3 p)
         {
             var v = _parent != null ? _parent.InverseTransformPoint(p) : p;
             v = Quaternion.Inverse(_localRotation) * (v - LocalPos);
             return new Vector3(Div(v.x, _localScale.x), Div(v.y, _localScale.y), Div(v.z, _localScale.z));
-        }
-
-        public Vector3 InverseTransformPoint(float x, float y, float z) => InverseTransformPoint(new Vector3(x, y, z));
-
-        public Vector3 TransformDirection(Vector3 d) => rotation * d;
-        public Vector3 TransformDirection(float x, float y, float z) => TransformDirection(new Vector3(x, y, z));
-        public Vector3 InverseTransformDirection(Vector3 d) => Quaternion.Inverse(rotation) * d;
-        public Vector3 InverseTransformDirection(float x, float y, float z) => InverseTransformDirection(new Vector3(x, y, z));
-
-        public Vector3 TransformVector(Vector3 v)
-        {
-            var r = _localRotation * Vector3.Scale(_localScale, v);
-            return _parent != null ? _parent.TransformVector(r) : r;
-        }
-
-        public Vector3 InverseTransformVector(Vector3 v)
-        {
-            var r = _parent != null ? _parent.InverseTransformVector(v) : v;
-            r = Quaternion.Inverse(_localRotation) * r;
-            return new Vector3(Div(r.x, _localScale.x), Div(r.y, _localScale.y), Div(r.z, _localScale.z));
-        }
-
-        // ---- movement ----
-        public void Translate(Vector3 translation) => Translate(translation, Space.Self);
-
-        public void Translate(Vector3 translation, Space relativeTo)
-        {
-            position += relativeTo == Space.World ? translation : TransformDirection(translation);
-        }
-
-        public void Translate(float x, float y, float z) => Translate(new Vector3(x, y, z), Space.Self);
-        public void Translate(float x, float y, float z, Space relativeTo) => Translate(new Vector3(x, y, z), relativeTo);
-
-        public void Translate(Vector3 translation, Transform relativeTo)
-        {
-            position += relativeTo != null ? relativeTo.TransformDirection(translation) : translation;
         }
 
         public void Rotate(Vector3 eulers) => Rotate(eulers, Space.Self);
@@ -293,9 +213,6 @@ namespace UnityEngine
             if (relativeTo == Space.Self) localRotation = _localRotation * q;
             else rotation = q * rotation;
         }
-
-        public void Rotate(float xAngle, float yAngle, float zAngle) => Rotate(new Vector3(xAngle, yAngle, zAngle), Space.Self);
-        public void Rotate(float xAngle, float yAngle, float zAngle, Space relativeTo) => Rotate(new Vector3(xAngle, yAngle, zAngle), relativeTo);
         public void Rotate(Vector3 axis, float angle) => Rotate(axis, angle, Space.Self);
 
         public void Rotate(Vector3 axis, float angle, Space relativeTo)
@@ -304,15 +221,7 @@ namespace UnityEngine
             else rotation = Quaternion.AngleAxis(angle, axis) * rotation;
         }
 
-        public void RotateAround(Vector3 point, Vector3 axis, float angle)
-        {
-            var q = Quaternion.AngleAxis(angle, axis);
-            position = point + q * (position - point);
-            rotation = q * rotation;
-        }
-
         public void LookAt(Transform target) => LookAt(target.position, Vector3.up);
-        public void LookAt(Transform target, Vector3 worldUp) => LookAt(target.position, worldUp);
         public void LookAt(Vector3 worldPosition) => LookAt(worldPosition, Vector3.up);
 
         public void LookAt(Vector3 worldPosition, Vector3 worldUp)
@@ -346,17 +255,5 @@ namespace UnityEngine
     {
         public UnityException() { }
         public UnityException(string message) : base(message) { }
-    }
-
-    public class MissingReferenceException : System.Exception
-    {
-        public MissingReferenceException() { }
-        public MissingReferenceException(string message) : base(message) { }
-    }
-
-    public class MissingComponentException : System.Exception
-    {
-        public MissingComponentException() { }
-        public MissingComponentException(string message) : base(message) { }
     }
 }

@@ -40,10 +40,6 @@ namespace UnityEngine
         /// <summary>While true, each new GameObject is created as a prefab (outside any scene, see above).</summary>
         public static bool prefabMode { get; set; }
 
-        public static bool inFrame => EngineLoop.inFrame;
-
-        public static void RegisterScene(int buildIndex, Action build) => SceneManager.Register(buildIndex, null, build);
-
         public static void RegisterScene(int buildIndex, string name, Action build) => SceneManager.Register(buildIndex, name, build);
 
         /// <summary>Loads a scene now (SceneManager.LoadScene; deferred to the end of the frame inside one).</summary>
@@ -78,8 +74,6 @@ namespace UnityEngine
             return so;
         }
 
-        public static T CreateAsset<T>(string json) where T : ScriptableObject => (T)CreateAsset(typeof(T), json);
-
         /// <summary>One frame: deltaTime = 0.02 * timeScale.</summary>
         public static void Frame() => EngineLoop.Frame(frameDeltaTime);
 
@@ -102,14 +96,6 @@ namespace UnityEngine
             return condition();
         }
 
-        // ---- resources ----
-        /// <summary>Makes Resources.Load(path) return this object (checked before the files).</summary>
-        public static void RegisterResource(string path, Object asset) => Resources.Register(path, asset);
-
-        /// <summary>Adds a way to load an asset file under Assets/Resources: loader(filePath, askedType)
-        /// returns the object or null (stand-ins for textures, sprites... add theirs).</summary>
-        public static void AddResourceLoader(Func<string, Type, Object> loader) => Resources.s_loaders.Add(loader);
-
         // ---- input ----
         /// <summary>Key down (and held) during the next frame, released (GetKeyUp) the frame after.</summary>
         public static void PressKey(KeyCode key) => Input.QueueTap(key);
@@ -121,16 +107,6 @@ namespace UnityEngine
 
         /// <summary>Mouse button (0 left, 1 right, 2 middle) down next frame, up the frame after.</summary>
         public static void PressMouse(int button) => Input.QueueTap(KeyCode.Mouse0 + button);
-
-        public static void HoldMouse(int button) => Input.QueueHold(KeyCode.Mouse0 + button);
-
-        public static void ReleaseMouse(int button) => Input.QueueRelease(KeyCode.Mouse0 + button);
-
-        /// <summary>Scroll wheel notches for the next frame (positive = up).</summary>
-        public static void Scroll(float notches) => Input.QueueScroll(notches);
-
-        /// <summary>Forces Input.GetAxis(name) to a value; null removes the override.</summary>
-        public static void SetAxis(string name, float? value) => Input.SetAxis(name, value);
 
         public static Vector3 mousePosition
         {

@@ -13,20 +13,12 @@ namespace UnityEngine
         public bool orthographic { get; set; }
         public float orthographicSize { get; set; } = 5f;
         public float nearClipPlane { get; set; } = 0.3f;
-        public float farClipPlane { get; set; } = 1000f;
         public CameraClearFlags clearFlags { get; set; } = CameraClearFlags.Skybox;
         public Color backgroundColor { get; set; } = new Color(0.192f, 0.302f, 0.475f, 0f);
-        public int cullingMask { get; set; } = -1;
         public RenderTexture targetTexture { get; set; }
         public float depth { get; set; }
-        public bool allowHDR { get; set; } = true;
-        public bool allowMSAA { get; set; } = true;
-        public int targetDisplay { get; set; }
-        public bool useOcclusionCulling { get; set; } = true;
         /// <summary>Viewport rectangle in normalized screen coordinates.</summary>
         public Rect rect { get; set; } = new Rect(0f, 0f, 1f, 1f);
-
-        public static Camera current => main;
 
         /// <summary>The first enabled camera tagged "MainCamera", else the first enabled camera.</summary>
         public static Camera main
@@ -41,7 +33,6 @@ namespace UnityEngine
         /// <summary>Enabled cameras on active objects of the scene.</summary>
         public static Camera[] allCameras =>
             FindObjectsOfType<Camera>().Where(c => c.enabled && c.gameObject.activeInHierarchy).ToArray();
-        public static int allCamerasCount => allCameras.Length;
 
         private float ScreenW => targetTexture != null ? targetTexture.width : Math.Max(1, Screen.width);
         private float ScreenH => targetTexture != null ? targetTexture.height : Math.Max(1, Screen.height);
@@ -51,10 +42,6 @@ namespace UnityEngine
             get => new Rect(rect.x * ScreenW, rect.y * ScreenH, rect.width * ScreenW, rect.height * ScreenH);
             set => rect = new Rect(value.x / ScreenW, value.y / ScreenH, value.width / ScreenW, value.height / ScreenH);
         }
-        public int pixelWidth => Math.Max(1, (int)Math.Round(pixelRect.width));
-        public int pixelHeight => Math.Max(1, (int)Math.Round(pixelRect.height));
-        public int scaledPixelWidth => pixelWidth;
-        public int scaledPixelHeight => pixelHeight;
 
         private float? _aspect;
         public float aspect
@@ -62,7 +49,6 @@ namespace UnityEngine
             get => _aspect ?? (pixelRect.height > 0f ? pixelRect.width / pixelRect.height : 1f);
             set => _aspect = value;
         }
-        public void ResetAspect() => _aspect = null;
 
         private Vector3 Pos => transform.position;
         private Quaternion Rot => transform.rotation;
@@ -110,26 +96,5 @@ namespace UnityEngine
         }
         public Ray ScreenPointToRay(Vector3 pos) => ViewportPointToRay(ScreenToViewportPoint(pos));
         public Ray ScreenPointToRay(Vector2 pos) => ScreenPointToRay((Vector3)pos);
-
-        public Matrix4x4 worldToCameraMatrix =>
-            Matrix4x4.Scale(new Vector3(1f, 1f, -1f)) * Matrix4x4.TRS(Pos, Rot, Vector3.one).inverse;
-        public Matrix4x4 cameraToWorldMatrix => worldToCameraMatrix.inverse;
-        public Matrix4x4 projectionMatrix
-        {
-            get => orthographic
-                ? Matrix4x4.Ortho(-orthographicSize * aspect, orthographicSize * aspect, -orthographicSize, orthographicSize, nearClipPlane, farClipPlane)
-                : Matrix4x4.Perspective(fieldOfView, aspect, nearClipPlane, farClipPlane);
-            set { }
-        }
-        public void ResetProjectionMatrix() { }
-
-        public void Render() { }
-        public void CopyFrom(Camera other)
-        {
-            fieldOfView = other.fieldOfView; orthographic = other.orthographic; orthographicSize = other.orthographicSize;
-            nearClipPlane = other.nearClipPlane; farClipPlane = other.farClipPlane; clearFlags = other.clearFlags;
-            backgroundColor = other.backgroundColor; cullingMask = other.cullingMask; depth = other.depth; rect = other.rect;
-            targetTexture = other.targetTexture;
-        }
     }
 }

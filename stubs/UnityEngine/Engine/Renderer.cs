@@ -1,5 +1,5 @@
 // Stand-in for Unity's renderers: Renderer (materials with Unity's instance-on-read rule, property blocks,
-// bounds), MeshRenderer, SkinnedMeshRenderer, SpriteRenderer, LineRenderer and TrailRenderer. Nothing is drawn.
+// bounds), MeshRenderer, SkinnedMeshRenderer, SpriteRenderer and LineRenderer. Nothing is drawn.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -12,18 +12,6 @@ namespace UnityEngine
         private Material[] _materials = new Material[0];
         [NonSerialized] private bool[] _instanced = new bool[0];
         private readonly Dictionary<int, PropertyBag> _blocks = new Dictionary<int, PropertyBag>();
-
-        public bool enabled { get; set; } = true;
-        public ShadowCastingMode shadowCastingMode { get; set; } = ShadowCastingMode.On;
-        public bool receiveShadows { get; set; } = true;
-        public int sortingOrder { get; set; }
-        public string sortingLayerName { get; set; } = "Default";
-        public int sortingLayerID { get; set; }
-        public uint renderingLayerMask { get; set; } = 1;
-        public int lightmapIndex { get; set; } = -1;
-        public bool allowOcclusionWhenDynamic { get; set; } = true;
-        public bool isVisible => enabled && gameObject != null && gameObject.activeInHierarchy;
-        public bool isPartOfStaticBatch => false;
 
         /// <summary>Renderers created as scene parts start with one default material, as editor-made ones do.</summary>
         protected void GiveDefaultMaterial()
@@ -83,10 +71,6 @@ namespace UnityEngine
                 for (int i = 0; i < _instanced.Length; i++) _instanced[i] = true;
             }
         }
-        public void GetSharedMaterials(List<Material> m) { m.Clear(); m.AddRange(_materials); }
-        public void GetMaterials(List<Material> m) { m.Clear(); m.AddRange(materials); }
-        public void SetSharedMaterials(List<Material> m) => sharedMaterials = m.ToArray();
-        public void SetMaterials(List<Material> m) => materials = m.ToArray();
 
         /// <summary>Renderer-wide block (materialIndex -1) or per material; stored as a copy, as Unity does.</summary>
         public void SetPropertyBlock(MaterialPropertyBlock properties) => SetPropertyBlock(properties, -1);
@@ -96,13 +80,11 @@ namespace UnityEngine
             if (!_blocks.TryGetValue(materialIndex, out var bag)) _blocks[materialIndex] = bag = new PropertyBag();
             bag.CopyFrom(properties.props);
         }
-        public void GetPropertyBlock(MaterialPropertyBlock dest) => GetPropertyBlock(dest, -1);
         public void GetPropertyBlock(MaterialPropertyBlock dest, int materialIndex)
         {
             if (_blocks.TryGetValue(materialIndex, out var bag)) dest.props.CopyFrom(bag);
             else dest.Clear();
         }
-        public bool HasPropertyBlock() => _blocks.Count > 0;
 
         /// <summary>World box: the mesh's (or local unit-less) box through the transform.</summary>
         public virtual Bounds bounds
@@ -120,14 +102,12 @@ namespace UnityEngine
             }
             set { }
         }
-        public Bounds localBounds { get => LocalBounds; set { } }
         internal virtual Bounds LocalBounds => new Bounds(Vector3.zero, Vector3.zero);
     }
 
     public class MeshRenderer : Renderer
     {
         public MeshRenderer() { GiveDefaultMaterial(); }
-        public Mesh additionalVertexStreams { get; set; }
         internal override Bounds LocalBounds
         {
             get
@@ -138,39 +118,18 @@ namespace UnityEngine
         }
     }
 
-    public enum SkinQuality { Auto = 0, Bone1 = 1, Bone2 = 2, Bone4 = 4 }
-
     public class SkinnedMeshRenderer : Renderer
     {
         public SkinnedMeshRenderer() { GiveDefaultMaterial(); }
         public Mesh sharedMesh { get; set; }
-        public Transform[] bones { get; set; } = new Transform[0];
-        public Transform rootBone { get; set; }
-        public SkinQuality quality { get; set; }
-        public bool updateWhenOffscreen { get; set; }
-        private readonly Dictionary<int, float> _weights = new Dictionary<int, float>();
-        public float GetBlendShapeWeight(int index) => _weights.TryGetValue(index, out var w) ? w : 0f;
-        public void SetBlendShapeWeight(int index, float value) => _weights[index] = value;
-        public void BakeMesh(Mesh mesh)
-        {
-            if (sharedMesh != null) mesh.CopyFrom(sharedMesh);
-        }
         internal override Bounds LocalBounds => sharedMesh != null ? sharedMesh.bounds : base.LocalBounds;
     }
-
-    public enum SpriteDrawMode { Simple = 0, Sliced = 1, Tiled = 2 }
-    public enum SpriteMaskInteraction { None = 0, VisibleInsideMask = 1, VisibleOutsideMask = 2 }
 
     public class SpriteRenderer : Renderer
     {
         public SpriteRenderer() { GiveDefaultMaterial(); }
         public Sprite sprite { get; set; }
         public Color color { get; set; } = Color.white;
-        public bool flipX { get; set; }
-        public bool flipY { get; set; }
-        public SpriteDrawMode drawMode { get; set; }
-        public Vector2 size { get; set; } = Vector2.one;
-        public SpriteMaskInteraction maskInteraction { get; set; }
         internal override Bounds LocalBounds
         {
             get
@@ -183,9 +142,6 @@ namespace UnityEngine
         }
     }
 
-    public enum LineAlignment { View = 0, TransformZ = 1 }
-    public enum LineTextureMode { Stretch = 0, Tile = 1, DistributePerSegment = 2, RepeatPerSegment = 3 }
-
     public class LineRenderer : Renderer
     {
         private Vector3[] _positions = new Vector3[2] { Vector3.zero, new Vector3(0f, 0f, 1f) };
@@ -193,41 +149,11 @@ namespace UnityEngine
         public LineRenderer() { GiveDefaultMaterial(); }
 
         public bool useWorldSpace { get; set; } = true;
-        public bool loop { get; set; }
-        public Color startColor { get; set; } = Color.white;
-        public Color endColor { get; set; } = Color.white;
-        public float startWidth { get; set; } = 1f;
-        public float endWidth { get; set; } = 1f;
-        public float widthMultiplier { get => startWidth; set { float r = startWidth != 0f ? endWidth / startWidth : 1f; startWidth = value; endWidth = value * r; } }
-        public AnimationCurve widthCurve { get; set; } = new AnimationCurve(new Keyframe(0f, 1f));
-        public Gradient colorGradient { get; set; } = new Gradient();
-        public int numCornerVertices { get; set; }
-        public int numCapVertices { get; set; }
-        public LineAlignment alignment { get; set; }
-        public LineTextureMode textureMode { get; set; }
-
-        public int positionCount
-        {
-            get => _positions.Length;
-            set
-            {
-                var n = new Vector3[Math.Max(0, value)];
-                Array.Copy(_positions, n, Math.Min(n.Length, _positions.Length));
-                _positions = n;
-            }
-        }
         public void SetPosition(int index, Vector3 position) => _positions[index] = position;
-        public Vector3 GetPosition(int index) => _positions[index];
         /// <summary>Sets the first positions.Length points (positionCount is not changed, as in Unity).</summary>
         public void SetPositions(Vector3[] positions)
         {
             Array.Copy(positions, _positions, Math.Min(positions.Length, _positions.Length));
-        }
-        public int GetPositions(Vector3[] positions)
-        {
-            int n = Math.Min(positions.Length, _positions.Length);
-            Array.Copy(_positions, positions, n);
-            return n;
         }
         internal override Bounds LocalBounds
         {
@@ -244,20 +170,5 @@ namespace UnityEngine
             get => useWorldSpace ? LocalBounds : base.bounds;
             set { }
         }
-    }
-
-    public class TrailRenderer : Renderer
-    {
-        public TrailRenderer() { GiveDefaultMaterial(); }
-        public float time { get; set; } = 5f;
-        public float startWidth { get; set; } = 1f;
-        public float endWidth { get; set; } = 1f;
-        public Color startColor { get; set; } = Color.white;
-        public Color endColor { get; set; } = Color.white;
-        public bool emitting { get; set; } = true;
-        public float minVertexDistance { get; set; } = 0.1f;
-        public bool autodestruct { get; set; }
-        public int positionCount => 0;
-        public void Clear() { }
     }
 }

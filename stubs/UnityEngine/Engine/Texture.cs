@@ -14,10 +14,6 @@ namespace UnityEngine
         RGBA4444 = 13, BGRA32 = 14, RHalf = 15, RGHalf = 16, RGBAHalf = 17, RFloat = 18, RGFloat = 19, RGBAFloat = 20,
         BC7 = 25, ETC2_RGBA8 = 47, ASTC_4x4 = 48, RG16 = 62, R8 = 63
     }
-    public enum FilterMode { Point = 0, Bilinear = 1, Trilinear = 2 }
-    public enum TextureWrapMode { Repeat = 0, Clamp = 1, Mirror = 2, MirrorOnce = 3 }
-    public enum RenderTextureFormat { ARGB32 = 0, Depth = 1, ARGBHalf = 2, Default = 7, RGB565 = 4, ARGBFloat = 11, RFloat = 14, DefaultHDR = 9, R8 = 16 }
-    public enum RenderTextureReadWrite { Default = 0, Linear = 1, sRGB = 2 }
     public enum SpriteMeshType { FullRect = 0, Tight = 1 }
 
     public class Texture : Object
@@ -25,16 +21,7 @@ namespace UnityEngine
         protected int m_Width, m_Height;
         public virtual int width { get => m_Width; set => m_Width = value; }
         public virtual int height { get => m_Height; set => m_Height = value; }
-        public FilterMode filterMode { get; set; } = FilterMode.Bilinear;
-        public TextureWrapMode wrapMode { get; set; } = TextureWrapMode.Repeat;
-        public TextureWrapMode wrapModeU { get => wrapMode; set => wrapMode = value; }
-        public TextureWrapMode wrapModeV { get => wrapMode; set => wrapMode = value; }
-        public int anisoLevel { get; set; } = 1;
-        public float mipMapBias { get; set; }
         public virtual int mipmapCount => 1;
-        public Vector2 texelSize => new Vector2(width > 0 ? 1f / width : 0f, height > 0 ? 1f / height : 0f);
-        public bool isReadable => true;
-        public IntPtr GetNativeTexturePtr() => IntPtr.Zero;
     }
 
     public class Texture2D : Texture
@@ -44,10 +31,8 @@ namespace UnityEngine
 
         public TextureFormat format { get; private set; }
         public override int mipmapCount => _mipChain ? 1 + (int)Math.Floor(Math.Log(Math.Max(1, Math.Max(width, height)), 2)) : 1;
-        public bool alphaIsTransparency { get; set; }
 
         public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, true, false) { }
-        public Texture2D(int width, int height, TextureFormat textureFormat, bool mipChain) : this(width, height, textureFormat, mipChain, false) { }
         public Texture2D(int width, int height, TextureFormat textureFormat, bool mipChain, bool linear)
         {
             if (width < 0 || height < 0) throw new ArgumentException("Texture size must not be negative");
@@ -56,116 +41,22 @@ namespace UnityEngine
             _pixels = Enumerable.Repeat(new Color(1f, 1f, 1f, 1f), width * height).ToArray();
         }
 
-        public static Texture2D whiteTexture => Solid(Color.white);
-        public static Texture2D blackTexture => Solid(new Color(0f, 0f, 0f, 0f));
-        public static Texture2D grayTexture => Solid(new Color(0.5f, 0.5f, 0.5f, 0.5f));
-        public static Texture2D normalTexture => Solid(new Color(0.5f, 0.5f, 1f, 1f));
-        public static Texture2D redTexture => Solid(Color.red);
-        private static Texture2D Solid(Color c)
-        {
-            var t = new Texture2D(4, 4, TextureFormat.RGBA32, false);
-            for (int i = 0; i < t._pixels.Length; i++) t._pixels[i] = c;
-            return t;
-        }
-
         public override int width { get => m_Width; set { } } // read-only in Unity; use Reinitialize
         public override int height { get => m_Height; set { } }
-
-        public bool Reinitialize(int width, int height) => Reinitialize(width, height, format, _mipChain);
         public bool Reinitialize(int width, int height, TextureFormat fmt, bool hasMipMap)
         {
             m_Width = width; m_Height = height; format = fmt;
             _pixels = new Color[width * height];
             return true;
         }
-        public bool Resize(int width, int height) => Reinitialize(width, height);
-        public bool Resize(int width, int height, TextureFormat fmt, bool hasMipMap) => Reinitialize(width, height, fmt, hasMipMap);
-
-        // Pixel (0,0) is the bottom-left one, rows go up, as in Unity.
-        private int Index(int x, int y)
-        {
-            if (wrapMode == TextureWrapMode.Repeat)
-            {
-                x = ((x % m_Width) + m_Width) % m_Width;
-                y = ((y % m_Height) + m_Height) % m_Height;
-            }
-            else
-            {
-                x = Math.Max(0, Math.Min(m_Width - 1, x));
-                y = Math.Max(0, Math.Min(m_Height - 1, y));
-            }
-            return y * m_Width + x;
-        }
-        public Color GetPixel(int x, int y) => m_Width == 0 || m_Height == 0 ? default : _pixels[Index(x, y)];
-        public Color GetPixel(int x, int y, int mipLevel) => GetPixel(x, y);
         public void SetPixel(int x, int y, Color color)
         {
             if (x < 0 || y < 0 || x >= m_Width || y >= m_Height) return;
             _pixels[y * m_Width + x] = color;
         }
-        public void SetPixel(int x, int y, Color color, int mipLevel) => SetPixel(x, y, color);
-        public Color GetPixelBilinear(float u, float v)
-        {
-            if (m_Width == 0 || m_Height == 0) return default;
-            float fx = u * m_Width - 0.5f, fy = v * m_Height - 0.5f;
-            int x0 = (int)Math.Floor(fx), y0 = (int)Math.Floor(fy);
-            float tx = fx - x0, ty = fy - y0;
-            Color a = Color.LerpUnclamped(GetPixel(x0, y0), GetPixel(x0 + 1, y0), tx);
-            Color b = Color.LerpUnclamped(GetPixel(x0, y0 + 1), GetPixel(x0 + 1, y0 + 1), tx);
-            return Color.LerpUnclamped(a, b, ty);
-        }
-        public Color[] GetPixels() => (Color[])_pixels.Clone();
-        public Color[] GetPixels(int miplevel) => GetPixels();
-        public Color[] GetPixels(int x, int y, int blockWidth, int blockHeight)
-        {
-            var r = new Color[blockWidth * blockHeight];
-            for (int j = 0; j < blockHeight; j++)
-                for (int i = 0; i < blockWidth; i++)
-                    r[j * blockWidth + i] = _pixels[(y + j) * m_Width + x + i];
-            return r;
-        }
-        public void SetPixels(Color[] colors)
-        {
-            if (colors == null || colors.Length != _pixels.Length) throw new ArgumentException("Array size must match the texture size");
-            Array.Copy(colors, _pixels, colors.Length);
-        }
-        public void SetPixels(Color[] colors, int miplevel) => SetPixels(colors);
-        public void SetPixels(int x, int y, int blockWidth, int blockHeight, Color[] colors)
-        {
-            for (int j = 0; j < blockHeight; j++)
-                for (int i = 0; i < blockWidth; i++)
-                    _pixels[(y + j) * m_Width + x + i] = colors[j * blockWidth + i];
-        }
         public Color32[] GetPixels32() => _pixels.Select(c => (Color32)c).ToArray();
-        public Color32[] GetPixels32(int miplevel) => GetPixels32();
-        public void SetPixels32(Color32[] colors) => SetPixels(colors.Select(c => (Color)c).ToArray());
-        public void SetPixels32(Color32[] colors, int miplevel) => SetPixels32(colors);
-
-        /// <summary>Raw RGBA32 bytes (rows bottom-up), as LoadRawTextureData/GetRawTextureData use for RGBA32.</summary>
-        public byte[] GetRawTextureData()
-        {
-            var b = new byte[_pixels.Length * 4];
-            for (int i = 0; i < _pixels.Length; i++)
-            {
-                Color32 c = _pixels[i];
-                b[i * 4] = c.r; b[i * 4 + 1] = c.g; b[i * 4 + 2] = c.b; b[i * 4 + 3] = c.a;
-            }
-            return b;
-        }
-        public void LoadRawTextureData(byte[] data)
-        {
-            int n = Math.Min(_pixels.Length, data.Length / 4);
-            for (int i = 0; i < n; i++) _pixels[i] = new Color32(data[i * 4], data[i * 4 + 1], data[i * 4 + 2], data[i * 4 + 3]);
-        }
-        public void SetPixelData(byte[] data, int mipLevel, int sourceDataStartIndex = 0)
-            => LoadRawTextureData(data.Skip(sourceDataStartIndex).ToArray());
 
         public void Apply() { }
-        public void Apply(bool updateMipmaps) { }
-        public void Apply(bool updateMipmaps, bool makeNoLongerReadable) { }
-        public void Compress(bool highQuality) { }
-        public void ReadPixels(Rect source, int destX, int destY) { }
-        public void ReadPixels(Rect source, int destX, int destY, bool recalculateMipMaps) { }
 
         /// <summary>Loads a PNG (8-bit, non-interlaced: decoded) or a JPEG (size only, pixels left white).
         /// Returns false for data that is neither.</summary>
@@ -190,8 +81,6 @@ namespace UnityEngine
         }
 
         public byte[] EncodeToPNG() => ImageCodec.EncodePng(m_Width, m_Height, GetPixels32());
-        public byte[] EncodeToJPG() => EncodeToPNG();
-        public byte[] EncodeToJPG(int quality) => EncodeToPNG();
     }
 
     /// <summary>Plain PNG writer/reader (zlib via System.IO.Compression) and a JPEG size reader.</summary>
@@ -374,34 +263,8 @@ namespace UnityEngine
 
     public class RenderTexture : Texture
     {
-        private bool _created;
         public static RenderTexture active { get; set; }
         static RenderTexture() { UnityHost.onReset += () => active = null; }
-
-        public RenderTexture(int width, int height, int depth) : this(width, height, depth, RenderTextureFormat.Default) { }
-        public RenderTexture(int width, int height, int depth, RenderTextureFormat format)
-        {
-            m_Width = width; m_Height = height; this.depth = depth; this.format = format;
-        }
-        public RenderTexture(int width, int height, int depth, RenderTextureFormat format, RenderTextureReadWrite readWrite)
-            : this(width, height, depth, format) { }
-        public RenderTexture(RenderTexture textureToCopy) : this(textureToCopy.width, textureToCopy.height, textureToCopy.depth, textureToCopy.format) { }
-
-        public int depth { get; set; }
-        public RenderTextureFormat format { get; set; }
-        public int antiAliasing { get; set; } = 1;
-        public bool useMipMap { get; set; }
-        public bool autoGenerateMips { get; set; } = true;
-        public bool enableRandomWrite { get; set; }
-
-        public bool Create() { _created = true; return true; }
-        public void Release() { _created = false; }
-        public bool IsCreated() => _created;
-        public void DiscardContents() { }
-
-        public static RenderTexture GetTemporary(int width, int height, int depthBuffer = 0, RenderTextureFormat format = RenderTextureFormat.Default)
-            => new RenderTexture(width, height, depthBuffer, format);
-        public static void ReleaseTemporary(RenderTexture temp) { temp?.Release(); }
     }
 
     public sealed class Sprite : Object
@@ -410,26 +273,12 @@ namespace UnityEngine
 
         public Texture2D texture { get; private set; }
         public Rect rect { get; private set; }
-        public Rect textureRect => rect;
-        public Vector2 textureRectOffset => Vector2.zero;
         /// <summary>Pivot in pixels from the rect's bottom-left corner, as Unity reports it.</summary>
         public Vector2 pivot { get; private set; }
         public float pixelsPerUnit { get; private set; } = 100f;
         public Vector4 border { get; private set; }
-        public Bounds bounds
-        {
-            get
-            {
-                Vector2 s = rect.size / pixelsPerUnit;
-                Vector2 c = s * 0.5f - pivot / pixelsPerUnit;
-                return new Bounds(new Vector3(c.x, c.y, 0f), new Vector3(s.x, s.y, 0.2f));
-            }
-        }
 
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) => Create(texture, rect, pivot, 100f, 0, SpriteMeshType.Tight, Vector4.zero);
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit) => Create(texture, rect, pivot, pixelsPerUnit, 0, SpriteMeshType.Tight, Vector4.zero);
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit, uint extrude) => Create(texture, rect, pivot, pixelsPerUnit, extrude, SpriteMeshType.Tight, Vector4.zero);
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit, uint extrude, SpriteMeshType meshType) => Create(texture, rect, pivot, pixelsPerUnit, extrude, meshType, Vector4.zero);
         /// <summary>pivot is normalized (0..1 across the rect), as Unity takes it.</summary>
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit, uint extrude, SpriteMeshType meshType, Vector4 border)
         {
@@ -440,20 +289,5 @@ namespace UnityEngine
                 pixelsPerUnit = pixelsPerUnit > 0f ? pixelsPerUnit : 100f, border = border, name = texture.name,
             };
         }
-    }
-
-    public static class Graphics
-    {
-        public static void Blit(Texture source, RenderTexture dest) { }
-        public static void Blit(Texture source, RenderTexture dest, Material mat) { }
-        public static void Blit(Texture source, RenderTexture dest, Material mat, int pass) { }
-        public static void Blit(Texture source, Material mat) { }
-        public static void CopyTexture(Texture src, Texture dst)
-        {
-            if (src is Texture2D s && dst is Texture2D d && s.width == d.width && s.height == d.height) d.SetPixels(s.GetPixels());
-        }
-        public static void DrawMesh(Mesh mesh, Vector3 position, Quaternion rotation, Material material, int layer) { }
-        public static void DrawMesh(Mesh mesh, Matrix4x4 matrix, Material material, int layer) { }
-        public static void DrawTexture(Rect screenRect, Texture texture) { }
     }
 }

@@ -26,25 +26,16 @@ namespace UnityEngine.EventSystems
             }
         }
 
-        [SerializeField] private GameObject m_FirstSelected;
-        [SerializeField] private bool m_sendNavigationEvents = true;
-        [SerializeField] private int m_DragThreshold = 10;
 
         [System.NonSerialized] private GameObject m_CurrentSelected;
         [System.NonSerialized] private bool m_SelectionGuard;
-
-        public GameObject firstSelectedGameObject { get => m_FirstSelected; set => m_FirstSelected = value; }
-        public bool sendNavigationEvents { get => m_sendNavigationEvents; set => m_sendNavigationEvents = value; }
-        public int pixelDragThreshold { get => m_DragThreshold; set => m_DragThreshold = value; }
         public GameObject currentSelectedGameObject => m_CurrentSelected;
         public bool alreadySelecting => m_SelectionGuard;
-        public bool isFocused => true;
 
         /// <summary>Host-set: the UI object under the pointer, or null when the pointer is over the world.</summary>
         [field: System.NonSerialized] public GameObject hoveredObject { get; set; }
 
         public bool IsPointerOverGameObject() => hoveredObject != null && hoveredObject.activeInHierarchy;
-        public bool IsPointerOverGameObject(int pointerId) => IsPointerOverGameObject();
 
         public void SetSelectedGameObject(GameObject selected) => SetSelectedGameObject(selected, new BaseEventData(this));
 
@@ -82,6 +73,5 @@ namespace UnityEngine.EventSystems
     {
         public virtual Camera eventCamera => null;
         public virtual int sortOrderPriority => int.MinValue;
-        public virtual int renderOrderPriority => int.MinValue;
     }
 }

@@ -12,7 +12,5 @@ namespace UnityEngine.EventSystems
 
         /// <summary>True while the component is enabled on an active object.</summary>
         public virtual bool IsActive() => isActiveAndEnabled;
-
-        public bool IsDestroyed() => this == null;
     }
 }

@@ -9,8 +9,6 @@ namespace UnityEngine.Events
     public delegate void UnityAction();
     public delegate void UnityAction<T0>(T0 arg0);
     public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
-    public delegate void UnityAction<T0, T1, T2>(T0 arg0, T1 arg1, T2 arg2);
-    public delegate void UnityAction<T0, T1, T2, T3>(T0 arg0, T1 arg1, T2 arg2, T3 arg3);
 
     /// <summary>Holds the listeners; not serialized, so a copied object starts without runtime listeners (as in Unity).</summary>
     [Serializable]
@@ -30,11 +28,6 @@ namespace UnityEngine.Events
 
         public void RemoveAllListeners() => _calls?.Clear();
 
-        /// <summary>Number of runtime listeners (a stand-in extra, handy for tests).</summary>
-        public int listenerCount => _calls?.Count ?? 0;
-
-        public int GetPersistentEventCount() => 0;
-
         /// <summary>Snapshot so listeners may add/remove listeners while the event runs.</summary>
         protected Delegate[] Snapshot() => _calls == null || _calls.Count == 0 ? Array.Empty<Delegate>() : _calls.ToArray();
     }
@@ -53,29 +46,5 @@ namespace UnityEngine.Events
         public void AddListener(UnityAction<T0> call) => AddCall(call);
         public void RemoveListener(UnityAction<T0> call) => RemoveCall(call);
         public void Invoke(T0 arg0) { foreach (var d in Snapshot()) ((UnityAction<T0>)d)(arg0); }
-    }
-
-    [Serializable]
-    public class UnityEvent<T0, T1> : UnityEventBase
-    {
-        public void AddListener(UnityAction<T0, T1> call) => AddCall(call);
-        public void RemoveListener(UnityAction<T0, T1> call) => RemoveCall(call);
-        public void Invoke(T0 arg0, T1 arg1) { foreach (var d in Snapshot()) ((UnityAction<T0, T1>)d)(arg0, arg1); }
-    }
-
-    [Serializable]
-    public class UnityEvent<T0, T1, T2> : UnityEventBase
-    {
-        public void AddListener(UnityAction<T0, T1, T2> call) => AddCall(call);
-        public void RemoveListener(UnityAction<T0, T1, T2> call) => RemoveCall(call);
-        public void Invoke(T0 arg0, T1 arg1, T2 arg2) { foreach (var d in Snapshot()) ((UnityAction<T0, T1, T2>)d)(arg0, arg1, arg2); }
-    }
-
-    [Serializable]
-    public class UnityEvent<T0, T1, T2, T3> : UnityEventBase
-    {
-        public void AddListener(UnityAction<T0, T1, T2, T3> call) => AddCall(call);
-        public void RemoveListener(UnityAction<T0, T1, T2, T3> call) => RemoveCall(call);
-        public void Invoke(T0 arg0, T1 arg1, T2 arg2, T3 arg3) { foreach (var d in Snapshot()) ((UnityAction<T0, T1, T2, T3>)d)(arg0, arg1, arg2, arg3); }
     }
 }

@@ -36,12 +36,6 @@ namespace UnityEngine
             this.time = time; this.value = value; this.inTangent = inTangent; this.outTangent = outTangent;
             inWeight = 1f / 3f; outWeight = 1f / 3f; weightedMode = WeightedMode.None;
         }
-        public Keyframe(float time, float value, float inTangent, float outTangent, float inWeight, float outWeight)
-            : this(time, value, inTangent, outTangent) { this.inWeight = inWeight; this.outWeight = outWeight; }
-
-        // Unity's serialized names, accepted on read.
-        [JsonProperty("inSlope")] private float inSlope { set => inTangent = value; }
-        [JsonProperty("outSlope")] private float outSlope { set => outTangent = value; }
     }
 
     [Serializable]
@@ -66,24 +60,8 @@ namespace UnityEngine
             }
         }
 
-        [JsonProperty("m_Curve")] private Keyframe[] m_Curve { set => keys = value; }
-
-        [JsonIgnore] public int length => m_Keys.Count;
-        [JsonIgnore] public Keyframe this[int index] => m_Keys[index];
-
         public static AnimationCurve Constant(float timeStart, float timeEnd, float value) =>
             new AnimationCurve(new Keyframe(timeStart, value), new Keyframe(timeEnd, value));
-        public static AnimationCurve Linear(float timeStart, float valueStart, float timeEnd, float valueEnd)
-        {
-            if (timeStart == timeEnd) return new AnimationCurve(new Keyframe(timeStart, valueStart));
-            float t = (valueEnd - valueStart) / (timeEnd - timeStart);
-            return new AnimationCurve(new Keyframe(timeStart, valueStart, 0f, t), new Keyframe(timeEnd, valueEnd, t, 0f));
-        }
-        public static AnimationCurve EaseInOut(float timeStart, float valueStart, float timeEnd, float valueEnd)
-        {
-            if (timeStart == timeEnd) return new AnimationCurve(new Keyframe(timeStart, valueStart));
-            return new AnimationCurve(new Keyframe(timeStart, valueStart), new Keyframe(timeEnd, valueEnd));
-        }
 
         public int AddKey(float time, float value) => AddKey(new Keyframe(time, value));
         public int AddKey(Keyframe key)
@@ -95,19 +73,6 @@ namespace UnityEngine
             }
             m_Keys.Add(key);
             return m_Keys.Count - 1;
-        }
-        public int MoveKey(int index, Keyframe key)
-        {
-            m_Keys.RemoveAt(index);
-            return AddKey(key);
-        }
-        public void RemoveKey(int index) => m_Keys.RemoveAt(index);
-        public void ClearKeys() => m_Keys.Clear();
-        public void CopyFrom(AnimationCurve other)
-        {
-            keys = other.keys;
-            preWrapMode = other.preWrapMode;
-            postWrapMode = other.postWrapMode;
         }
 
         public float Evaluate(float time)

@@ -30,31 +30,6 @@ namespace UnityEngine
 
         public GradientMode mode { get; set; } = GradientMode.Blend;
 
-        public GradientColorKey[] colorKeys
-        {
-            get => (GradientColorKey[])m_ColorKeys.Clone();
-            set
-            {
-                m_ColorKeys = value == null ? new GradientColorKey[0] : (GradientColorKey[])value.Clone();
-                Array.Sort(m_ColorKeys, (a, b) => a.time.CompareTo(b.time));
-            }
-        }
-        public GradientAlphaKey[] alphaKeys
-        {
-            get => (GradientAlphaKey[])m_AlphaKeys.Clone();
-            set
-            {
-                m_AlphaKeys = value == null ? new GradientAlphaKey[0] : (GradientAlphaKey[])value.Clone();
-                Array.Sort(m_AlphaKeys, (a, b) => a.time.CompareTo(b.time));
-            }
-        }
-
-        public void SetKeys(GradientColorKey[] colorKeys, GradientAlphaKey[] alphaKeys)
-        {
-            this.colorKeys = colorKeys;
-            this.alphaKeys = alphaKeys;
-        }
-
         public Color Evaluate(float time)
         {
             time = Mathf.Clamp01(time);

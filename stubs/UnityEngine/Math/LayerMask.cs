@@ -14,34 +14,6 @@ namespace UnityEngine
 
         public static implicit operator int(LayerMask mask) => mask.m_Mask;
         public static implicit operator LayerMask(int intVal) => new LayerMask { m_Mask = intVal };
-
-        // Unity's built-in layer names; hosts may name the others with SetLayerName.
-        private static readonly string[] names = CreateNames();
-        private static string[] CreateNames()
-        {
-            var n = new string[32];
-            n[0] = "Default"; n[1] = "TransparentFX"; n[2] = "Ignore Raycast"; n[4] = "Water"; n[5] = "UI";
-            return n;
-        }
-        public static void SetLayerName(int layer, string name) { if (layer >= 0 && layer < 32) names[layer] = name; }
-
-        public static string LayerToName(int layer) => layer >= 0 && layer < 32 ? names[layer] ?? "" : "";
-        public static int NameToLayer(string layerName)
-        {
-            for (int i = 0; i < 32; i++) if (names[i] != null && names[i] == layerName) return i;
-            return -1;
-        }
-        public static int GetMask(params string[] layerNames)
-        {
-            if (layerNames == null) throw new ArgumentNullException(nameof(layerNames));
-            int mask = 0;
-            foreach (string name in layerNames)
-            {
-                int layer = NameToLayer(name);
-                if (layer != -1) mask |= 1 << layer;
-            }
-            return mask;
-        }
         public override string ToString() => m_Mask.ToString();
     }
 

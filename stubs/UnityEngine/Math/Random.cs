@@ -29,8 +29,6 @@ namespace UnityEngine
 
         public static void InitState(int seed) { s = Seeded(seed); }
 
-        public static State state { get => s; set => s = value; }
-
         private static uint NextUInt()
         {
             uint t = s.s0 ^ (s.s0 << 11);
@@ -53,37 +51,6 @@ namespace UnityEngine
                 return (int)(minInclusive + (long)(NextUInt() % (ulong)((long)maxExclusive - minInclusive)));
             return (int)(minInclusive - (long)(NextUInt() % (ulong)((long)minInclusive - maxExclusive)));
         }
-
-        public static Vector2 insideUnitCircle
-        {
-            get
-            {
-                float a = value * 2f * Mathf.PI, r = Mathf.Sqrt(value);
-                return new Vector2(r * Mathf.Cos(a), r * Mathf.Sin(a));
-            }
-        }
-        public static Vector3 onUnitSphere
-        {
-            get
-            {
-                float z = Range(-1f, 1f), a = value * 2f * Mathf.PI, r = Mathf.Sqrt(Math.Max(0f, 1f - z * z));
-                return new Vector3(r * Mathf.Cos(a), r * Mathf.Sin(a), z);
-            }
-        }
-        public static Vector3 insideUnitSphere => onUnitSphere * Mathf.Pow(value, 1f / 3f);
-        public static Quaternion rotationUniform
-        {
-            get
-            {
-                float u1 = value, u2 = value * 2f * Mathf.PI, u3 = value * 2f * Mathf.PI;
-                float a = Mathf.Sqrt(1f - u1), b = Mathf.Sqrt(u1);
-                return new Quaternion(a * Mathf.Sin(u2), a * Mathf.Cos(u2), b * Mathf.Sin(u3), b * Mathf.Cos(u3)).normalized;
-            }
-        }
-        public static Quaternion rotation => rotationUniform;
-
-        public static Color ColorHSV() => ColorHSV(0f, 1f, 0f, 1f, 0f, 1f, 1f, 1f);
-        public static Color ColorHSV(float hueMin, float hueMax) => ColorHSV(hueMin, hueMax, 0f, 1f, 0f, 1f, 1f, 1f);
         public static Color ColorHSV(float hueMin, float hueMax, float saturationMin, float saturationMax) =>
             ColorHSV(hueMin, hueMax, saturationMin, saturationMax, 0f, 1f, 1f, 1f);
         public static Color ColorHSV(float hueMin, float hueMax, float saturationMin, float saturationMax, float valueMin, float valueMax) =>

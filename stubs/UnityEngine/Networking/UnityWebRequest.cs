@@ -17,24 +17,18 @@ namespace UnityEngine.Networking
     {
         public enum Result { InProgress = 0, Success = 1, ConnectionError = 2, ProtocolError = 3, DataProcessingError = 4 }
 
-        public const string kHttpVerbGET = "GET", kHttpVerbHEAD = "HEAD", kHttpVerbPOST = "POST", kHttpVerbPUT = "PUT",
-            kHttpVerbCREATE = "CREATE", kHttpVerbDELETE = "DELETE";
+        public const string kHttpVerbGET = "GET", kHttpVerbHEAD = "HEAD", kHttpVerbPUT = "PUT";
 
-        private readonly Dictionary<string, string> _requestHeaders = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
         private readonly Dictionary<string, string> _responseHeaders = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
         private bool _sent;
 
         public UnityWebRequest() { }
-        public UnityWebRequest(string url) { this.url = url; }
-        public UnityWebRequest(Uri uri) { url = uri.ToString(); }
-        public UnityWebRequest(string url, string method) { this.url = url; this.method = method; }
         public UnityWebRequest(string url, string method, DownloadHandler downloadHandler, UploadHandler uploadHandler)
         {
             this.url = url; this.method = method; this.downloadHandler = downloadHandler; this.uploadHandler = uploadHandler;
         }
 
         public string url { get; set; }
-        public Uri uri { get => new Uri(url); set => url = value.ToString(); }
         public string method { get; set; } = kHttpVerbGET;
         public DownloadHandler downloadHandler { get; set; }
         public UploadHandler uploadHandler { get; set; }
@@ -42,44 +36,13 @@ namespace UnityEngine.Networking
         public bool disposeDownloadHandlerOnDispose { get; set; } = true;
         public bool disposeUploadHandlerOnDispose { get; set; } = true;
         public bool disposeCertificateHandlerOnDispose { get; set; } = true;
-        public int timeout { get; set; }
-        public int redirectLimit { get; set; } = 32;
-        public bool chunkedTransfer { get; set; }
-        public bool useHttpContinue { get; set; } = true;
 
         public Result result { get; private set; } = Result.InProgress;
         public string error { get; private set; }
         public long responseCode { get; private set; } = -1;
         public bool isDone { get; private set; }
-        public bool isModifiable => !_sent;
-        [Obsolete("Use result")] public bool isNetworkError => result == Result.ConnectionError;
-        [Obsolete("Use result")] public bool isHttpError => result == Result.ProtocolError;
-        public float downloadProgress => isDone ? 1f : 0f;
-        public float uploadProgress => isDone ? 1f : 0f;
         public ulong downloadedBytes { get; private set; }
         public ulong uploadedBytes { get; private set; }
-
-        public void SetRequestHeader(string name, string value) => _requestHeaders[name] = value;
-        public string GetRequestHeader(string name) => _requestHeaders.TryGetValue(name, out var v) ? v : null;
-        public string GetResponseHeader(string name) => _responseHeaders.TryGetValue(name, out var v) ? v : null;
-        public Dictionary<string, string> GetResponseHeaders() => new Dictionary<string, string>(_responseHeaders);
-
-        public static UnityWebRequest Get(string uri) => new UnityWebRequest(uri, kHttpVerbGET, new DownloadHandlerBuffer(), null);
-        public static UnityWebRequest Get(Uri uri) => Get(uri.ToString());
-        public static UnityWebRequest Head(string uri) => new UnityWebRequest(uri, kHttpVerbHEAD);
-        public static UnityWebRequest Delete(string uri) => new UnityWebRequest(uri, kHttpVerbDELETE);
-        public static UnityWebRequest Put(string uri, byte[] bodyData) =>
-            new UnityWebRequest(uri, kHttpVerbPUT, new DownloadHandlerBuffer(), new UploadHandlerRaw(bodyData));
-        public static UnityWebRequest Put(string uri, string bodyData) => Put(uri, Encoding.UTF8.GetBytes(bodyData ?? ""));
-        public static UnityWebRequest Post(string uri, string postData, string contentType)
-        {
-            var r = new UnityWebRequest(uri, kHttpVerbPOST, new DownloadHandlerBuffer(), new UploadHandlerRaw(Encoding.UTF8.GetBytes(postData ?? "")));
-            r.SetRequestHeader("Content-Type", contentType);
-            return r;
-        }
-        public static UnityWebRequest PostWwwForm(string uri, string form) => Post(uri, form, "application/x-www-form-urlencoded");
-        public static string EscapeURL(string s) => Uri.EscapeDataString(s ?? "");
-        public static string UnEscapeURL(string s) => Uri.UnescapeDataString(s ?? "");
 
         /// <summary>The local file a URL names: file:// URLs and plain paths; null for anything else.</summary>
         internal static string LocalPath(string url)
@@ -147,13 +110,6 @@ namespace UnityEngine.Networking
             downloadHandler?.Fail();
         }
 
-        public void Abort()
-        {
-            if (isDone) return;
-            Fail(Result.ConnectionError, "Request aborted", 0);
-            isDone = true;
-        }
-
         public void Dispose()
         {
             if (disposeDownloadHandlerOnDispose) downloadHandler?.Dispose();
@@ -166,13 +122,6 @@ namespace UnityEngine.Networking
     {
         protected byte[] m_Data;
         public bool isDone { get; protected set; }
-        public string error { get; protected set; }
-        public byte[] data => GetData();
-        public string text => GetText();
-        public byte[] nativeData => m_Data;
-
-        protected virtual byte[] GetData() => m_Data;
-        protected virtual string GetText() => m_Data == null ? null : Encoding.UTF8.GetString(m_Data);
 
         /// <summary>Takes the whole response body; returns an error text when the data cannot be used.</summary>
         internal virtual string Receive(byte[] body)
@@ -185,23 +134,6 @@ namespace UnityEngine.Networking
         public virtual void Dispose() { }
     }
 
-    public sealed class DownloadHandlerBuffer : DownloadHandler
-    {
-        public static string GetContent(UnityWebRequest www) => www.downloadHandler?.text;
-    }
-
-    public sealed class DownloadHandlerFile : DownloadHandler
-    {
-        private readonly string _path;
-        public DownloadHandlerFile(string path) { _path = path; }
-        public bool removeFileOnAbort { get; set; }
-        internal override string Receive(byte[] body)
-        {
-            File.WriteAllBytes(_path, body);
-            return base.Receive(body);
-        }
-    }
-
     /// <summary>Decodes the response into a Texture2D (Texture2D.LoadImage).</summary>
     public sealed class DownloadHandlerTexture : DownloadHandler
     {
@@ -210,8 +142,6 @@ namespace UnityEngine.Networking
 
         public DownloadHandlerTexture() { }
         public DownloadHandlerTexture(bool readable) { _readable = readable; }
-
-        public Texture2D texture => _texture;
 
         internal override string Receive(byte[] body)
         {
@@ -239,26 +169,17 @@ namespace UnityEngine.Networking
         public static UnityWebRequest GetTexture(string uri) => GetTexture(uri, false);
         public static UnityWebRequest GetTexture(string uri, bool nonReadable) =>
             new UnityWebRequest(uri, UnityWebRequest.kHttpVerbGET, new DownloadHandlerTexture(!nonReadable), null);
-        public static UnityWebRequest GetTexture(Uri uri) => GetTexture(uri.ToString(), false);
     }
 
     public class UploadHandler : IDisposable
     {
         protected byte[] m_Data;
         public byte[] data => m_Data;
-        public string contentType { get; set; }
-        public float progress => 1f;
         public virtual void Dispose() { }
-    }
-
-    public sealed class UploadHandlerRaw : UploadHandler
-    {
-        public UploadHandlerRaw(byte[] data) { m_Data = data; }
     }
 
     public class CertificateHandler : IDisposable
     {
-        protected virtual bool ValidateCertificate(byte[] certificateData) => false;
         public virtual void Dispose() { }
     }
 }

@@ -22,27 +22,7 @@ namespace UnityEngine.SceneManagement
             m_BuildIndex = buildIndex;
             m_Name = name;
         }
-
-        public int handle => m_Handle;
         public int buildIndex => m_BuildIndex;
-        public string name => m_Name;
-        public string path => m_Name == null ? null : $"Assets/Scenes/{m_Name}.unity";
-        public bool isLoaded => m_Handle != 0 && SceneManager.IsLoaded(this);
-        public bool isDirty => false;
-        public int rootCount => GetRootGameObjects().Length;
-        public bool IsValid() => m_Handle != 0;
-
-        public GameObject[] GetRootGameObjects()
-        {
-            var self = this;
-            return EngineLoop.SceneObjects().Where(g => g._transform._parent == null && g.scene == self).ToArray();
-        }
-
-        public void GetRootGameObjects(List<GameObject> rootGameObjects)
-        {
-            rootGameObjects.Clear();
-            rootGameObjects.AddRange(GetRootGameObjects());
-        }
 
         public bool Equals(Scene other) => m_Handle == other.m_Handle;
         public override bool Equals(object obj) => obj is Scene s && Equals(s);
@@ -81,15 +61,10 @@ namespace UnityEngine.SceneManagement
         public static event UnityAction<Scene> sceneUnloaded;
         public static event UnityAction<Scene, Scene> activeSceneChanged;
 
-        public static int sceneCount => Math.Max(1, s_loaded.Count);
-        public static int sceneCountInBuildSettings => s_builders.Count == 0 ? 0 : s_builders.Keys.Max() + 1;
-
         internal static void Register(int buildIndex, string name, Action build)
         {
             s_builders[buildIndex] = new Registration { name = name ?? $"Scene{buildIndex}", build = build };
         }
-
-        internal static bool IsLoaded(Scene s) => s.m_Handle == s_activeScene.m_Handle || s_loaded.Contains(s);
 
         internal static void ResetAll()
         {
@@ -111,40 +86,7 @@ namespace UnityEngine.SceneManagement
 
         public static Scene GetActiveScene() => s_activeScene;
 
-        public static bool SetActiveScene(Scene scene)
-        {
-            if (!scene.IsValid()) return false;
-            var old = s_activeScene;
-            s_activeScene = scene;
-            activeSceneChanged?.Invoke(old, scene);
-            return true;
-        }
-
-        public static Scene GetSceneAt(int index) => s_loaded.Count == 0 ? s_activeScene : s_loaded[index];
-
-        public static Scene GetSceneByBuildIndex(int buildIndex)
-        {
-            foreach (var s in s_loaded) if (s.buildIndex == buildIndex) return s;
-            return default;
-        }
-
-        public static Scene GetSceneByName(string name)
-        {
-            foreach (var s in s_loaded) if (s.name == name) return s;
-            return default;
-        }
-
-        static int IndexOf(string sceneName)
-        {
-            foreach (var kv in s_builders)
-                if (kv.Value.name == sceneName || kv.Value.name.EndsWith("/" + sceneName)) return kv.Key;
-            Debug.LogError($"Scene '{sceneName}' couldn't be loaded because it has not been added to the build settings.");
-            return -1;
-        }
-
         public static void LoadScene(int sceneBuildIndex) => LoadScene(sceneBuildIndex, LoadSceneMode.Single);
-        public static void LoadScene(string sceneName) => LoadScene(IndexOf(sceneName), LoadSceneMode.Single);
-        public static void LoadScene(string sceneName, LoadSceneMode mode) => LoadScene(IndexOf(sceneName), mode);
 
         /// <summary>During a frame the load happens at the end of the frame; outside one, at once.</summary>
         public static void LoadScene(int sceneBuildIndex, LoadSceneMode mode)
@@ -160,8 +102,6 @@ namespace UnityEngine.SceneManagement
         }
 
         public static AsyncOperation LoadSceneAsync(int sceneBuildIndex) => LoadSceneAsync(sceneBuildIndex, LoadSceneMode.Single);
-        public static AsyncOperation LoadSceneAsync(string sceneName) => LoadSceneAsync(IndexOf(sceneName), LoadSceneMode.Single);
-        public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode) => LoadSceneAsync(IndexOf(sceneName), mode);
 
         /// <summary>The load happens at the end of the next frame once allowSceneActivation is true
         /// (progress stays at 0.9 while it is false); then the operation completes.</summary>
@@ -176,19 +116,6 @@ namespace UnityEngine.SceneManagement
             s_async.Add(new PendingAsync { op = op, buildIndex = sceneBuildIndex, mode = mode, requestFrame = Time.frameCount });
             return op;
         }
-
-        public static AsyncOperation UnloadSceneAsync(Scene scene)
-        {
-            var op = new AsyncOperation();
-            foreach (var go in scene.GetRootGameObjects()) EngineLoop.DestroyNow(go);
-            s_loaded.Remove(scene);
-            sceneUnloaded?.Invoke(scene);
-            op.Complete();
-            return op;
-        }
-
-        public static AsyncOperation UnloadSceneAsync(int sceneBuildIndex) => UnloadSceneAsync(GetSceneByBuildIndex(sceneBuildIndex));
-        public static AsyncOperation UnloadSceneAsync(string sceneName) => UnloadSceneAsync(GetSceneByName(sceneName));
 
         // Called at the end of each frame.
         internal static void ProcessAsync()

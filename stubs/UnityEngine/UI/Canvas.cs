@@ -1,4 +1,4 @@
-// Stand-in for Unity's UnityEngine.Canvas, CanvasGroup, CanvasRenderer, RectTransformUtility (and the RenderMode/TextAnchor enums).
+// Stand-in for Unity's UnityEngine.Canvas, CanvasGroup, CanvasRenderer, RectTransformUtility (and the RenderMode enum).
 // Nothing renders: these hold their settings. RectTransformUtility maps screen points with plain math:
 // with no camera (an overlay canvas) world units are screen pixels; with a camera the screen ray is cut
 // with the rectangle's plane.
@@ -6,50 +6,16 @@ namespace UnityEngine
 {
     public enum RenderMode { ScreenSpaceOverlay = 0, ScreenSpaceCamera = 1, WorldSpace = 2 }
 
-    /// <summary>Where text sits in its box (legacy UI Text).</summary>
-    public enum TextAnchor { UpperLeft = 0, UpperCenter = 1, UpperRight = 2, MiddleLeft = 3, MiddleCenter = 4, MiddleRight = 5, LowerLeft = 6, LowerCenter = 7, LowerRight = 8 }
-
     [RequireComponent(typeof(RectTransform))]
     public class Canvas : Behaviour
     {
         [SerializeField] private RenderMode m_RenderMode = RenderMode.ScreenSpaceOverlay;
         [SerializeField] private Camera m_Camera;
-        [SerializeField] private float m_PlaneDistance = 100f;
-        [SerializeField] private bool m_OverrideSorting;
         [SerializeField] private int m_SortingOrder;
-        [SerializeField] private string m_SortingLayerName = "Default";
-        [SerializeField] private float m_ScaleFactor = 1f;
-        [SerializeField] private float m_ReferencePixelsPerUnit = 100f;
-        [SerializeField] private bool m_PixelPerfect;
 
         public RenderMode renderMode { get => m_RenderMode; set => m_RenderMode = value; }
         public Camera worldCamera { get => m_Camera; set => m_Camera = value; }
-        public float planeDistance { get => m_PlaneDistance; set => m_PlaneDistance = value; }
-        public bool overrideSorting { get => m_OverrideSorting; set => m_OverrideSorting = value; }
         public int sortingOrder { get => m_SortingOrder; set => m_SortingOrder = value; }
-        public string sortingLayerName { get => m_SortingLayerName; set => m_SortingLayerName = value; }
-        public float scaleFactor { get => m_ScaleFactor; set => m_ScaleFactor = value; }
-        public float referencePixelsPerUnit { get => m_ReferencePixelsPerUnit; set => m_ReferencePixelsPerUnit = value; }
-        public bool pixelPerfect { get => m_PixelPerfect; set => m_PixelPerfect = value; }
-
-        /// <summary>The outermost Canvas above (or on) this object.</summary>
-        public Canvas rootCanvas
-        {
-            get
-            {
-                Canvas root = this;
-                for (var t = transform.parent; t != null; t = t.parent)
-                {
-                    var c = t.GetComponent<Canvas>();
-                    if (c != null) root = c;
-                }
-                return root;
-            }
-        }
-
-        public bool isRootCanvas => rootCanvas == this;
-
-        public static void ForceUpdateCanvases() { }
     }
 
     public class CanvasGroup : Behaviour
@@ -65,19 +31,11 @@ namespace UnityEngine
         public bool ignoreParentGroups { get => m_IgnoreParentGroups; set => m_IgnoreParentGroups = value; }
     }
 
-    /// <summary>Holds the colour/alpha a Graphic's fades set (Graphic.CrossFadeColor / CrossFadeAlpha).</summary>
+    /// <summary>Holds the alpha a Graphic's fades set (Graphic.CrossFadeAlpha).</summary>
     public class CanvasRenderer : Component
     {
         [System.NonSerialized] private Color m_Color = Color.white;
-
-        public bool cull { get; set; }
-        public bool cullTransparentMesh { get; set; }
-
-        public Color GetColor() => m_Color;
-        public void SetColor(Color color) => m_Color = color;
-        public float GetAlpha() => m_Color.a;
         public void SetAlpha(float alpha) { var c = m_Color; c.a = alpha; m_Color = c; }
-        public void Clear() { }
     }
 
     public static class RectTransformUtility
@@ -113,23 +71,8 @@ namespace UnityEngine
             return true;
         }
 
-        public static bool RectangleContainsScreenPoint(RectTransform rect, Vector2 screenPoint) =>
-            RectangleContainsScreenPoint(rect, screenPoint, null);
-
-        public static bool RectangleContainsScreenPoint(RectTransform rect, Vector2 screenPoint, Camera cam) =>
-            ScreenPointToLocalPointInRectangle(rect, screenPoint, cam, out var local) && rect.rect.Contains(local);
-
-        public static Vector2 WorldToScreenPoint(Camera cam, Vector3 worldPoint)
-        {
-            if (cam == null) return new Vector2(worldPoint.x, worldPoint.y);
-            var p = cam.WorldToScreenPoint(worldPoint);
-            return new Vector2(p.x, p.y);
-        }
-
         /// <summary>The rectangle in its local space (no pixel snapping here).</summary>
         public static Rect PixelAdjustRect(RectTransform rectTransform, Canvas canvas) =>
             rectTransform != null ? rectTransform.rect : default;
-
-        public static Vector2 PixelAdjustPoint(Vector2 point, Transform elementTransform, Canvas canvas) => point;
     }
 }

@@ -1,4 +1,4 @@
-// Stand-in for Unity's UnityEngine.UI.Selectable, Button, ColorBlock and Navigation. Nothing is tinted
+// Stand-in for Unity's UnityEngine.UI.Selectable, Button and ColorBlock. Nothing is tinted
 // (no renderer); Selectable keeps its settings and its interactable state, which also honours the
 // CanvasGroups above it. Button.onClick fires on a click (OnPointerClick / OnSubmit) or onClick.Invoke().
 using System;
@@ -44,52 +44,17 @@ namespace UnityEngine.UI
 
         public override bool Equals(object obj) => obj is ColorBlock o && Equals(o);
         public override int GetHashCode() => normalColor.GetHashCode() ^ highlightedColor.GetHashCode() ^ pressedColor.GetHashCode();
-        public static bool operator ==(ColorBlock a, ColorBlock b) => a.Equals(b);
-        public static bool operator !=(ColorBlock a, ColorBlock b) => !a.Equals(b);
-    }
-
-    [Serializable]
-    public struct Navigation
-    {
-        [Flags]
-        public enum Mode { None = 0, Horizontal = 1, Vertical = 2, Automatic = 3, Explicit = 4 }
-
-        public Mode mode { get; set; }
-        public bool wrapAround { get; set; }
-        public Selectable selectOnUp { get; set; }
-        public Selectable selectOnDown { get; set; }
-        public Selectable selectOnLeft { get; set; }
-        public Selectable selectOnRight { get; set; }
-
-        public static Navigation defaultNavigation => new Navigation { mode = Mode.Automatic };
-    }
-
-    [Serializable]
-    public class SpriteState
-    {
-        public Sprite highlightedSprite;
-        public Sprite pressedSprite;
-        public Sprite selectedSprite;
-        public Sprite disabledSprite;
     }
 
     [RequireComponent(typeof(RectTransform))]
     public class Selectable : UIBehaviour,
         IPointerDownHandler, IPointerUpHandler, IPointerEnterHandler, IPointerExitHandler, ISelectHandler, IDeselectHandler
     {
-        public enum Transition { None = 0, ColorTint = 1, SpriteSwap = 2, Animation = 3 }
 
-        [SerializeField] private Navigation m_Navigation = Navigation.defaultNavigation;
-        [SerializeField] private Transition m_Transition = Transition.ColorTint;
         [SerializeField] private ColorBlock m_Colors = ColorBlock.defaultColorBlock;
-        [SerializeField] private SpriteState m_SpriteState = new SpriteState();
         [SerializeField] private bool m_Interactable = true;
         [SerializeField] private Graphic m_TargetGraphic;
-
-        public Navigation navigation { get => m_Navigation; set => m_Navigation = value; }
-        public Transition transition { get => m_Transition; set => m_Transition = value; }
         public ColorBlock colors { get => m_Colors; set => m_Colors = value; }
-        public SpriteState spriteState { get => m_SpriteState; set => m_SpriteState = value; }
         public Graphic targetGraphic { get => m_TargetGraphic; set => m_TargetGraphic = value; }
         public Image image { get => m_TargetGraphic as Image; set => m_TargetGraphic = value; }
 
@@ -128,19 +93,6 @@ namespace UnityEngine.UI
             var es = EventSystem.current;
             if (es == null || es.alreadySelecting) return;
             es.SetSelectedGameObject(gameObject);
-        }
-
-        public virtual void OnPointerDown(PointerEventData eventData)
-        {
-            if (eventData != null && eventData.button != PointerEventData.InputButton.Left) return;
-            if (IsInteractable()) Select();
-            isPointerDown = true;
-        }
-
-        public virtual void OnPointerUp(PointerEventData eventData)
-        {
-            if (eventData != null && eventData.button != PointerEventData.InputButton.Left) return;
-            isPointerDown = false;
         }
 
         public virtual void OnPointerEnter(PointerEventData eventData) => isPointerInside = true;

@@ -7,14 +7,11 @@ namespace UnityEngine.UI
 {
     public class Slider : Selectable
     {
-        public enum Direction { LeftToRight = 0, RightToLeft = 1, BottomToTop = 2, TopToBottom = 3 }
 
         [Serializable]
         public class SliderEvent : UnityEvent<float> { }
 
         [SerializeField] private RectTransform m_FillRect;
-        [SerializeField] private RectTransform m_HandleRect;
-        [SerializeField] private Direction m_Direction = Direction.LeftToRight;
         [SerializeField] private float m_MinValue;
         [SerializeField] private float m_MaxValue = 1f;
         [SerializeField] private bool m_WholeNumbers;
@@ -22,8 +19,6 @@ namespace UnityEngine.UI
         [SerializeField] private SliderEvent m_OnValueChanged = new SliderEvent();
 
         public RectTransform fillRect { get => m_FillRect; set => m_FillRect = value; }
-        public RectTransform handleRect { get => m_HandleRect; set => m_HandleRect = value; }
-        public Direction direction { get => m_Direction; set => m_Direction = value; }
         public SliderEvent onValueChanged { get => m_OnValueChanged ??= new SliderEvent(); set => m_OnValueChanged = value; }
 
         public float minValue
@@ -50,12 +45,6 @@ namespace UnityEngine.UI
             set => Set(value, true);
         }
 
-        public float normalizedValue
-        {
-            get => Mathf.Approximately(minValue, maxValue) ? 0f : Mathf.InverseLerp(minValue, maxValue, value);
-            set => this.value = Mathf.Lerp(minValue, maxValue, value);
-        }
-
         public virtual void SetValueWithoutNotify(float input) => Set(input, false);
 
         private float ClampValue(float input)
@@ -75,23 +64,14 @@ namespace UnityEngine.UI
 
     public class Scrollbar : Selectable
     {
-        public enum Direction { LeftToRight = 0, RightToLeft = 1, BottomToTop = 2, TopToBottom = 3 }
 
         [Serializable]
         public class ScrollEvent : UnityEvent<float> { }
 
-        [SerializeField] private RectTransform m_HandleRect;
-        [SerializeField] private Direction m_Direction = Direction.LeftToRight;
         [SerializeField] private float m_Value;
-        [SerializeField] private float m_Size = 0.2f;
         [SerializeField] private int m_NumberOfSteps;
         [SerializeField] private ScrollEvent m_OnValueChanged = new ScrollEvent();
-
-        public RectTransform handleRect { get => m_HandleRect; set => m_HandleRect = value; }
-        public Direction direction { get => m_Direction; set => m_Direction = value; }
         public ScrollEvent onValueChanged { get => m_OnValueChanged ??= new ScrollEvent(); set => m_OnValueChanged = value; }
-        public float size { get => m_Size; set => m_Size = Mathf.Clamp01(value); }
-        public int numberOfSteps { get => m_NumberOfSteps; set => m_NumberOfSteps = value; }
 
         public float value
         {

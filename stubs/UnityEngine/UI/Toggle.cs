@@ -10,12 +10,10 @@ namespace UnityEngine.UI
 {
     public class Toggle : Selectable, IPointerClickHandler, ISubmitHandler
     {
-        public enum ToggleTransition { None = 0, Fade = 1 }
 
         [Serializable]
         public class ToggleEvent : UnityEvent<bool> { }
 
-        public ToggleTransition toggleTransition = ToggleTransition.Fade;
         public Graphic graphic;
 
         [SerializeField] private ToggleGroup m_Group;
@@ -126,22 +124,6 @@ namespace UnityEngine.UI
         }
 
         public bool AnyTogglesOn() => m_Toggles.Any(t => t != null && t.isOn);
-
-        public IEnumerable<Toggle> ActiveToggles() => m_Toggles.Where(t => t != null && t.isOn).ToList();
-
-        public Toggle GetFirstActiveToggle() => m_Toggles.FirstOrDefault(t => t != null && t.isOn);
-
-        public void SetAllTogglesOff(bool sendCallback = true)
-        {
-            var old = m_AllowSwitchOff;
-            m_AllowSwitchOff = true;
-            foreach (var t in m_Toggles.ToArray())
-            {
-                if (sendCallback) t.isOn = false;
-                else t.SetIsOnWithoutNotify(false);
-            }
-            m_AllowSwitchOff = old;
-        }
 
         /// <summary>Unless switching off is allowed, makes sure one toggle is on.</summary>
         public void EnsureValidState()
