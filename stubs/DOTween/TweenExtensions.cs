@@ -1,5 +1,5 @@
 // Stand-in for DOTween's chained settings (SetEase, SetDelay, SetLoops, OnComplete, Append...) and
-// controls (Kill, Complete, Pause, Play, Restart, IsActive...). Null-safe, as callers check
+// controls (Kill, Complete, IsActive...). Null-safe, as callers check
 // IsActive() on a tween field that may still be null.
 using UnityEngine;
 

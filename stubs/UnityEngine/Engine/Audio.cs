@@ -36,7 +36,7 @@ namespace UnityEngine
         private static double Now => Time.unscaledTimeAsDouble;
         private double ClipSeconds => clip == null ? 0 : clip.length / Math.Max(0.01, Math.Abs(pitch));
 
-        /// <summary>True from Play until the clip's length has passed (looping: until Stop); a 0-length clip ends the next frame.</summary>
+        /// <summary>True from Play until the clip's length has passed (looping: for ever); a 0-length clip ends the next frame.</summary>
         public bool isPlaying
         {
             get
