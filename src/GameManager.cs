@@ -183,7 +183,7 @@ public class GameManager : SingletonBehaviour<GameManager>
         currentTime = DateTime.Parse(startTimeString);
         currentMoney = Util.GetInt("startFund", 8000000);
         fanCnt = Util.GetInt("startFans", 0);
-        researchCnt = Util.GetInt("researchPoint", 0);
+        _researchCnt = Util.GetInt("researchPoint", 0);
         dayCnt = (currentTime - startTime).Days;
         ResumeGame();
         gameTimeRatio = (float)(currentTime - startTime).Days / (endTime - startTime).Days;

@@ -98,6 +98,7 @@ public class LogoManager : SingletonBehaviour<LogoManager>
         if (DataSerializer.Load("ChosenLogoIndex", 0) == logos.Count)
         {
             DataSerializer.Save("ChosenLogoIndex", 0);
+            onLogoChanged?.Invoke(logos[0]);
         }
         
         Refresh();

@@ -219,6 +219,20 @@ namespace Tests
         }
 
         [Fact]
+        public void ASandboxGameKeepsThePlayersResearchPoints()
+        {
+            Menu();
+            Util.SetResearch(25);
+            Engine.Play(NewGame()[..^1]);
+            Engine.Play("pick CompanyInfoUI.sandboxToggle 1", "call CompanyInfoUI.StartGame");
+            WaitForGame();
+            Assert.True(GameManager.singleton.isSandboxMode);
+            Engine.Play("call SaveManager.SaveAndQuit");
+            BackToMenu();
+            Assert.Equal("<sprite=8> 25", MenuUI.singleton.researchText.text);
+        }
+
+        [Fact]
         public void SandboxSetsValuesAndTheCheatCodeHires()
         {
             var game = Game();

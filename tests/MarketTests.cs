@@ -71,6 +71,17 @@ namespace Tests
         }
 
         [Fact]
+        public void ThePlayersPhonesOnSaleStayInItsProductsAfterContinue()
+        {
+            NewGame();
+            PhoneTests.OnSale(399);
+            Engine.Play("call SaveManager.SaveAndQuit");
+            UnityHost.Run(1);
+            EnterGame("call SaveSlotUIItem.0.StartGame");
+            Assert.Equal("Senior One", OtherCompanyManager.singleton.companyInfoList.Last().phoneSellInfos.Single().phoneName);
+        }
+
+        [Fact]
         public void RankingListsEstablishedCompaniesByValueWithTheirButtons()
         {
             NewGame();

@@ -153,6 +153,7 @@ namespace Tests
             Assert.Equal(before, logos.Count);
             Assert.False(Util.HasKey("CustomLogo"));
             Assert.Equal(0, DataSerializer.Load("ChosenLogoIndex", -1));
+            Assert.Same(logos[0], CompanyInfoUI.singleton.icon.texture);
         }
 
         [Fact]

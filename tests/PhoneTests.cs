@@ -45,7 +45,7 @@ namespace Tests
         }
 
         /// <summary>A phone on sale, as the review's close leaves it.</summary>
-        static SellingProduct OnSale(int price)
+        internal static SellingProduct OnSale(int price)
         {
             var phone = new PhoneData(Specify(0, 1).phoneData) { phoneName = "Senior One", price = price, hardwareScore = 60, softwareScore = 40, appearanceScore = 50 };
             Play("call UIManager.ClearShowing true");
@@ -240,6 +240,7 @@ namespace Tests
             var dear = OnSale(expected * 15 / 10);
             Play("call Dialog.Hide"); // the hint: too like the previous phone
             Assert.True(cheap.totalSellCntByDiscount[10] > dear.totalSellCntByDiscount[10]);
+            cheap.soldDays = dear.soldDays = 6; // the next day is the first week's last
             NextDay();
             Assert.True(cheap.currentSoldCnt > dear.currentSoldCnt && dear.currentSoldCnt > 0);
             Assert.True(Game.fanCnt > 0 && SellCountCalculator.singleton.GetMarketShare(PhoneType.ElderlyPhone) > 0, "buyers become fans");
@@ -247,6 +248,7 @@ namespace Tests
             Assert.Equal((int)cheap.currentSoldCnt, cheap.soldCntByWeek[0]);
             var row = PhoneListUI.singleton.phoneUIItems.First(r => r.phoneData == cheap.phoneData).sellUIItem;
             Assert.Equal("soldUnits".Loc(cheap.currentSoldCnt), row.sellInfo.text);
+            Assert.Equal(cheap.soldCntByWeek[0], row.barChart.GetSerie(0).data[0].value);
         }
 
         [Fact]

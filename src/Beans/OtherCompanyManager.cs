@@ -73,6 +73,7 @@ namespace Beans
                 name = SingletonBehaviour<GameManager>.singleton.companyName,
                 phoneSellInfos = new List<PhoneSellInfo>(), isSelf = true
             });
+            SingletonBehaviour<SellCountCalculator>.singleton.onSellingProductAdded += OnSellingProductAdded;
 
             // Waits two frames before reading PhoneGalleryManager.phoneParams.
             yield return null;
@@ -89,8 +90,6 @@ namespace Beans
 
             // ToDictionary throws if two companies share a name.
             _companyInfoDic = companyInfoList.ToDictionary(x => x.name, info => info);
-            
-            SingletonBehaviour<SellCountCalculator>.singleton.onSellingProductAdded += OnSellingProductAdded;
         }
 
         private void PredictFuturePrices()

@@ -53,7 +53,7 @@ namespace UI
         {
             sellInfo.text = GenerateSellInfoString();
             priceText.text = string.Format(LocalizationManager.Localize("priceFundingCostFunds"), _sellingProduct.phoneData.price * _sellingProduct.discount, _sellingProduct.phoneData.discountedCost);
-            var day = _sellingProduct.soldDays / chartItemDays;
+            var day = (_sellingProduct.soldDays - 1) / chartItemDays;
             if (day >= 10)
                 day = 9;
             barChart.UpdateData(0, day, _sellingProduct.soldCntByWeek[day]);
