@@ -77,6 +77,7 @@ namespace Example
             ("bookshelf", 1, 2, AwardItem.Rarity.Rare, typeof(StatAddition)),
             ("whiteboard", 2, 1, AwardItem.Rarity.Rare, typeof(ResearchAddition)),
             ("arcade", 1, 1, AwardItem.Rarity.VeryRare, typeof(TokenAddition)),
+            ("goodDesk", 2, 1, AwardItem.Rarity.Rare, typeof(WorkDesk)), // level Good, set below
         };
 
         // Maps under GameStarter.maps: the OfficeUnlocker indices of each map's rooms (0 and 5 start unlocked;
@@ -272,6 +273,7 @@ namespace Example
                 if (item.GetComponent<WorkDesk>() is WorkDesk desk)
                 {
                     (desk.gridItem, desk.chair) = (item, Obj("chair", item.transform).transform);
+                    if (f.name == "goodDesk") desk.level = WorkDesk.DeskLevel.Good;
                     var monitor = Obj("monitor", item.transform, typeof(MeshRenderer), typeof(MonitorScreenController)).GetComponent<MonitorScreenController>();
                     (monitor.desk, monitor.meshRenderer, monitor.progressBar) = (desk, monitor.GetComponent<MeshRenderer>(), Obj("progressBar", monitor.transform).transform);
                     monitor.meshRenderer.sharedMaterials = new[] { (Material)Placeholder(typeof(Material)) };

@@ -212,6 +212,28 @@ namespace Tests
         }
 
         [Fact]
+        public void TheStartingTeamsPhoneAtTheSuggestedPriceEarnsBackItsRDAndBringsFansWhileADearOneSellsLess()
+        {
+            NewGame();
+            Specify(0, 1); // the designer suggests the price
+            Play("call PhoneDataCreator.CreateTask");
+            var phone = TaskManager.singleton.onGoingTasks.Single().phoneData;
+            Assert.True(UnityHost.RunUntil(() => Dialog.singleton.isShowing, 30));
+            Play("call Dialog.Hide false"); // sell now
+            Assert.True(UnityHost.RunUntil(() => RatingManager.singleton.reviewText.text.Length > 0, 10));
+            Play("call RatingManager.Close", "call RatingManager.Close");
+            var product = SellCountCalculator.singleton.sellingProducts.Single();
+            Assert.True(UnityHost.RunUntil(() => Dialog.singleton.isShowing, 150)); // the sales summary
+            Assert.True(product.totalProfit > phone.researchCost, $"profit {product.totalProfit}, R&D {phone.researchCost}");
+            Assert.True(Game.fanCnt > 0 && SellCountCalculator.singleton.GetMarketShare(PhoneType.ElderlyPhone) > 0);
+            Play("call Dialog.Hide", "call Dialog.Hide"); // off the market
+            Assert.Empty(SellCountCalculator.singleton.sellingProducts);
+
+            var dear = SellCountCalculator.singleton.AddSellingProduct(new PhoneData(phone) { price = phone.price * 2 }, 0, 1f, 0);
+            Assert.True(dear.totalSellCntByDiscount[10] * 3 < product.totalSellCntByDiscount[10], $"{dear.totalSellCntByDiscount[10]} at twice the price");
+        }
+
+        [Fact]
         public void ThePaidLaunchEventAddsFansAndEndsInTheReview()
         {
             NewGame();

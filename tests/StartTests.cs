@@ -34,5 +34,13 @@ namespace Tests
             }
             finally { Debug.onLog -= onLog; }
         }
+
+        [Fact]
+        public void TheStartEmpUpgradeStartsTheGameWithThatManyEmployees()
+        {
+            Engine.NewGame(() => Util.SetInt("startEmp", 4));
+            UnityHost.Run(1);
+            Assert.Equal(new[] { 0, 1, 2, 3 }, EmployeeManager.singleton.hiredEmployees.Select(e => e.id).OrderBy(i => i));
+        }
     }
 }
