@@ -67,6 +67,7 @@ namespace Example
             ("financeBtn", typeof(FinanceUI), true), ("staffBtn", typeof(EmployeeListUI), true),
             ("galleryBtn", typeof(PhoneGalleryUI), true), ("rankBtn", typeof(CompanyRankUI), true),
             ("missionBtn", typeof(MissionUI), false), ("shopBtn", typeof(ShopManager), true), // shop: the salesman's cards, set below
+            ("warehouseBtn", typeof(WarehouseUI), true),
         };
 
         // Furniture prefabs (OfficeFurnitureManager.allFurniturePrefabs; index 0 is GameStarter's desk).
@@ -145,6 +146,7 @@ namespace Example
             ui.fastToggle.onValueChanged.AddListener(_ => ui.SetGameSpeed(1.5f));
             var pauseSettings = Single<PauseMenu>().settingsMenu = Add<SettingsMenu>(null, Single<PauseMenu>().transform);
             pauseSettings.transform.localScale = Vector3.zero;         // closed until shown (Show scales it up)
+            MenuScene.SettingsOptions(pauseSettings);
             ui.buttonItemPairs = TopBar.Select(p => new UIManager.ButtonItemPair
             {
                 button = Obj(p.button, ui.transform, typeof(Button)).GetComponent<Button>(),

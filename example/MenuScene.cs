@@ -58,13 +58,7 @@ namespace Example
             var upgrades = Add<UnlockChecker>("Upgrades", canvas);       // meta upgrades: open after a first game
             upgrades.key = "tutorialShown";
             Add<UpgradeManager>(upgrades.gameObject);
-            var settings = Add<SettingsMenu>(null, canvas, false);        // the editor's dropdown options
-            foreach (var (field, options) in new[] { ("screenMode", new[] { "Full screen", "Windowed" }), ("graphics", QualitySettings.names) })
-            {
-                var dropdown = Obj(field, settings.transform, typeof(TMPro.TMP_Dropdown)).GetComponent<TMPro.TMP_Dropdown>();
-                dropdown.AddOptions(new System.Collections.Generic.List<string>(options));
-                Set(settings, field, dropdown);
-            }
+            SettingsOptions(Add<SettingsMenu>(null, canvas, false));
             var language = Add<ChangeLanguageUI>(null, canvas);
             language.languages = Obj("Languages", language.transform).transform;
             foreach (var _ in LanguageManager.languageData ? LanguageManager.languageData.languageData : Array.Empty<LanguageData.LanguageItem>())
@@ -73,6 +67,17 @@ namespace Example
             Add<CanvasGroup>(Add<LoadingScreen>(null, canvas).gameObject).alpha = 0;   // singleton: active, faded out
             Add<CanvasGroup>(Add<Toast>(null, canvas).gameObject).alpha = 0;
             Add<Dialog>(null, canvas);                                   // hides itself in Awake
+        }
+
+        /// <summary>The settings panel's dropdowns with the editor's options (the menu's and the pause menu's).</summary>
+        public static void SettingsOptions(SettingsMenu settings)
+        {
+            foreach (var (field, options) in new[] { ("screenMode", new[] { "Full screen", "Windowed" }), ("graphics", QualitySettings.names) })
+            {
+                var dropdown = Obj(field, settings.transform, typeof(TMPro.TMP_Dropdown)).GetComponent<TMPro.TMP_Dropdown>();
+                dropdown.AddOptions(new System.Collections.Generic.List<string>(options));
+                Set(settings, field, dropdown);
+            }
         }
     }
 }
