@@ -301,8 +301,22 @@ namespace Example
                 Prefab("line", typeof(LineRenderer)), Prefab<ContributeBubbleUI>().gameObject, Prefab<FloorTextureChangeUI>().gameObject,
             };
 
-            // The staff list's rows, and the employee panel opened from a desk.
-            Single<EmployeeListUI>().employeeStatUis = Many<EmployeeStatUI>(Single<EmployeeListUI>().transform, 4);
+            // The staff lists' rows: the hired list (the top bar's staff button) and, opened by buttons in it, the
+            // backup list (its rows hire) and the list of all employees; and the employee panel opened from a desk.
+            var hired = Single<EmployeeListUI>();
+            hired.employeeStatUis = Many<EmployeeStatUI>(hired.transform, 4);
+            foreach (var type in new[] { EmployeeListUI.ShowType.Backup, EmployeeListUI.ShowType.All })
+            {
+                var list = Add<EmployeeListUI>(type + "List", canvas, active: false);
+                list.showType = type;
+                list.employeeStatUis = Many<EmployeeStatUI>(list.transform, 4, type == EmployeeListUI.ShowType.Backup ? new[] { typeof(BackupEmpStatUI) } : new Type[0]);
+                foreach (var row in list.employeeStatUis)
+                    if (row.GetComponent<BackupEmpStatUI>() is BackupEmpStatUI hire) hire.statUI = row;
+                ui.buttonItemPairs.Add(new UIManager.ButtonItemPair
+                {
+                    button = Obj(type + "Btn", hired.transform, typeof(Button)).GetComponent<Button>(), itemToShow = list.gameObject, disableBefore = true,
+                });
+            }
             Single<EmployeeManager>().statUIPrefab = Prefab<EmployeeStatUI>("statUI").gameObject;
             // The warehouse's page of stored items: the rows are the container's children.
             var wh = Single<WarehouseUI>();
@@ -359,6 +373,11 @@ namespace Example
             foreach (var p in Resources.FindObjectsOfTypeAll<PhoneSimilarityCalculator>()) // the goal's award button is coloured by its Image
                 p.awardButton.gameObject.AddComponent<Image>();
             foreach (var g in Resources.FindObjectsOfTypeAll<EmployeeMeshGenerator>()) Skins(g.character);
+            foreach (var l in Resources.FindObjectsOfTypeAll<EmployeeListUI>()) // the order and filter dropdowns' persistent calls
+            {
+                l.orderDropdown.onValueChanged.AddListener(l.ChangeOrder);
+                l.filterDropdown.onValueChanged.AddListener(l.ChangeFilter);
+            }
             foreach (var c in Resources.FindObjectsOfTypeAll<ConfirmableButton>()) // a button's own image is its target graphic
                 c.button.image = c.button.GetComponent<Image>() ? c.button.GetComponent<Image>() : c.button.gameObject.AddComponent<Image>();
             // The awards ceremony's volume profile holds the colour adjustment it dims.

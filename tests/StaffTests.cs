@@ -248,20 +248,18 @@ namespace Tests
             Assert.Equal(all.Take(4), Shown());
             list.NextPage();
             Assert.Equal(all.Skip(4), Shown());
-            list.ChangeFilter(1 + (int)EmployeeType.HardwareEngineer);
+            Example.Program.Run($"pick EmployeeListUI.filterDropdown {1 + (int)EmployeeType.HardwareEngineer}");
             Assert.Equal(EmployeeManager.singleton.hiredEmployeesData.Where(d => d.type == EmployeeType.HardwareEngineer)
                 .Select(d => d.ability).OrderByDescending(x => x), Shown());
             list.Close();
 
-            // Hire from the backup list: its row's hire button, with a free desk.
+            // Hire from the backup list, opened from the staff list: its row's hire button, with a free desk.
             var backup = EmployeeManager.singleton.allEmployees[8];
             EmployeeManager.singleton.backupEmployees.Add(backup);
             Placer.TryPlaceItem(Prefab("desk"), 5, 5);
-            var row = list.employeeStatUis[0];
-            row.Init(backup);
-            var hire = row.gameObject.AddComponent<BackupEmpStatUI>();
-            hire.statUI = row;
-            hire.OnHireBtnClicked();
+            Example.Program.Run("call UIManager.buttonItemPairs.1.button");
+            Example.Program.Run("call UIManager.buttonItemPairs.7.button");
+            Example.Program.Run("call BackupEmpStatUI.OnHireBtnClicked");
             Assert.Contains(backup, EmployeeManager.singleton.hiredEmployeesData);
             Assert.DoesNotContain(backup, EmployeeManager.singleton.backupEmployees);
         }
