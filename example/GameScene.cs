@@ -373,6 +373,9 @@ namespace Example
             foreach (var p in Resources.FindObjectsOfTypeAll<PhoneSimilarityCalculator>()) // the goal's award button is coloured by its Image
                 p.awardButton.gameObject.AddComponent<Image>();
             foreach (var g in Resources.FindObjectsOfTypeAll<EmployeeMeshGenerator>()) Skins(g.character);
+            var room = Single<RectangleSplitter>().roomPrefab; // a room's floor and buy panel show once it is previewed
+            room.buyUI.SetActive(false);
+            room.floorGenerator.gameObject.SetActive(false);
             foreach (var l in Resources.FindObjectsOfTypeAll<EmployeeListUI>()) // the order and filter dropdowns' persistent calls
             {
                 l.orderDropdown.onValueChanged.AddListener(l.ChangeOrder);

@@ -50,6 +50,7 @@ public class RoomGenerator : MonoBehaviour
 
     public void Preview()
     {
+        currentState = RoomState.Preview;
         floorGenerator.gameObject.SetActive(true);
         floorGenerator.ToPreview();
         buyUI.gameObject.SetActive(true);

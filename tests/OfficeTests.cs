@@ -221,6 +221,7 @@ namespace Tests
             Assert.Equal(RoomGenerator.RoomState.Bought, room.currentState);
             Assert.Equal(money - room.price, GameManager.singleton.currentMoney);
             Assert.All(RougeMapGenerator.singleton.GetAdjacentRooms(room), r => Assert.True(r.floorGenerator.gameObject.activeSelf));
+            Assert.DoesNotContain(rooms, r => r.currentState == RoomGenerator.RoomState.Hide && (r.buyUI.activeSelf || r.floorGenerator.gameObject.activeSelf));
         }
 
         [Fact]
