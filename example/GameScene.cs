@@ -373,6 +373,8 @@ namespace Example
             foreach (var p in Resources.FindObjectsOfTypeAll<PhoneSimilarityCalculator>()) // the goal's award button is coloured by its Image
                 p.awardButton.gameObject.AddComponent<Image>();
             foreach (var g in Resources.FindObjectsOfTypeAll<EmployeeMeshGenerator>()) Skins(g.character);
+            var conf = Single<ConferenceManager>(); // the ceremony's result dialog: its button ends the ceremony
+            Obj("close", conf.resultDialog.transform, typeof(Button)).GetComponent<Button>().onClick.AddListener(() => conf.gameObject.SetActive(false));
             var room = Single<RectangleSplitter>().roomPrefab; // a room's floor and buy panel show once it is previewed
             room.buyUI.SetActive(false);
             room.floorGenerator.gameObject.SetActive(false);

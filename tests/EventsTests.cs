@@ -224,6 +224,9 @@ namespace Tests
             Assert.Equal(fans + conf.fanAwards[4], game.fanCnt);
             Assert.Equal(research + conf.researchAward[4], game.researchCnt);
             Assert.Equal(5000000, conf.fanAwards[4]);
+            Engine.Play("call ConferenceManager.resultDialog.transform.0.Button"); // its button ends the ceremony
+            Assert.False(conf.gameObject.activeSelf);
+            Assert.True(game.gameSpeed > 0 && conf.gameCanvas.activeSelf); // the game resumes, its canvas back
             NoErrors();
         }
 
