@@ -100,12 +100,16 @@ namespace Example
         public static void Build()
         {
             emptyFields.UnionWith(Empty);
+            // The rig stands on the point looked at (Q/E turn about it); the camera sits on a pitched mover, so
+            // zoom (its local z) changes its height, which CameraManager keeps between the map's min and max.
             var rig = Obj("CameraRig", null, typeof(CameraManager)).GetComponent<CameraManager>();
-            var cam = Obj("Main Camera", rig.transform, typeof(Camera)).GetComponent<Camera>();
+            rig.transform.position = new Vector3(3.5f, 0f, 2.928f);
+            var mover = Obj("mover", rig.transform).transform;
+            mover.localRotation = Quaternion.Euler(60f, 0f, 0f);
+            var cam = Obj("Main Camera", mover, typeof(Camera)).GetComponent<Camera>();
             cam.tag = "MainCamera";
-            cam.transform.position = new Vector3(3.5f, 12f, -4f);
-            cam.transform.rotation = Quaternion.Euler(60f, 0f, 0f);
-            (rig.officeCam, rig.officeCamMover, rig.canvasCamera, rig.rotatePivot) = (cam.gameObject, rig.transform, cam, rig.transform);
+            cam.transform.localPosition = new Vector3(0f, 0f, -13.856f); // at (3.5, 12, -4)
+            (rig.officeCam, rig.officeCamMover, rig.canvasCamera, rig.rotatePivot) = (cam.gameObject, mover, cam, rig.transform);
             rig.designCam = Obj("Design Camera", rig.transform, typeof(Camera));
             (rig.designCam.tag, rig.designCam.transform.position) = ("MainCamera", new Vector3(0, 0, -10));
             rig.designCam.SetActive(false);
@@ -180,6 +184,7 @@ namespace Example
             camUI.cameraParamUIItems = camRows.Select(r => Obj("slider", r, typeof(Slider2D)).GetComponent<Slider2D>()).ToArray();
             camUI.paramTexts = camRows.Select(r => Obj("text", r, typeof(TMPro.TextMeshProUGUI)).GetComponent<TMPro.TextMeshProUGUI>()).ToArray();
             var lens = Prefab("camera", typeof(DragMover), typeof(CameraAttrController), typeof(Outline));
+            Overlapping(lens, 0.2f); // 2 × CameraGenerator.camDefaultSize across, as SetCamPos keeps it from the edges
             foreach (var side in new[] { "frontCameras", "backCameras" })
             {
                 var gen = Add<CameraGenerator>(side, camUI.transform);
@@ -335,13 +340,23 @@ namespace Example
                 fold.attachmentIndex = i; fold.expandItems = new[] { shape.gameObject };
                 shape.attachmentIndex = i; shape.roundnessShapers = new[] { Obj("shaper", shape.transform, typeof(MeshFilter), typeof(RoundnessShaper)).GetComponent<RoundnessShaper>() };
             }
-            Add<UI.LogoAdjustUI>("logoAdjust", designer.transform);
-            // Colours: a previewer of the body's first material opens the material customizer on it.
+            var logoUI = Add<UI.LogoAdjustUI>("logoAdjust", designer.transform);
+            // Colours: a previewer per coloured part (the body's first material, the back, both sides, the front, as
+            // RandomPhoneGenerator and PhoneSimilarityCalculator index them) opens the material customizer on it.
             Add<MaterialCustomizer>(null, designer.transform);
-            Add<MaterialPreviewer>("bodyMaterial", designer.transform).materialChangers = Single<PhoneParamController>().materialChangers.Take(1).ToArray();
+            var changers = Single<PhoneParamController>().materialChangers;
+            foreach (var (name, parts) in new[] { ("bodyMaterial", new[] { 0 }), ("backMaterial", new[] { 1 }), ("sideMaterial", new[] { 2, 3 }), ("frontMaterial", new[] { 8 }) })
+                Add<MaterialPreviewer>(name, designer.transform).materialChangers = parts.Select(i => changers[i]).ToArray();
             Fill();
+            Overlapping(logoUI.logo.gameObject, 1f); // the logo's size across at scale 1, as LogoAdjustUI keeps it from the edges
+            var corners = logoUI.phoneCornerLocator = camUI.phoneCornerLocator; // the lenses and the logo on one back: the blank body's (1 × 2)
+            (corners.face, corners.topLeft.localPosition, corners.bottomRight.localPosition) = (Single<PhoneParamController>().front, new Vector3(-0.5f, 1f, 0), new Vector3(0.5f, -1f, 0));
             var customizer = Single<MaterialCustomizer>(); // the colour picker's persistent call; the texture dialog's grid of 4 texture buttons
             customizer.colorPicker.onValueChanged.AddListener(customizer.ChangeColor);
+            customizer.smoothness.onValueChanged.AddListener(customizer.ChangeSmoothness);
+            customizer.metallic.onValueChanged.AddListener(customizer.ChangeMetallic);
+            foreach (var a in Object.FindObjectsByType<UI.AttrSlider>(FindObjectsInactive.Include, FindObjectsSortMode.None)) // the sliders' persistent call
+                a.slider.onValueChanged.AddListener(_ => a.OnSlided());
             foreach (var b in Many<Button>(Single<UI.ChooseTextureDialog>().grid, 4)) { Obj("preview", b.transform, typeof(RawImage)); Obj("name", b.transform, typeof(TMPro.TextMeshProUGUI)); }
             Single<AdvertiseUI>().radarChartUI.phoneMeshGenerator = Single<AdvertiseUI>().phoneMeshGenerator; // the chart reads the advertised phone
             Single<EmployeeInspirationManager>().inspireUI.SetActive(false); // a dialog, shown by ShowInspireDialog (while open, Escape is ignored)
@@ -364,8 +379,21 @@ namespace Example
             foreach (var go in Resources.FindObjectsOfTypeAll<GameObject>())
                 foreach (var (on, with) in Companions)
                     if (go.GetComponent(on))
+                    {
                         foreach (var t in with)
                             if (!go.GetComponent(t)) go.AddComponent(t);
+                        if (!go.GetComponent<MeshFilter>().sharedMesh) go.GetComponent<MeshFilter>().sharedMesh = (Mesh)Placeholder(typeof(Mesh)); // a blank body
+                    }
+        }
+
+        /// <summary>A part that tells when it overlaps another: a trigger box that size across and its hidden warning.</summary>
+        static void Overlapping(GameObject part, float size)
+        {
+            var box = Add<BoxCollider>(part);
+            (box.isTrigger, box.size) = (true, Vector3.one * size);
+            var checker = Add<OverlapChecker>(part);
+            checker.overlapUI = Obj("overlapUI", part.transform);
+            checker.overlapUI.SetActive(false);
         }
 
         /// <summary>One inactive skinned mesh per EmployeeData.skinIndex (the employee prefab, EmployeeMeshGenerator).</summary>

@@ -1,5 +1,5 @@
 // The Unity player's part: registers the two scenes, loads scene 0 and plays a command script
-// (file named on the command line, else standard input), one command a line, '#' starts a comment:
+// (file named on the command line, else standard input), one command a line, '#' starts a comment (#RRGGBB is a colour):
 //   call Type[.n].Method args…   invoke a public method on the n-th (0-based) active instance (an inactive one
 //                                when none is active), as a button's persistent call does; args parsed by the
 //                                parameter types (int/float/bool/string/enum; pointer event data made up)
@@ -7,8 +7,9 @@
 //                                component names (Foo.buttons.1.EventTrigger.OnPointerEnter); a path ending on a
 //                                Button/Toggle clicks it (refused when not interactable)
 //   type Type[.n].field text     type into that TMP_InputField and end the edit (onSubmit, onEndEdit)
-//   pick Type[.n].field index    TMP_Dropdown value / Toggle or UISwitcher isOn (0/1) / Slider value
-//   key KeyCode | wait seconds | mouse x y | mouseat Type[.n] | click [button] | file path
+//   pick Type[.n].field index    TMP_Dropdown value / Toggle or UISwitcher isOn (0/1) / Slider value / ColorPicker
+//                                colour (#RRGGBB)
+//   key KeyCode | wait seconds | mouse x y | mouseat Type[.n] | click [button] | scroll amount | file path
 //   print Type[.n][.field]…      the active texts under those objects (or those values), on one line
 // After each command one frame runs. Only Debug.LogError/LogException/Assert and `print` reach the console;
 // -v (or EXAMPLE_VERBOSE=1) also echoes the commands and every Debug.Log.
@@ -53,7 +54,7 @@ namespace Example
             var input = script != null ? new StreamReader(script) : Console.In;
             for (string line; (line = input.ReadLine()) != null;)
             {
-                line = Regex.Replace(line, @"(^|\s)#.*", "").Trim();
+                line = Regex.Replace(line, @"(^|\s)#(?![0-9A-Fa-f]{6}\b).*", "").Trim(); // #RRGGBB is a colour
                 if (line.Length == 0) continue;
                 if (verbose) Console.WriteLine("> " + line);
                 try { Run(line); }
@@ -112,6 +113,11 @@ namespace Example
                 case "pick":
                 {
                     var o = Field<Component>(words[0]);
+                    if (o is HSVPicker.ColorPicker picker) // a colour picked in the picker
+                    {
+                        picker.AssignColor(ColorUtility.TryParseHtmlString(arg, out var color) ? color : throw new CommandException($"'{arg}' is not a colour (#RRGGBB)"));
+                        break;
+                    }
                     float v = (float)Parse(arg, typeof(float));
                     switch (o)
                     {
@@ -119,7 +125,7 @@ namespace Example
                         case UnityEngine.UI.Toggle t: t.isOn = v != 0; break;
                         case UISwitcher.UISwitcher s: s.isOn = v != 0; break;
                         case UnityEngine.UI.Slider s: s.value = v; break;
-                        default: throw new CommandException($"{o.GetType().Name} is not a dropdown, toggle or slider");
+                        default: throw new CommandException($"{o.GetType().Name} is not a dropdown, toggle, slider or colour picker");
                     }
                     break;
                 }
@@ -136,6 +142,7 @@ namespace Example
                     break;
                 }
                 case "click": UnityHost.PressMouse(rest.Length > 0 ? (int)Parse(rest, typeof(int)) : 0); break;
+                case "scroll": UnityHost.Scroll((float)Parse(rest, typeof(float))); break;
                 case "file": SFB.StandaloneFileBrowser.SetNextPaths(Path.GetFullPath(rest)); break;
                 case "print":
                     Console.WriteLine($"{rest}: " + string.Join(" | ", rest.Split(' ', StringSplitOptions.RemoveEmptyEntries).SelectMany(a =>

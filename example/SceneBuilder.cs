@@ -12,7 +12,8 @@
 //                                 a prefab root outside the scene (no lifecycle, Find* can't see it), filled too
 //   Set(object target, string field, object value)   set a field by name (private [SerializeField] too)
 //   T Asset<T>() / object Asset(Type)                the one shared ScriptableObject of that type, from JSON
-//   Object Placeholder(Type t)                       a blank asset (Sprite, Texture2D, Material, Mesh, AudioClip...)
+//   Object Placeholder(Type t)                       a blank asset (Sprite, Texture2D, Material, AudioClip...; a Mesh
+//                                                     is a small subdivided box, a blank body)
 //   HashSet<string> emptyFields                      "Type.field" references Unity leaves empty (the auto-fill skips them)
 //   HashSet<string> prefabFields                     "Type.field" entries that are prefabs besides the
 //                                                     default rule (field name contains "prefab")
@@ -23,6 +24,8 @@
 // (JsonUtility.FromJsonOverwrite; Add* apply it at once, so code set after it wins). In that JSON a field
 // holding an array/List of Object references may be given as a number N: N elements, each filled by the
 // rules below (e.g. "mapIcons": 3 gives three placeholder sprites; "allFurniturePrefabs": 2 two prefabs).
+// A JSON object given for a field holding one Object reference holds the editor values of the object it
+// refers to, applied once the field is filled ("widthSlider": {"slider": {"m_MinValue": 0.7}}).
 //
 // Auto-fill (Unity's serialization defaults, then references), for game-assembly components and
 // ScriptableObjects, on every serialized field (public or [SerializeField]) that is still empty:
@@ -147,6 +150,7 @@ namespace Example
             else if (typeof(Texture).IsAssignableFrom(t) && t.IsAssignableFrom(typeof(Texture2D))) o = new Texture2D(4, 4);
             else if (t == typeof(Material)) o = new Material((Shader)null);
             else if (t == typeof(TextAsset)) o = new TextAsset("");
+            else if (t == typeof(Mesh)) o = Box();
             else if (!t.IsAbstract && !typeof(Component).IsAssignableFrom(t) && t != typeof(GameObject))
                 o = (Object)Activator.CreateInstance(t, true);
             else return null;
@@ -165,7 +169,7 @@ namespace Example
                 foreach (var c in go.GetComponents<Component>())
                 {
                     ApplyJson(c);
-                    if (c.GetType().Assembly == GameAsm) FillFields(c, c.gameObject, 0);
+                    if (c.GetType().Assembly == GameAsm) { FillFields(c, c.gameObject, 0); ApplyRefs(c, Json(c.GetType())); }
                 }
             s_before = new HashSet<GameObject>(AllObjects());
         }
@@ -307,6 +311,48 @@ namespace Example
             if (json == null) return;
             JsonUtility.FromJsonOverwrite(json, target);
             SizeArrays(target, json);
+        }
+
+        /// <summary>The editor values a JSON object gives for an Object-reference field go to the object it holds, in turn.</summary>
+        static void ApplyRefs(object target, string json)
+        {
+            if (json == null) return;
+            foreach (var p in JObject.Parse(json).Properties().Where(p => p.Value.Type == JTokenType.Object))
+                if (FindField(target.GetType(), p.Name)?.GetValue(target) is Object o && o)
+                {
+                    JsonUtility.FromJsonOverwrite(p.Value.ToString(), o);
+                    ApplyRefs(o, p.Value.ToString());
+                }
+        }
+
+        /// <summary>A blank body mesh: a box 1 × 2 × 0.2, each face split into 4 × 4 squares (outward normals).</summary>
+        static Mesh Box()
+        {
+            const int n = 4;
+            var size = new Vector3(1f, 2f, 0.2f);
+            var verts = new List<Vector3>();
+            var tris = new List<int>();
+            for (int axis = 0; axis < 3; axis++)
+                for (int sign = -1; sign <= 1; sign += 2)
+                {
+                    int u = (axis + 1) % 3, v = (axis + 2) % 3, start = verts.Count;
+                    for (int i = 0; i <= n; i++)
+                        for (int j = 0; j <= n; j++)
+                        {
+                            var p = Vector3.zero;
+                            (p[axis], p[u], p[v]) = (sign * size[axis] / 2, (i / (float)n - 0.5f) * size[u], (j / (float)n - 0.5f) * size[v]);
+                            verts.Add(p);
+                        }
+                    for (int i = 0; i < n; i++)
+                        for (int j = 0; j < n; j++)
+                        {
+                            int a = start + i * (n + 1) + j, b = a + n + 1;
+                            tris.AddRange(sign > 0 ? new[] { a, b, a + 1, a + 1, b, b + 1 } : new[] { a, a + 1, b, a + 1, b + 1, b });
+                        }
+                }
+            var mesh = new Mesh { vertices = verts.ToArray(), triangles = tris.ToArray() };
+            mesh.RecalculateNormals();
+            return mesh;
         }
 
         static void SizeArrays(object target, string json)

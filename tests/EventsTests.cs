@@ -171,20 +171,21 @@ namespace Tests
             RunTo(game, new DateTime(2013, 4, 14));
             Assert.True(goals.goal.activeSelf);
 
-            // The designer's similarity stars: a design equal to the template earns every star.
-            var calc = Example.SceneBuilder.Add<PhoneSimilarityCalculator>(null, new GameObject("designer").transform);
-            calc.magnifySpot = new GameObject("spot").transform;
-            calc.awardButton = new GameObject("award", typeof(UnityEngine.UI.Image)).transform;
-            calc.buttonText = new GameObject("text").AddComponent<TMPro.TextMeshProUGUI>();
-            calc.randomPhoneGenerator = goals.randomPhoneGenerator;
-            calc.shapeStars = Enumerable.Range(0, 5).Select(_ => new GameObject().AddComponent<SpriteRenderer>()).ToArray();
-            calc.colorStars = Enumerable.Range(0, 5).Select(_ => new GameObject().AddComponent<SpriteRenderer>()).ToArray();
-            var design = PhoneParamController.singleton.phoneParam;
+            // The designer's similarity stars: a design matched to the template with its sliders and colour pickers earns every star.
             var template = goals.randomPhoneGenerator.phoneData.phoneAppearanceParam;
-            (design.width, design.height, design.frontRoundness, design.sideRoundness) =
-                (template.width, template.height, template.frontRoundness, template.sideRoundness);
-            design.phoneColorParams = template.phoneColorParams.ToArray();
+            Engine.Play("call PhoneDataCreator.OnCreateButtonClicked", FormattableString.Invariant($"pick PhoneParamController.widthSlider.slider {template.width}"),
+                FormattableString.Invariant($"pick PhoneParamController.heightSlider.slider {template.height}"),
+                FormattableString.Invariant($"pick PhoneParamController.frontRoundnessSlider.slider {template.frontRoundness}"),
+                FormattableString.Invariant($"pick PhoneParamController.sideRoundnessSlider.slider {template.sideRoundness}"));
+            foreach (var (previewer, part) in new[] { (1, 1), (2, 2), (3, 8) }) // the back, side and front previewers
+            {
+                var c = template.phoneColorParams[part];
+                Engine.Play($"call MaterialPreviewer.{previewer}.Show", $"pick MaterialCustomizer.colorPicker #{ColorUtility.ToHtmlStringRGB(c.color)}",
+                    FormattableString.Invariant($"pick MaterialCustomizer.smoothness {c.smoothness}"));
+                if (c.textureId > 0) Engine.Play("call MaterialCustomizer.OnChangeTextureClicked", $"call ChooseTextureDialog.grid.{c.textureId}");
+            }
             UnityHost.Run(0.3f);
+            var calc = PhoneSimilarityCalculator.singleton;
             Assert.True(calc.shapeSim > 0.95f && calc.colorSim > 0.95f, $"{calc.shapeSim} {calc.colorSim}");
             Assert.True(calc.isPremium);
 

@@ -240,6 +240,9 @@ namespace Tests
             UnityHost.PressKey(KeyCode.E);
             UnityHost.Run(0.1f);
             Assert.True(Mathf.DeltaAngle(yaw, cm.rotatePivot.eulerAngles.y) < 0, "reversed: E turns the other way");
+            var (cam, low) = (cm.officeCam.transform, EnvironmentManager.singleton.min.position.y);
+            for (int i = 0; i < 20; i++) Engine.Play("scroll 1", "wait 0.2"); // zoom in lowers the camera down to the map's min height
+            Assert.InRange(cam.position.y, low - 1, low);
             cm.ToDesignCam();
             Assert.True(cm.designCam.activeSelf && !cm.officeCam.activeSelf);
             cm.ToOfficeCam();

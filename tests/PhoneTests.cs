@@ -120,15 +120,17 @@ namespace Tests
         {
             NewGame();
             Specify(0, 1, 199);
-            Play("pick PhoneParamController.widthSlider.slider 0.9", "call PhoneParamController.widthSlider.OnSlided",
-                "pick PhoneParamController.sideRoundnessSlider.slider 0.7", "call PhoneParamController.sideRoundnessSlider.OnSlided");
             var pc = PhoneParamController.singleton;
-            Assert.Equal(0.9f, pc.front.width, 3);
+            static float Right(PhoneDeformer d) => d.GetComponent<MeshFilter>().mesh.vertices.Max(v => v.x);
+            var right = Right(pc.front);
+            Play("pick PhoneParamController.widthSlider.slider 0.9", "pick PhoneParamController.sideRoundnessSlider.slider 0.7");
+            Assert.True(Right(pc.front) < right, "the body's mesh narrows");
             Assert.Equal(0.7f, pc.side.sideRoundness, 3);
             Play("call PhoneDataCreator.CreateTask");
             var shape = TaskManager.singleton.onGoingTasks.Single().phoneData.phoneAppearanceParam;
             Assert.Equal((0.9f, 0.7f), (shape.width, shape.sideRoundness));
             Assert.NotSame(pc.phoneParam, shape);
+            Assert.Equal(Right(pc.front), Right(PhoneListUI.singleton.phoneUIItems.Single().phoneMeshGenerator.phoneDeformers[0]), 3); // its row shows the shape
         }
 
         [Fact]
@@ -137,7 +139,7 @@ namespace Tests
             NewGame();
             Specify(0, 1, 199);
             Play("call ClickToggle.1.Toggle", "call RoundnessUI.0.SetWidth 0.3", "call RoundnessUI.0.SetRoundness 0.5", // the second attachment's row
-                "pick LogoAdjustUI.sizeSlider.slider 0.8", "call LogoAdjustUI.sizeSlider.OnSlided",
+                "pick LogoAdjustUI.sizeSlider.slider 0.8",
                 "call MaterialPreviewer.Show", "call MaterialCustomizer.ChangeMetallic 0.6", "call MaterialCustomizer.OnChangeTextureClicked");
             ChooseTextureDialog.singleton.grid.GetChild(2).GetComponent<UnityEngine.UI.Button>().onClick.Invoke(); // the third texture
             MaterialCustomizer.instance.colorPicker.AssignColor(Color.blue);
@@ -300,7 +302,8 @@ namespace Tests
             var basis = Specify(0, 1).phoneData;
             Play("call UIManager.ClearShowing true");
             foreach (var (name, type) in new[] { ("A", PhoneType.ElderlyPhone), ("B", PhoneType.RuggedPhone), ("C", PhoneType.BeautifulPhone) })
-                PhoneGalleryManager.singleton.phoneParams.Add(new PhoneData(basis) { phoneName = name, phoneType = type, soldCnt = 1000, price = 300 });
+                PhoneGalleryManager.singleton.phoneParams.Add(new PhoneData(basis) { phoneName = name, phoneType = type, soldCnt = 1000, price = 300,
+                    phoneAppearanceParam = new PhoneParam(PhoneParamController.singleton.phoneParam) { width = 1.2f } });
             Play("call PhoneGalleryUI.Show");
             var items = UnityEngine.Object.FindObjectsByType<PhoneGalleryItemUI>(FindObjectsSortMode.None).OrderBy(i => i.phoneName.text).ToArray();
             Assert.Equal(new[] { "A", "B" }, items.Select(i => i.phoneName.text));
@@ -312,6 +315,7 @@ namespace Tests
             Assert.True(Designer.gameObject.activeSelf);
             Assert.Equal(PhoneType.BeautifulPhone, Designer.phoneData.phoneType);
             Assert.Equal((int)PhoneType.BeautifulPhone, Designer.phoneTypeDropdown.value);
+            Assert.Equal(1.2f, PhoneParamController.singleton.front.width, 3); // its shape, through the width slider
         }
 
         [Fact]

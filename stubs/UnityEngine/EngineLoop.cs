@@ -411,6 +411,7 @@ namespace UnityEngine
                     try
                     {
                         RunMessage(i => i.FixedUpdate);
+                        Physics.StepTriggers();
                         CoroutineRunner.Resume(CoroutineRunner.Wait.Fixed);
                     }
                     finally

@@ -1,6 +1,7 @@
 // Stand-in for Unity's physics query side: Collider (Box, Sphere, Capsule, Mesh), Rigidbody, RaycastHit and
 // Physics.Raycast/RaycastAll/RaycastNonAlloc/OverlapBox. No simulation: rays and boxes are tested against each
-// active, enabled collider's world-space axis-aligned box.
+// active, enabled collider's world-space axis-aligned box; in each physics step two trigger boxes that begin or
+// end overlapping get OnTriggerEnter/OnTriggerExit.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -192,6 +193,30 @@ namespace UnityEngine
             }
             if (normal == Vector3.zero) normal = -ray.direction;
             return true;
+        }
+
+        static HashSet<(BoxCollider, BoxCollider)> s_touching = new HashSet<(BoxCollider, BoxCollider)>();
+
+        /// <summary>The physics step's trigger messages, to both objects of each pair of live trigger boxes that
+        /// began (OnTriggerEnter) or ended (OnTriggerExit) overlapping; a pair with a gone box just ends.</summary>
+        internal static void StepTriggers()
+        {
+            var boxes = Object.FindObjectsOfType<BoxCollider>().Where(b => b.isTrigger && b.IsLive).OrderBy(b => b._seq).ToList();
+            var now = new HashSet<(BoxCollider, BoxCollider)>();
+            for (int i = 0; i < boxes.Count; i++)
+                for (int j = i + 1; j < boxes.Count; j++)
+                    if (boxes[i].bounds.Intersects(boxes[j].bounds)) now.Add((boxes[i], boxes[j]));
+            foreach (var (a, b) in now.Where(p => !s_touching.Contains(p)).ToList())
+            {
+                a.SendMessage("OnTriggerEnter", b, SendMessageOptions.DontRequireReceiver);
+                b.SendMessage("OnTriggerEnter", a, SendMessageOptions.DontRequireReceiver);
+            }
+            foreach (var (a, b) in s_touching.Where(p => !now.Contains(p) && p.Item1.IsLive && p.Item2.IsLive).ToList())
+            {
+                a.SendMessage("OnTriggerExit", b, SendMessageOptions.DontRequireReceiver);
+                b.SendMessage("OnTriggerExit", a, SendMessageOptions.DontRequireReceiver);
+            }
+            s_touching = now;
         }
 
         private static bool Accepts(Collider c, int layerMask, QueryTriggerInteraction q)
