@@ -41,7 +41,11 @@ namespace UnityEngine
         public T[] GetComponentsInChildren<T>(bool includeInactive) => _gameObject.GetComponentsInChildren<T>(includeInactive);
         public T GetComponentInParent<T>() => _gameObject.GetComponentInParent<T>();
         public T[] GetComponentsInParent<T>() => _gameObject.GetComponentsInParent<T>();
+        public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
+            => _gameObject.SendMessage(methodName, value, options);
     }
+
+    public enum SendMessageOptions { RequireReceiver = 0, DontRequireReceiver = 1 }
 
     /// <summary>A component that can be switched on and off. Behaviours (MonoBehaviours and the stand-ins'
     /// own Behaviours) receive the lifecycle messages (Awake, OnEnable, Start, Update...) found by name.</summary>

@@ -409,6 +409,7 @@ namespace UnityEngine
                     try
                     {
                         RunMessage(i => i.FixedUpdate);
+                        Physics.StepTriggers();
                         CoroutineRunner.Resume(CoroutineRunner.Wait.Fixed);
                     }
                     finally

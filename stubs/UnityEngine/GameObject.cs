@@ -78,6 +78,28 @@ namespace UnityEngine
             if (!_destroyed) EngineLoop.Reconcile(this, true);
         }
 
+        public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
+        {
+            if (!Deliver(this, methodName, value) && options == SendMessageOptions.RequireReceiver)
+                Debug.LogError($"SendMessage {methodName} has no receiver!");
+        }
+
+        static bool Deliver(GameObject go, string methodName, object value)
+        {
+            if (!go.activeInHierarchy) return false;
+            bool any = false;
+            foreach (var mb in go._components.OfType<MonoBehaviour>().ToList())
+            {
+                if (mb._destroyed) continue;
+                var m = MonoBehaviour.FindMethod(mb.GetType(), methodName, 1) is MethodInfo m1 && value != null
+                    ? m1 : MonoBehaviour.FindMethod(mb.GetType(), methodName, 0) ?? MonoBehaviour.FindMethod(mb.GetType(), methodName, 1);
+                if (m == null) continue;
+                any = true;
+                EngineLoop.Call(mb, m, m.GetParameters().Length == 1 ? new[] { value } : null);
+            }
+            return any;
+        }
+
         // ---- components ----
         public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
 

@@ -40,6 +40,7 @@ namespace UnityEngine
         internal static Vector3 s_mousePosition;
         static Vector3 s_lastMouse, s_mouseDelta;
         static float s_queuedScroll, s_scroll;
+        internal static void QueueScroll(float notches) => s_queuedScroll += notches;
 
         internal static void QueueTap(KeyCode k) => s_queuedTap.Add(k);
         internal static void QueueHold(KeyCode k) => s_queuedHold.Add(k);

@@ -108,6 +108,9 @@ namespace UnityEngine
         /// <summary>Mouse button (0 left, 1 right, 2 middle) down next frame, up the frame after.</summary>
         public static void PressMouse(int button) => Input.QueueTap(KeyCode.Mouse0 + button);
 
+        /// <summary>Scroll wheel notches for the next frame (positive = up).</summary>
+        public static void Scroll(float notches) => Input.QueueScroll(notches);
+
         public static Vector3 mousePosition
         {
             get => Input.s_mousePosition;

@@ -26,6 +26,12 @@ namespace UnityEngine
 
         public Vector3[] vertices { get => Copy(_vertices); set => _vertices = Copy(value); }
         public Vector3[] normals { get => Copy(_normals); set => _normals = Copy(value); }
+        /// <summary>All sub-meshes' triangle indices, one after the other. Setting makes it one sub-mesh.</summary>
+        public int[] triangles
+        {
+            get => _subMeshes.SelectMany(s => s).ToArray();
+            set => _subMeshes = new[] { Copy(value) };
+        }
 
         /// <summary>Area-weighted face normals summed per vertex, then normalized.</summary>
         public void RecalculateNormals()
