@@ -157,8 +157,17 @@ namespace Example
                 itemToShow = Single(p.panel).gameObject, disableBefore = p.disableBefore,
             }).ToList();
 
-            // The designer starts closed (PhoneScreenController waits for its singleton); the phone-goal stars live in it.
-            var designer = Add<PhoneDataCreator>(null, canvas, active: false);
+            // The designer wakes with the scene (PhoneDataCreator.singleton, for the gallery's CopyConf) but starts closed:
+            // built active with its script off (Awake only), then hidden and switched on once the scene has loaded.
+            var designer = Add<PhoneDataCreator>(null, canvas);
+            designer.enabled = false;
+            UnityEngine.Events.UnityAction<UnityEngine.SceneManagement.Scene, UnityEngine.SceneManagement.LoadSceneMode> close = null;
+            UnityEngine.SceneManagement.SceneManager.sceneLoaded += close = (_, _) =>
+            {
+                UnityEngine.SceneManagement.SceneManager.sceneLoaded -= close;
+                designer.gameObject.SetActive(false);
+                designer.enabled = true;
+            };
             Add<PhoneSimilarityCalculator>(null, designer.transform);
 
             // Its part selectors: GameManager.Start has each AttrDataGetter make one AttrSelector per parts list.
@@ -388,7 +397,8 @@ namespace Example
             foreach (var p in Resources.FindObjectsOfTypeAll<PhoneSimilarityCalculator>()) // the goal's award button is coloured by its Image
                 p.awardButton.gameObject.AddComponent<Image>();
             foreach (var g in Resources.FindObjectsOfTypeAll<EmployeeMeshGenerator>()) Skins(g.character);
-            var conf = Single<ConferenceManager>(); // the ceremony's result dialog: its button ends the ceremony
+            var conf = Single<ConferenceManager>(); // the ceremony hides the game canvas; its result dialog's button ends it
+            conf.gameCanvas = canvas.gameObject;
             Obj("close", conf.resultDialog.transform, typeof(Button)).GetComponent<Button>().onClick.AddListener(() => conf.gameObject.SetActive(false));
             var room = Single<RectangleSplitter>().roomPrefab; // a room's floor and buy panel show once it is previewed
             room.buyUI.SetActive(false);

@@ -149,8 +149,8 @@ namespace Tests
             var stored = WarehouseManager.singleton.warehouseItems;
             Assert.Equal(new[] { 0, 0 }, stored); // two desks beyond the five places
 
-            var ui = WarehouseUI.singleton ? WarehouseUI.singleton : UnityEngine.Object.FindObjectsByType<WarehouseUI>(FindObjectsInactive.Include, FindObjectsSortMode.None).Single();
-            ui.gameObject.SetActive(true);
+            Engine.Play("call UIManager.buttonItemPairs.6.button"); // the top bar's warehouse button
+            var ui = WarehouseUI.singleton;
             var rows = ui.itemUis.Where(r => r.gameObject.activeSelf).ToArray();
             Assert.Equal(2, rows.Length);
             Assert.Equal("desk".Loc(), rows[0].title.text);

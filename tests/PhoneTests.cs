@@ -322,9 +322,8 @@ namespace Tests
         [Fact]
         public void GalleryPagesThroughPastPhonesAndCopiesOneIntoTheDesigner()
         {
-            NewGame();
-            var basis = Specify(0, 1).phoneData;
-            Play("call UIManager.ClearShowing true");
+            NewGame(); // the designer has not been opened yet (as after Continue)
+            var basis = new PhoneData { allAttrs = Array.Empty<AttrItem>(), phoneAppearanceParam = PhoneParamController.singleton.phoneParam };
             foreach (var (name, type) in new[] { ("A", PhoneType.ElderlyPhone), ("B", PhoneType.RuggedPhone), ("C", PhoneType.BeautifulPhone) })
                 PhoneGalleryManager.singleton.phoneParams.Add(new PhoneData(basis) { phoneName = name, phoneType = type, soldCnt = 1000, price = 300,
                     phoneAppearanceParam = new PhoneParam(PhoneParamController.singleton.phoneParam) { width = 1.2f } });
