@@ -119,6 +119,7 @@ namespace Example
 
             var canvas = Obj("Canvas", null, typeof(RectTransform), typeof(Canvas), typeof(CanvasManager)).transform;
             foreach (var t in Managers) Obj(t.Name, null, t);
+            Single<ConferenceManager>().gameCanvas = canvas.gameObject; // the canvas the awards ceremony hides
             Set(Single<SelectionManager>(), "cam", cam); // the office camera picks furniture (ItemPlaceManager takes Camera.main)
             foreach (var t in Panels) Obj(t.Name, canvas, t);
             foreach (var t in Hidden) Obj(t.Name, canvas, t).SetActive(false);
@@ -397,8 +398,7 @@ namespace Example
             foreach (var p in Resources.FindObjectsOfTypeAll<PhoneSimilarityCalculator>()) // the goal's award button is coloured by its Image
                 p.awardButton.gameObject.AddComponent<Image>();
             foreach (var g in Resources.FindObjectsOfTypeAll<EmployeeMeshGenerator>()) Skins(g.character);
-            var conf = Single<ConferenceManager>(); // the ceremony hides the game canvas; its result dialog's button ends it
-            conf.gameCanvas = canvas.gameObject;
+            var conf = Single<ConferenceManager>(); // the ceremony's result dialog: its button ends it
             Obj("close", conf.resultDialog.transform, typeof(Button)).GetComponent<Button>().onClick.AddListener(() => conf.gameObject.SetActive(false));
             var room = Single<RectangleSplitter>().roomPrefab; // a room's floor and buy panel show once it is previewed
             room.buyUI.SetActive(false);
