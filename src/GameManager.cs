@@ -64,7 +64,7 @@ public class GameManager : SingletonBehaviour<GameManager>
             DoAccountant(delta);
             if (delta > 0)
             {
-                delta = (long)(delta * (1 - investedPercentage));
+                delta -= (long)(delta * (double)investedPercentage);
             }
             _currentMoney += delta;
             onMoneyChanged?.Invoke(_currentMoney, delta);

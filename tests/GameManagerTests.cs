@@ -44,6 +44,9 @@ namespace Tests
             Assert.Equal(before + 750 - 300, gm.currentMoney);
             gm.currentTime = new DateTime(2015, 1, 1);
             Assert.Equal(1000, gm.GetLastYearIncome());
+            gm.investedPercentage = 0;
+            gm.currentMoney += 123456789;                               // whole amounts stay exact
+            Assert.Equal(before + 450 + 123456789, gm.currentMoney);
         }
 
         [Fact]

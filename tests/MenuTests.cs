@@ -88,6 +88,7 @@ namespace Tests
         {
             Menu();
             Util.SetResearch(100);
+            Util.SetInt("startEmp", 7);                                 // the largest team: every member gets a desk
             Engine.Play("call SaveSlotUIItem.0.StartGame", "call ContinentSelectionUI.buttons.2.EventTrigger.OnPointerEnter");
             var continentUI = UnityEngine.Object.FindObjectsByType<ContinentSelectionUI>(FindObjectsInactive.Include, FindObjectsSortMode.None)[0];
             Assert.Contains("North America", Texts(continentUI));
@@ -125,6 +126,7 @@ namespace Tests
             Assert.True(GameManager.singleton.isSandboxMode);
             var emp = EmployeeManager.singleton.hiredEmployeesData[0];
             Assert.Equal(EmployeeManager.singleton.allEmployees[emp.id].salary, emp.salary);
+            Assert.Equal(7, Office.OfficeFurnitureManager.singleton.desks.Count(d => d.employeeOnDesk));
         }
 
         [Fact]
