@@ -169,7 +169,6 @@ namespace Example
                 designer.gameObject.SetActive(false);
                 designer.enabled = true;
             };
-            Add<PhoneSimilarityCalculator>(null, designer.transform);
 
             // Its part selectors: GameManager.Start has each AttrDataGetter make one AttrSelector per parts list.
             var selector = Prefab<AttrSelector>("attrSelector");
@@ -241,6 +240,7 @@ namespace Example
 
             // The phone goal: one random phone, shown by PhoneGoalManager and compared by PhoneSimilarityCalculator.
             Single<PhoneGoalManager>().goal = Add<RandomPhoneGenerator>("goalPhone", Single<PhoneGoalManager>().transform).gameObject;
+            Add<PhoneSimilarityCalculator>(null, Single<PhoneGoalManager>().goal.transform); // its stars and award button show with the goal
 
             // The menu's GameTextureManager comes along (DontDestroyOnLoad); this one stands in without it.
             Single<GameStarter>().backup = Add<GameTextureManager>(null, null, active: false);
@@ -395,13 +395,28 @@ namespace Example
             // The ranking row's sell button tints its Image (an editor-made button's target graphic).
             var sell = Single<CompanyRankUI>().itemPrefab.sell;
             sell.image = sell.gameObject.AddComponent<Image>();
-            foreach (var p in Resources.FindObjectsOfTypeAll<PhoneSimilarityCalculator>()) // the goal's award button is coloured by its Image
-                p.awardButton.gameObject.AddComponent<Image>();
+            foreach (var p in Resources.FindObjectsOfTypeAll<PhoneSimilarityCalculator>()) // the goal's award button is coloured by its Image, claims by its call
+            {
+                var button = p.awardButton.gameObject;
+                button.AddComponent<Image>();
+                button.AddComponent<Button>().onClick.AddListener(Single<PhoneGoalManager>().GetAward);
+                p.awardButton = button.transform; // a RectTransform now
+            }
             foreach (var g in Resources.FindObjectsOfTypeAll<EmployeeMeshGenerator>()) Skins(g.character);
-            var conf = Single<ConferenceManager>(); // the ceremony's result dialog: its button ends it
-            Obj("close", conf.resultDialog.transform, typeof(Button)).GetComponent<Button>().onClick.AddListener(() => conf.gameObject.SetActive(false));
+            var conf = Single<ConferenceManager>(); // hidden until StartConference; its result dialog until the result, whose button ends it
+            Obj("close", conf.resultDialog.transform, typeof(Button)).GetComponent<Button>().onClick.AddListener(() =>
+            {
+                conf.resultDialog.SetActive(false);
+                conf.gameObject.SetActive(false);
+            });
+            conf.resultDialog.SetActive(false);
+            conf.gameObject.SetActive(false);
             var room = Single<RectangleSplitter>().roomPrefab; // a room's floor and buy panel show once it is previewed
             room.buyUI.SetActive(false);
+            room.button3D.transform.SetParent(room.buyUI.transform, false); // the buy button: in the panel, hit by the selection ray
+            room.button3D.gameObject.layer = FurnitureLayer;
+            room.button3D.gameObject.AddComponent<BoxCollider>();
+            room.button3D.selectableObject = room.button3D.GetComponent<SelectableObject>(); // its own, as Button3D.Reset sets it
             room.floorGenerator.gameObject.SetActive(false);
             foreach (var l in Resources.FindObjectsOfTypeAll<EmployeeListUI>()) // the order and filter dropdowns' persistent calls
             {

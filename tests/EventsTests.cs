@@ -189,12 +189,13 @@ namespace Tests
             Assert.True(calc.shapeSim > 0.95f && calc.colorSim > 0.95f, $"{calc.shapeSim} {calc.colorSim}");
             Assert.True(calc.isPremium);
 
-            goals.GetAward();
+            Engine.Play("call PhoneSimilarityCalculator.awardButton"); // claimed with the goal's award button
             UnityHost.Run(5);
             Assert.Contains(new DateTime(2013, 8, 15).ToShortDateString(), Dialog.singleton.msgTxt.text);
             Engine.Play("call Dialog.Hide");
             Assert.True(goals.gotAward);
             Assert.False(goals.goal.activeSelf);
+            Assert.False(calc.awardButton.gameObject.activeInHierarchy); // hidden with the goal: no second claim
             Assert.True(game.rougeAward.gameObject.activeSelf);
             Assert.Equal(3, game.rougeAward.awardItems.Count);
             NoErrors();

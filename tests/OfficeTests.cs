@@ -217,11 +217,11 @@ namespace Tests
             var room = rooms.First(r => r.currentState != RoomGenerator.RoomState.Bought && r.buyUI.activeSelf); // offered for purchase
             Assert.True(room.price > 0);
             var money = GameManager.singleton.currentMoney;
-            room.button3D.selectableObject.OnLeftMouseUp(); // the room's 3D buy button
+            Engine.Play($"mouseat RectangleSplitter.roomGenerators.{rooms.IndexOf(room)}.button3D", "wait 0.1", "click", "wait 0.1"); // the room's 3D buy button
             Assert.Equal(RoomGenerator.RoomState.Bought, room.currentState);
             Assert.Equal(money - room.price, GameManager.singleton.currentMoney);
             Assert.All(RougeMapGenerator.singleton.GetAdjacentRooms(room), r => Assert.True(r.floorGenerator.gameObject.activeSelf));
-            Assert.DoesNotContain(rooms, r => r.currentState == RoomGenerator.RoomState.Hide && (r.buyUI.activeSelf || r.floorGenerator.gameObject.activeSelf));
+            Assert.DoesNotContain(rooms, r => r.currentState == RoomGenerator.RoomState.Hide && (r.buyUI.activeSelf || r.floorGenerator.gameObject.activeSelf || r.button3D.gameObject.activeInHierarchy));
         }
 
         [Fact]
