@@ -240,7 +240,10 @@ namespace Example
 
             // The phone goal: one random phone, shown by PhoneGoalManager and compared by PhoneSimilarityCalculator.
             Single<PhoneGoalManager>().goal = Add<RandomPhoneGenerator>("goalPhone", Single<PhoneGoalManager>().transform).gameObject;
-            Add<PhoneSimilarityCalculator>(null, Single<PhoneGoalManager>().goal.transform); // its stars and award button show with the goal
+            var similarity = Add<PhoneSimilarityCalculator>(null, Single<PhoneGoalManager>().goal.transform); // its stars and award button show with the goal
+            var awardButton = Obj("awardButton", similarity.transform, typeof(Image), typeof(Button)); // coloured by its Image, claims by its call
+            similarity.awardButton = awardButton.transform;
+            awardButton.GetComponent<Button>().onClick.AddListener(Single<PhoneGoalManager>().GetAward);
 
             // The menu's GameTextureManager comes along (DontDestroyOnLoad); this one stands in without it.
             Single<GameStarter>().backup = Add<GameTextureManager>(null, null, active: false);
@@ -395,13 +398,6 @@ namespace Example
             // The ranking row's sell button tints its Image (an editor-made button's target graphic).
             var sell = Single<CompanyRankUI>().itemPrefab.sell;
             sell.image = sell.gameObject.AddComponent<Image>();
-            foreach (var p in Resources.FindObjectsOfTypeAll<PhoneSimilarityCalculator>()) // the goal's award button is coloured by its Image, claims by its call
-            {
-                var button = p.awardButton.gameObject;
-                button.AddComponent<Image>();
-                button.AddComponent<Button>().onClick.AddListener(Single<PhoneGoalManager>().GetAward);
-                p.awardButton = button.transform; // a RectTransform now
-            }
             foreach (var g in Resources.FindObjectsOfTypeAll<EmployeeMeshGenerator>()) Skins(g.character);
             var conf = Single<ConferenceManager>(); // hidden until StartConference; its result dialog until the result, whose button ends it
             Obj("close", conf.resultDialog.transform, typeof(Button)).GetComponent<Button>().onClick.AddListener(() =>
