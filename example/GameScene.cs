@@ -158,17 +158,8 @@ namespace Example
                 itemToShow = Single(p.panel).gameObject, disableBefore = p.disableBefore,
             }).ToList();
 
-            // The designer wakes with the scene (PhoneDataCreator.singleton, for the gallery's CopyConf) but starts closed:
-            // built active with its script off (Awake only), then hidden and switched on once the scene has loaded.
-            var designer = Add<PhoneDataCreator>(null, canvas);
-            designer.enabled = false;
-            UnityEngine.Events.UnityAction<UnityEngine.SceneManagement.Scene, UnityEngine.SceneManagement.LoadSceneMode> close = null;
-            UnityEngine.SceneManagement.SceneManager.sceneLoaded += close = (_, _) =>
-            {
-                UnityEngine.SceneManagement.SceneManager.sceneLoaded -= close;
-                designer.gameObject.SetActive(false);
-                designer.enabled = true;
-            };
+            // The designer starts hidden, as in the editor: it wakes on its first open (the tutorial's designer step).
+            var designer = Add<PhoneDataCreator>(null, canvas, false);
 
             // Its part selectors: GameManager.Start has each AttrDataGetter make one AttrSelector per parts list.
             var selector = Prefab<AttrSelector>("attrSelector");

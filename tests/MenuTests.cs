@@ -113,7 +113,7 @@ namespace Tests
                 "call CompanyInfoUI.perkItemsContainer.5.EventTrigger.OnPointerEnter");
             Assert.Equal("Phones of 80% quality or more sell 20% more.", CompanyInfoUI.singleton.perkItemDesc.text);
             Engine.Play("call CompanyInfoUI.perkItemsContainer.5.EventTrigger.OnPointerClick", "pick CompanyInfoUI.sandboxToggle 1",
-                "pick CompanyInfoUI.tutorialToggle 0", "call CompanyInfoUI.StartGame");
+                "pick CompanyInfoUI.tutorialToggle 1", "call CompanyInfoUI.StartGame");
             WaitForGame();
 
             var starter = GameStarter.singleton;
@@ -127,6 +127,7 @@ namespace Tests
             var emp = EmployeeManager.singleton.hiredEmployeesData[0];
             Assert.Equal(EmployeeManager.singleton.allEmployees[emp.id].salary, emp.salary);
             Assert.Equal(7, Office.OfficeFurnitureManager.singleton.desks.Count(d => d.employeeOnDesk));
+            Engine.Play("call PhoneDataCreator.OnCreateButtonClicked"); Assert.Equal(Util.Loc("researchPhone"), Dialog.singleton.titleTxt.text);   // the tutorial's designer step
         }
 
         [Fact]

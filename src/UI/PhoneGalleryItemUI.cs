@@ -33,7 +33,7 @@ namespace UI
             PhoneDataManager.singleton.confToCopy = phoneData;
             PhoneDataManager.singleton.confUsed = false;
             Toast.instance.Show(Util.Loc("confSuccess"), 3);
-            PhoneDataCreator.singleton.OnCreateButtonClicked();
+            FindObjectsByType<PhoneDataCreator>(FindObjectsInactive.Include, FindObjectsSortMode.None)[0].OnCreateButtonClicked();
         }
     }
 }
