@@ -391,13 +391,9 @@ namespace Example
             sell.image = sell.gameObject.AddComponent<Image>();
             foreach (var g in Resources.FindObjectsOfTypeAll<EmployeeMeshGenerator>()) Skins(g.character);
             var conf = Single<ConferenceManager>(); // hidden until StartConference; its result dialog until the result, whose button ends it
-            Obj("close", conf.resultDialog.transform, typeof(Button)).GetComponent<Button>().onClick.AddListener(() =>
-            {
-                conf.resultDialog.SetActive(false);
-                conf.gameObject.SetActive(false);
-            });
-            conf.resultDialog.SetActive(false);
-            conf.gameObject.SetActive(false);
+            UnityEngine.Events.UnityAction endConference = () => { conf.resultDialog.SetActive(false); conf.gameObject.SetActive(false); };
+            Obj("close", conf.resultDialog.transform, typeof(Button)).GetComponent<Button>().onClick.AddListener(endConference);
+            endConference();
             var room = Single<RectangleSplitter>().roomPrefab; // a room's floor and buy panel show once it is previewed
             room.buyUI.SetActive(false);
             room.button3D.transform.SetParent(room.buyUI.transform, false); // the buy button: in the panel, hit by the selection ray
