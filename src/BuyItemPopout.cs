@@ -45,6 +45,7 @@ public class BuyItemPopout : MonoBehaviour
         Util.Fade(gameObject, 1, 0.2f);
         attrItem = newAttrItem;
         slider.maxValue = Mathf.Floor(GameManager.singleton.currentMoney / attrItem.price);
+        OnSlide(slider.value);
     }
 
     public void Hide()

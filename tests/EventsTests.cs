@@ -107,6 +107,18 @@ namespace Tests
         }
 
         [Fact]
+        public void TheBuyPopoutPricesTheSliderCountForTheItemItShows()
+        {
+            NewGame();
+            var popout = BuyItemPopout.singleton;
+            popout.Show(new AttrItem { price = 1000 });
+            popout.slider.value = 3;
+            Assert.Equal(Util.Loc("spendCurrency", 3000f), popout.fee.text);
+            popout.Show(new AttrItem { price = 2000 }); // another item, the slider still at 3
+            Assert.Equal(Util.Loc("spendCurrency", 6000f), popout.fee.text);
+        }
+
+        [Fact]
         public void MerchantChargesThePriceShown()
         {
             var game = NewGame();
