@@ -64,7 +64,7 @@ public class SelectFactoryDialog : SingletonBehaviour<SelectFactoryDialog>
     {
         GameManager.singleton.ResumeGame();
 
-        if (GameManager.singleton.currentMoney>totalCost)
+        if (GameManager.singleton.currentMoney>=totalCost)
         {
             phoneToProduce.cost += selectedFactory.price;
             ProductionManager.singleton.AddProduction(selectedFactory, productionCnt, phoneToProduce);
@@ -84,7 +84,7 @@ public class SelectFactoryDialog : SingletonBehaviour<SelectFactoryDialog>
 
     public void OnProductionCntUpdated(string txt)
     {
-        productionCnt = int.Parse(productionCntInput.text);
+        int.TryParse(productionCntInput.text, out productionCnt);
         Refresh();
     }
 

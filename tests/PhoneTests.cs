@@ -182,6 +182,19 @@ namespace Tests
         }
 
         [Fact]
+        public void TheFactoryDialogPricesTheTypedCountAndAClearedFieldAsNone()
+        {
+            NewGame();
+            var dialog = SelectFactoryDialog.singleton;
+            dialog.factoryAttrs.factoryData = new System.Collections.Generic.List<ScriptableObjects.FactoryData> { new ScriptableObjects.FactoryData { name = "Plant", price = 10 } };
+            dialog.Show(new PhoneData { cost = 90 });
+            dialog.productionCntInput.text = "5";
+            Assert.Equal(Util.Loc("startProduction", 500f), dialog.buttonText.text);
+            dialog.productionCntInput.text = ""; // the player clears the field
+            Assert.Equal(Util.Loc("startProduction", 0f), dialog.buttonText.text);
+        }
+
+        [Fact]
         public void DevelopmentEndsInTheReviewWhoseCloseSellsThePhoneAndRevealsItsTypeNeeds()
         {
             NewGame();
