@@ -18,22 +18,22 @@ public class Button3D : MonoBehaviour
 
     private void Awake()
     {
-        selectableObject.onMouseDown += OnMouseDown;
-        selectableObject.onMouseUp += OnMouseUp;
+        selectableObject.onMouseDown += OnLeftMouseDown;
+        selectableObject.onMouseUp += OnLeftMouseUp;
     }
 
     void OnDestroy()
     {
-        selectableObject.onMouseDown -= OnMouseDown;
-        selectableObject.onMouseUp -= OnMouseUp;
+        selectableObject.onMouseDown -= OnLeftMouseDown;
+        selectableObject.onMouseUp -= OnLeftMouseUp;
     }
 
-    private void OnMouseDown()
+    private void OnLeftMouseDown()
     {
         transform.DOScaleZ(pressedScale, 0.1f);
     }
 
-    private void OnMouseUp()
+    private void OnLeftMouseUp()
     {
         transform.DOScaleZ(1, 0.1f);
         onClicked?.Invoke();
