@@ -34,7 +34,7 @@ public class Billboard : MonoBehaviour
                 else
                 {
                     var camPos = _camera.transform.position;
-                    camPos.y = 0;
+                    camPos.y = transform.position.y;
                     transform.LookAt(camPos);
                 }
             }

@@ -81,6 +81,7 @@ public class DecorationManager : SingletonBehaviour<DecorationManager>
         {
             changeUi.Close();
         }
+        _changeUis.Clear();
         CancelButton.singleton.Hide();
         _isDecorating = false;
     }

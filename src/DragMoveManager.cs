@@ -54,7 +54,7 @@ public class DragMoveManager : SingletonBehaviour<DragMoveManager>
             }
                 
             DragMover mover = hit.collider.GetComponent<DragMover>();
-            if (hit.rigidbody)
+            if (hit.rigidbody && hit.rigidbody.GetComponent<DragMover>())
             {
                 mover = hit.rigidbody.GetComponent<DragMover>();
             }

@@ -31,10 +31,10 @@ public class SandboxUI : MonoBehaviour
 
     public void Confirm()
     {
-        GameManager.singleton.currentMoney = long.Parse(money.text);
-        GameManager.singleton.fanCnt = long.Parse(fanCnt.text);
-        GameManager.singleton.refreshTokens = int.Parse(refreshTokens.text);
-        StatAdditionManager.SetStat(StatAddition.Stat.Luck, float.Parse(luckAddition.text) / 100f );
+        if (long.TryParse(money.text, out var newMoney)) GameManager.singleton.currentMoney = newMoney;
+        if (long.TryParse(fanCnt.text, out var newFanCnt)) GameManager.singleton.fanCnt = newFanCnt;
+        if (int.TryParse(refreshTokens.text, out var newTokens)) GameManager.singleton.refreshTokens = newTokens;
+        if (float.TryParse(luckAddition.text, out var newLuck)) StatAdditionManager.SetStat(StatAddition.Stat.Luck, newLuck / 100f );
         
         Hide();
     }

@@ -138,6 +138,7 @@ public class SelectableObject : MonoBehaviour
         if (currentSelection)
         {
             currentSelection.Deselect();
+            currentSelection = null;
         }
     }
 }

@@ -19,8 +19,8 @@ public class TrailerMaker : MonoBehaviour
             var count = itemPlacer.width * itemPlacer.height / 6;
             for (int i = 0; i < count; i++)
             {
-                var place = new Vector2Int(Random.Range(0, itemPlacer.width - 1),
-                    Random.Range(0, itemPlacer.height - 1));
+                var place = new Vector2Int(Random.Range(0, itemPlacer.width),
+                    Random.Range(0, itemPlacer.height));
                 if (itemPlacer.TryPlaceItemWithRotation(
                     OfficeFurnitureManager.singleton.allFurniturePrefabs[Random.Range(0,5)],
                     place.x,
@@ -35,8 +35,8 @@ public class TrailerMaker : MonoBehaviour
             count = itemPlacer.width * itemPlacer.height / 18;
             for (int i = 0; i < count; i++)
             {
-                var place = new Vector2Int(Random.Range(0, itemPlacer.width - 1),
-                    Random.Range(0, itemPlacer.height - 1));
+                var place = new Vector2Int(Random.Range(0, itemPlacer.width),
+                    Random.Range(0, itemPlacer.height));
                 itemPlacer.TryPlaceItemWithRotation(
                     OfficeFurnitureManager.singleton.allFurniturePrefabs[Random.Range(5,OfficeFurnitureManager.singleton.allFurniturePrefabs.Length)],
                     place.x,
