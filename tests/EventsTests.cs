@@ -72,6 +72,20 @@ namespace Tests
         }
 
         [Fact]
+        public void AnUpdateEmployeeCardWhoseEmployeeHasLeftIsCancelled()
+        {
+            NewGame();
+            var card = new AwardItem(RougeLikeManager.singleton.awardItems[Card(AwardItem.AwardType.UpdateEmployee)]);
+            card.Refresh();
+            var staff = EmployeeManager.singleton;
+            staff.FireEmployee(staff.hiredEmployees.Find(e => e.id == card.customData).employeeData);
+            bool given = false, cancelled = false;
+            card.GiveAward(() => given = true, () => cancelled = true);
+            Assert.False(given);
+            Assert.True(cancelled);
+        }
+
+        [Fact]
         public void ShopChargesEveryCardAndRestocks()
         {
             var game = NewGame();

@@ -407,9 +407,16 @@ namespace Beans
                     break;
                 case AwardType.UpdateEmployee:
                     // Looks up the hired employee by the id chosen in Refresh and raises their
-                    // ability by extraData.
+                    // ability by extraData. With nobody of that id hired any more, the award is
+                    // cancelled.
                     var empl =
                         SingletonBehaviour<EmployeeManager>.singleton.hiredEmployees.Find(emp => emp.id == customData);
+                    if (!empl)
+                    {
+                        onCancel?.Invoke();
+                        break;
+                    }
+
                     empl.employeeData.GainAbility(extraData);
                     onSuccess?.Invoke();
                     break;
