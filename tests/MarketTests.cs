@@ -42,6 +42,8 @@ namespace Tests
             Assert.Equal("Phonetastic", list.Last().name);
             foreach (var rival in list.Where(c => !c.isSelf))
                 Assert.Equal(rival.phoneSellInfos.Select(p => p.publishTime).OrderBy(t => t), rival.phoneSellInfos.Select(p => p.publishTime));
+            // Sunsong's two future series come out in turn, each on its own date.
+            Assert.Equal(new[] { "Universe S25", "Universe Note 15", "Universe S26" }, list[1].phoneSellInfos.Skip(3).Take(3).Select(p => p.phoneName));
 
             // The player's new product is appended to the last entry.
             var added = SellCountCalculator.singleton.onSellingProductAdded.GetInvocationList().Single(d => d.Target is OtherCompanyManager);

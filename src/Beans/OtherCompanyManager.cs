@@ -153,7 +153,8 @@ namespace Beans
         /// Each future model gets 74 yearly releases, for the offsets 0..73 from 2025. The name
         /// suffix is futureIndexes plus the offset. The price varies by a multiple of 100 from -300
         /// to +300. Each year adds 10000 to the int publish time. The releases are appended after
-        /// the inspector-defined entries.
+        /// the inspector-defined entries, then the list is ordered by publish time, since the
+        /// daily cursor in OnDayPassed only moves forward.
         /// </summary>
         private void PredictFutureModels()
         {
@@ -172,6 +173,8 @@ namespace Beans
                         });
                     }
                 }
+
+                cInfo.phoneSellInfos = cInfo.phoneSellInfos.OrderBy(x => x.publishTime).ToList();
             }
         }
 
