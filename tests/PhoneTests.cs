@@ -323,7 +323,7 @@ namespace Tests
         public void GalleryPagesThroughPastPhonesAndCopiesOneIntoTheDesigner()
         {
             NewGame(); // the designer has not been opened yet (as after Continue)
-            var basis = new PhoneData { allAttrs = Array.Empty<AttrItem>(), phoneAppearanceParam = PhoneParamController.singleton.phoneParam };
+            var basis = new PhoneData { allAttrs = new[] { AttrItem.empty }, phoneAppearanceParam = PhoneParamController.singleton.phoneParam }; // a part slot left empty
             foreach (var (name, type) in new[] { ("A", PhoneType.ElderlyPhone), ("B", PhoneType.RuggedPhone), ("C", PhoneType.BeautifulPhone) })
                 PhoneGalleryManager.singleton.phoneParams.Add(new PhoneData(basis) { phoneName = name, phoneType = type, soldCnt = 1000, price = 300,
                     phoneAppearanceParam = new PhoneParam(PhoneParamController.singleton.phoneParam) { width = 1.2f } });
@@ -331,6 +331,7 @@ namespace Tests
             var items = UnityEngine.Object.FindObjectsByType<PhoneGalleryItemUI>(FindObjectsSortMode.None).OrderBy(i => i.phoneName.text).ToArray();
             Assert.Equal(new[] { "A", "B" }, items.Select(i => i.phoneName.text));
             Assert.Contains("1,000", items[0].detailText.text);
+            Assert.Equal(TranslationManager.attrNamesByType[0] + ":" + Environment.NewLine, items[0].attrText.text);
             Play("call PhoneGalleryUI.NextPage");
             var third = UnityEngine.Object.FindObjectsByType<PhoneGalleryItemUI>(FindObjectsSortMode.None).Single();
             Assert.Equal("C", third.phoneName.text);

@@ -35,13 +35,13 @@ namespace Beans
         {
             get
             {
-                if (type == AttrType.TouchScreen && val[0] == '.')
+                if (type == AttrType.TouchScreen && val.StartsWith('.'))
                 {
                     string[] arr = val.Split(' ');
                     return Util.Loc(arr[0], arr[1]);
                 }
 
-                if (val[0] != '.')
+                if (!val.StartsWith('.'))
                 {
                     return val;
                 }
