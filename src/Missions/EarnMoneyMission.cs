@@ -18,7 +18,7 @@ namespace Missions
         {
             if (delta > 0)
             {
-                currentAmount += (int)delta;
+                currentAmount += delta;
                 if (currentAmount >= targetAmount)
                 {
                     onFinished?.Invoke();
