@@ -61,6 +61,7 @@ public class ConferenceManager : SingletonBehaviour<ConferenceManager>
                     if ((currentState - 1) / 2 >= _getAwardMethods.Count)
                     {
                         ShowConferenceResult();
+                        _currentState = -1; // shown once: later clicks no longer step the ceremony
                         return;
                     }
 
@@ -293,13 +294,8 @@ public class ConferenceManager : SingletonBehaviour<ConferenceManager>
             var r = Random.Range(0, _thisYearPhones.Count + _thisYearMyPhones.Count);
             if (_thisYearPhones.Count <= 0)
             {
-                _thisYearPhones.Add(new PhoneSellInfo()
-                {
-                    companyName = "test",
-                    phoneName = "test",
-                    price = 2399,
-                    publishTime = 20120301
-                });
+                // the only rival phone of last year, taken out as the worst, stands in for the others
+                _thisYearPhones.Add(_worstPhone);
             }
 
             if (r < _thisYearPhones.Count)

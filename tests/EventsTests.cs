@@ -223,6 +223,11 @@ namespace Tests
                 Assert.Contains(game.companyName, conf.hostSpeechText.text);
             }
             Assert.True(conf.resultDialog.activeSelf);
+            for (int i = 0; i < 4; i++) // more clicks while the result shows give nothing more
+            {
+                UnityHost.PressMouse(0);
+                UnityHost.Run(0.1f);
+            }
             Assert.Equal(fans + conf.fanAwards[4], game.fanCnt);
             Assert.Equal(research + conf.researchAward[4], game.researchCnt);
             Assert.Equal(5000000, conf.fanAwards[4]);
