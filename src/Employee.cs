@@ -132,6 +132,9 @@ public class Employee : MonoBehaviour
         if (desk)
         {
             desk.gridItem.selectableObject.onStateChanged = null;
+            // the desk left is free again, unless a swap has already seated someone else there
+            if (desk.employeeOnDesk == this)
+                desk.employeeOnDesk = null;
         }
 
         this.desk = workDesk;

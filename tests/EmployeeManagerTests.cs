@@ -176,6 +176,20 @@ namespace Tests
         }
 
         [Fact]
+        public void MovingAnEmployeeFreesTheDeskLeft()
+        {
+            Engine.Fresh();
+            var office = NewOffice(3);
+            var manager = office.manager;
+            manager.HireEmployee(0, true, false);
+            manager.hiredEmployees[0].AssignDesk(office.desks[2]);
+            Assert.Null(office.desks[0].employeeOnDesk);
+            manager.HireEmployee(1, true, false); // the next hire takes the desk left
+            Assert.Same(office.desks[0], manager.hiredEmployees[1].desk);
+            Assert.Empty(Errors);
+        }
+
+        [Fact]
         public void FiringPaysThreeMonthsSalaryAndFreesTheDesk()
         {
             Engine.Fresh();
