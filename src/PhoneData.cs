@@ -168,7 +168,7 @@ public class PhoneData
 
     public float GetBatteryQuality()
     {
-        return Mathf.Clamp01((batteryTime - 4f) / 8f) * 70f + _attrDic[AttrType.ChargeRate].decayedQuality * 0.3f;
+        return Mathf.Clamp01((batteryTime - 4f) / 8f) * 70f + attrDic[AttrType.ChargeRate].decayedQuality * 0.3f;
     }
 
     public float GetWeightThickQuality()

@@ -310,6 +310,7 @@ public class SellCountCalculator : SingletonBehaviour<SellCountCalculator>
     // Calculate total sell count for each discount level
     private long PredictTotalSell(SellingProduct sellingProduct)
     {
+        var discount = sellingProduct.discount;
         for (int i = 1; i <= 10; i++)
         {
             sellingProduct.discount = i / 10f;
@@ -335,6 +336,7 @@ public class SellCountCalculator : SingletonBehaviour<SellCountCalculator>
             }
         }
 
+        sellingProduct.discount = discount;
         return sellingProduct.totalSellCntByDiscount[10];
     }
 

@@ -96,6 +96,8 @@ namespace Tests
 
             Assert.False(p.GetRequirementMatchRatio(16)); // a vibrator of quality 40 (0-100) is not a good one (0.8)
             var soc = p.attrDic[AttrType.SocModule];
+            var read = new PhoneData { allAttrs = p.allAttrs, batteryTime = p.batteryTime }; // as a save reads it back: no part looked up yet
+            Assert.Equal(p.GetBatteryQuality(), read.GetBatteryQuality(), 3);
             var ram = Array.FindIndex(p.allAttrs, a => a.type == AttrType.Ram);
             p.SetAttrAndUpdateInfo(ram, AttrItem.empty); // a selector with nothing in stock
             Assert.Equal(soc.val, p.attrDic[AttrType.SocModule].val);
@@ -273,6 +275,20 @@ namespace Tests
             var row = PhoneListUI.singleton.phoneUIItems.First(r => r.phoneData == cheap.phoneData).sellUIItem;
             Assert.Equal("soldUnits".Loc(cheap.currentSoldCnt), row.sellInfo.text);
             Assert.Equal(cheap.soldCntByWeek[0], row.barChart.GetSerie(0).data[0].value);
+        }
+
+        [Fact]
+        public void APhoneLaunchedAtADiscountSellsAtThatDiscount()
+        {
+            NewGame();
+            var phone = new PhoneData(Specify(0, 1).phoneData) { phoneName = "Senior One", price = 200, hardwareScore = 60, softwareScore = 40, appearanceScore = 50 };
+            Play("call UIManager.ClearShowing true");
+            var product = SellCountCalculator.singleton.AddSellingProduct(phone, 0, 0.8f, 5);
+            Assert.Equal(0.8f, product.discount);
+            product.soldDays = 6; // a day that sells
+            NextDay();
+            Assert.True(product.currentSoldCnt > 0);
+            Assert.Equal((long)(product.currentSoldCnt * (200 * 0.8f - phone.discountedCost)), product.totalProfit);
         }
 
         [Fact]
