@@ -47,8 +47,8 @@ public class StockManager : SingletonBehaviour<StockManager>
         var money = (long)(companyInfo.currentMoney * (percentage / 100f) * OtherCompanyManager.singleton.moneyMulti);
         var stock = _stockData[companyInfo.name];
         stock.percentage -= percentage;
-        // Cost shrinks by the sold percent of itself, e.g. cost 1000, selling 10 → 900.
-        stock.cost -= (long)(stock.cost * (percentage / 100f));
+        // Cost shrinks by the sold part of the held percent, e.g. cost 1000 for 20, selling 10 → 500.
+        stock.cost -= stock.cost * percentage / (stock.percentage + percentage);
         // Clears the cost once no shares remain, so the next buy starts fresh.
         if (stock.percentage <= 0)
         {

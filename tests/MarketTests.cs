@@ -149,6 +149,12 @@ namespace Tests
             Assert.Equal(60, StockManager.singleton.GetBoughtPercent(nokio));
             SaveManager.singleton.Save();
             Assert.Equal(60, DataSerializer.Load("stockData", new Dictionary<string, StockManager.StockData>())["Nokio"].percentage);
+            var held = StockManager.singleton.stockData["Nokio"].cost;
+            CompanyRankUI.singleton.itemUis.First(r => r.companyNameText.text == "Nokio").ShowSell();
+            sell.slider.value = 30;
+            sell.Sell();
+            Dialog.singleton.Hide();
+            Assert.Equal(held - held * 30 / 60, StockManager.singleton.stockData["Nokio"].cost); // half the shares sold: half the cost left
 
             // The trend chart ends on the value the ranking shows.
             var pear = CompanyRankUI.singleton.itemUis.First(r => r.companyNameText.text == "Pear");
