@@ -63,9 +63,12 @@ public class GameStarter : SingletonBehaviour<GameStarter>
             if (defaultEmployeeIds.Count < startEmp)
             {
                 var extra = startEmp - defaultEmployeeIds.Count;
-                for (var i = 0; i < extra; i++)
+                for (var i = 0; extra > 0; i++)
                 {
+                    if (defaultEmployeeIds.Contains(i))
+                        continue;
                     defaultEmployeeIds.Add(i);
+                    extra--;
                 }
             }
 
