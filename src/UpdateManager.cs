@@ -14,7 +14,7 @@ public class UpdateManager : MonoBehaviour {
         Every64Frame = 64,
     }
 
-    public static Dictionary<int, Action> onUpdateWithFreq;
+    public static Dictionary<int, Action> onUpdateWithFreq = new Dictionary<int, Action>();
 
     private int frameCounter;
 
@@ -34,33 +34,33 @@ public class UpdateManager : MonoBehaviour {
 
     private void Update() {
         frameCounter++;
-        onUpdateWithFreq[1]?.Invoke();
+        onUpdateWithFreq.GetValueOrDefault(1)?.Invoke();
         if (frameCounter % 2 == 0) {
-            onUpdateWithFreq[2]?.Invoke();
+            onUpdateWithFreq.GetValueOrDefault(2)?.Invoke();
         }
 
         if (frameCounter % 3 == 0) {
-            onUpdateWithFreq[3]?.Invoke();
+            onUpdateWithFreq.GetValueOrDefault(3)?.Invoke();
         }
 
         if (frameCounter % 4 == 0) {
-            onUpdateWithFreq[4]?.Invoke();
+            onUpdateWithFreq.GetValueOrDefault(4)?.Invoke();
         }
 
         if (frameCounter % 8 == 0) {
-            onUpdateWithFreq[8]?.Invoke();
+            onUpdateWithFreq.GetValueOrDefault(8)?.Invoke();
         }
 
         if (frameCounter % 16 == 0) {
-            onUpdateWithFreq[16]?.Invoke();
+            onUpdateWithFreq.GetValueOrDefault(16)?.Invoke();
         }
 
         if (frameCounter % 32 == 0) {
-            onUpdateWithFreq[32]?.Invoke();
+            onUpdateWithFreq.GetValueOrDefault(32)?.Invoke();
         }
 
         if (frameCounter % 64 == 0) {
-            onUpdateWithFreq[64]?.Invoke();
+            onUpdateWithFreq.GetValueOrDefault(64)?.Invoke();
             frameCounter = 0;
         }
     }

@@ -52,6 +52,20 @@ namespace Tests
         }
 
         [Fact]
+        public void UpdateManagerCallsARegisteredCallbackAtItsFrequencyOnly()
+        {
+            Engine.Fresh();
+            new GameObject("UpdateManager").AddComponent<UpdateManager>();
+            var calls = 0;
+            System.Action count = () => calls++;
+            // The first registration, and nothing registered for the other frequencies.
+            UpdateManager.Register(UpdateManager.UpdateFrequency.Every2Frame, count);
+            for (int i = 0; i < 8; i++) UnityHost.Frame();
+            UpdateManager.Unregister(UpdateManager.UpdateFrequency.Every2Frame, count);
+            Assert.Equal(4, calls);
+        }
+
+        [Fact]
         public void EmployeeBubbleFromPoolOneAddsItsAmountToTheTaskWhenItLands()
         {
             Engine.Fresh();
