@@ -137,9 +137,8 @@ public class TaskManager : SingletonBehaviour<TaskManager>
                     // Only a player with at least 200000 is offered the press conference.
                     if (GameManager.singleton.currentMoney >= 200000)
                     {
-                        // Both dialog callbacks remove the task at the index it held when the
-                        // dialog was shown.
-                        var index = i;
+                        // Both dialog callbacks remove this task itself, wherever it stands in the
+                        // list by the time the player answers.
                         Dialog.singleton.Show(LocalizationManager.Localize("developmentCompleted"),
                             string.Format(LocalizationManager.Localize("RDCompleteLetsReview"), task.phoneData.phoneName),
                             string.Format(LocalizationManager.Localize("conveneConference"), 200000), () =>
@@ -147,12 +146,12 @@ public class TaskManager : SingletonBehaviour<TaskManager>
                                 GameManager.singleton.currentMoney -= 200000;
                                 StatisticsManager.singleton.RecordLedger("presConf", -200000);
                                 ConferenceStarter.singleton.pressConfManager.StartConference(task.phoneData);
-                                onGoingTasks.RemoveAt(index);
+                                onGoingTasks.Remove(task);
                                 onTaskRemoved?.Invoke(task);
                             }, LocalizationManager.Localize("launchDirectly"), () =>
                             {
                                 RatingManager.singleton.Rate(task.phoneData);
-                                onGoingTasks.RemoveAt(index);
+                                onGoingTasks.Remove(task);
                                 onTaskRemoved?.Invoke(task);
                             }, true, -1);
                     }
