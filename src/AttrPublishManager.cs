@@ -42,10 +42,12 @@ public class AttrPublishManager : MonoBehaviour
             return;
         }
         
-        if (Util.ParseIntDate(_allAttrItems[_currentIndex].startTime).Date == SingletonBehaviour<GameManager>.singleton.currentTime)
+        while (_currentIndex < _allAttrItems.Count &&
+               Util.ParseIntDate(_allAttrItems[_currentIndex].startTime).Date == SingletonBehaviour<GameManager>.singleton.currentTime)
         {
             var attrTypeStr = TranslationManager.attrNamesByType[(int)_allAttrItems[_currentIndex].type];
             SingletonBehaviour<NewsManager>.singleton.Show(Util.Loc("newOfficialRelease", attrTypeStr, _allAttrItems[_currentIndex].name), false);
+            _currentIndex++;
         }
     }
 

@@ -70,7 +70,7 @@ public class NewsManager : SingletonBehaviour<NewsManager>
         if (_currentNewIndex >= news.Length)
             return;
 
-        if (newsDate <= GameManager.singleton.currentTime)
+        while (_currentNewIndex < news.Length && newsDate <= GameManager.singleton.currentTime)
         {
             Show(LocalizationManager.Localize(news[_currentNewIndex].message));
             _currentNewIndex++;
