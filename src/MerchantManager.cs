@@ -58,7 +58,7 @@ public class MerchantManager : SingletonBehaviour<MerchantManager>
         award.Refresh();
         long price = (long)(award.price * priceMultiplier);
         
-        if (GameManager.singleton.currentMoney < award.price)
+        if (GameManager.singleton.currentMoney < price)
         {
             Debug.Log("not enough money for merchant");
             return;
