@@ -64,7 +64,7 @@ public class EmployeeChatManager : MonoBehaviour
 
             transform.DOScale(Vector3.one, 0.2f).SetEase(Ease.OutBack);
 
-            _showTimer = UnityEngine.Random.Range(showDurationRange.x, showDurationRange.y);
+            _showTimer = UnityEngine.Random.Range(showDurationRange.x, showDurationRange.y + 1);
         }
     }
 }
