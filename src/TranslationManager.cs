@@ -68,4 +68,9 @@ public class TranslationManager : SingletonBehaviour<TranslationManager>
     {
         Init();
     }
+
+    private void OnDestroy()
+    {
+        LocalizationManager.OnLocalizationChanged -= LocalizationManagerOnOnLocalizationChanged;
+    }
 }

@@ -75,6 +75,8 @@ public class TutorialManager : MonoBehaviour
             SellCountCalculator.singleton.onSellingProductAdded -= OnSellingProductAdded;
             EmployeeChemistryManager.onGoodChemistryAppear -= OnGoodChemistryAppear;
             AddResearchAttrUI.onSingletonCreated -= OnResearchAttrShown;
+            GameManager.singleton.onDayPassed -= OnDayPassed;
+            BrokeUI.onBroke -= OnBroke;
         }
     }
 
