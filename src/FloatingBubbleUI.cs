@@ -84,6 +84,7 @@ public class FloatingBubbleUI : MonoBehaviour {
         if (_task == null) return;
         btn.interactable = false;
         isFloating = false;
+        var task = _task;
         var seq = DOTween.Sequence();
         seq.Append(transform.DOShakeRotation(0.2f, 30f, 10));
         seq.Join(transform.DOShakeScale(0.2f, 0.5f, 10));
@@ -91,15 +92,15 @@ public class FloatingBubbleUI : MonoBehaviour {
         seq.Append(transform.DOMove(GetTargetPos(_task, _spriteIndex), 0.4f).SetEase(Ease.InCubic).OnComplete(
             () => {
                 if (_spriteIndex == 5) {
-                    _task.phoneData.hardwareScore += _amount;
+                    task.phoneData.hardwareScore += _amount;
                 }
 
                 if (_spriteIndex == 6) {
-                    _task.phoneData.softwareScore += _amount;
+                    task.phoneData.softwareScore += _amount;
                 }
 
                 if (_spriteIndex == 7) {
-                    _task.phoneData.appearanceScore += _amount;
+                    task.phoneData.appearanceScore += _amount;
                 }
 
                 if (_spriteIndex == 8) {
@@ -107,7 +108,7 @@ public class FloatingBubbleUI : MonoBehaviour {
                 }
 
                 if (_spriteIndex == 9) {
-                    _task.attrDevelopData.developScore += _amount;
+                    task.attrDevelopData.developScore += _amount;
                 }
 
                 if (_spriteIndex == 10) {
