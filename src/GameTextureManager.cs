@@ -51,6 +51,7 @@ public class GameTextureManager : SingletonBehaviour<GameTextureManager>
     {
         previews.Add(null);
         textures.Add(texture);
+        _textureToId[texture] = textures.Count - 1;
         _customTexturePaths ??= new List<string>();
         _customTexturePaths.Add(path);
         normalMaps.Add(normalMaps[0]);
@@ -91,13 +92,16 @@ public class GameTextureManager : SingletonBehaviour<GameTextureManager>
         {
             if (System.IO.File.Exists(fileName))
             {
-                var request = UnityWebRequestTexture.GetTexture("file://" + fileName);
+                using var request = UnityWebRequestTexture.GetTexture("file://" + fileName);
                 yield return request.SendWebRequest();
-                var textureToAdd = DownloadHandlerTexture.GetContent(request);
+                var textureToAdd = request.result == UnityWebRequest.Result.Success ? DownloadHandlerTexture.GetContent(request) : null;
                 listToAdd.Add(textureToAdd);
+                if (textureToAdd && listToAdd == textures) _textureToId[textureToAdd] = textures.Count - 1;
+            }
+            else
+            {
+                listToAdd.Add(null); // a deleted file, like an unreadable one, keeps its place, so the saved ids after it stay
             }
         }
-
-        isReady = true;
     }
 }

@@ -62,6 +62,16 @@ public class MaterialCustomizer : MonoBehaviour
         scaleY.text = initialTilingAndOffset.y.ToString("0.#");
         offsetX.text = initialTilingAndOffset.z.ToString("0.#");
         offsetY.text = initialTilingAndOffset.w.ToString("0.#");
+        _currentTilingAndOffset = initialTilingAndOffset;
+        foreach (var mat in materialChangers)
+        {
+            mat.ChangeTilingAndOffset(initialTilingAndOffset);
+        }
+
+        if (materialChangers[0].GetTexture() != initialTexture)
+        {
+            ChangeTexture(initialTexture ? GameTextureManager.singleton.GetIdByTexture(initialTexture) : 0);
+        }
     }
 
     public void DeleteTexture()

@@ -29,6 +29,7 @@ public class MaterialPreviewer : MonoBehaviour
         if (id < 0 || id >= GameTextureManager.singleton.textures.Count)
         {
             image.texture = null;
+            return;
         }
 
         if (GameTextureManager.singleton.previews[id])

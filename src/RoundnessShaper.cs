@@ -65,7 +65,7 @@ public class RoundnessShaper : MonoBehaviour
     public void Reset()
     {
         gameObject.GetComponent<MeshFilter>().mesh = originalMesh;
-        mesh = originalMesh;
+        mesh = null; // the shared original is shown, never bent; Generate bends a new copy
     }
 
     void GetBounds()

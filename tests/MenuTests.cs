@@ -160,6 +160,20 @@ namespace Tests
         }
 
         [Fact]
+        public void ASavedLogoAndCustomTexturesAreLoadedBeforeTheTexturesAreReadyAndKnowTheirIds()
+        {
+            var dir = Engine.Fresh();
+            foreach (var name in new[] { "logo.png", "wood.png" }) File.WriteAllBytes(Path.Combine(dir, name), new Texture2D(3, 2).EncodeToPNG());
+            Util.SetString("CustomLogo", Path.Combine(dir, "logo.png"));
+            DataSerializer.Save("CustomTextures", new List<string> { Path.Combine(dir, "wood.png") });
+            Menu(false);
+            var m = GameTextureManager.singleton;
+            Assert.True(UnityHost.RunUntil(() => m.isReady, 5));
+            Assert.Equal(m.defaultTextureCount + 1, m.textures.Count);   // the custom texture is in when ready
+            Assert.Equal(m.defaultTextureCount, m.GetIdByTexture(m.textures[^1]));
+        }
+
+        [Fact]
         public void UpgradesAreBoughtWithResearchSavedAndRestoredAndTheLockedOneStaysLocked()
         {
             Menu();

@@ -153,6 +153,35 @@ namespace Tests
         }
 
         [Fact]
+        public void ResetInTheMaterialCustomizerPutsBackTheTilingOffsetAndTexture()
+        {
+            NewGame();
+            Specify(0, 1, 199);
+            var changer = PhoneParamController.singleton.materialChangers[0];
+            Play("call MaterialPreviewer.Show", "call MaterialCustomizer.OnChangeTextureClicked", "call ChooseTextureDialog.grid.1");
+            var (tiling, texture) = (changer.GetTilingAndOffset(), changer.GetTexture());
+            Play("call MaterialPreviewer.Show", "type MaterialCustomizer.scaleX 2", "type MaterialCustomizer.offsetY 0.5",
+                "call MaterialCustomizer.OnChangeTextureClicked", "call ChooseTextureDialog.grid.2", "call MaterialCustomizer.ResetParams");
+            Assert.Equal(tiling, changer.GetTilingAndOffset());
+            Assert.Same(texture, changer.GetTexture());
+            Assert.Equal((tiling, 1), (PhoneParamController.singleton.phoneParam.phoneColorParams[0].tilingAndOffset,
+                PhoneParamController.singleton.phoneParam.phoneColorParams[0].textureId));
+        }
+
+        [Fact]
+        public void AnAttachmentShaperResetThenResizedLeavesItsOriginalMeshUnbent()
+        {
+            NewGame();
+            Specify(0, 1, 199);
+            Play("call ClickToggle.0.Toggle");
+            var shaper = UnityEngine.Object.FindObjectOfType<RoundnessUI>().roundnessShapers[0];
+            var original = shaper.originalMesh.vertices;
+            shaper.Reset();
+            Play("call RoundnessUI.0.SetWidth 0.3");
+            Assert.Equal(original, shaper.originalMesh.vertices);
+        }
+
+        [Fact]
         public void CreateTaskRefusesLowQualityAsksAboutSloganAndLossThenPaysAndStarts()
         {
             NewGame();
