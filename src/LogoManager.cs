@@ -61,6 +61,7 @@ public class LogoManager : SingletonBehaviour<LogoManager>
             }
             
             File.WriteAllBytes(path, texture.EncodeToPNG());
+            Destroy(texture);
             await AddTextureInternal(path, true);
         }
     }

@@ -56,7 +56,7 @@ public class MaterialChanger : MonoBehaviour
             meshRenderer.SetPropertyBlock(propertyBlock, matIndex);
             
             // 用默认材质的属性
-            Material material = meshRenderer.materials[0];
+            Material material = meshRenderer.materials[matIndex];
             ChangeColor(material.GetColor(colorId));
             ChangeMetallic(material.GetFloat(metallicId));
             ChangeSmoothness(material.GetFloat(smoothnessId));

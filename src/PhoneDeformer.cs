@@ -146,6 +146,7 @@ public class PhoneDeformer : MonoBehaviour
     public void SwapMesh(Mesh newMesh)
     {
         if (!_init) Init();
+        Destroy(_mesh);
         _mesh = GetComponent<MeshFilter>().mesh = Instantiate(newMesh);
         _vertices = _mesh.vertices;
         _bkVertices = _mesh.vertices;

@@ -94,6 +94,11 @@ public class PhoneScreenController : MonoBehaviour
             SingletonBehaviour<PhoneDataCreator>.singleton.onAttrValueChanged -= OnAttrValueChanged;
         }
         SingletonBehaviour<PhoneDataCreator>.onSingletonCreated -= OnSingletonCreated;
+        if (SingletonBehaviour<PhoneParamController>.singleton)
+        {
+            SingletonBehaviour<PhoneParamController>.singleton.onWidthChanged -= OnSizeChanged;
+            SingletonBehaviour<PhoneParamController>.singleton.onHeightChanged -= OnSizeChanged;
+        }
     }
 
     private void OnAttrValueChanged(AttrItem attrItem)

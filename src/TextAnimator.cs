@@ -88,9 +88,10 @@ public class TextAnimator : MonoBehaviour
         {
             if (_txtBuilder[_currentIndex] == '<')
             {
-                // A '<' jumps ahead a fixed 10 characters, capped at the end, to pass over
-                // rich-text tags.
-                _currentIndex = Mathf.Min(_currentIndex + 10, _txtBuilder.Length);
+                // A '<' jumps past its closing '>' to pass over a rich-text tag whole (one
+                // character when none follows).
+                var tagEnd = _txtBuilder.ToString().IndexOf('>', _currentIndex);
+                _currentIndex = tagEnd < 0 ? _currentIndex + 1 : tagEnd + 1;
             }
             else
             {
