@@ -155,6 +155,39 @@ namespace Tests
             NoErrors();
         }
 
+        static AttrSelector SocSelector() => Object.FindObjectsByType<AttrSelector>(FindObjectsInactive.Include, FindObjectsSortMode.None)
+            .First(s => s.GetSelectedAttr().type == AttrType.SocModule);
+
+        [Fact]
+        public void ASelectorGivenThePreviousPartChoosesItAmongTheResearchedOnes()
+        {
+            NewGame();
+            var research = AttrResearchManager.singleton;
+            research.AddResearchItem(Part("S3 quad-core 1.8 GHz"), 0);
+            Assert.True(UnityHost.RunUntil(() => research.IsResearched(Part("S3 quad-core 1.8 GHz")), 5));
+            var soc = SocSelector();
+            soc.Init(new List<AttrItem> { Part("S2 dual-core 1.5 GHz"), Part("S1 single-core 1 GHz"), Part("S3 quad-core 1.8 GHz") },
+                "SoC", Part("S1 single-core 1 GHz")); // S2 not researched
+            Assert.Equal("S1 single-core 1 GHz", soc.GetSelectedAttr().val);
+            NoErrors();
+        }
+
+        [Fact]
+        public void ASelectorWithNothingInStockOffersThePartOnceItIsResearched()
+        {
+            NewGame();
+            var research = AttrResearchManager.singleton;
+            var soc = SocSelector();
+            soc.Init(new List<AttrItem> { Part("S2 dual-core 1.5 GHz") }, "SoC");
+            soc.Refresh();
+            Assert.Equal(AttrItem.empty, soc.GetSelectedAttr());
+            research.AddResearchItem(Part("S2 dual-core 1.5 GHz"), 0);
+            Assert.True(UnityHost.RunUntil(() => research.IsResearched(Part("S2 dual-core 1.5 GHz")), 5));
+            soc.Refresh();
+            Assert.Equal("S2 dual-core 1.5 GHz", soc.GetSelectedAttr().val);
+            NoErrors();
+        }
+
         [Fact]
         public void PartsLoseQualityAndPriceWithTime()
         {

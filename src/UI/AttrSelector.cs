@@ -128,9 +128,9 @@ public class AttrSelector : MonoBehaviour
 
         dropdown.AddOptions(options);
         if(!string.IsNullOrEmpty(previousAttr.val))
-            for (int i = 0; i < unfilteredAttrItems.Count; i++)
+            for (int i = 0; i < filteredAttrItems.Count; i++)
             {
-                var attrItem = unfilteredAttrItems[i];
+                var attrItem = filteredAttrItems[i];
                 if (attrItem.val == previousAttr.val)
                 {
                     dropdown.value = i;
@@ -181,9 +181,11 @@ public class AttrSelector : MonoBehaviour
         {
             isEmpty = true;
             options.Add(LocalizationManager.Localize("noInventory"));
+            dropdown.AddOptions(options);
             return;
         }
 
+        isEmpty = false;
         dropdown.AddOptions(options);
         dropdown.value = 0;
 
