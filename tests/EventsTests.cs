@@ -89,8 +89,12 @@ namespace Tests
                 Assert.True(shop.gameObject.activeInHierarchy);
                 var price = shop.awardItems[i].price;
                 var money = game.currentMoney;
+                var prices = RougeLikeManager.singleton.priceByRarity;
+                var multiplier = salesman.shuffleMultiplierByPrice.Evaluate(prices[0]);
+                var raised = prices.Select(p => (long)(p * multiplier)).ToArray();
                 shop.GetItemUI(i).GiveAward();
                 Assert.Equal(money - price, game.currentMoney);
+                Assert.Equal(raised, prices); // every rarity by the one multiplier the common price gives
                 Assert.False(shop.GetItemUI(i).gameObject.activeSelf);
                 paid += price;
             }

@@ -114,11 +114,11 @@ namespace UI
 
         public void UpdatePrice()
         {
+            var multiplier = SingletonBehaviour<SalesmanManager>.singleton.shuffleMultiplierByPrice.Evaluate(
+                SingletonBehaviour<RougeLikeManager>.singleton.priceByRarity[0]);
             for (int i = 0; i < SingletonBehaviour<RougeLikeManager>.singleton.priceByRarity.Length; i++)
                 SingletonBehaviour<RougeLikeManager>.singleton.priceByRarity[i] =
-                    (long)(SingletonBehaviour<RougeLikeManager>.singleton.priceByRarity[i] *
-                           SingletonBehaviour<SalesmanManager>.singleton.shuffleMultiplierByPrice.Evaluate(
-                               SingletonBehaviour<RougeLikeManager>.singleton.priceByRarity[0]));
+                    (long)(SingletonBehaviour<RougeLikeManager>.singleton.priceByRarity[i] * multiplier);
 
             for (int i = 0; i < container.childCount; i++)
                 GetItemUI(i).RefreshPrice();
