@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
 using Beans;
+using DG.Tweening;
 using Office;
 using UI;
 using UnityEngine;
@@ -163,6 +164,28 @@ namespace Tests
             Assert.Same(next, missions.currentMission);
             Assert.Equal(target, missions.currentMission.targetAmount);
             Assert.Equal(1, missions.currentMission.currentAmount);
+            NoErrors();
+        }
+
+        [Fact]
+        public void TheAwardButtonsShakeEndsWithItsTweens()
+        {
+            var game = NewGame();
+            var mission = MissionManager.singleton.currentMission;
+            Engine.Play("call UIManager.buttonItemPairs.4.button", "call UIManager.buttonItemPairs.4.button"); // the mission panel, opened and closed
+            var button = Object.FindObjectOfType<MissionUI>(true).getAwardButton.transform;
+            foreach (var finished in new[] { true, false, true }) // finished, fallen back, finished again on later days
+            {
+                mission.currentAmount = finished ? mission.targetAmount : 0;
+                RunTo(game, game.currentTime.Date);
+                UnityHost.Run(0.3f);
+                Assert.Equal(finished, button.localScale.x > 0);
+            }
+            UnityHost.Run(4); // the shake begins 3 s after the change
+            button.DOKill(); // what the next change does first
+            var angles = button.localEulerAngles;
+            UnityHost.Run(1);
+            Assert.Equal(angles, button.localEulerAngles);
             NoErrors();
         }
 

@@ -36,9 +36,10 @@ namespace UI
             Mission currentMission = MissionManager.singleton.currentMission;
             if ((getAwardButton.transform.localScale.x > 0) != currentMission.isFinished)
             {
-                getAwardButton.DOKill();
+                getAwardButton.transform.DOKill();
                 getAwardButton.transform.DOScale(currentMission.isFinished ? Vector3.one : Vector3.zero, 0.2f).SetEase(currentMission.isFinished ? Ease.OutBack : Ease.OutSine);
                 var seq = DOTween.Sequence();
+                seq.SetTarget(getAwardButton.transform);
                 seq.SetLoops(-1);
                 seq.SetDelay(3f);
                 seq.Append(getAwardButton.transform.DOShakeRotation(0.5f, 30, 10, 120));

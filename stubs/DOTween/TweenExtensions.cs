@@ -1,4 +1,4 @@
-// Stand-in for DOTween's chained settings (SetEase, SetDelay, SetLoops, OnComplete, Append...) and
+// Stand-in for DOTween's chained settings (SetEase, SetDelay, SetLoops, SetTarget, OnComplete, Append...) and
 // controls (Kill, Complete, IsActive...). Null-safe, as callers check
 // IsActive() on a tween field that may still be null.
 using UnityEngine;
@@ -25,6 +25,12 @@ namespace DG.Tweening
             if (t == null || t.started) return t;
             t.loops = loops < 0 ? -1 : System.Math.Max(1, loops);
             t.loopType = loopType;
+            return t;
+        }
+
+        public static T SetTarget<T>(this T t, object target) where T : Tween
+        {
+            if (t != null) t.target = target;
             return t;
         }
 
