@@ -153,6 +153,37 @@ namespace Tests
         }
 
         [Fact]
+        public void AnAttachmentRowWithoutItsPositionPadStillShapes()
+        {
+            NewGame();
+            foreach (var row in UnityEngine.Object.FindObjectsByType<RoundnessUI>(FindObjectsInactive.Include, FindObjectsSortMode.None))
+                row.contPosSlier = null; // laid out without the optional 2D pad, before the designer first wakes
+            var errors = new System.Collections.Generic.List<string>();
+            Action<LogType, string> onLog = (t, s) => { if (t == LogType.Exception) errors.Add(s); };
+            Debug.onLog += onLog;
+            try { Specify(0, 1, 199); Play("call ClickToggle.1.Toggle", "call RoundnessUI.0.SetWidth 0.3"); }
+            finally { Debug.onLog -= onLog; }
+            Assert.Empty(errors);
+            Assert.Equal(0.3f, PhoneParamController.singleton.phoneParam.phoneAttachmentParams[1].size.x);
+        }
+
+        [Fact]
+        public void ARemovedPartNoLongerOverlapsTheOthers()
+        {
+            Engine.Fresh();
+            static GameObject Box(string name) { var go = new GameObject(name); go.AddComponent<BoxCollider>().isTrigger = true; return go; }
+            static OverlapChecker Checked(string name) { var c = Box(name).AddComponent<OverlapChecker>(); c.overlapUI = new GameObject("overlapUI"); return c; }
+            var lens = Checked("lens");
+            var body = Box("body"); // a trigger without a checker
+            var logo = Checked("logo");
+            UnityHost.Frame();
+            Assert.Equal(new[] { body, logo.gameObject }, lens.overlappingObjects);
+            UnityEngine.Object.Destroy(lens.gameObject);
+            UnityHost.Frame();
+            Assert.Equal(new[] { body }, logo.overlappingObjects);
+        }
+
+        [Fact]
         public void CreateTaskRefusesLowQualityAsksAboutSloganAndLossThenPaysAndStarts()
         {
             NewGame();
@@ -251,6 +282,19 @@ namespace Tests
             Play("call Dialog.Hide"); // see the reviews
             Assert.True(Game.fanCnt > fans);
             Assert.True(RatingManager.singleton.rateUI.activeSelf);
+        }
+
+        [Fact]
+        public void TheScreenMaskFadedBackOutNoLongerCatchesClicks()
+        {
+            NewGame();
+            var canvas = CanvasManager.singleton;
+            canvas.FadeMask(1, null, 0.1f);
+            UnityHost.Run(0.2f);
+            Assert.True(canvas.blackMask.raycastTarget);
+            canvas.FadeMask(0, null, 0.1f);
+            UnityHost.Run(0.2f);
+            Assert.Equal((0f, false), (canvas.blackMask.color.a, canvas.blackMask.raycastTarget));
         }
 
         [Fact]

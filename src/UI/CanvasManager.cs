@@ -48,7 +48,7 @@ namespace UI
 
         public void FadeMask(float alpha, TweenCallback onComplete, float duration = 1f)
         {
-            if (alpha > 0) blackMask.raycastTarget = true;
+            blackMask.raycastTarget = alpha > 0;
             blackMask.DOFade(alpha, duration).OnComplete(onComplete);
         }
 

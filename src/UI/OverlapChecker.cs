@@ -40,9 +40,13 @@ namespace UI
             {
                 if (!item || !item.GetComponent<OverlapChecker>())
                 {
-                    return;
+                    continue;
                 }
                 item.GetComponent<OverlapChecker>().overlappingObjects.Remove(gameObject);
+                if (item.GetComponent<OverlapChecker>().overlappingObjects.Count <= 0)
+                {
+                    item.GetComponent<OverlapChecker>().overlapUI.SetActive(false);
+                }
             }
         }
 

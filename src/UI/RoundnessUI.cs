@@ -107,7 +107,8 @@ namespace UI
         
         private void FixedUpdate()
         {
-            contPosSlier.Refresh();
+            if (contPosSlier)
+                contPosSlier.Refresh();
         }
     }
 }
