@@ -105,8 +105,9 @@ namespace UI
                 System.IO.Directory.CreateDirectory(Application.persistentDataPath + "/Textures");
 
             var dir = Application.persistentDataPath + "/Textures/" + System.IO.Path.GetFileName(path[0]);
-            if (!System.IO.File.Exists(dir))
-                System.IO.File.Copy(path[0], dir);
+            for (int i = 1; System.IO.File.Exists(dir); i++)
+                dir = Application.persistentDataPath + "/Textures/" + i + "_" + System.IO.Path.GetFileName(path[0]);
+            System.IO.File.Copy(path[0], dir);
 
             StartCoroutine(AddTextureInternal(dir));
         }

@@ -46,6 +46,7 @@ namespace UI
             }
             else
             {
+                Resume();
                 onClicked?.Invoke();
             }
         }

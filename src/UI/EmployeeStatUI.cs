@@ -112,6 +112,7 @@ namespace UI
 
         public void Init(EmployeeData empData, bool closeable = false)
         {
+            transform.DOKill();
             transform.localScale = Vector3.one * 0.8f;
             gameObject.SetActive(true);
             transform.DOScale(Vector3.one, 0.5f).SetEase(Ease.OutElastic);

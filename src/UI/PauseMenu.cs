@@ -55,10 +55,10 @@ namespace UI
 
         async UniTask GetTokenDelayed()
         {
+            Util.SetInt("wishlistAdded", 1);
             await UniTask.Delay(3000);
             MessageUI.singleton.ShowMessage(Util.Loc("wishlistGot"), 15);
             GameManager.singleton.refreshTokens += 10;
-            Util.SetInt("wishlistAdded", 1);
         }
     }
 }

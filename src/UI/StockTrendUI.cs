@@ -14,6 +14,7 @@ namespace UI
 
         public void Show(CompanyInfo companyInfo)
         {
+            transform.DOKill();
             gameObject.SetActive(true);
             transform.DOScale(UnityEngine.Vector3.one, 0.2f).SetEase(Ease.OutBack);
             lineChart.EnsureChartComponent<Title>().text = companyInfo.name;

@@ -30,7 +30,7 @@ namespace UI
         {
             progress.DOKill();
             progress.DOFillAmount(task.progress, 0.3f).SetEase(Ease.OutCirc);
-            progressText.text = $"{(progress.fillAmount * 100):0}%";
+            progressText.text = $"{(task.progress * 100):0}%";
         }
 
         public void UpdateScore()

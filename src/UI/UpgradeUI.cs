@@ -74,7 +74,7 @@ namespace UI
                 priceText.text = upgradeItem.isMaxLevel ? LocalizationManager.Localize("unlocked") : $"<sprite=8 tint>{upgradeItem.currentPrice}";
             }
 
-            if (upgradeItem.isPercent)
+            if (upgradeItem.isPercent && upgradeItem.maxLevel > 1)
             {
                 currentVal.text += "%";
             }
