@@ -21,12 +21,12 @@ public class AcquireCompanyAchievementManager : MonoBehaviour
             _cntToAch.Add(acquireCount[i], new Steamworks.Data.Achievement(acquireAchievementNames[i]));
         }
         
-        SingletonBehaviour<StockManager>.singleton.onStockChanged += OnStockChanged;
+        StockManager.singleton.onStockChanged += OnStockChanged;
     }
 
     private void OnDestroy()
     {
-        SingletonBehaviour<StockManager>.singleton.onStockChanged -= OnStockChanged;
+        StockManager.singleton.onStockChanged -= OnStockChanged;
     }
 
     private void OnStockChanged(string companyName, StockManager.StockData stockData)
@@ -37,7 +37,7 @@ public class AcquireCompanyAchievementManager : MonoBehaviour
         }
 
         var cnt = 0;
-        foreach (var kvp in SingletonBehaviour<StockManager>.singleton.stockData)
+        foreach (var kvp in StockManager.singleton.stockData)
         {
             if (kvp.Value.percentage >= 100)
             {
@@ -62,7 +62,7 @@ public class AcquireCompanyAchievementManager : MonoBehaviour
         if (cnt >= acquireCount[^2])
         {
             var acqCnt = 0;
-            foreach (var companyInfo in SingletonBehaviour<Beans.OtherCompanyManager>.singleton.companyInfoList)
+            foreach (var companyInfo in Beans.OtherCompanyManager.singleton.companyInfoList)
             {
                 if (companyInfo.isEstablished && !companyInfo.isSelf && companyInfo.currentMoney > 0)
                 {

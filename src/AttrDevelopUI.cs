@@ -14,12 +14,12 @@ public class AttrDevelopUI : MonoBehaviour
     private List<string> _options = new ();
     private int _price;
 
-    private PhoneAttrDevelopManager.AttrDevelopInfo[] attrInfos => SingletonBehaviour<PhoneAttrDevelopManager>.singleton.attrInfos;
+    private PhoneAttrDevelopManager.AttrDevelopInfo[] attrInfos => PhoneAttrDevelopManager.singleton.attrInfos;
 
     public void TryShow()
     {
-        if (SingletonBehaviour<TaskManager>.singleton.onGoingTasks.Count > 0
-            || SingletonBehaviour<SellCountCalculator>.singleton.sellingProducts.Count > 0)
+        if (TaskManager.singleton.onGoingTasks.Count > 0
+            || SellCountCalculator.singleton.sellingProducts.Count > 0)
         {
             UI.Toast.instance.Show(
                 Assets.SimpleLocalization.Scripts.LocalizationManager.Localize("cannotDevelopHardwareWhileDevelopingOrSellingPhone"),
@@ -27,22 +27,22 @@ public class AttrDevelopUI : MonoBehaviour
             return;
         }
         gameObject.SetActive(true);
-        SingletonBehaviour<UI.UIManager>.singleton.ClearShowing(true);
+        UI.UIManager.singleton.ClearShowing(true);
     }
 
     private void OnEnable()
     {
-        SingletonBehaviour<UI.UIManager>.singleton.ToggleHotkey(false);
-        SingletonBehaviour<CameraManager>.singleton.DisableMovement();
-        SingletonBehaviour<GameManager>.singleton.PauseGame();
+        UI.UIManager.singleton.ToggleHotkey(false);
+        CameraManager.singleton.DisableMovement();
+        GameManager.singleton.PauseGame();
         RefreshExpectedQuality();
     }
 
     private void RefreshExpectedQuality()
     {
-        var days = SingletonBehaviour<TaskManager>.singleton.attrTaskDuration;
+        var days = TaskManager.singleton.attrTaskDuration;
         var score = 0;
-        foreach (var emp in SingletonBehaviour<EmployeeManager>.singleton.hiredEmployees)
+        foreach (var emp in EmployeeManager.singleton.hiredEmployees)
         {
             var avgWorkDuration = (emp.workDurationRange.x + emp.workDurationRange.y) / 2;
             var abilityMulti = Mathf.Max(1, emp.abilityToWorkSpdCurve.Evaluate(emp.employeeData.ability) / 2);
@@ -51,21 +51,21 @@ public class AttrDevelopUI : MonoBehaviour
             score += Mathf.RoundToInt(score2);
         }
 
-        var quality = SingletonBehaviour<PhoneAttrDevelopManager>.singleton.GetExpectedQualityByScore(attrInfos[dropdown.value].attrType, score);
+        var quality = PhoneAttrDevelopManager.singleton.GetExpectedQualityByScore(attrInfos[dropdown.value].attrType, score);
         expectedQualityText.text = Util.Loc("expectedQuality", PhoneDataManager.singleton.GetQualityByRatio(quality / 100f),
             TranslationManager.attrNamesByType[(int)attrInfos[dropdown.value].attrType]);
     }
 
     private void OnDisable()
     {
-        SingletonBehaviour<UI.UIManager>.singleton.ToggleHotkey(true);
-        SingletonBehaviour<CameraManager>.singleton.EnableMovement();
-        SingletonBehaviour<GameManager>.singleton.ResumeGame();
+        UI.UIManager.singleton.ToggleHotkey(true);
+        CameraManager.singleton.EnableMovement();
+        GameManager.singleton.ResumeGame();
     }
 
     void Start()
     {
-        foreach (var info in SingletonBehaviour<PhoneAttrDevelopManager>.singleton.attrInfos)
+        foreach (var info in PhoneAttrDevelopManager.singleton.attrInfos)
         {
             _options.Add(TranslationManager.attrNamesByType[(int)info.attrType]);
         }
@@ -83,7 +83,7 @@ public class AttrDevelopUI : MonoBehaviour
 
     public void TryCreateTask()
     {
-        if (_price >= SingletonBehaviour<GameManager>.singleton.currentMoney)
+        if (_price >= GameManager.singleton.currentMoney)
         {
             UI.Toast.instance.Show(Assets.SimpleLocalization.Scripts.LocalizationManager.Localize("insufficientDevelopmentFunds"), 3.0f);
             return;
@@ -93,14 +93,14 @@ public class AttrDevelopUI : MonoBehaviour
             UI.Toast.instance.Show(Assets.SimpleLocalization.Scripts.LocalizationManager.Localize("enterHardwareName"), 3.0f);
             return;
         }
-        SingletonBehaviour<GameManager>.singleton.currentMoney -= _price;
+        GameManager.singleton.currentMoney -= _price;
         var data = new AttrDevelopData()
         {
             attrTypeToDevelop = attrInfos[dropdown.value].attrType,
             developScore = 0,
             name = nameInput.text
         };
-        SingletonBehaviour<TaskManager>.singleton.AddTask(data);
+        TaskManager.singleton.AddTask(data);
         gameObject.SetActive(false);
     }
 }

@@ -26,13 +26,13 @@ public class AttrPublishManager : MonoBehaviour
         }
 
         _allAttrItems.Sort((item, attrItem) => item.startTime.CompareTo(attrItem.startTime));
-        SingletonBehaviour<GameManager>.singleton.onDayPassed += OnDayPassed;
+        GameManager.singleton.onDayPassed += OnDayPassed;
     }
 
     private void OnDayPassed()
     {
         while (_currentIndex < _allAttrItems.Count && 
-               Util.ParseIntDate(_allAttrItems[_currentIndex].startTime).Date < SingletonBehaviour<GameManager>.singleton.currentTime.Date)
+               Util.ParseIntDate(_allAttrItems[_currentIndex].startTime).Date < GameManager.singleton.currentTime.Date)
         {
             _currentIndex++;
         }
@@ -43,16 +43,16 @@ public class AttrPublishManager : MonoBehaviour
         }
         
         while (_currentIndex < _allAttrItems.Count &&
-               Util.ParseIntDate(_allAttrItems[_currentIndex].startTime).Date == SingletonBehaviour<GameManager>.singleton.currentTime)
+               Util.ParseIntDate(_allAttrItems[_currentIndex].startTime).Date == GameManager.singleton.currentTime)
         {
             var attrTypeStr = TranslationManager.attrNamesByType[(int)_allAttrItems[_currentIndex].type];
-            SingletonBehaviour<NewsManager>.singleton.Show(Util.Loc("newOfficialRelease", attrTypeStr, _allAttrItems[_currentIndex].name), false);
+            NewsManager.singleton.Show(Util.Loc("newOfficialRelease", attrTypeStr, _allAttrItems[_currentIndex].name), false);
             _currentIndex++;
         }
     }
 
     private void OnDestroy()
     {
-        SingletonBehaviour<GameManager>.singleton.onDayPassed -= OnDayPassed;
+        GameManager.singleton.onDayPassed -= OnDayPassed;
     }
 }

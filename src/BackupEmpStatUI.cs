@@ -6,7 +6,7 @@ public class BackupEmpStatUI : MonoBehaviour
     public UI.EmployeeStatUI statUI;
     public void OnHireBtnClicked()
     {
-        SingletonBehaviour<UI.UIManager>.singleton.ClearShowing(true);
-        SingletonBehaviour<EmployeeManager>.singleton.TryHireEmployee(statUI.employeeData.id, () => { SingletonBehaviour<EmployeeManager>.singleton.backupEmployees.Remove(statUI.employeeData); }, null, false);
+        UI.UIManager.singleton.ClearShowing(true);
+        EmployeeManager.singleton.TryHireEmployee(statUI.employeeData.id, () => { EmployeeManager.singleton.backupEmployees.Remove(statUI.employeeData); }, null, false);
     }
 }

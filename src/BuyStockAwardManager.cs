@@ -50,7 +50,7 @@ public class BuyStockAwardManager : SingletonBehaviour<BuyStockAwardManager>
 
             if (stockData.percentage >= 100)
             {
-                SingletonBehaviour<Dialog>.singleton.Show(Util.Loc("costBenefit"),
+                Dialog.singleton.Show(Util.Loc("costBenefit"),
                     Util.Loc("acquiredAward", companyName,
                         TranslationManager.attrNamesByType[(int)awards.attrType]),
                     Util.Loc("Noted"));

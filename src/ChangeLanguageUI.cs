@@ -25,7 +25,7 @@ public class ChangeLanguageUI : MonoBehaviour
     public void SetLanguage(string language)
     {
         languageText.text = language;
-        if (!SingletonBehaviour<GameManager>.singleton)
+        if (!GameManager.singleton)
         {
             LocalizationManager.Language = language;
             if (warningUI)

@@ -20,18 +20,18 @@ public class CheatController : SingletonBehaviour<CheatController>
 
     public void ConfirmCheatCode()
     {
-        SingletonBehaviour<PauseMenu>.singleton.Hide();
+        PauseMenu.singleton.Hide();
 
         foreach (var employeeCode in employeeCodes)
         {
             if (employeeCode.code == cheatInput.text)
             {
-                if (SingletonBehaviour<EmployeeManager>.singleton.hiredEmployees.Exists(x => x.id == employeeCode.empId))
+                if (EmployeeManager.singleton.hiredEmployees.Exists(x => x.id == employeeCode.empId))
                 {
                     break;
                 }
 
-                SingletonBehaviour<EmployeeManager>.singleton.TryHireEmployee(employeeCode.empId, null, null, true);
+                EmployeeManager.singleton.TryHireEmployee(employeeCode.empId, null, null, true);
                 return;
             }
         }

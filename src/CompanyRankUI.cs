@@ -27,7 +27,7 @@ public class CompanyRankUI : SingletonBehaviour<CompanyRankUI>
 
     public void Refresh()
     {
-        var infoList = SingletonBehaviour<OtherCompanyManager>.singleton.companyInfoList.ToList();
+        var infoList = OtherCompanyManager.singleton.companyInfoList.ToList();
         infoList.Sort((a, b) => b.currentMoney.CompareTo(a.currentMoney));
         for (int i = 0; i < infoList.Count; i++)
         {
@@ -39,7 +39,7 @@ public class CompanyRankUI : SingletonBehaviour<CompanyRankUI>
                 }
 
                 itemUis[i].Init(infoList[i],
-                    (long)(infoList[i].currentMoney * SingletonBehaviour<OtherCompanyManager>.singleton.moneyMulti),
+                    (long)(infoList[i].currentMoney * OtherCompanyManager.singleton.moneyMulti),
                     i + 1);
             }
         }

@@ -32,7 +32,7 @@ public class ConferenceAudience : MonoBehaviour
 
     private void Start()
     {
-        SingletonBehaviour<ConferenceManager>.singleton.onAwardWon += OnAwardWon;
+        ConferenceManager.singleton.onAwardWon += OnAwardWon;
     }
 
     private void OnAwardWon(float clapProbability)

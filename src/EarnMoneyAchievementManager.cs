@@ -14,19 +14,19 @@ public class EarnMoneyAchievementManager : MonoBehaviour
             _achievements.Add(new Steamworks.Data.Achievement(achievementNames[i]));
         }
 
-        SingletonBehaviour<GameManager>.singleton.onDayPassed += OnDayPassed;
+        GameManager.singleton.onDayPassed += OnDayPassed;
     }
 
     private void OnDestroy()
     {
-        SingletonBehaviour<GameManager>.singleton.onDayPassed -= OnDayPassed;
+        GameManager.singleton.onDayPassed -= OnDayPassed;
     }
 
     private void OnDayPassed()
     {
         for (var i = 0; i < moneyGoals.Length; i++)
         {
-            if (SingletonBehaviour<GameManager>.singleton.currentMoney >= moneyGoals[i]
+            if (GameManager.singleton.currentMoney >= moneyGoals[i]
                 && !Util.IsUnlocked(_achievements[i]))
             {
                 AchievementManager.TriggerAchievement(_achievements[i]);

@@ -13,20 +13,20 @@ public class EmpCntAchievementManager : MonoBehaviour
         {
             _achievements.Add(new Steamworks.Data.Achievement(achievementNames[i]));
         }
-        SingletonBehaviour<EmployeeManager>.singleton.onEmployeeHired += OnEmployeeHired;
+        EmployeeManager.singleton.onEmployeeHired += OnEmployeeHired;
         OnEmployeeHired(null);
     }
 
     private void OnDestroy()
     {
-        SingletonBehaviour<EmployeeManager>.singleton.onEmployeeHired -= OnEmployeeHired;
+        EmployeeManager.singleton.onEmployeeHired -= OnEmployeeHired;
     }
 
     private void OnEmployeeHired(EmployeeData _)
     {
         for (var i = 0; i < empCnts.Length; i++)
         {
-            if (SingletonBehaviour<EmployeeManager>.singleton.hiredEmployees.Count < empCnts[i])
+            if (EmployeeManager.singleton.hiredEmployees.Count < empCnts[i])
             {
                 break;
             }

@@ -14,9 +14,9 @@ public class Employee : MonoBehaviour
 
     public EmployeeData employeeData;
 
-    public float specialtyBoostValue => SingletonBehaviour<EmployeeManager>.singleton.specialztyBoostValue;
+    public float specialtyBoostValue => EmployeeManager.singleton.specialztyBoostValue;
 
-    public float boostMultiplier => specialtyBoost * employeeChemistryManager.chemistryBoost * ((desk ? desk.boostMultiplier * desk.GetEfficiency() : 1f)) + SingletonBehaviour<EmployeeManager>.singleton.overtimeBoost + SingletonBehaviour<EmployeeManager>.singleton.boostAddition;
+    public float boostMultiplier => specialtyBoost * employeeChemistryManager.chemistryBoost * ((desk ? desk.boostMultiplier * desk.GetEfficiency() : 1f)) + EmployeeManager.singleton.overtimeBoost + EmployeeManager.singleton.boostAddition;
 
     public AnimationCurve abilityToWorkSpdCurve;
 
@@ -49,12 +49,12 @@ public class Employee : MonoBehaviour
     {
         get
         {
-            if (currentTaskIndex < 0 || currentTaskIndex >= SingletonBehaviour<TaskManager>.singleton.onGoingTasks.Count)
+            if (currentTaskIndex < 0 || currentTaskIndex >= TaskManager.singleton.onGoingTasks.Count)
             {
                 return null;
             }
 
-            return SingletonBehaviour<TaskManager>.singleton.onGoingTasks[currentTaskIndex];
+            return TaskManager.singleton.onGoingTasks[currentTaskIndex];
         }
     }
 
@@ -84,7 +84,7 @@ public class Employee : MonoBehaviour
             _selfTrans.localScale = desk.transform.localScale;
         }
 
-        if (!haveTask && SingletonBehaviour<TaskManager>.singleton.onGoingTasks.Count > 0)
+        if (!haveTask && TaskManager.singleton.onGoingTasks.Count > 0)
         {
             currentTaskIndex = 0;
         }
@@ -104,19 +104,19 @@ public class Employee : MonoBehaviour
 
     public int GetSalaryPerMonth()
     {
-        var t = SingletonBehaviour<GameManager>.singleton.currentTime - employDate;
-        var now = SingletonBehaviour<GameManager>.singleton.currentTime;
+        var t = GameManager.singleton.currentTime - employDate;
+        var now = GameManager.singleton.currentTime;
         var daysThisMonth = DateTime.DaysInMonth(now.Year, now.Month);
         return t.Days >= daysThisMonth ? employeeData.salary : employeeData.salary * t.Days / daysThisMonth;
     }
 
     public void GetHired(bool autoAssignDesk = true)
     {
-        employDate = SingletonBehaviour<GameManager>.singleton.currentTime;
-        transform.position = SingletonBehaviour<EmployeeManager>.singleton.GetEmployeeStartSpot();
+        employDate = GameManager.singleton.currentTime;
+        transform.position = EmployeeManager.singleton.GetEmployeeStartSpot();
         if (autoAssignDesk)
         {
-            foreach (var d in SingletonBehaviour<OfficeFurnitureManager>.singleton.desks)
+            foreach (var d in OfficeFurnitureManager.singleton.desks)
             {
                 if (d.employeeOnDesk == null)
                 {
@@ -150,7 +150,7 @@ public class Employee : MonoBehaviour
 
     void Work()
     {
-        currentWorkRatio += currentWorkSpeed * Time.deltaTime * SingletonBehaviour<GameManager>.singleton.gameSpeed;
+        currentWorkRatio += currentWorkSpeed * Time.deltaTime * GameManager.singleton.gameSpeed;
 
         if (currentWorkRatio >= 1f)
         {
@@ -172,7 +172,7 @@ public class Employee : MonoBehaviour
         if (employeeData.neededExperience <= 0)
         {
             employeeData.GainAbility();
-            employeeData.neededExperience = (int)(SingletonBehaviour<EmployeeManager>.singleton.expNeededByAbility.Evaluate(employeeData.ability / 100f) * SingletonBehaviour<EmployeeManager>.singleton.expGainMultiplier);
+            employeeData.neededExperience = (int)(EmployeeManager.singleton.expNeededByAbility.Evaluate(employeeData.ability / 100f) * EmployeeManager.singleton.expGainMultiplier);
             if (employeeData.ability >= employeeData.talent)
             {
                 employeeData.neededExperience = int.MaxValue;
@@ -182,13 +182,13 @@ public class Employee : MonoBehaviour
 
     void SwapTask()
     {
-        if (SingletonBehaviour<TaskManager>.singleton.onGoingTasks.Count <= 0)
+        if (TaskManager.singleton.onGoingTasks.Count <= 0)
         {
             currentTaskIndex = -1;
             return;
         }
 
-        if (currentTaskIndex == SingletonBehaviour<TaskManager>.singleton.onGoingTasks.Count - 1)
+        if (currentTaskIndex == TaskManager.singleton.onGoingTasks.Count - 1)
         {
             currentTaskIndex = 0;
         }
@@ -201,7 +201,7 @@ public class Employee : MonoBehaviour
     void ContributeToTask(int amount)
     {
         //按一定概率加调研点
-        if (UnityEngine.Random.value <= SingletonBehaviour<EmployeeManager>.singleton.addResearchProbability)
+        if (UnityEngine.Random.value <= EmployeeManager.singleton.addResearchProbability)
         {
             onEmployeeContribute?.Invoke((int)ProjectType.Invest, Mathf.Max(1, (amount / 2)), currentTask);
             return;

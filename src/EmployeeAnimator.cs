@@ -43,7 +43,7 @@ public class EmployeeAnimator : MonoBehaviour
 
     void Update()
     {
-        animator.speed = SingletonBehaviour<GameManager>.singleton.gameSpeed;
+        animator.speed = GameManager.singleton.gameSpeed;
 
         if (employee.haveTask)
         {

@@ -8,13 +8,13 @@ public class EmployeeChatManager : MonoBehaviour
     public Employee employee;
     public TextMeshPro chatText;
 
-    private string[] workingChats => SingletonBehaviour<ChatDatabase>.singleton.workingChats;
-    private string[] boredChats => SingletonBehaviour<ChatDatabase>.singleton.boredChats;
+    private string[] workingChats => ChatDatabase.singleton.workingChats;
+    private string[] boredChats => ChatDatabase.singleton.boredChats;
 
-    private AnimationCurve talkProbByEmpCnt => SingletonBehaviour<ChatDatabase>.singleton.talkProbByEmpCnt;
+    private AnimationCurve talkProbByEmpCnt => ChatDatabase.singleton.talkProbByEmpCnt;
 
-    private Vector2Int talkTimerRange => SingletonBehaviour<ChatDatabase>.singleton.talkTimerRange;
-    private Vector2Int showDurationRange => SingletonBehaviour<ChatDatabase>.singleton.showDurationRange;
+    private Vector2Int talkTimerRange => ChatDatabase.singleton.talkTimerRange;
+    private Vector2Int showDurationRange => ChatDatabase.singleton.showDurationRange;
 
     private int _timer;
     private int _showTimer;
@@ -27,12 +27,12 @@ public class EmployeeChatManager : MonoBehaviour
     void Start()
     {
         _timer = UnityEngine.Random.Range(talkTimerRange.x, talkTimerRange.y + 1);
-        SingletonBehaviour<GameManager>.singleton.onDayPassed += OnDayPassed;
+        GameManager.singleton.onDayPassed += OnDayPassed;
     }
 
     private void OnDestroy()
     {
-        SingletonBehaviour<GameManager>.singleton.onDayPassed -= OnDayPassed;
+        GameManager.singleton.onDayPassed -= OnDayPassed;
     }
 
     private void OnDayPassed()
@@ -51,7 +51,7 @@ public class EmployeeChatManager : MonoBehaviour
         {
             _timer = UnityEngine.Random.Range(talkTimerRange.x, talkTimerRange.y + 1);
 
-            if (UnityEngine.Random.Range(0f, 1f) > talkProbByEmpCnt.Evaluate(SingletonBehaviour<EmployeeManager>.singleton.hiredEmployees.Count))
+            if (UnityEngine.Random.Range(0f, 1f) > talkProbByEmpCnt.Evaluate(EmployeeManager.singleton.hiredEmployees.Count))
                 return;
             if (employee.haveTask && employee.workStateMultiplier > 0)
             {

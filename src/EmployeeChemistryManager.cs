@@ -35,7 +35,7 @@ public class EmployeeChemistryManager : MonoBehaviour
 
     public void OnEnable()
     {
-        foreach (var v in SingletonBehaviour<ItemPlaceManager>.singleton.itemPlacers)
+        foreach (var v in ItemPlaceManager.singleton.itemPlacers)
         {
             v.onGridChanged += Refresh;
         }
@@ -104,7 +104,7 @@ public class EmployeeChemistryManager : MonoBehaviour
                         if (adjacentDesk && adjacentDesk.employeeOnDesk && !IsAlreadyAdjacent(adjacentDesk.employeeOnDesk))
                         {
                             _adjacentEmployees[_adjacentCnt] = adjacentDesk.employeeOnDesk;
-                            var chemistry = SingletonBehaviour<EmployeeManager>.singleton.GetChemistry(employee.employeeData, adjacentDesk.employeeOnDesk.employeeData);
+                            var chemistry = EmployeeManager.singleton.GetChemistry(employee.employeeData, adjacentDesk.employeeOnDesk.employeeData);
                             this.chemistryBoost += chemistry;
                             var first = Mathf.Min(employee.id,
                                 adjacentDesk.employeeOnDesk.id);
@@ -125,22 +125,22 @@ public class EmployeeChemistryManager : MonoBehaviour
                                     onGoodChemistryAppear?.Invoke();
                                 }
 
-                                var color = SingletonBehaviour<UI.ColorPalette>.singleton.normalColor;
+                                var color = UI.ColorPalette.singleton.normalColor;
                                 if (chemistry >= 0.6f)
                                 {
-                                    color = SingletonBehaviour<UI.ColorPalette>.singleton.amazingColor;
+                                    color = UI.ColorPalette.singleton.amazingColor;
                                 }
                                 else if (chemistry >= 0.3)
                                 {
-                                    color = SingletonBehaviour<UI.ColorPalette>.singleton.goodChemistryColor;
+                                    color = UI.ColorPalette.singleton.goodChemistryColor;
                                 }
                                 else if (chemistry >= 0.1)
                                 {
-                                    color = SingletonBehaviour<UI.ColorPalette>.singleton.okChemistryColor;
+                                    color = UI.ColorPalette.singleton.okChemistryColor;
                                 }
                                 else if (chemistry <= -0.1f)
                                 {
-                                    color = SingletonBehaviour<UI.ColorPalette>.singleton.badChemistryColor;
+                                    color = UI.ColorPalette.singleton.badChemistryColor;
                                 }
 
                                 _materialPropertyBlock.SetColor(Color1, color);
@@ -191,9 +191,9 @@ public class EmployeeChemistryManager : MonoBehaviour
 
     void OnDisable()
     {
-        if (SingletonBehaviour<ItemPlaceManager>.singleton)
+        if (ItemPlaceManager.singleton)
         {
-            foreach (var v in SingletonBehaviour<ItemPlaceManager>.singleton.itemPlacers)
+            foreach (var v in ItemPlaceManager.singleton.itemPlacers)
             {
                 v.onGridChanged -= Refresh;
             }

@@ -68,7 +68,7 @@ public class EmployeeData
         {
             msg += "," + LocalizationManager.Localize("reachedTalent") + ".";
         }
-        SingletonBehaviour<UI.MessageUI>.singleton.ShowMessage(msg, duration: 15f);
+        UI.MessageUI.singleton.ShowMessage(msg, duration: 15f);
     }
 
     public static Vector2Int GetAbilityRangeByLevel(EmployeeLevel empLevel)

@@ -96,7 +96,7 @@ public class EmployeeManager : SingletonBehaviour<EmployeeManager>
     private void Start()
     {
         // The continent is chosen in the menu; SellCountCalculator holds the continents.
-        var calculator = SingletonBehaviour<SellCountCalculator>.singleton;
+        var calculator = SellCountCalculator.singleton;
         if (calculator && calculator.continentData && calculator.continentData.allContinentData is { Length: > 0 })
         {
             var ratio = calculator.currentContinent.salaryRatio;
@@ -161,8 +161,8 @@ public class EmployeeManager : SingletonBehaviour<EmployeeManager>
 
         if (showMessage)
         {
-            SingletonBehaviour<MessageUI>.singleton.ShowMessage(Util.Loc("hire") + ": " + Util.Loc("abilitySalary",
-                Util.Loc(data.name), data.ability, SingletonBehaviour<TranslationManager>.singleton.jobToChinese[(int)data.type],
+            MessageUI.singleton.ShowMessage(Util.Loc("hire") + ": " + Util.Loc("abilitySalary",
+                Util.Loc(data.name), data.ability, TranslationManager.singleton.jobToChinese[(int)data.type],
                 data.salary, Util.Loc($"personality{data.personality}"), Util.Loc(((PhoneType)data.specialty).ToString())), 15f);
         }
 
@@ -182,7 +182,7 @@ public class EmployeeManager : SingletonBehaviour<EmployeeManager>
             return;
         }
 
-        if (SingletonBehaviour<OfficeFurnitureManager>.singleton.desks.Any(desk => desk.employeeOnDesk == null))
+        if (OfficeFurnitureManager.singleton.desks.Any(desk => desk.employeeOnDesk == null))
         {
             HireEmployee(id, true, true);
             onSuccess?.Invoke();
@@ -193,7 +193,7 @@ public class EmployeeManager : SingletonBehaviour<EmployeeManager>
         {
             if (!backupEmployees.Contains(data))
                 backupEmployees.Add(data);
-            SingletonBehaviour<MessageUI>.singleton.ShowMessage(Util.Loc("addedExtraToBackup"), 15f);
+            MessageUI.singleton.ShowMessage(Util.Loc("addedExtraToBackup"), 15f);
             onSuccess?.Invoke();
             return;
         }
@@ -210,8 +210,8 @@ public class EmployeeManager : SingletonBehaviour<EmployeeManager>
             return;
 
         long compensation = employeeData.salary * 3L;
-        SingletonBehaviour<GameManager>.singleton.currentMoney -= compensation;
-        SingletonBehaviour<StatisticsManager>.singleton.RecordLedger("salary", -compensation);
+        GameManager.singleton.currentMoney -= compensation;
+        StatisticsManager.singleton.RecordLedger("salary", -compensation);
 
         hiredEmployees.Remove(employee);
         hiredEmployeesData.Remove(employeeData);
@@ -281,7 +281,7 @@ public class EmployeeManager : SingletonBehaviour<EmployeeManager>
     /// <summary>Where a new employee appears: an empty cell of the active office, else here.</summary>
     public Vector3 GetEmployeeStartSpot()
     {
-        foreach (var placer in SingletonBehaviour<ItemPlaceManager>.singleton.itemPlacers)
+        foreach (var placer in ItemPlaceManager.singleton.itemPlacers)
         {
             if (!placer.gameObject.activeInHierarchy)
                 continue;
@@ -295,7 +295,7 @@ public class EmployeeManager : SingletonBehaviour<EmployeeManager>
 
     public void Save()
     {
-        var placers = SingletonBehaviour<ItemPlaceManager>.singleton.itemPlacers;
+        var placers = ItemPlaceManager.singleton.itemPlacers;
         var saved = new List<SavedEmployee>();
         foreach (var employee in hiredEmployees)
         {
@@ -340,7 +340,7 @@ public class EmployeeManager : SingletonBehaviour<EmployeeManager>
 
             var employee = hiredEmployees.Last();
             var desk = FindDesk(entry.placerIndex, entry.x, entry.y) ??
-                       SingletonBehaviour<OfficeFurnitureManager>.singleton.desks.FirstOrDefault(d => d.employeeOnDesk == null);
+                       OfficeFurnitureManager.singleton.desks.FirstOrDefault(d => d.employeeOnDesk == null);
             if (desk)
                 employee.AssignDesk(desk);
         }
@@ -356,8 +356,8 @@ public class EmployeeManager : SingletonBehaviour<EmployeeManager>
     {
         if (placerIndex < 0)
             return null;
-        var placers = SingletonBehaviour<ItemPlaceManager>.singleton.itemPlacers;
-        foreach (var desk in SingletonBehaviour<OfficeFurnitureManager>.singleton.desks)
+        var placers = ItemPlaceManager.singleton.itemPlacers;
+        foreach (var desk in OfficeFurnitureManager.singleton.desks)
         {
             var gridItem = desk.GetComponent<GridItem>();
             if (desk.employeeOnDesk == null && gridItem &&

@@ -41,11 +41,11 @@ public class GameStarter : SingletonBehaviour<GameStarter>
     IEnumerator Start()
     {
         ResetStaticVariables();
-        yield return new WaitUntil(() => SingletonBehaviour<EnvironmentManager>.singleton);
-        yield return new WaitUntil(() => SingletonBehaviour<OfficeFurnitureManager>.singleton &&
-                                         SingletonBehaviour<ItemPlaceManager>.singleton);
+        yield return new WaitUntil(() => EnvironmentManager.singleton);
+        yield return new WaitUntil(() => OfficeFurnitureManager.singleton &&
+                                         ItemPlaceManager.singleton);
         yield return null;
-        if (!SingletonBehaviour<GameTextureManager>.singleton)
+        if (!GameTextureManager.singleton)
         {
             backup.gameObject.SetActive(true);
         }

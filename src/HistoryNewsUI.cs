@@ -18,7 +18,7 @@ public class HistoryNewsUI : SingletonBehaviour<HistoryNewsUI>
 
     public void Show()
     {
-        SingletonBehaviour<CameraManager>.singleton.DisableMovement();
+        CameraManager.singleton.DisableMovement();
         GameManager.singleton.PauseGame();
 
         _year = GameManager.singleton.currentTime.Year;
@@ -73,7 +73,7 @@ public class HistoryNewsUI : SingletonBehaviour<HistoryNewsUI>
 
     public void Hide()
     {
-        SingletonBehaviour<CameraManager>.singleton.EnableMovement();
+        CameraManager.singleton.EnableMovement();
         GameManager.singleton.ResumeGame();
 
         transform.HideTween();

@@ -69,7 +69,7 @@ public class ItemPlaceManager : SingletonBehaviour<ItemPlaceManager>
     private void OnItemPlaced(GridItem obj)
     {
         if (!isPlacing) { onItemPlaced?.Invoke(obj); return; } // placed from code (new game, load): not the end of a player's placement
-        SingletonBehaviour<WarehouseManager>.singleton.HideWarehouseButton();
+        WarehouseManager.singleton.HideWarehouseButton();
         
         GameManager.singleton.ResumeGame();
         enabled = false;
@@ -102,7 +102,7 @@ public class ItemPlaceManager : SingletonBehaviour<ItemPlaceManager>
         _onPlaced = onSuccess;
         itemToPlace = item;
 
-        SingletonBehaviour<WarehouseManager>.singleton.ShowWarehouseButton();
+        WarehouseManager.singleton.ShowWarehouseButton();
         
         foreach (var itemPlacer in itemPlacers)
         {
@@ -129,7 +129,7 @@ public class ItemPlaceManager : SingletonBehaviour<ItemPlaceManager>
 
     private void OnCanceled(bool callSuccess = false)
     {
-        SingletonBehaviour<WarehouseManager>.singleton.HideWarehouseButton();
+        WarehouseManager.singleton.HideWarehouseButton();
         
         GameManager.singleton.ResumeGame();
         enabled = false;

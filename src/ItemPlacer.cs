@@ -39,12 +39,12 @@ public class ItemPlacer : MonoBehaviour
 
     private RectInt _currentArea;
 
-    public ItemPlacer currentHovered => SingletonBehaviour<ItemPlaceManager>.singleton.currentHovered;
-    public Dictionary<int, GridItem> previewItems => SingletonBehaviour<ItemPlaceManager>.singleton.previewItems;
+    public ItemPlacer currentHovered => ItemPlaceManager.singleton.currentHovered;
+    public Dictionary<int, GridItem> previewItems => ItemPlaceManager.singleton.previewItems;
     public bool isDirty;
-    public GridItem itemToPlace => SingletonBehaviour<ItemPlaceManager>.singleton.itemToPlace;
-    public GridItem currentPreview => SingletonBehaviour<ItemPlaceManager>.singleton.currentPreview;
-    private GridItem _movingItem => SingletonBehaviour<ItemPlaceManager>.singleton.movingItem;
+    public GridItem itemToPlace => ItemPlaceManager.singleton.itemToPlace;
+    public GridItem currentPreview => ItemPlaceManager.singleton.currentPreview;
+    private GridItem _movingItem => ItemPlaceManager.singleton.movingItem;
 
     public Dictionary<Vector2Int, SaveData> saveData = new Dictionary<Vector2Int, SaveData>();
 
@@ -145,7 +145,7 @@ public class ItemPlacer : MonoBehaviour
     public void OnHovering(RaycastHit hit)
     {
         if (!itemToPlace || !_isBought) return;
-        SingletonBehaviour<ItemPlaceManager>.singleton.currentHovered = this;
+        ItemPlaceManager.singleton.currentHovered = this;
         var t = hit.point;
         var l = Mathf.RoundToInt((t.x - _startPos.x) / gridSize);
         var s = Mathf.RoundToInt((t.z - _startPos.z) / gridSize);
@@ -177,7 +177,7 @@ public class ItemPlacer : MonoBehaviour
         if (!preview || _currentArea.xMax > width || _currentArea.yMax > height || _currentArea.xMin < 0 ||
             _currentArea.yMin < 0)
         {
-            previewMat.SetColor(BaseColor, SingletonBehaviour<ItemPlaceManager>.singleton.cannotPlaceColor);
+            previewMat.SetColor(BaseColor, ItemPlaceManager.singleton.cannotPlaceColor);
             canPlace = false;
             return false;
         }
@@ -197,14 +197,14 @@ public class ItemPlacer : MonoBehaviour
                     {
                         if (preview.IsDesk() && _grid[k, j].IsDesk() && _currentArea.Equals(_grid[k, j].area))
                         {
-                            previewMat.SetColor(BaseColor, SingletonBehaviour<ItemPlaceManager>.singleton.canPlaceColor);
+                            previewMat.SetColor(BaseColor, ItemPlaceManager.singleton.canPlaceColor);
                             canPlace = true;
                             return true;
                         }
                     }
 
                     {
-                        previewMat.SetColor(BaseColor, SingletonBehaviour<ItemPlaceManager>.singleton.cannotPlaceColor);
+                        previewMat.SetColor(BaseColor, ItemPlaceManager.singleton.cannotPlaceColor);
                         canPlace = false;
                         return false;
                     }
@@ -212,7 +212,7 @@ public class ItemPlacer : MonoBehaviour
             }
         }
 
-        previewMat.SetColor(BaseColor, SingletonBehaviour<ItemPlaceManager>.singleton.canPlaceColor);
+        previewMat.SetColor(BaseColor, ItemPlaceManager.singleton.canPlaceColor);
         canPlace = true;
         return true;
     }
@@ -280,13 +280,13 @@ public class ItemPlacer : MonoBehaviour
         if (_movingItem == null && _grid[_currentArea.xMin, _currentArea.yMin])
         {
             var desk = _grid[_currentArea.xMin, _currentArea.yMin].GetComponent<WorkDesk>();
-            var text = SingletonBehaviour<WarehouseManager>.singleton.haveWarehouse ? "swapToWarehouse" : "sureSwap";
-            SingletonBehaviour<Dialog>.singleton.Show(LocalizationManager.Localize("swap"),
+            var text = WarehouseManager.singleton.haveWarehouse ? "swapToWarehouse" : "sureSwap";
+            Dialog.singleton.Show(LocalizationManager.Localize("swap"),
                 string.Format(LocalizationManager.Localize(text,
                     LocalizationManager.Localize(desk.gridItem.furName), LocalizationManager.Localize(preview.furName))),
                 LocalizationManager.Localize("swap"),
                 () => { PlacePreviewInternal(preview, desk); }, LocalizationManager.Localize("cancel"),
-                () => { SingletonBehaviour<ItemPlaceManager>.singleton.Cancel(); });
+                () => { ItemPlaceManager.singleton.Cancel(); });
 
 
             return;
@@ -308,9 +308,9 @@ public class ItemPlacer : MonoBehaviour
                 deskToDelete.employeeOnDesk.AssignDesk(instantiated.GetComponent<WorkDesk>());
             }
 
-            if (SingletonBehaviour<WarehouseManager>.singleton.haveWarehouse)
+            if (WarehouseManager.singleton.haveWarehouse)
             {
-                SingletonBehaviour<WarehouseManager>.singleton.AddGridItemToWarehouse(deskToDelete.gridItem);
+                WarehouseManager.singleton.AddGridItemToWarehouse(deskToDelete.gridItem);
             }
             else deskToDelete.gridItem.Delete();
         }
@@ -453,7 +453,7 @@ public class ItemPlacer : MonoBehaviour
         var loadedItems = DataSerializer.Load<SaveData[]>($"grid{index}", null);
         foreach (var loadedItem in loadedItems)
         {
-            TryPlaceItem(SingletonBehaviour<OfficeFurnitureManager>.singleton.allFurniturePrefabs[loadedItem.furnitureId], loadedItem.x,
+            TryPlaceItem(OfficeFurnitureManager.singleton.allFurniturePrefabs[loadedItem.furnitureId], loadedItem.x,
                 loadedItem.y, loadedItem.rotation);
         }
     }

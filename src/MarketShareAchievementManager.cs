@@ -14,12 +14,12 @@ public class MarketShareAchievementManager : MonoBehaviour
         {
             _achievements.Add(new Steamworks.Data.Achievement(achievementNameByTypes[i]));
         }
-        SingletonBehaviour<GameManager>.singleton.onDayPassed += OnDayPassed;
+        GameManager.singleton.onDayPassed += OnDayPassed;
     }
 
     private void OnDestroy()
     {
-        SingletonBehaviour<GameManager>.singleton.onDayPassed -= OnDayPassed;
+        GameManager.singleton.onDayPassed -= OnDayPassed;
     }
 
     private void OnDayPassed()
@@ -30,7 +30,7 @@ public class MarketShareAchievementManager : MonoBehaviour
             {
                 continue;
             }
-            if (SingletonBehaviour<SellCountCalculator>.singleton.GetMarketShare((PhoneType)i) >= marketShareRatio)
+            if (SellCountCalculator.singleton.GetMarketShare((PhoneType)i) >= marketShareRatio)
             {
                 AchievementManager.TriggerAchievement(_achievements[i]);
             }

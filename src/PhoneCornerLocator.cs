@@ -27,8 +27,8 @@ public class PhoneCornerLocator : MonoBehaviour
         oBottomRight = bottomRight.localPosition;
         if (!isPreview)
         {
-            SingletonBehaviour<PhoneParamController>.singleton.onWidthChanged += Refresh;
-            SingletonBehaviour<PhoneParamController>.singleton.onHeightChanged += Refresh;
+            PhoneParamController.singleton.onWidthChanged += Refresh;
+            PhoneParamController.singleton.onHeightChanged += Refresh;
         }
         Refresh();
     }
@@ -37,8 +37,8 @@ public class PhoneCornerLocator : MonoBehaviour
     {
         if (!isPreview)
         {
-            SingletonBehaviour<PhoneParamController>.singleton.onWidthChanged -= Refresh;
-            SingletonBehaviour<PhoneParamController>.singleton.onHeightChanged -= Refresh;
+            PhoneParamController.singleton.onWidthChanged -= Refresh;
+            PhoneParamController.singleton.onHeightChanged -= Refresh;
         }
     }
 

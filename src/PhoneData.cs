@@ -49,7 +49,7 @@ public class PhoneData
     public PhoneType phoneType;
 
 
-    public float qualityRatio => quality / SingletonBehaviour<PhoneDataManager>.singleton.maxQuality;
+    public float qualityRatio => quality / PhoneDataManager.singleton.maxQuality;
 
     public long profit => (price - cost) * soldCnt - researchCost;
 
@@ -75,13 +75,13 @@ public class PhoneData
         }
     }
 
-    public float averageScore => ((float)hardwareScore * SingletonBehaviour<PhoneDataManager>.singleton.phoneTypeData[(int)phoneType].scoreWeight[0] + (float)softwareScore * SingletonBehaviour<PhoneDataManager>.singleton.phoneTypeData[(int)phoneType].scoreWeight[1] + (float)appearanceScore * SingletonBehaviour<PhoneDataManager>.singleton.phoneTypeData[(int)phoneType].scoreWeight[2]) / 3f;
+    public float averageScore => ((float)hardwareScore * PhoneDataManager.singleton.phoneTypeData[(int)phoneType].scoreWeight[0] + (float)softwareScore * PhoneDataManager.singleton.phoneTypeData[(int)phoneType].scoreWeight[1] + (float)appearanceScore * PhoneDataManager.singleton.phoneTypeData[(int)phoneType].scoreWeight[2]) / 3f;
 
     private Dictionary<AttrType, AttrItem> _attrDic = new Dictionary<AttrType, AttrItem>();
 
     public void ClearScore()
     {
-        hardwareScore = (softwareScore = (appearanceScore = SingletonBehaviour<ProficiencyManager>.singleton.GetAddition(this)));
+        hardwareScore = (softwareScore = (appearanceScore = ProficiencyManager.singleton.GetAddition(this)));
     }
 
     public PhoneData()
@@ -115,7 +115,7 @@ public class PhoneData
 
     public void SetAttrAndUpdateInfo(int index, AttrItem attrItem)
     {
-        float attrImportance = SingletonBehaviour<PhoneDataCreator>.singleton.GetAttrImportance(allAttrs[index]);
+        float attrImportance = PhoneDataCreator.singleton.GetAttrImportance(allAttrs[index]);
         cost -= Mathf.RoundToInt(allAttrs[index].decayedPrice);
         discountedCost -= Mathf.RoundToInt(allAttrs[index].decayedPrice * (1f - allAttrs[index].discount));
         weight -= allAttrs[index].weight;
@@ -123,7 +123,7 @@ public class PhoneData
         batteryTime -= allAttrs[index].batteryTime;
         quality -= allAttrs[index].decayedQuality * attrImportance;
         allAttrs[index] = attrItem;
-        attrImportance = SingletonBehaviour<PhoneDataCreator>.singleton.GetAttrImportance(allAttrs[index]);
+        attrImportance = PhoneDataCreator.singleton.GetAttrImportance(allAttrs[index]);
         cost += Mathf.RoundToInt(allAttrs[index].decayedPrice);
         discountedCost += Mathf.RoundToInt(allAttrs[index].decayedPrice * (1f - allAttrs[index].discount));
         weight += allAttrs[index].weight;
@@ -209,7 +209,7 @@ public class PhoneData
 
     public float GetPhoneTypeMatchRatio()
     {
-        PhoneDataManager.PhoneTypeData phoneTypeData = SingletonBehaviour<PhoneDataManager>.singleton.phoneTypeData[(int)phoneType];
+        PhoneDataManager.PhoneTypeData phoneTypeData = PhoneDataManager.singleton.phoneTypeData[(int)phoneType];
         float num = 0f;
         for (int i = 0; i < phoneTypeData.requiredHardwares.Length; i++)
         {
@@ -270,12 +270,12 @@ public class PhoneData
 
     public void MarkMatchesPartToKnown()
     {
-        PhoneDataManager.PhoneTypeData phoneTypeData = SingletonBehaviour<PhoneDataManager>.singleton.phoneTypeData[(int)phoneType];
+        PhoneDataManager.PhoneTypeData phoneTypeData = PhoneDataManager.singleton.phoneTypeData[(int)phoneType];
         for (int i = 0; i < phoneTypeData.requiredHardwares.Length; i++)
         {
             if (GetRequirementMatchRatio(phoneTypeData.requiredHardwares[i]))
             {
-                SingletonBehaviour<PhoneDataManager>.singleton.MarkRequirementKnown(phoneType, phoneTypeData.requiredHardwares[i]);
+                PhoneDataManager.singleton.MarkRequirementKnown(phoneType, phoneTypeData.requiredHardwares[i]);
             }
         }
     }
@@ -284,11 +284,11 @@ public class PhoneData
     {
         StringBuilder stringBuilder = new StringBuilder();
         StringBuilder stringBuilder2 = new StringBuilder();
-        PhoneDataManager.PhoneTypeData phoneTypeData = SingletonBehaviour<PhoneDataManager>.singleton.phoneTypeData[(int)phoneType];
+        PhoneDataManager.PhoneTypeData phoneTypeData = PhoneDataManager.singleton.phoneTypeData[(int)phoneType];
         for (int i = 0; i < phoneTypeData.requiredHardwares.Length; i++)
         {
             bool flag = GetRequirementMatchRatio(phoneTypeData.requiredHardwares[i]);
-            string text = Util.Loc(SingletonBehaviour<PhoneDataManager>.singleton.requirementToText[phoneTypeData.requiredHardwares[i]]) + ",";
+            string text = Util.Loc(PhoneDataManager.singleton.requirementToText[phoneTypeData.requiredHardwares[i]]) + ",";
             if (flag)
             {
                 stringBuilder.Append(text);
@@ -311,14 +311,14 @@ public class PhoneData
 
     public bool IsTooSimilarWithPreviousPhone()
     {
-        if (SingletonBehaviour<SellCountCalculator>.singleton.sellingProducts.Count <= 0)
+        if (SellCountCalculator.singleton.sellingProducts.Count <= 0)
         {
             return false;
         }
-        PhoneData phoneData = SingletonBehaviour<SellCountCalculator>.singleton.sellingProducts.Last().phoneData;
-        if (phoneData == this && SingletonBehaviour<SellCountCalculator>.singleton.sellingProducts.Count > 1)
+        PhoneData phoneData = SellCountCalculator.singleton.sellingProducts.Last().phoneData;
+        if (phoneData == this && SellCountCalculator.singleton.sellingProducts.Count > 1)
         {
-            phoneData = SingletonBehaviour<SellCountCalculator>.singleton.sellingProducts[SingletonBehaviour<SellCountCalculator>.singleton.sellingProducts.Count - 2].phoneData;
+            phoneData = SellCountCalculator.singleton.sellingProducts[SellCountCalculator.singleton.sellingProducts.Count - 2].phoneData;
             if (phoneData.phoneType == phoneType && Math.Abs(qualityRatio - phoneData.qualityRatio) < 0.003f)
             {
                 return true;

@@ -77,11 +77,11 @@ public class PhoneDataCreator : SingletonBehaviour<PhoneDataCreator>
     // Gets the importance weight for a given attribute type.
     public float GetAttrImportance(AttrItem attrItem)
     {
-        if (!SingletonBehaviour<PhoneDataManager>.singleton.attrImportanceDic.ContainsKey(attrItem.type))
+        if (!PhoneDataManager.singleton.attrImportanceDic.ContainsKey(attrItem.type))
         {
             return 0;
         }
-        return SingletonBehaviour<PhoneDataManager>.singleton.attrImportanceDic[attrItem.type].weight;
+        return PhoneDataManager.singleton.attrImportanceDic[attrItem.type].weight;
     }
 
     private Toggle[] _phoneTypeToggles;
@@ -98,8 +98,8 @@ public class PhoneDataCreator : SingletonBehaviour<PhoneDataCreator>
             for (int i = 0; i < _phoneTypeToggles.Length; i++)
             {
                 var toggle = _phoneTypeToggles[i];
-                var unlocked = SingletonBehaviour<GameManager>.singleton.currentTime.Year >=
-                    SingletonBehaviour<PhoneDataManager>.singleton.phoneTypeData[i].unlockTime;
+                var unlocked = GameManager.singleton.currentTime.Year >=
+                    PhoneDataManager.singleton.phoneTypeData[i].unlockTime;
                 if (unlocked!=toggle.interactable)
                 {
                     toggle.interactable = unlocked;
@@ -111,12 +111,12 @@ public class PhoneDataCreator : SingletonBehaviour<PhoneDataCreator>
 
     public void OnCreateButtonClicked()
     {
-        if (SingletonBehaviour<TaskManager>.singleton.onGoingTasks.Count + SingletonBehaviour<SellCountCalculator>.singleton.sellingProducts.Count >= 3)
+        if (TaskManager.singleton.onGoingTasks.Count + SellCountCalculator.singleton.sellingProducts.Count >= 3)
         {
             Toast.instance.Show(Assets.SimpleLocalization.Scripts.LocalizationManager.Localize("maxThreePhones"), 3);
             return;
         }
-        foreach (var t in SingletonBehaviour<TaskManager>.singleton.onGoingTasks)
+        foreach (var t in TaskManager.singleton.onGoingTasks)
         {
             if (t.taskType == TaskType.AttrDevelop)
             {
@@ -124,25 +124,25 @@ public class PhoneDataCreator : SingletonBehaviour<PhoneDataCreator>
                 return;
             }
         }
-        if (SingletonBehaviour<TaskManager>.singleton.onGoingTasks.Count > 0 &&
-            SingletonBehaviour<TaskManager>.singleton.onGoingTasks.Last().startDay.Date == SingletonBehaviour<GameManager>.singleton.currentTime.Date)
+        if (TaskManager.singleton.onGoingTasks.Count > 0 &&
+            TaskManager.singleton.onGoingTasks.Last().startDay.Date == GameManager.singleton.currentTime.Date)
         {
             Toast.instance.Show(Util.Loc("noRdSameDay"), 3);
             return;
         }
-        SingletonBehaviour<UIManager>.singleton.Switch(gameObject, true, true);
+        UIManager.singleton.Switch(gameObject, true, true);
         if (gameObject.activeInHierarchy)
         {
-            SingletonBehaviour<CameraManager>.singleton.ToDesignCam();
+            CameraManager.singleton.ToDesignCam();
         }
     }
 
     private void OnEnable()
     {
-        SingletonBehaviour<CameraManager>.singleton.DisableMovement();
-        SingletonBehaviour<UIManager>.singleton.ToggleHotkey(false);
-        SingletonBehaviour<PhoneListUI>.singleton.SetVisibility(false);
-        SingletonBehaviour<NewsManager>.singleton.SetVisible(false);
+        CameraManager.singleton.DisableMovement();
+        UIManager.singleton.ToggleHotkey(false);
+        PhoneListUI.singleton.SetVisibility(false);
+        NewsManager.singleton.SetVisible(false);
         Refresh();
     }
 
@@ -155,19 +155,19 @@ public class PhoneDataCreator : SingletonBehaviour<PhoneDataCreator>
         mainLight.gameObject.SetActive(false);
         CalculateEstimatedScores();
         StartCoroutine(Init());
-        if (SingletonBehaviour<PhoneDataManager>.singleton.hasCopyConf)
+        if (PhoneDataManager.singleton.hasCopyConf)
         {
-            SingletonBehaviour<PhoneParamController>.singleton.ApplyAppearance(SingletonBehaviour<PhoneDataManager>.singleton.confToCopy);
+            PhoneParamController.singleton.ApplyAppearance(PhoneDataManager.singleton.confToCopy);
         }
     }
 
     private void CalculateEstimatedScores()
     {
-        var duration = SingletonBehaviour<TaskManager>.singleton.taskDuration;
-        _estimatedScores[0] = SingletonBehaviour<ProficiencyManager>.singleton.GetAddition(phoneData);
-        _estimatedScores[1] = SingletonBehaviour<ProficiencyManager>.singleton.GetAddition(phoneData);
-        _estimatedScores[2] = SingletonBehaviour<ProficiencyManager>.singleton.GetAddition(phoneData);
-        foreach (var employee in SingletonBehaviour<EmployeeManager>.singleton.hiredEmployees)
+        var duration = TaskManager.singleton.taskDuration;
+        _estimatedScores[0] = ProficiencyManager.singleton.GetAddition(phoneData);
+        _estimatedScores[1] = ProficiencyManager.singleton.GetAddition(phoneData);
+        _estimatedScores[2] = ProficiencyManager.singleton.GetAddition(phoneData);
+        foreach (var employee in EmployeeManager.singleton.hiredEmployees)
         {
             var avgWork = (employee.workDurationRange.x + employee.workDurationRange.y) / 2;
             var avgSpd = Mathf.Max(1,
@@ -221,10 +221,10 @@ public class PhoneDataCreator : SingletonBehaviour<PhoneDataCreator>
                 phoneData.phoneType = prev.phoneType;
             }
         }
-        if (SingletonBehaviour<PhoneDataManager>.singleton.hasCopyConf)
+        if (PhoneDataManager.singleton.hasCopyConf)
         {
-            phoneTypeDropdown.value = (int)SingletonBehaviour<PhoneDataManager>.singleton.confToCopy.phoneType;
-            phoneData.phoneType = SingletonBehaviour<PhoneDataManager>.singleton.confToCopy.phoneType;
+            phoneTypeDropdown.value = (int)PhoneDataManager.singleton.confToCopy.phoneType;
+            phoneData.phoneType = PhoneDataManager.singleton.confToCopy.phoneType;
         }
         foreach (var attr in _attrSelectors)
         {
@@ -233,9 +233,9 @@ public class PhoneDataCreator : SingletonBehaviour<PhoneDataCreator>
             phoneData.SetAttrAndUpdateInfo(attr.id, attr.GetSelectedAttr());
             onAttrValueChanged?.Invoke(attr.GetSelectedAttr());
         }
-        var i = SingletonBehaviour<PhoneGalleryManager>.singleton.phoneParams.Count +
-            SingletonBehaviour<TaskManager>.singleton.onGoingTasks.Count + SingletonBehaviour<SellCountCalculator>.singleton.sellingProducts.Count + 1;
-        nameInput.text = $"{SingletonBehaviour<GameManager>.singleton.companyName} {i}";
+        var i = PhoneGalleryManager.singleton.phoneParams.Count +
+            TaskManager.singleton.onGoingTasks.Count + SellCountCalculator.singleton.sellingProducts.Count + 1;
+        nameInput.text = $"{GameManager.singleton.companyName} {i}";
         UpdateUI();
         yield return null;
         cameraParamsUI.Refresh();
@@ -244,15 +244,15 @@ public class PhoneDataCreator : SingletonBehaviour<PhoneDataCreator>
 
     private void OnDisable()
     {
-        SingletonBehaviour<NewsManager>.singleton.SetVisible(true);
-        SingletonBehaviour<PhoneListUI>.singleton.SetVisibility(true);
-        SingletonBehaviour<CameraManager>.singleton.EnableMovement();
-        SingletonBehaviour<UIManager>.singleton.ToggleHotkey(true);
+        NewsManager.singleton.SetVisible(true);
+        PhoneListUI.singleton.SetVisibility(true);
+        CameraManager.singleton.EnableMovement();
+        UIManager.singleton.ToggleHotkey(true);
         foreach (var attr in _attrSelectors)
         {
             attr.onValueChangedWithId -= OnValueChangedWithId;
         }
-        SingletonBehaviour<CameraManager>.singleton.ToOfficeCam();
+        CameraManager.singleton.ToOfficeCam();
         lab.SetActive(false);
         if (mainLight)
         {
@@ -280,22 +280,22 @@ public class PhoneDataCreator : SingletonBehaviour<PhoneDataCreator>
 
     private void UpdateUI()
     {
-        typeHintText.text = SingletonBehaviour<PhoneDataManager>.singleton.GetKnownRequirements(phoneData.phoneType) ?? "";
+        typeHintText.text = PhoneDataManager.singleton.GetKnownRequirements(phoneData.phoneType) ?? "";
         costText.text = phoneData.discountedCost.ToString("0");
         weightText.text = Util.Loc("grams", phoneData.weight);
         batteryText.text = Util.Loc("hours", phoneData.batteryTime);
         thicknessText.text = Util.Loc("millimeters", phoneData.thickness);
-        qualityText.text = $"{SingletonBehaviour<PhoneDataManager>.singleton.GetQuality(phoneData)}({phoneData.qualityRatio:0.00})";
-        priceInput.text = SingletonBehaviour<SellCountCalculator>.singleton.costToExpectedPrice.Evaluate(phoneData.cost).ToString("0");
+        qualityText.text = $"{PhoneDataManager.singleton.GetQuality(phoneData)}({phoneData.qualityRatio:0.00})";
+        priceInput.text = SellCountCalculator.singleton.costToExpectedPrice.Evaluate(phoneData.cost).ToString("0");
         profitText.text = string.Format(Assets.SimpleLocalization.Scripts.LocalizationManager.Localize("profit"), int.Parse(priceInput.text) - phoneData.discountedCost);
         buttonText.text = string.Format(LocalizationManager.Localize("startDevelopment"),researchPriceByCost.Evaluate(phoneData.cost)); 
-        var minQuality = SingletonBehaviour<PhoneDataManager>.singleton.phoneTypeData[(int)phoneData.phoneType].minQuality;
-        var expectedScore = SingletonBehaviour<SellCountCalculator>.singleton.qualityToExpectedScore.Evaluate(phoneData.qualityRatio);
-        minQualityText.text = Util.Loc("minRequire", Util.Loc(phoneData.phoneType.ToString()), SingletonBehaviour<PhoneDataManager>.singleton.GetQualityByRatio(minQuality), minQuality);
+        var minQuality = PhoneDataManager.singleton.phoneTypeData[(int)phoneData.phoneType].minQuality;
+        var expectedScore = SellCountCalculator.singleton.qualityToExpectedScore.Evaluate(phoneData.qualityRatio);
+        minQualityText.text = Util.Loc("minRequire", Util.Loc(phoneData.phoneType.ToString()), PhoneDataManager.singleton.GetQualityByRatio(minQuality), minQuality);
         //计算目标
         for (int i = 0; i < 3; i++)
         {
-            var factor = SingletonBehaviour<PhoneDataManager>.singleton.phoneTypeData[(int)phoneData.phoneType].scoreWeight[i];
+            var factor = PhoneDataManager.singleton.phoneTypeData[(int)phoneData.phoneType].scoreWeight[i];
             _targetScores[i] = Mathf.RoundToInt(expectedScore * factor);
         }
         //展示目标
@@ -305,7 +305,7 @@ public class PhoneDataCreator : SingletonBehaviour<PhoneDataCreator>
             scoreRatios[i].fillRect.GetComponent<Image>().DOColor(scoreGradient.Evaluate((float)_estimatedScores[i] / _targetScores[i]), 0.2f);
             scoreTexts[i].text = $"{_estimatedScores[i]} / {_targetScores[i]}";
         }
-        levelText.text = "Level " + SingletonBehaviour<ProficiencyManager>.singleton.GetLevel(phoneData.phoneType);
+        levelText.text = "Level " + ProficiencyManager.singleton.GetLevel(phoneData.phoneType);
     }
 
     public GameObject navBtn;
@@ -324,17 +324,17 @@ public class PhoneDataCreator : SingletonBehaviour<PhoneDataCreator>
             Toast.instance.Show(Assets.SimpleLocalization.Scripts.LocalizationManager.Localize("fillAllInformation"), 3);
             return;
         }
-        var minQuality = SingletonBehaviour<PhoneDataManager>.singleton.phoneTypeData[(int)phoneData.phoneType].minQuality;
+        var minQuality = PhoneDataManager.singleton.phoneTypeData[(int)phoneData.phoneType].minQuality;
         if (System.Math.Round(phoneData.qualityRatio,2) < minQuality)
         {
             Toast.instance.Show(Util.Loc("chooseBetter", Util.Loc(phoneData.phoneType.ToString()),
-                SingletonBehaviour<PhoneDataManager>.singleton.GetQualityByRatio(minQuality), minQuality,
-                SingletonBehaviour<PhoneDataManager>.singleton.GetQualityByRatio(phoneData.qualityRatio)), 5);
+                PhoneDataManager.singleton.GetQualityByRatio(minQuality), minQuality,
+                PhoneDataManager.singleton.GetQualityByRatio(phoneData.qualityRatio)), 5);
             return;
         }
-        if (SingletonBehaviour<SellCountCalculator>.singleton.GetMarketShare(phoneData.phoneType) >= 0.75f)
+        if (SellCountCalculator.singleton.GetMarketShare(phoneData.phoneType) >= 0.75f)
         {
-            SingletonBehaviour<Dialog>.singleton.Show(Util.Loc("marketShare"),
+            Dialog.singleton.Show(Util.Loc("marketShare"),
                 Util.Loc("marketShareFull", Util.Loc(phoneData.phoneType.ToString()), Util.Loc(phoneData.phoneType.ToString())),
                 Util.Loc("startResearch"), BeginRD,
                  Util.Loc("cancel"));
@@ -342,14 +342,14 @@ public class PhoneDataCreator : SingletonBehaviour<PhoneDataCreator>
         }
         if (phoneData.sloganIndex == 0)
         {
-            SingletonBehaviour<Dialog>.singleton.Show(Util.Loc("hint"), Util.Loc("noSlogan"),
+            Dialog.singleton.Show(Util.Loc("hint"), Util.Loc("noSlogan"),
                 Util.Loc("startResearch"), BeginRD,
                 Util.Loc("cancel"));
             return;
         }
         if (OverlapChecker.overlapCnt > 0)
         {
-            SingletonBehaviour<Dialog>.singleton.Show(LocalizationManager.Localize("hint"),
+            Dialog.singleton.Show(LocalizationManager.Localize("hint"),
                 LocalizationManager.Localize("adjustCameraPosition"),
                 LocalizationManager.Localize("startAnyway"), BeginRD,
                 LocalizationManager.Localize("cancel"));
@@ -363,7 +363,7 @@ public class PhoneDataCreator : SingletonBehaviour<PhoneDataCreator>
         phoneData.price = int.Parse(priceInput.text);
         if (phoneData.discountedCost > phoneData.price)
         {
-            SingletonBehaviour<Dialog>.singleton.Show(LocalizationManager.Localize("hint"),
+            Dialog.singleton.Show(LocalizationManager.Localize("hint"),
                 string.Format(LocalizationManager.Localize("willSellAtLoss"), phoneData.discountedCost - phoneData.price),
                 LocalizationManager.Localize("stillWantLoss"), BeginRD, LocalizationManager.Localize("cancel"));
             return;
@@ -375,21 +375,21 @@ public class PhoneDataCreator : SingletonBehaviour<PhoneDataCreator>
     {
         phoneData.researchCost = (int)researchPriceByCost.Evaluate(phoneData.cost);
         long researchCost = (int)researchPriceByCost.Evaluate(phoneData.cost);
-        SingletonBehaviour<GameManager>.singleton.currentMoney -= researchCost;
-        SingletonBehaviour<StatisticsManager>.singleton.RecordLedger("RDCost", -researchCost);
-        phoneData.phoneAppearanceParam = new PhoneParam(SingletonBehaviour<PhoneParamController>.singleton.phoneParam);
+        GameManager.singleton.currentMoney -= researchCost;
+        StatisticsManager.singleton.RecordLedger("RDCost", -researchCost);
+        phoneData.phoneAppearanceParam = new PhoneParam(PhoneParamController.singleton.phoneParam);
         phoneData.phoneAppearanceParam.have35mmPlug = phoneData.attrDic[AttrType.EarphoneJack].val.StartsWith(".su");
         phoneData.phoneAppearanceParam.haveNavBtn = navBtn.activeSelf;
         phoneData.phoneName = nameInput.text;
-        SingletonBehaviour<TaskManager>.singleton.AddTask(new PhoneData(phoneData), _targetScores);
-        SingletonBehaviour<UIManager>.singleton.ClearShowing(true);
+        TaskManager.singleton.AddTask(new PhoneData(phoneData), _targetScores);
+        UIManager.singleton.ClearShowing(true);
     }
 
     public CameraParamsUI cameraParamsUI;
 
     public void CustomizeAppearance()
     {
-        SingletonBehaviour<UIManager>.singleton.Switch(customizeUI, true);
+        UIManager.singleton.Switch(customizeUI, true);
     }
 
     private bool IsDataComplete()

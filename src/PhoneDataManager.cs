@@ -55,7 +55,7 @@ public class PhoneDataManager : SingletonBehaviour<PhoneDataManager>
             return;
         }
         unknownRequirements[(int) type].Remove(req);
-        SingletonBehaviour<MessageUI>.singleton.ShowMessage(
+        MessageUI.singleton.ShowMessage(
             Util.Loc("discoverNeed", Util.Loc(type.ToString()), Util.Loc(requirementToText[req]), GetKnownRequirements(type)), 15);
     }
 
@@ -95,7 +95,7 @@ public class PhoneDataManager : SingletonBehaviour<PhoneDataManager>
 
     public string GetQualityByRatio(float qualityRatio)
     {
-        foreach (var kv in SingletonBehaviour<PhoneDataManager>.singleton.qualityToText)
+        foreach (var kv in PhoneDataManager.singleton.qualityToText)
         {
             if (qualityRatio <= kv.Key)
             {
@@ -107,8 +107,8 @@ public class PhoneDataManager : SingletonBehaviour<PhoneDataManager>
 
     public string GetQuality(float quality)
     {
-        var qualityRatio = quality / SingletonBehaviour<PhoneDataManager>.singleton.maxQuality;
-        foreach (var kv in SingletonBehaviour<PhoneDataManager>.singleton.qualityToText)
+        var qualityRatio = quality / PhoneDataManager.singleton.maxQuality;
+        foreach (var kv in PhoneDataManager.singleton.qualityToText)
         {
             if (qualityRatio <= kv.Key)
             {

@@ -127,14 +127,14 @@ public class PhoneDeformer : MonoBehaviour
     public void SetScreenXRatio(float value)
     {
         xBorder = value;
-        CorrectFrontRoundness(SingletonBehaviour<PhoneParamController>.singleton.front.frontRoundness);
+        CorrectFrontRoundness(PhoneParamController.singleton.front.frontRoundness);
         OnValidate();
     }
 
     public void SetScreenYRatio(float value)
     {
         yBorder = value;
-        CorrectFrontRoundness(SingletonBehaviour<PhoneParamController>.singleton.front.frontRoundness);
+        CorrectFrontRoundness(PhoneParamController.singleton.front.frontRoundness);
         OnValidate();
     }
 

@@ -19,7 +19,7 @@ public class PhoneGalleryManager : SingletonBehaviour<PhoneGalleryManager>
 
     public void AddToGallery(PhoneData phoneData)
     {
-        var sm = SingletonBehaviour<StatisticsManager>.singleton;
+        var sm = StatisticsManager.singleton;
         sm.RecordLedger("sellProfit", phoneData.profit + phoneData.researchCost);
         phoneParams.Add(phoneData);
         onAddedToGallery?.Invoke(phoneData);

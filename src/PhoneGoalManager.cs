@@ -24,15 +24,15 @@ public class PhoneGoalManager : SingletonBehaviour<PhoneGoalManager>
 	
 	private IEnumerator Start()
 	{
-		yield return new WaitUntil(() => SingletonBehaviour<GameTextureManager>.singleton && SingletonBehaviour<GameTextureManager>.singleton.isReady);
-		SingletonBehaviour<GameManager>.singleton.onDayPassed += OnDayPassed;
+		yield return new WaitUntil(() => GameTextureManager.singleton && GameTextureManager.singleton.isReady);
+		GameManager.singleton.onDayPassed += OnDayPassed;
 		randomPhoneGenerator.Randomize();
 		goal.SetActive(false);
 	}
 
 	void Update()
 	{
-		if (SingletonBehaviour<CheatController>.singleton.activated && Input.GetKeyDown(KeyCode.Alpha2) && goal.activeSelf)
+		if (CheatController.singleton.activated && Input.GetKeyDown(KeyCode.Alpha2) && goal.activeSelf)
 		{
 			GetAward();
 		}
@@ -40,17 +40,17 @@ public class PhoneGoalManager : SingletonBehaviour<PhoneGoalManager>
 
 	private void OnDestroy()
 	{
-		SingletonBehaviour<GameManager>.singleton.onDayPassed -= OnDayPassed;
+		GameManager.singleton.onDayPassed -= OnDayPassed;
 	}
 
 	private void OnDayPassed()
 	{
-		if (SingletonBehaviour<GameManager>.singleton.currentTime.Month % 4 == 0 && SingletonBehaviour<GameManager>.singleton.currentTime.Day == 15)
+		if (GameManager.singleton.currentTime.Month % 4 == 0 && GameManager.singleton.currentTime.Day == 15)
 		{
 			gotAward = false;
 			randomPhoneGenerator.Randomize();
 			goal.SetActive(true);
-			SingletonBehaviour<MessageUI>.singleton.ShowMessage(Util.Loc("templateAppeared"), 5);
+			MessageUI.singleton.ShowMessage(Util.Loc("templateAppeared"), 5);
 		}
 	}
 
@@ -58,7 +58,7 @@ public class PhoneGoalManager : SingletonBehaviour<PhoneGoalManager>
 	{
 		gotAward = true;
 		goal.SetActive(false);
-		var now = SingletonBehaviour<GameManager>.singleton.currentTime;
+		var now = GameManager.singleton.currentTime;
 		if (now.Month % 4 == 0 && now.Day >= 15)
 		{
 			now = now.AddMonths(1);
@@ -70,9 +70,9 @@ public class PhoneGoalManager : SingletonBehaviour<PhoneGoalManager>
 		}
 
 		now = new System.DateTime(now.Year, now.Month, 15);
-		SingletonBehaviour<Dialog>.singleton.Show(Util.Loc("congrats"), Util.Loc("congratsAward", now.ToShortDateString()), Util.Loc("getAward"), () =>
+		Dialog.singleton.Show(Util.Loc("congrats"), Util.Loc("congratsAward", now.ToShortDateString()), Util.Loc("getAward"), () =>
 		{
-			SingletonBehaviour<GameManager>.singleton.rougeAward.ShowAwards(true, SingletonBehaviour<PhoneSimilarityCalculator>.singleton.isPremium ? 3 : 1);
+			GameManager.singleton.rougeAward.ShowAwards(true, PhoneSimilarityCalculator.singleton.isPremium ? 3 : 1);
 		});
 	}
 }

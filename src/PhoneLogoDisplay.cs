@@ -19,13 +19,13 @@ public class PhoneLogoDisplay : MonoBehaviour
     IEnumerator Start()
     {
         _materialChanger = GetComponent<MaterialChanger>();
-        while (!SingletonBehaviour<GameTextureManager>.singleton || !SingletonBehaviour<GameTextureManager>.singleton.isReady)
+        while (!GameTextureManager.singleton || !GameTextureManager.singleton.isReady)
         {
             yield return null;
         }
         int id = DataSerializer.Load("ChosenLogoIndex", 0);
         _materialChanger.propertyBlock.SetTexture(BaseMap, 
-            SingletonBehaviour<GameTextureManager>.singleton.logos[id]);
+            GameTextureManager.singleton.logos[id]);
         meshRenderer.SetPropertyBlock(_materialChanger.propertyBlock, 0);
     }
 }

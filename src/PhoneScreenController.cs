@@ -43,32 +43,32 @@ public class PhoneScreenController : MonoBehaviour
 
     private IEnumerator Start()
     {
-        yield return new WaitUntil(() => SingletonBehaviour<GameTextureManager>.singleton != null);
-        if (!SingletonBehaviour<GameManager>.singleton) 
+        yield return new WaitUntil(() => GameTextureManager.singleton != null);
+        if (!GameManager.singleton) 
         {
-            _materialPropertyBlock.SetTexture(EmissionMap, SingletonBehaviour<GameTextureManager>.singleton.wallpapers[Random.Range(0, SingletonBehaviour<GameTextureManager>.singleton.wallpapers.Count)]);
+            _materialPropertyBlock.SetTexture(EmissionMap, GameTextureManager.singleton.wallpapers[Random.Range(0, GameTextureManager.singleton.wallpapers.Count)]);
         }
         else
         {
-            _materialPropertyBlock.SetTexture(EmissionMap, SingletonBehaviour<GameTextureManager>.singleton.wallpapers[Random.Range(0, SingletonBehaviour<GameTextureManager>.singleton.wallpapers.Count)]);
+            _materialPropertyBlock.SetTexture(EmissionMap, GameTextureManager.singleton.wallpapers[Random.Range(0, GameTextureManager.singleton.wallpapers.Count)]);
         }
 
         _popHidePos = popCamera.localPosition.z;
 
-        SingletonBehaviour<PhoneDataCreator>.onSingletonCreated += OnSingletonCreated;
-        if (SingletonBehaviour<PhoneDataCreator>.singleton)
+        PhoneDataCreator.onSingletonCreated += OnSingletonCreated;
+        if (PhoneDataCreator.singleton)
         {
             OnSingletonCreated();
         }
 
         screenMesh.SetPropertyBlock(_materialPropertyBlock, 0);
 
-        if (isPreview || !SingletonBehaviour<PhoneParamController>.singleton)
+        if (isPreview || !PhoneParamController.singleton)
         {
             yield break;
         }
 
-        var paramController = SingletonBehaviour<PhoneParamController>.singleton;
+        var paramController = PhoneParamController.singleton;
         paramController.onWidthChanged += OnSizeChanged;
         paramController.onHeightChanged += OnSizeChanged;
     }
@@ -80,8 +80,8 @@ public class PhoneScreenController : MonoBehaviour
 
     private void OnSingletonCreated()
     {
-        SingletonBehaviour<PhoneDataCreator>.singleton.onAttrValueChanged += OnAttrValueChanged;
-        foreach (var attr in SingletonBehaviour<PhoneDataCreator>.singleton.phoneData.allAttrs)
+        PhoneDataCreator.singleton.onAttrValueChanged += OnAttrValueChanged;
+        foreach (var attr in PhoneDataCreator.singleton.phoneData.allAttrs)
         {
             OnAttrValueChanged(attr);
         }
@@ -89,15 +89,15 @@ public class PhoneScreenController : MonoBehaviour
 
     private void OnDestroy()
     {
-        if (SingletonBehaviour<PhoneDataCreator>.singleton)
+        if (PhoneDataCreator.singleton)
         {
-            SingletonBehaviour<PhoneDataCreator>.singleton.onAttrValueChanged -= OnAttrValueChanged;
+            PhoneDataCreator.singleton.onAttrValueChanged -= OnAttrValueChanged;
         }
-        SingletonBehaviour<PhoneDataCreator>.onSingletonCreated -= OnSingletonCreated;
-        if (SingletonBehaviour<PhoneParamController>.singleton)
+        PhoneDataCreator.onSingletonCreated -= OnSingletonCreated;
+        if (PhoneParamController.singleton)
         {
-            SingletonBehaviour<PhoneParamController>.singleton.onWidthChanged -= OnSizeChanged;
-            SingletonBehaviour<PhoneParamController>.singleton.onHeightChanged -= OnSizeChanged;
+            PhoneParamController.singleton.onWidthChanged -= OnSizeChanged;
+            PhoneParamController.singleton.onHeightChanged -= OnSizeChanged;
         }
     }
 
@@ -115,7 +115,7 @@ public class PhoneScreenController : MonoBehaviour
         _targetRatio = toggle.isOn ? 1 : 0;
         if (toggle.isOn)
         {
-            _materialPropertyBlock.SetTexture(EmissionMap, SingletonBehaviour<GameTextureManager>.singleton.wallpapers[Random.Range(0, SingletonBehaviour<GameTextureManager>.singleton.wallpapers.Count)]);
+            _materialPropertyBlock.SetTexture(EmissionMap, GameTextureManager.singleton.wallpapers[Random.Range(0, GameTextureManager.singleton.wallpapers.Count)]);
         }
     }
 

@@ -41,8 +41,8 @@ public class PhoneShapeItems : MonoBehaviour
 
     private void Start()
     {
-        SingletonBehaviour<PhoneDataCreator>.singleton.onAttrValueChanged += OnAttrValueChanged;
-        foreach (var attr in SingletonBehaviour<PhoneDataCreator>.singleton.phoneData.allAttrs)
+        PhoneDataCreator.singleton.onAttrValueChanged += OnAttrValueChanged;
+        foreach (var attr in PhoneDataCreator.singleton.phoneData.allAttrs)
         {
             OnAttrValueChanged(attr);
         }
@@ -50,7 +50,7 @@ public class PhoneShapeItems : MonoBehaviour
 
     private void OnDestroy()
     {
-        SingletonBehaviour<PhoneDataCreator>.singleton.onAttrValueChanged -= OnAttrValueChanged;
+        PhoneDataCreator.singleton.onAttrValueChanged -= OnAttrValueChanged;
     }
 
 
@@ -70,7 +70,7 @@ public class PhoneShapeItems : MonoBehaviour
         {
             faceId.SetActive(attrItem.val.StartsWith(".3dU"));
             island.SetActive(attrItem.val.StartsWith(".3dS"));
-            SingletonBehaviour<PhoneParamController>.singleton.phoneParam.haveNotch = faceId.activeSelf;
+            PhoneParamController.singleton.phoneParam.haveNotch = faceId.activeSelf;
 
             if (attrItem.val.StartsWith(".button"))
             {
@@ -78,7 +78,7 @@ public class PhoneShapeItems : MonoBehaviour
                 homeButtonToggle.gameObject.SetActive(false);
                 fingerLock.SetActive(false);
                 fingerLockUI.SetActive(false);
-                SingletonBehaviour<PhoneParamController>.singleton.phoneParam.haveFingerLock = false;
+                PhoneParamController.singleton.phoneParam.haveFingerLock = false;
             }
             else
             {
@@ -86,7 +86,7 @@ public class PhoneShapeItems : MonoBehaviour
 
                 fingerLock.SetActive(attrItem.val.StartsWith(".back"));
                 fingerLockUI.SetActive(fingerLock.activeSelf);
-                SingletonBehaviour<PhoneParamController>.singleton.phoneParam.haveFingerLock = fingerLock.activeSelf;
+                PhoneParamController.singleton.phoneParam.haveFingerLock = fingerLock.activeSelf;
             }
         }
 
@@ -113,7 +113,7 @@ public class PhoneShapeItems : MonoBehaviour
             physicalBtnSlider.yRange.x = (whole || num) ? 0.28f : 0;
         }
 
-        phone.localScale = new Vector3(0.5f, 0.5f, 0.5f * SingletonBehaviour<PhoneDataCreator>.singleton.phoneData.thickness / defaultThickness);
+        phone.localScale = new Vector3(0.5f, 0.5f, 0.5f * PhoneDataCreator.singleton.phoneData.thickness / defaultThickness);
     }
 
     private void RefreshScreen(AttrItem attrItem)
@@ -124,20 +124,20 @@ public class PhoneShapeItems : MonoBehaviour
 
         if (!attr.isXCurved)
         {
-            SingletonBehaviour<PhoneParamController>.singleton.frontHorizontalSlider.SetX(0);
-            SingletonBehaviour<PhoneParamController>.singleton.frontHorizontalSlider.SetY(0);
+            PhoneParamController.singleton.frontHorizontalSlider.SetX(0);
+            PhoneParamController.singleton.frontHorizontalSlider.SetY(0);
         }
         if (!attr.isYCurved)
         {
-            SingletonBehaviour<PhoneParamController>.singleton.frontVerticalSlider.SetX(0);
-            SingletonBehaviour<PhoneParamController>.singleton.frontVerticalSlider.SetY(0);
+            PhoneParamController.singleton.frontVerticalSlider.SetX(0);
+            PhoneParamController.singleton.frontVerticalSlider.SetY(0);
         }
 
         screenDeformer.xBorder = attr.borderX;
         screenDeformer.yBorder = attr.borderY;
 
-        SingletonBehaviour<PhoneParamController>.singleton.phoneParam.borderX = attr.borderX;
-        SingletonBehaviour<PhoneParamController>.singleton.phoneParam.borderY = attr.borderY;
+        PhoneParamController.singleton.phoneParam.borderX = attr.borderX;
+        PhoneParamController.singleton.phoneParam.borderY = attr.borderY;
 
         screenDeformer.CorrectFrontRoundness(frontDeformer.frontRoundness);
         screenDeformer.Refresh();

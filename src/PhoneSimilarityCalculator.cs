@@ -43,13 +43,13 @@ public class PhoneSimilarityCalculator : SingletonBehaviour<PhoneSimilarityCalcu
 
     public void ShowHelp()
     {
-        SingletonBehaviour<Dialog>.singleton.Show(LocalizationManager.Localize("similarityHelpTitle"),
+        Dialog.singleton.Show(LocalizationManager.Localize("similarityHelpTitle"),
             LocalizationManager.Localize("similarityHelp1"), LocalizationManager.Localize("ok"), () =>
             {
-                SingletonBehaviour<Dialog>.singleton.Show(LocalizationManager.Localize("similarityHelpTitle"),
+                Dialog.singleton.Show(LocalizationManager.Localize("similarityHelpTitle"),
                     LocalizationManager.Localize("similarityHelp2"), LocalizationManager.Localize("ok"), () =>
                     {
-                        SingletonBehaviour<Dialog>.singleton.Show(LocalizationManager.Localize("similarityHelpTitle"),
+                        Dialog.singleton.Show(LocalizationManager.Localize("similarityHelpTitle"),
                             LocalizationManager.Localize("similarityHelp3"), LocalizationManager.Localize("ok"));
                     });
             });
@@ -105,7 +105,7 @@ public class PhoneSimilarityCalculator : SingletonBehaviour<PhoneSimilarityCalcu
     private float CompareShape()
     {
         var paramA = randomPhoneGenerator.phoneData.phoneAppearanceParam;
-        var paramB = SingletonBehaviour<PhoneParamController>.singleton.phoneParam;
+        var paramB = PhoneParamController.singleton.phoneParam;
 
         float sizeSim = GetSimilarity(paramA.width, paramB.width, 0.03f, 0.5f) * 1.5f;
         float heightSim = GetSimilarity(paramA.height, paramB.height, 0.03f, 0.5f) * 1.5f;
@@ -121,7 +121,7 @@ public class PhoneSimilarityCalculator : SingletonBehaviour<PhoneSimilarityCalcu
         float mainSim = 0;
 
         var paramComp = randomPhoneGenerator.phoneData.phoneAppearanceParam.phoneColorParams;
-        var paramUser = SingletonBehaviour<PhoneParamController>.singleton.phoneParam.phoneColorParams;
+        var paramUser = PhoneParamController.singleton.phoneParam.phoneColorParams;
 
         for (int i = 0; i < indexesToCompare.Length; i++)
         {

@@ -34,9 +34,9 @@ public class PoachUI : MonoBehaviour
 
             var empId = _companyInfo.poachEmployees[i];
 
-            if (SingletonBehaviour<EmployeeManager>.singleton.freeEmployees.ContainsKey(empId))
+            if (EmployeeManager.singleton.freeEmployees.ContainsKey(empId))
             {
-                var fee = (long)(budgets[i] * companyInfo.currentMoney * SingletonBehaviour<OtherCompanyManager>.singleton.moneyMulti);
+                var fee = (long)(budgets[i] * companyInfo.currentMoney * OtherCompanyManager.singleton.moneyMulti);
                 _options.Add($"<sprite=0>{fee:n0}");
                 _fees.Add(fee);
                 _empIds.Add(empId);
@@ -62,7 +62,7 @@ public class PoachUI : MonoBehaviour
     public void Poach()
     {
         var fee = _fees[budgetDropdown.value];
-        if (SingletonBehaviour<GameManager>.singleton.currentMoney < fee)
+        if (GameManager.singleton.currentMoney < fee)
         {
             Toast.instance.Show(Util.Loc("insufficientFunds"), 3);
             return;
@@ -76,24 +76,24 @@ public class PoachUI : MonoBehaviour
 
         var empIndex = _empIds[budgetDropdown.value];
 
-        var data = SingletonBehaviour<EmployeeManager>.singleton.allEmployees[empIndex];
-        var type = SingletonBehaviour<TranslationManager>.singleton.jobToChinese[(int)data.type];
+        var data = EmployeeManager.singleton.allEmployees[empIndex];
+        var type = TranslationManager.singleton.jobToChinese[(int)data.type];
 
         var abilityLine = Util.Loc("abilitySalary", Util.Loc(data.name), data.ability, type, data.salary, Util.Loc($"personality{data.personality}"), Util.Loc(((PhoneType)data.specialty).ToString()));
-        SingletonBehaviour<Dialog>.singleton.Show(Util.Loc("poach"), 
+        Dialog.singleton.Show(Util.Loc("poach"), 
             Util.Loc("poachText", _companyInfo.name, abilityLine, cancelFeePercent),
             Util.Loc("hire"), () => {
-                SingletonBehaviour<EmployeeManager>.singleton.TryHireEmployee(empIndex, () =>
+                EmployeeManager.singleton.TryHireEmployee(empIndex, () =>
                 {
-                    SingletonBehaviour<GameManager>.singleton.currentMoney -= fee;
+                    GameManager.singleton.currentMoney -= fee;
                 }, () =>
                 {
-                    SingletonBehaviour<GameManager>.singleton.currentMoney -= (long)(fee * cancelFeePercent);
+                    GameManager.singleton.currentMoney -= (long)(fee * cancelFeePercent);
                 });
             }
             , Util.Loc("nope"), () =>
             {
-                SingletonBehaviour<GameManager>.singleton.currentMoney -= (long)(fee * cancelFeePercent);
+                GameManager.singleton.currentMoney -= (long)(fee * cancelFeePercent);
             }
             );
         Util.HideTween(transform);

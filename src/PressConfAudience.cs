@@ -28,7 +28,7 @@ public class PressConfAudience : MonoBehaviour
 
     private void Start()
     {
-        SingletonBehaviour<PressConfManager>.singleton.onPublished += OnPublished;
+        PressConfManager.singleton.onPublished += OnPublished;
     }
 
     private void OnPublished(float clapProbability)

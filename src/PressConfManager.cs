@@ -37,7 +37,7 @@ public class PressConfManager : SingletonBehaviour<PressConfManager>
             CanvasManager.singleton.gameObject.SetActive(false);
             GameManager.singleton.PauseGame();
             gameObject.SetActive(true);
-            var animController = SingletonBehaviour<PhoneAnimationController>.singleton;
+            var animController = PhoneAnimationController.singleton;
             animController.Init(phoneData);
             animController.StartAnimation(phoneData);
             _timer = duration;
@@ -51,7 +51,7 @@ public class PressConfManager : SingletonBehaviour<PressConfManager>
         CanvasManager.singleton.Show();
         
         var ratio = _phoneData.GetSloganMatchRatio();
-        var sellRatio = _phoneData.averageScore / SingletonBehaviour<SellCountCalculator>.singleton.qualityToExpectedScore.Evaluate(_phoneData.qualityRatio);
+        var sellRatio = _phoneData.averageScore / SellCountCalculator.singleton.qualityToExpectedScore.Evaluate(_phoneData.qualityRatio);
         string confEndGuidance;
         if (ratio >= 0.9f)
         {
@@ -90,10 +90,10 @@ public class PressConfManager : SingletonBehaviour<PressConfManager>
 
         var conferenceEndLine = Util.Loc("conferenceEnd", confEndGuidance, qualityGuidance, fanCnt);
 
-        SingletonBehaviour<Dialog>.singleton.Show(LocalizationManager.Localize("info"), conferenceEndLine,
+        Dialog.singleton.Show(LocalizationManager.Localize("info"), conferenceEndLine,
             LocalizationManager.Localize("checkReviews"), () =>
             {
-                SingletonBehaviour<RatingManager>.singleton.Rate(_phoneData);
+                RatingManager.singleton.Rate(_phoneData);
                 GameManager.singleton.fanCnt += fanCnt;
             });
     }
@@ -125,7 +125,7 @@ public class PressConfManager : SingletonBehaviour<PressConfManager>
 
     private void OnDisable()
     {
-        SingletonBehaviour<GameManager>.singleton.ResumeGame();
+        GameManager.singleton.ResumeGame();
         CanvasManager.singleton.gameObject.SetActive(true);
     }
 }

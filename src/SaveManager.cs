@@ -32,7 +32,7 @@ public class SaveManager : SingletonBehaviour<SaveManager>
 
     public void Save()
     {
-        SingletonBehaviour<GameStarter>.singleton.Save();
+        GameStarter.singleton.Save();
         ItemPlaceManager.singleton.Save();
         GameManager.singleton.Save();
         EmployeeManager.singleton.Save();

@@ -13,8 +13,8 @@ public class SellAchievementManager : MonoBehaviour
         {
             _achievements.Add(new Steamworks.Data.Achievement(achievementNames[i]));
         }
-        SingletonBehaviour<SellCountCalculator>.singleton.onSellingProductFinished += OnSellingProductFinished;
-        SingletonBehaviour<SellCountCalculator>.singleton.onSellingProductAdded += OnSellingProductAdded;
+        SellCountCalculator.singleton.onSellingProductFinished += OnSellingProductFinished;
+        SellCountCalculator.singleton.onSellingProductAdded += OnSellingProductAdded;
     }
 
     private void OnSellingProductAdded(SellingProduct sellingProduct)
@@ -31,8 +31,8 @@ public class SellAchievementManager : MonoBehaviour
 
     private void OnDestroy()
     {
-        SingletonBehaviour<SellCountCalculator>.singleton.onSellingProductFinished -= OnSellingProductFinished;
-        SingletonBehaviour<SellCountCalculator>.singleton.onSellingProductAdded -= OnSellingProductAdded;
+        SellCountCalculator.singleton.onSellingProductFinished -= OnSellingProductFinished;
+        SellCountCalculator.singleton.onSellingProductAdded -= OnSellingProductAdded;
     }
 
     private void OnSellingProductFinished(SellingProduct sellingProduct)

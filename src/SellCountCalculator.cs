@@ -69,13 +69,13 @@ public class SellCountCalculator : SingletonBehaviour<SellCountCalculator>
         {
             phoneData = phoneData, publicityExpense = publicityExpense, discount = discount, discountDays = discountDays
         });
-        phoneData.publishTime = SingletonBehaviour<GameManager>.singleton.currentTime;
+        phoneData.publishTime = GameManager.singleton.currentTime;
         PredictTotalSell(sellingProducts.Last());
-        SingletonBehaviour<GameManager>.singleton.currentMoney -= publicityExpense;
+        GameManager.singleton.currentMoney -= publicityExpense;
         onSellingProductAdded?.Invoke(sellingProducts.Last());
 
         if(sellingProducts.Last().phoneData.IsTooSimilarWithPreviousPhone())
-            SingletonBehaviour<Dialog>.singleton.Show(Util.Loc("hint"), Util.Loc("tooSimilar", sellingProducts.Last().phoneData.phoneName, sellingProducts[sellingProducts.Count-2].phoneData.phoneName, sellingProducts.Last().phoneData.phoneName), Util.Loc("Noted"));
+            Dialog.singleton.Show(Util.Loc("hint"), Util.Loc("tooSimilar", sellingProducts.Last().phoneData.phoneName, sellingProducts[sellingProducts.Count-2].phoneData.phoneName, sellingProducts.Last().phoneData.phoneName), Util.Loc("Noted"));
         return sellingProducts.Last();
     }
 
@@ -116,7 +116,7 @@ public class SellCountCalculator : SingletonBehaviour<SellCountCalculator>
 
     private void Start()
     {
-        SingletonBehaviour<GameManager>.singleton.onDayPassed += OnDayPassed;
+        GameManager.singleton.onDayPassed += OnDayPassed;
         for (int i = 0; i < sellDays; i++)
         {
             _area += sellRatioByDay.Evaluate((float)i / sellDays);
@@ -154,7 +154,7 @@ public class SellCountCalculator : SingletonBehaviour<SellCountCalculator>
 
     private void OnDestroy()
     {
-        SingletonBehaviour<GameManager>.singleton.onDayPassed -= OnDayPassed;
+        GameManager.singleton.onDayPassed -= OnDayPassed;
     }
 
     private void OnDayPassed()
@@ -192,7 +192,7 @@ public class SellCountCalculator : SingletonBehaviour<SellCountCalculator>
             ? LocalizationManager.Localize("lossGet")
             : LocalizationManager.Localize("profitEarned");
         onSellingProductFinished?.Invoke(sellingProduct);
-        SingletonBehaviour<Dialog>.singleton.Show(LocalizationManager.Localize("summary"),
+        Dialog.singleton.Show(LocalizationManager.Localize("summary"),
             string.Format(LocalizationManager.Localize("SellComplete"), sellingProduct.phoneData.phoneName) +
             string.Format(LocalizationManager.Localize("soldCount"), sellingProduct.currentSoldCnt) +
             string.Format(LocalizationManager.Localize("Totalprofit"), sellingProduct.totalProfit) + 
@@ -229,10 +229,10 @@ public class SellCountCalculator : SingletonBehaviour<SellCountCalculator>
                     stringBuilder.Append(LocalizationManager.Localize("firstPlace"));
                 }
 
-                SingletonBehaviour<Dialog>.singleton.Show(LocalizationManager.Localize("salesRanking"),
+                Dialog.singleton.Show(LocalizationManager.Localize("salesRanking"),
                     stringBuilder.ToString(), LocalizationManager.Localize("ok"), () =>
                     {
-                        SingletonBehaviour<PhoneGalleryManager>.singleton.AddToGallery(sellingProduct.phoneData);
+                        PhoneGalleryManager.singleton.AddToGallery(sellingProduct.phoneData);
                         isProductAdvertised.RemoveAt(sellingProducts.IndexOf(sellingProduct));
                         sellingProducts.Remove(sellingProduct);
                     });
@@ -294,7 +294,7 @@ public class SellCountCalculator : SingletonBehaviour<SellCountCalculator>
         }
 
         if (soldCnt > 0) onPhoneSold?.Invoke(sellingProduct.phoneData, (int)soldCnt);
-        SingletonBehaviour<GameManager>.singleton.currentMoney += profit;
+        GameManager.singleton.currentMoney += profit;
         sellingProduct.phoneData.soldCnt = sellingProduct.currentSoldCnt;
         sellingProduct.soldDays++;
     }
@@ -314,10 +314,10 @@ public class SellCountCalculator : SingletonBehaviour<SellCountCalculator>
         for (int i = 1; i <= 10; i++)
         {
             sellingProduct.discount = i / 10f;
-            var weightedUserSell = (long) Mathf.Min(PredictTotalSellByUserCnt(sellingProduct, SingletonBehaviour<GameManager>.singleton.fanCnt, 1 + fanBuyAdditionByFanCnt.Evaluate(SingletonBehaviour<GameManager>.singleton.fanCnt)),
-                (float)SingletonBehaviour<GameManager>.singleton.fanCnt);
+            var weightedUserSell = (long) Mathf.Min(PredictTotalSellByUserCnt(sellingProduct, GameManager.singleton.fanCnt, 1 + fanBuyAdditionByFanCnt.Evaluate(GameManager.singleton.fanCnt)),
+                (float)GameManager.singleton.fanCnt);
             sellingProduct.totalSellCntByDiscount[i] = weightedUserSell + PredictTotalSellByUserCnt(sellingProduct,
-                (long)(userCntByDay.Evaluate(SingletonBehaviour<GameManager>.singleton.dayCnt) * baseUserExposeMultiplier));
+                (long)(userCntByDay.Evaluate(GameManager.singleton.dayCnt) * baseUserExposeMultiplier));
             var maximumSellCnt = baseMaximumSellCount * typeToSellRatio[(int)sellingProduct.phoneData.phoneType];
             if (sellingProduct.totalSellCntByDiscount[i] > (int)maximumSellCnt)
             {
@@ -348,7 +348,7 @@ public class SellCountCalculator : SingletonBehaviour<SellCountCalculator>
         var expectedPrice = costToExpectedPrice.Evaluate(sellingProduct.phoneData.cost);
         var priceRatio = sellingProduct.phoneData.price * sellingProduct.discount / expectedPrice;
         
-        float totalRatio = StatAdditionManager.GetAddition(StatAddition.Stat.Fan) * addFanRatioByPriceRatio.Evaluate(priceRatio) * addFanRatioByScoreRatio.Evaluate(scoreRatio) * addFanRatioByFanCnt.Evaluate(SingletonBehaviour<GameManager>.singleton.fanCnt);
+        float totalRatio = StatAdditionManager.GetAddition(StatAddition.Stat.Fan) * addFanRatioByPriceRatio.Evaluate(priceRatio) * addFanRatioByScoreRatio.Evaluate(scoreRatio) * addFanRatioByFanCnt.Evaluate(GameManager.singleton.fanCnt);
         if(totalRatio > 1) totalRatio = 1;
         var additionToFan = Mathf.FloorToInt(sellCnt * totalRatio * (1 - GetMarketShare(sellingProduct.phoneData.phoneType)));
 
@@ -356,7 +356,7 @@ public class SellCountCalculator : SingletonBehaviour<SellCountCalculator>
         var type = (int)sellingProduct.phoneData.phoneType;
         if (additionToFan >= (int)(maximumAddition - _currentFanAdditionByPhoneType[type])) additionToFan = (int)(maximumAddition - _currentFanAdditionByPhoneType[type]);
 
-        SingletonBehaviour<GameManager>.singleton.fanCnt += additionToFan;
+        GameManager.singleton.fanCnt += additionToFan;
         _currentFanAdditionByPhoneType[type] += additionToFan;
     }
 

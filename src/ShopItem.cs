@@ -19,7 +19,7 @@ public class ShopItem : MonoBehaviour
 
     public void Buy()
     {
-        if (SingletonBehaviour<GameManager>.singleton.currentMoney < attrItem.price)
+        if (GameManager.singleton.currentMoney < attrItem.price)
         {
             Toast.instance.Show(LocalizationManager.Localize("noCoins"), 3);
             return;

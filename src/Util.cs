@@ -88,21 +88,21 @@ public static class Util
 	public static PhoneData GetPreviousPhone()
 	{
 		PhoneData phoneData = null;
-		for (int num = SingletonBehaviour<TaskManager>.singleton.onGoingTasks.Count - 1; num >= 0; num--)
+		for (int num = TaskManager.singleton.onGoingTasks.Count - 1; num >= 0; num--)
 		{
-			if (SingletonBehaviour<TaskManager>.singleton.onGoingTasks[num].taskType == TaskType.PhoneDevelop)
+			if (TaskManager.singleton.onGoingTasks[num].taskType == TaskType.PhoneDevelop)
 			{
-				phoneData = SingletonBehaviour<TaskManager>.singleton.onGoingTasks[num].phoneData;
+				phoneData = TaskManager.singleton.onGoingTasks[num].phoneData;
 				break;
 			}
 		}
-		if (phoneData == null && SingletonBehaviour<SellCountCalculator>.singleton.sellingProducts.Count > 0)
+		if (phoneData == null && SellCountCalculator.singleton.sellingProducts.Count > 0)
 		{
-			phoneData = SingletonBehaviour<SellCountCalculator>.singleton.sellingProducts.Last().phoneData;
+			phoneData = SellCountCalculator.singleton.sellingProducts.Last().phoneData;
 		}
 		if (phoneData == null)
         {
-			phoneData = SingletonBehaviour<PhoneGalleryManager>.singleton.phoneParams.LastOrDefault();
+			phoneData = PhoneGalleryManager.singleton.phoneParams.LastOrDefault();
 		}
 		return phoneData;
 	}
@@ -453,7 +453,7 @@ public static class Util
 
 	public static void Play(this AudioClip clip, float pitch = 1f)
     {
-		SingletonBehaviour<SoundEffectsManager>.singleton.Play(clip, pitch);
+		SoundEffectsManager.singleton.Play(clip, pitch);
 	}
 
 	public static Resolution[] GetResolutions()

@@ -18,9 +18,9 @@ namespace Beans
 
         [Range(0f, 100f)] public float quality;
 
-        public float decayedQuality => SingletonBehaviour<MooresLawManager>.singleton.GetDecayedQuality(this);
+        public float decayedQuality => MooresLawManager.singleton.GetDecayedQuality(this);
 
-        public float decayedPrice => SingletonBehaviour<MooresLawManager>.singleton.GetDecayedPrice(this);
+        public float decayedPrice => MooresLawManager.singleton.GetDecayedPrice(this);
 
         public short customData;
 

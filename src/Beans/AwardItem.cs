@@ -48,7 +48,7 @@ namespace Beans
         /// <summary>
         /// The price table must have one entry per Rarity value, in enum order.
         /// </summary>
-        public long price => SingletonBehaviour<RougeLikeManager>.singleton.priceByRarity[(int)rarity];
+        public long price => RougeLikeManager.singleton.priceByRarity[(int)rarity];
 
         public int customData => _customData;
 
@@ -101,7 +101,7 @@ namespace Beans
                     // quartered, then rounded down to a multiple of 10,000. For example,
                     // 123,456,789 becomes 30,864,197 and then 30,860,000, and 2,000,000 is raised
                     // to 10,000,000 and gives 2,500,000.
-                    long investCnt = SingletonBehaviour<GameManager>.singleton.GetLastYearIncome();
+                    long investCnt = GameManager.singleton.GetLastYearIncome();
 
                     if (investCnt < 10000000)
                     {
@@ -127,7 +127,7 @@ namespace Beans
                     // of 10,000, Rare takes half with a floor of 50,000, and other rarities keep
                     // the full count. With 90,000 fans, Uncommon gives 30,000, and Rare gives
                     // 45,000, which is raised to 50,000.
-                    long fanCnt = SingletonBehaviour<GameManager>.singleton.fanCnt;
+                    long fanCnt = GameManager.singleton.fanCnt;
                     
                     if (fanCnt > 10000000)
                     {
@@ -158,7 +158,7 @@ namespace Beans
                     // Income is clamped to 3,000,000..1,000,000,000 and divided by 3 for Uncommon
                     // or by 2 for Rare, then rounded down to 10,000. For example, 9,000,000 on an
                     // Uncommon card gives 3,000,000. The upper clamp keeps the int cast in range.
-                    long getMoney = SingletonBehaviour<GameManager>.singleton.GetLastYearIncome();
+                    long getMoney = GameManager.singleton.GetLastYearIncome();
 
                     if (getMoney < 3000000)
                     {
@@ -188,10 +188,10 @@ namespace Beans
                     // A random free employee is drawn first, and a saved id (0 or more) then
                     // replaces it with the stored employee's data.
                     EmployeeData employeeData =
-                        SingletonBehaviour<EmployeeManager>.singleton.GetRandomFreeEmployee(extraData / 10f);
+                        EmployeeManager.singleton.GetRandomFreeEmployee(extraData / 10f);
                     if (savedData >= 0)
                     {
-                        employeeData = SingletonBehaviour<EmployeeManager>.singleton.GetEmpDataById(savedData);
+                        employeeData = EmployeeManager.singleton.GetEmpDataById(savedData);
                     }
 
 
@@ -200,7 +200,7 @@ namespace Beans
                     // specialty is shown through its PhoneType name.
                     description = string.Format(LocalizationManager.Localize("abilitySalary"),
                         LocalizationManager.Localize(employeeData.name), employeeData.ability,
-                        SingletonBehaviour<TranslationManager>.singleton.jobToChinese[(int)employeeData.type],
+                        TranslationManager.singleton.jobToChinese[(int)employeeData.type],
                         employeeData.salary,
                         LocalizationManager.Localize($"personality{employeeData.personality}"),
                         Util.Loc(((PhoneType)employeeData.specialty).ToString()));
@@ -213,11 +213,11 @@ namespace Beans
                     // This builds a random permutation of the hired-employee indices by sorting on
                     // System.Random keys. It is evaluated lazily, only when the foreach below
                     // runs.
-                    var randomOrder = Enumerable.OrderBy(Enumerable.Range(0, SingletonBehaviour<EmployeeManager>.singleton.hiredEmployees.Count), x => random.Next());
+                    var randomOrder = Enumerable.OrderBy(Enumerable.Range(0, EmployeeManager.singleton.hiredEmployees.Count), x => random.Next());
 
                     if (savedData >= 0)
                     {
-                        var empl = SingletonBehaviour<EmployeeManager>.singleton.hiredEmployees.Find(empl => empl.id == savedData);
+                        var empl = EmployeeManager.singleton.hiredEmployees.Find(empl => empl.id == savedData);
                         // This uses the element's implicit bool conversion, so a missing id leaves
                         // emp null and falls through to random selection.
                         if (empl)
@@ -233,11 +233,11 @@ namespace Beans
                         // their talent.
                         foreach (int index in randomOrder)
                         {
-                            if (SingletonBehaviour<EmployeeManager>.singleton.hiredEmployees[index].employeeData
+                            if (EmployeeManager.singleton.hiredEmployees[index].employeeData
                                     .ability <
-                                SingletonBehaviour<EmployeeManager>.singleton.hiredEmployees[index].employeeData.talent)
+                                EmployeeManager.singleton.hiredEmployees[index].employeeData.talent)
                             {
-                                emp = SingletonBehaviour<EmployeeManager>.singleton.hiredEmployees[index].employeeData;
+                                emp = EmployeeManager.singleton.hiredEmployees[index].employeeData;
                                 break;
                             }
                         }
@@ -248,12 +248,12 @@ namespace Beans
                     // they were.
                     if (emp == null)
                     {
-                        if (SingletonBehaviour<EmployeeManager>.singleton.hiredEmployees.Count <= 0)
+                        if (EmployeeManager.singleton.hiredEmployees.Count <= 0)
                         {
                             break;
                         }
 
-                        emp = SingletonBehaviour<EmployeeManager>.singleton.hiredEmployees[0].employeeData;
+                        emp = EmployeeManager.singleton.hiredEmployees[0].employeeData;
                     }
 
                     _customData = emp.id;
@@ -264,7 +264,7 @@ namespace Beans
                     description = string.Format(LocalizationManager.Localize("updateAbilitySalary"),
                         LocalizationManager.Localize(emp.name), emp.ability,
                         finalAbility,
-                        SingletonBehaviour<TranslationManager>.singleton.jobToChinese[(int)emp.type], emp.salary,
+                        TranslationManager.singleton.jobToChinese[(int)emp.type], emp.salary,
                         emp.salary + 1000 * (finalAbility - emp.ability),
                         LocalizationManager.Localize($"personality{emp.personality}"),
                         Util.Loc(((PhoneType)emp.specialty).ToString()));
@@ -273,9 +273,9 @@ namespace Beans
                     // extraData is used directly as an index into allFurniturePrefabs and kept as
                     // the payload for GiveAward.
                     _customData = extraData;
-                    title = SingletonBehaviour<Office.OfficeFurnitureManager>.singleton
+                    title = Office.OfficeFurnitureManager.singleton
                         .allFurniturePrefabs[extraData].furName;
-                    description = SingletonBehaviour<Office.OfficeFurnitureManager>.singleton
+                    description = Office.OfficeFurnitureManager.singleton
                         .allFurniturePrefabs[extraData].description;
                     break;
                 case AwardType.GainIntel:
@@ -290,15 +290,15 @@ namespace Beans
                     if (savedData >= 0)
                     {
                         _customData = savedData;
-                        title = SingletonBehaviour<Office.OfficeFurnitureManager>.singleton
+                        title = Office.OfficeFurnitureManager.singleton
                             .allFurniturePrefabs[_customData].furName;
-                        description = SingletonBehaviour<Office.OfficeFurnitureManager>.singleton
+                        description = Office.OfficeFurnitureManager.singleton
                             .allFurniturePrefabs[_customData].description;
                     }
                     else
                     {
                         List<GridItem> traitList =
-                            SingletonBehaviour<Office.OfficeFurnitureManager>.singleton.GetFurnitureByRarity(rarity);
+                            Office.OfficeFurnitureManager.singleton.GetFurnitureByRarity(rarity);
 
                         // The integer Range excludes its upper bound, so any list element can be
                         // picked. The rarity list must not be empty.
@@ -327,7 +327,7 @@ namespace Beans
                     // card gives 30,000,000, described as 30,000,000 and 33,000,000.
                     int ratio = (int)rarity == 0 ? 4 : 2;
                     long yearlyMoney =
-                        SingletonBehaviour<GameManager>.singleton.GetLastYearIncome() / ratio;
+                        GameManager.singleton.GetLastYearIncome() / ratio;
                     if (yearlyMoney > 50000000)
                     {
                         yearlyMoney = 50000000;
@@ -356,7 +356,7 @@ namespace Beans
                     {
                         _customData = 1;
                         description = string.Format(LocalizationManager.Localize("getTransferCard"),
-                            SingletonBehaviour<TranslationManager>.singleton.jobToChinese[0]);
+                            TranslationManager.singleton.jobToChinese[0]);
                     }
                     break;
                 case AwardType.WorkOvertime:
@@ -376,17 +376,17 @@ namespace Beans
             switch (awardType)
             {
                 case AwardType.Investment:
-                    SingletonBehaviour<LoanManager>.singleton.GetInvested(customData, 0.05f);
+                    LoanManager.singleton.GetInvested(customData, 0.05f);
                     onSuccess?.Invoke();
                     break;
                 case AwardType.AddFans:
-                    SingletonBehaviour<GameManager>.singleton.fanCnt += customData;
+                    GameManager.singleton.fanCnt += customData;
                     onSuccess?.Invoke();
                     break;
                 case AwardType.AddEmployee:
                     // Hiring needs at least one desk. Otherwise a 3-second toast is shown,
                     // onCancel fires, and the method returns before any hire is attempted.
-                    if (SingletonBehaviour<Office.OfficeFurnitureManager>.singleton.desks.Count <= 0)
+                    if (Office.OfficeFurnitureManager.singleton.desks.Count <= 0)
                     {
                         Toast.instance.Show(LocalizationManager.Localize("noDesk"), 3f);
                         onCancel?.Invoke();
@@ -395,22 +395,22 @@ namespace Beans
                     }
 
                     // Uses the employee id chosen in Refresh.
-                    SingletonBehaviour<EmployeeManager>.singleton.TryHireEmployee(_customData, onSuccess, onCancel, true);
+                    EmployeeManager.singleton.TryHireEmployee(_customData, onSuccess, onCancel, true);
                     break;
                 case AwardType.AddFurniture:
                     // Starts interactive placement of the prefab at index customData. Whether the
                     // award succeeds or is cancelled is decided by ItemPlaceManager.
-                    SingletonBehaviour<ItemPlaceManager>.singleton.StartPlacing(SingletonBehaviour<Office.OfficeFurnitureManager>.singleton.allFurniturePrefabs[customData], onSuccess, onCancel);
+                    ItemPlaceManager.singleton.StartPlacing(Office.OfficeFurnitureManager.singleton.allFurniturePrefabs[customData], onSuccess, onCancel);
                     break;
                 case AwardType.AddDecoration:
-                    SingletonBehaviour<ItemPlaceManager>.singleton.StartPlacing(SingletonBehaviour<Office.OfficeFurnitureManager>.singleton.allFurniturePrefabs[customData], onSuccess, onCancel);
+                    ItemPlaceManager.singleton.StartPlacing(Office.OfficeFurnitureManager.singleton.allFurniturePrefabs[customData], onSuccess, onCancel);
                     break;
                 case AwardType.UpdateEmployee:
                     // Looks up the hired employee by the id chosen in Refresh and raises their
                     // ability by extraData. With nobody of that id hired any more, the award is
                     // cancelled.
                     var empl =
-                        SingletonBehaviour<EmployeeManager>.singleton.hiredEmployees.Find(emp => emp.id == customData);
+                        EmployeeManager.singleton.hiredEmployees.Find(emp => emp.id == customData);
                     if (!empl)
                     {
                         onCancel?.Invoke();
@@ -422,39 +422,39 @@ namespace Beans
                     break;
                 case AwardType.GainIntel:
 
-                    SingletonBehaviour<Dialog>.singleton.Show(LocalizationManager.Localize("intelligence"),
+                    Dialog.singleton.Show(LocalizationManager.Localize("intelligence"),
                         MarketPreferenceManager.singleton.GetIntelText(), LocalizationManager.Localize("Noted"));
                     onSuccess?.Invoke();
                     break;
                 case AwardType.GainMoney:
                     // The money gain is also written to the ledger under "getMoney".
-                    SingletonBehaviour<GameManager>.singleton.currentMoney += customData;
-                    SingletonBehaviour<StatisticsManager>.singleton.RecordLedger("getMoney", customData);
+                    GameManager.singleton.currentMoney += customData;
+                    StatisticsManager.singleton.RecordLedger("getMoney", customData);
                     onSuccess?.Invoke();
                     break;
                 case AwardType.GainResearch:
                     // Research uses extraData directly, not customData.
-                    SingletonBehaviour<GameManager>.singleton.researchCnt += extraData;
+                    GameManager.singleton.researchCnt += extraData;
                     onSuccess?.Invoke();
                     break;
                 case AwardType.GetLoan:
                 case AwardType.GetUsury:
                     float interestRate = awardType == AwardType.GetLoan ? 1.1f : 1.5f;
                     // The loan is due six months after the current game time.
-                    SingletonBehaviour<LoanManager>.singleton.AddLoan(customData,
-                        SingletonBehaviour<GameManager>.singleton.currentTime.AddMonths(6), interestRate);
+                    LoanManager.singleton.AddLoan(customData,
+                        GameManager.singleton.currentTime.AddMonths(6), interestRate);
                     onSuccess?.Invoke();
                     break;
                 case AwardType.GetRefreshToken:
-                    SingletonBehaviour<GameManager>.singleton.refreshTokens += extraData;
+                    GameManager.singleton.refreshTokens += extraData;
                     onSuccess?.Invoke();
                     break;
                 case AwardType.GetTransferCard:
-                    SingletonBehaviour<GameManager>.singleton.AddTransferCard((TransferCardType)customData, 1);
+                    GameManager.singleton.AddTransferCard((TransferCardType)customData, 1);
                     onSuccess?.Invoke();
                     break;
                 case AwardType.WorkOvertime:
-                    SingletonBehaviour<EmployeeManager>.singleton.WorkOvertime(60, extraData / 100f);
+                    EmployeeManager.singleton.WorkOvertime(60, extraData / 100f);
                     onSuccess?.Invoke();
                     break;
             }

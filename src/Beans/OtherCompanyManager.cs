@@ -56,7 +56,7 @@ namespace Beans
         /// </summary>
         private IEnumerator Start()
         {
-            SingletonBehaviour<GameManager>.singleton.onDayPassed += OnDayPassed;
+            GameManager.singleton.onDayPassed += OnDayPassed;
             foreach (var info in companyInfoList)
             {
                 foreach (var pSellInfo in info.phoneSellInfos)
@@ -70,20 +70,20 @@ namespace Beans
 
             companyInfoList.Add(new CompanyInfo()
             {
-                name = SingletonBehaviour<GameManager>.singleton.companyName,
+                name = GameManager.singleton.companyName,
                 phoneSellInfos = new List<PhoneSellInfo>(), isSelf = true
             });
-            SingletonBehaviour<SellCountCalculator>.singleton.onSellingProductAdded += OnSellingProductAdded;
+            SellCountCalculator.singleton.onSellingProductAdded += OnSellingProductAdded;
 
             // Waits two frames before reading PhoneGalleryManager.phoneParams.
             yield return null;
             yield return null;
 
-            foreach (var phoneData in SingletonBehaviour<PhoneGalleryManager>.singleton.phoneParams)
+            foreach (var phoneData in PhoneGalleryManager.singleton.phoneParams)
             {
                  companyInfoList.Last().phoneSellInfos.Add(new PhoneSellInfo()
                 {
-                    companyName = SingletonBehaviour<GameManager>.singleton.companyName, phoneName = phoneData.phoneName, price = phoneData.price,
+                    companyName = GameManager.singleton.companyName, phoneName = phoneData.phoneName, price = phoneData.price,
                     publishTime = Util.DateToInt(phoneData.publishTime)
                 });
             }
@@ -187,15 +187,15 @@ namespace Beans
             PhoneData phoneData = obj.phoneData;
              companyInfoList.Last().phoneSellInfos.Add(new PhoneSellInfo()
             {
-                companyName = SingletonBehaviour<GameManager>.singleton.companyName, phoneName = phoneData.phoneName, price = phoneData.price,
+                companyName = GameManager.singleton.companyName, phoneName = phoneData.phoneName, price = phoneData.price,
                 publishTime = Util.DateToInt(phoneData.publishTime)
             });
         }
 
         private void OnDestroy()
         {
-            SingletonBehaviour<GameManager>.singleton.onDayPassed -= OnDayPassed;
-            SingletonBehaviour<SellCountCalculator>.singleton.onSellingProductAdded -= OnSellingProductAdded;
+            GameManager.singleton.onDayPassed -= OnDayPassed;
+            SellCountCalculator.singleton.onSellingProductAdded -= OnSellingProductAdded;
         }
 
         /// <summary>
@@ -221,7 +221,7 @@ namespace Beans
 
                 PhoneSellInfo phoneSellInfo = info.phoneSellInfos[info.currentSellingIndex];
                 var phoneSellDate = Util.ParseIntDate(phoneSellInfo.publishTime);
-                while (phoneSellDate <= SingletonBehaviour<GameManager>.singleton.currentTime.AddDays(-1))
+                while (phoneSellDate <= GameManager.singleton.currentTime.AddDays(-1))
                 {
                     info.currentSellingIndex++;
                     if (info.currentSellingIndex >= info.phoneSellInfos.Count)
@@ -234,12 +234,12 @@ namespace Beans
                 }
 
                 if (info.currentSellingIndex >= info.phoneSellInfos.Count ||
-                    phoneSellDate > SingletonBehaviour<GameManager>.singleton.currentTime)
+                    phoneSellDate > GameManager.singleton.currentTime)
                     continue;
 
                 onStartSelling?.Invoke(info, phoneSellInfo);
 
-                SingletonBehaviour<NewsManager>.singleton.Show(
+                NewsManager.singleton.Show(
                     string.Format(LocalizationManager.Localize("newPhoneReleased"), info.name,
                         phoneSellInfo.phoneName, phoneSellInfo.price), true);
 
@@ -253,11 +253,11 @@ namespace Beans
         /// </summary>
         private void CheckEstablished(CompanyInfo companyInfo)
         {
-            var preDay = SingletonBehaviour<GameManager>.singleton.currentTime.AddDays(-1);
+            var preDay = GameManager.singleton.currentTime.AddDays(-1);
             if (companyInfo.isEstablished && companyInfo.moneyCurve.Evaluate(
-                    SingletonBehaviour<GameManager>.singleton.GetCertainTimeRatio(Util.DateToInt(preDay))) <= 0)
+                    GameManager.singleton.GetCertainTimeRatio(Util.DateToInt(preDay))) <= 0)
             {
-                SingletonBehaviour<NewsManager>.singleton.Show(Util.Loc("companyEstablished", companyInfo.name), false);
+                NewsManager.singleton.Show(Util.Loc("companyEstablished", companyInfo.name), false);
             }
         }
     }
@@ -289,9 +289,9 @@ namespace Beans
         /// </summary>
         public float currentMoney =>
             isSelf
-                ? (float)SingletonBehaviour<GameManager>.singleton.currentMoney /
-                  (float)SingletonBehaviour<OtherCompanyManager>.singleton.moneyMulti
-                : moneyCurve?.Evaluate(SingletonBehaviour<GameManager>.singleton.GetTimeRatio()) ?? 0;
+                ? (float)GameManager.singleton.currentMoney /
+                  (float)OtherCompanyManager.singleton.moneyMulti
+                : moneyCurve?.Evaluate(GameManager.singleton.GetTimeRatio()) ?? 0;
 
         public int CompareTo(CompanyInfo other)
         {

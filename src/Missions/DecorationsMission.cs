@@ -8,7 +8,7 @@ namespace Missions
         {
             base.StartMission(difficulty);
 
-            targetAmount = SingletonBehaviour<OfficeFurnitureManager>.singleton.furnitures.Count + difficulty / 20 + 1;
+            targetAmount = OfficeFurnitureManager.singleton.furnitures.Count + difficulty / 20 + 1;
             description = Util.Loc("decorationMission", targetAmount);
 
             GameManager.singleton.onDayPassed += OnDayPassed;
@@ -21,7 +21,7 @@ namespace Missions
                 return;
             }
 
-            currentAmount = SingletonBehaviour<OfficeFurnitureManager>.singleton.furnitures.Count;
+            currentAmount = OfficeFurnitureManager.singleton.furnitures.Count;
             if (currentAmount >= targetAmount)
             {
                 onFinished?.Invoke();

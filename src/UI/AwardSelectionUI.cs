@@ -30,7 +30,7 @@ namespace UI
         {
             awardItems.Clear();
             foreach (int itemId in itemIds)
-                awardItems.Add(new AwardItem(SingletonBehaviour<RougeLikeManager>.singleton.awardItems[itemId]));
+                awardItems.Add(new AwardItem(RougeLikeManager.singleton.awardItems[itemId]));
             for (int i = 0; i < awardItems.Count; i++)
             {
                 var ui = GetItemUI(i);
@@ -41,13 +41,13 @@ namespace UI
 
         private void OnEnable()
         {
-            refreshButton.interactable = SingletonBehaviour<GameManager>.singleton.refreshTokens > 0;
+            refreshButton.interactable = GameManager.singleton.refreshTokens > 0;
             RefreshPrice();
         }
 
         private void Update()
         {
-            refreshButton.interactable = SingletonBehaviour<GameManager>.singleton.refreshTokens > 0;
+            refreshButton.interactable = GameManager.singleton.refreshTokens > 0;
         }
 
         private void OnDisable()
@@ -56,29 +56,29 @@ namespace UI
 
         public void Refresh()
         {
-            if (SingletonBehaviour<GameManager>.singleton.refreshTokens <= 0) return;
-            SingletonBehaviour<GameManager>.singleton.refreshTokens--;
-            SingletonBehaviour<GameManager>.singleton.rougeAward.ShowAwards();
+            if (GameManager.singleton.refreshTokens <= 0) return;
+            GameManager.singleton.refreshTokens--;
+            GameManager.singleton.rougeAward.ShowAwards();
         }
 
         public void ShowAwards(bool shuffle = true, float luck = 1)
         {
-            refreshButton.interactable = SingletonBehaviour<GameManager>.singleton.refreshTokens > 0;
+            refreshButton.interactable = GameManager.singleton.refreshTokens > 0;
             if (isAward)
             {
                 if (!_paused)
                 {
-                    SingletonBehaviour<GameManager>.singleton.PauseGame();
+                    GameManager.singleton.PauseGame();
                     _paused = true;
                 }
 
-                Util.Play(SingletonBehaviour<SoundEffectsManager>.singleton.award);
+                Util.Play(SoundEffectsManager.singleton.award);
 
                 gameObject.SetActive(true);
                 transform.DOScale(Vector3.one, 0.2f).SetEase(Ease.OutBack);
             }
 
-            if (shuffle) SingletonBehaviour<RougeLikeManager>.singleton.SelectAwards(ref awardItems, awardCnt, luck, isAward);
+            if (shuffle) RougeLikeManager.singleton.SelectAwards(ref awardItems, awardCnt, luck, isAward);
             for (int i = 0; i < awardItems.Count; i++)
                 if (container.childCount <= i)
                     Instantiate(awardItemUIPrefab, container).Init(awardItems[i], this);
@@ -99,26 +99,26 @@ namespace UI
                 if (_paused)
                 {
                     _paused = false;
-                    SingletonBehaviour<GameManager>.singleton.ResumeGame();
+                    GameManager.singleton.ResumeGame();
                 }
 
                 transform.DOScale(Vector3.zero, 0.2f).SetEase(Ease.OutSine).OnComplete(
                     () => { gameObject.SetActive(false); }
                 );
-                SingletonBehaviour<UIManager>.singleton.ClearShowing();
+                UIManager.singleton.ClearShowing();
             }
 
             if (multiSelection && gameObject.activeSelf)
-                SingletonBehaviour<UIManager>.singleton.Switch(gameObject, false);
+                UIManager.singleton.Switch(gameObject, false);
         }
 
         public void UpdatePrice()
         {
-            var multiplier = SingletonBehaviour<SalesmanManager>.singleton.shuffleMultiplierByPrice.Evaluate(
-                SingletonBehaviour<RougeLikeManager>.singleton.priceByRarity[0]);
-            for (int i = 0; i < SingletonBehaviour<RougeLikeManager>.singleton.priceByRarity.Length; i++)
-                SingletonBehaviour<RougeLikeManager>.singleton.priceByRarity[i] =
-                    (long)(SingletonBehaviour<RougeLikeManager>.singleton.priceByRarity[i] * multiplier);
+            var multiplier = SalesmanManager.singleton.shuffleMultiplierByPrice.Evaluate(
+                RougeLikeManager.singleton.priceByRarity[0]);
+            for (int i = 0; i < RougeLikeManager.singleton.priceByRarity.Length; i++)
+                RougeLikeManager.singleton.priceByRarity[i] =
+                    (long)(RougeLikeManager.singleton.priceByRarity[i] * multiplier);
 
             for (int i = 0; i < container.childCount; i++)
                 GetItemUI(i).RefreshPrice();

@@ -18,20 +18,20 @@ namespace UI
             communityText.text = LocalizationManager.Language == "简体中文" ? "加入QQ群" : "Join Discord";
 
             PhoneData maxSoldData = null;
-            foreach (var item in SingletonBehaviour<PhoneGalleryManager>.singleton.phoneParams)
+            foreach (var item in PhoneGalleryManager.singleton.phoneParams)
             {
                 if (maxSoldData == null || item.soldCnt > maxSoldData.soldCnt)
                     maxSoldData = item;
             }
 
             long totalSoldCnt = 0;
-            foreach (var item in SingletonBehaviour<PhoneGalleryManager>.singleton.phoneParams)
+            foreach (var item in PhoneGalleryManager.singleton.phoneParams)
                 totalSoldCnt += item.soldCnt;
 
             result.text = string.Format(LocalizationManager.Localize("totalDaysInOperation"),
-                (SingletonBehaviour<GameManager>.singleton.currentTime - SingletonBehaviour<GameManager>.singleton.startTime).TotalDays) +
+                (GameManager.singleton.currentTime - GameManager.singleton.startTime).TotalDays) +
                           string.Format(LocalizationManager.Localize("soldUnitsOfPhone"), totalSoldCnt) +
-                          Util.Loc("highestHeldFunds", SingletonBehaviour<GameManager>.singleton.maxMoney);
+                          Util.Loc("highestHeldFunds", GameManager.singleton.maxMoney);
             if (maxSoldData != null) result.text += Util.Loc("highestSalesPhone", maxSoldData.phoneName);
             
             onBroke?.Invoke();

@@ -55,7 +55,7 @@ namespace UI
             backCameraAttrs.Clear();
 
             popCam.SetActive(false);
-            foreach (var item in SingletonBehaviour<PhoneDataCreator>.singleton.phoneData.allAttrs)
+            foreach (var item in PhoneDataCreator.singleton.phoneData.allAttrs)
                 if (cameraAttrsDic.TryGetValue(item.val, out var cameraAttr))
                     if (cameraAttr.cameraType == CameraAppearanceAttr.CameraType.Front)
                     {
@@ -72,25 +72,25 @@ namespace UI
                         foreach (var index in cameraAttr.cameraIndexes)
                             backCameraAttrs.Add(cameraAppearanceAttrs.cameraShapeAttrs[index]);
 
-            SingletonBehaviour<PhoneParamController>.singleton.phoneParam.havePopCam = popCam.activeSelf;
-            SingletonBehaviour<PhoneParamController>.singleton.phoneParam.cameras =
+            PhoneParamController.singleton.phoneParam.havePopCam = popCam.activeSelf;
+            PhoneParamController.singleton.phoneParam.cameras =
                 new CameraAttr[frontCameraAttrs.Count + backCameraAttrs.Count];
-            for (int i = 0; i < SingletonBehaviour<PhoneParamController>.singleton.phoneParam.cameras.Length; i++)
+            for (int i = 0; i < PhoneParamController.singleton.phoneParam.cameras.Length; i++)
             {
                 if (i < frontCameraAttrs.Count)
-                    SingletonBehaviour<PhoneParamController>.singleton.phoneParam.cameras[i] =
+                    PhoneParamController.singleton.phoneParam.cameras[i] =
                         frontCameraAttrs[i];
                 else
-                    SingletonBehaviour<PhoneParamController>.singleton.phoneParam.cameras[i] =
+                    PhoneParamController.singleton.phoneParam.cameras[i] =
                         backCameraAttrs[i - frontCameraAttrs.Count];
             }
 
             backCameraGenerator.SetCamDatas(backCameraAttrs);
             frontCameraGenerator.SetCamDatas(frontCameraAttrs);
 
-            SingletonBehaviour<PhoneParamController>.singleton.phoneParam.cameraPositions =
+            PhoneParamController.singleton.phoneParam.cameraPositions =
                 new Vector3[frontCameraAttrs.Count + backCameraAttrs.Count];
-            SingletonBehaviour<PhoneParamController>.singleton.phoneParam.frontCameraCnt = frontCameraAttrs.Count;
+            PhoneParamController.singleton.phoneParam.frontCameraCnt = frontCameraAttrs.Count;
 
             for (int i = 0; i < frontCameraAttrs.Count; i++)
             {
@@ -101,8 +101,8 @@ namespace UI
                 {
                     frontCameraGenerator.SetCamPos(index, vector2, phoneCornerLocator.bottomLeft,
                         phoneCornerLocator.topRight,
-                        SingletonBehaviour<PhoneParamController>.singleton.front);
-                    SingletonBehaviour<PhoneParamController>.singleton.phoneParam.cameraPositions[index] = vector2;
+                        PhoneParamController.singleton.front);
+                    PhoneParamController.singleton.phoneParam.cameraPositions[index] = vector2;
                 };
                 cameraParamUIItems[index].Refresh(true);
             }
@@ -116,8 +116,8 @@ namespace UI
                 {
                     backCameraGenerator.SetCamPos(index - backCamStartIndex, vector2, phoneCornerLocator.bottomRight,
                         phoneCornerLocator.topLeft,
-                        SingletonBehaviour<PhoneParamController>.singleton.front);
-                    SingletonBehaviour<PhoneParamController>.singleton.phoneParam.cameraPositions[
+                        PhoneParamController.singleton.front);
+                    PhoneParamController.singleton.phoneParam.cameraPositions[
                         index - backCamStartIndex + frontCameraAttrs.Count] = vector2;
                 };
                 cameraParamUIItems[index].Refresh(true);
@@ -144,7 +144,7 @@ namespace UI
                 dragMover.topRight = phoneCornerLocator.topRight;
 
                 float roundness =
-                    SingletonBehaviour<PhoneParamController>.singleton.front.horizontalRoundnessBack / 1.5f;
+                    PhoneParamController.singleton.front.horizontalRoundnessBack / 1.5f;
                 var size = frontCameraGenerator.cameraAttrs[i].totalScale * frontCameraGenerator.camDefaultSize;
                 dragMover.size = new Vector2(size + roundness, size);
             }
@@ -159,7 +159,7 @@ namespace UI
                 dragMover.topRight = phoneCornerLocator.topLeft;
 
                 float roundness =
-                    SingletonBehaviour<PhoneParamController>.singleton.front.horizontalRoundnessBack / 1.5f;
+                    PhoneParamController.singleton.front.horizontalRoundnessBack / 1.5f;
 
                 var size = backCameraGenerator.cameraAttrs[i].totalScale * backCameraGenerator.camDefaultSize;
                 dragMover.size = new Vector2(size + roundness, size);
@@ -169,12 +169,12 @@ namespace UI
 
         private void Start()
         {
-            SingletonBehaviour<PhoneParamController>.singleton.onShapeChanged += OnSizeChanged;
+            PhoneParamController.singleton.onShapeChanged += OnSizeChanged;
         }
 
         private void OnDestroy()
         {
-            SingletonBehaviour<PhoneParamController>.singleton.onShapeChanged -= OnSizeChanged;
+            PhoneParamController.singleton.onShapeChanged -= OnSizeChanged;
         }
 
 

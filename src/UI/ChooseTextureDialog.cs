@@ -56,26 +56,26 @@ namespace UI
         private void Refresh()
         {
             _pageCnt = Mathf.CeilToInt(
-                (float)SingletonBehaviour<GameTextureManager>.singleton.textures.Count / itemsPerPage);
+                (float)GameTextureManager.singleton.textures.Count / itemsPerPage);
             pageText.text = $"{_page + 1}/{_pageCnt}";
 
             for (int i = 0, index = itemsPerPage * _page; i < itemsPerPage; i++, index++)
             {
-                if (index < SingletonBehaviour<GameTextureManager>.singleton.textures.Count)
+                if (index < GameTextureManager.singleton.textures.Count)
                 {
                     grid.GetChild(i).gameObject.SetActive(true);
 
                     var image = grid.GetChild(i).GetChild(0).GetComponent<RawImage>();
-                    if (SingletonBehaviour<GameTextureManager>.singleton.previews[index])
-                        image.texture = SingletonBehaviour<GameTextureManager>.singleton.previews[index];
+                    if (GameTextureManager.singleton.previews[index])
+                        image.texture = GameTextureManager.singleton.previews[index];
                     else
-                        image.texture = SingletonBehaviour<GameTextureManager>.singleton.textures[index];
+                        image.texture = GameTextureManager.singleton.textures[index];
                     if (image.texture != null) Util.SizeToParent(image);
 
                     grid.GetChild(i).GetChild(1).GetComponent<TextMeshProUGUI>().text =
-                        index < SingletonBehaviour<GameTextureManager>.singleton.defaultTextureCount
+                        index < GameTextureManager.singleton.defaultTextureCount
                             ? LocalizationManager.Localize($"textureName{index + 1}")
-                            : $"{LocalizationManager.Localize("custom")}{index + 1 - SingletonBehaviour<GameTextureManager>.singleton.defaultTextureCount}";
+                            : $"{LocalizationManager.Localize("custom")}{index + 1 - GameTextureManager.singleton.defaultTextureCount}";
                 }
                 else
                 {
@@ -117,7 +117,7 @@ namespace UI
             using var request = UnityWebRequestTexture.GetTexture("file://" + path);
             yield return request.SendWebRequest();
             var texture = DownloadHandlerTexture.GetContent(request);
-            SingletonBehaviour<GameTextureManager>.singleton.AddTexture(texture, path);
+            GameTextureManager.singleton.AddTexture(texture, path);
             Refresh();
         }
     }

@@ -28,8 +28,8 @@ namespace UI
             if (isExpanded) Collapse();
             else Expand();
 
-            if (SingletonBehaviour<PhoneParamController>.singleton)
-                SingletonBehaviour<PhoneParamController>.singleton.phoneParam.phoneAttachmentParams[attachmentIndex]
+            if (PhoneParamController.singleton)
+                PhoneParamController.singleton.phoneParam.phoneAttachmentParams[attachmentIndex]
                     .isActive = isExpanded;
         }
 

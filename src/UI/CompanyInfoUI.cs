@@ -36,7 +36,7 @@ namespace UI
 
         private void Start()
         {
-            _chosenLogo = SingletonBehaviour<GameTextureManager>.singleton.logos[DataSerializer.Load("ChosenLogoIndex", 0)];
+            _chosenLogo = GameTextureManager.singleton.logos[DataSerializer.Load("ChosenLogoIndex", 0)];
             icon.texture = _chosenLogo;
             LogoManager.onLogoChanged += OnLogoChanged;
             tutorialToggle.isOn = !Util.HasKey("tutorialShown");
@@ -70,7 +70,7 @@ namespace UI
             DataSerializer.Save("sandboxMode", sandboxToggle.isOn);
             DataSerializer.Save("companyName", inputField.text);
             DataSerializer.Save("perkIndex", Array.IndexOf(perkData.perks, _chosenPerk));
-            SingletonBehaviour<MenuUI>.singleton.StartGame(true);
+            MenuUI.singleton.StartGame(true);
         }
 
         public void ChangePerk()

@@ -32,7 +32,7 @@ namespace UI
             for (var i = 0; i < companyInfo.phoneSellInfos.Count; i++)
             {
                 var one = companyInfo.phoneSellInfos[i];
-                if (Util.ParseIntDate(one.publishTime) > SingletonBehaviour<GameManager>.singleton.currentTime)
+                if (Util.ParseIntDate(one.publishTime) > GameManager.singleton.currentTime)
                     break;
                 var inst = i >= container.childCount ? Instantiate(itemPrefab, container) : container.GetChild(i).gameObject;
                 inst.SetActive(true);

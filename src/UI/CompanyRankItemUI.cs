@@ -29,7 +29,7 @@ namespace UI
             _companyInfo = companyInfo;
             rankText.text = rank.ToString();
 
-            var percent = SingletonBehaviour<StockManager>.singleton.GetBoughtPercent(companyInfo);
+            var percent = StockManager.singleton.GetBoughtPercent(companyInfo);
             if (money <= 0 && !companyInfo.isSelf)
             {
                 moneyText.text = Assets.SimpleLocalization.Scripts.LocalizationManager.Localize("bankrupt");
@@ -68,7 +68,7 @@ namespace UI
                     sell.interactable = percent > 0;
                     if (sell.interactable)
                     {
-                        var earn = SingletonBehaviour<StockManager>.singleton.GetEarnPercentage(companyInfo);
+                        var earn = StockManager.singleton.GetEarnPercentage(companyInfo);
                         var earnText = earn >= 0 ? "profitEarned" : "lossGet";
                         hoverHintUI.hint = earnText.Loc() + $" {earn * 100:0.00}%";
                         sell.image.color = earn >= 0 ? profitColor : lossColor;
@@ -83,27 +83,27 @@ namespace UI
 
         public void ShowBuy()
         {
-            SingletonBehaviour<CompanyRankUI>.singleton.buyStockUI.Show(_companyInfo);
+            CompanyRankUI.singleton.buyStockUI.Show(_companyInfo);
         }
 
         public void ShowSell()
         {
-            SingletonBehaviour<CompanyRankUI>.singleton.sellStockUI.Show(_companyInfo);
+            CompanyRankUI.singleton.sellStockUI.Show(_companyInfo);
         }
 
         public void ShowTrend()
         {
-            SingletonBehaviour<CompanyRankUI>.singleton.trendUI.Show(_companyInfo);
+            CompanyRankUI.singleton.trendUI.Show(_companyInfo);
         }
 
         public void ShowProduct()
         {
-            SingletonBehaviour<CompanyRankUI>.singleton.productUI.Show(_companyInfo);
+            CompanyRankUI.singleton.productUI.Show(_companyInfo);
         }
 
         public void ShowPoach()
         {
-            SingletonBehaviour<CompanyRankUI>.singleton.poachUI.Show(_companyInfo);
+            CompanyRankUI.singleton.poachUI.Show(_companyInfo);
         }
     }
 }

@@ -34,17 +34,17 @@ namespace UI
             var pos = comingFrom.position;
             // the pos is in world space or canvas space
             if (isWorldTrans)
-                pos = SingletonBehaviour<CanvasManager>.singleton.WorldPosToCanvasPos(comingFrom.transform.position + Vector3.up * 2);
+                pos = CanvasManager.singleton.WorldPosToCanvasPos(comingFrom.transform.position + Vector3.up * 2);
             else
                 pos += Vector3.up * 2;
 
             _spriteIndex = spriteIndex;
             button.interactable = true;
             _amount = amount;
-            Util.Play(SingletonBehaviour<SoundEffectsManager>.singleton.contribute, Random.Range(0.8f, 1.2f));
-            bubble.color = SingletonBehaviour<ColorPalette>.singleton.colorsByScoreType[spriteIndex - 5];
+            Util.Play(SoundEffectsManager.singleton.contribute, Random.Range(0.8f, 1.2f));
+            bubble.color = ColorPalette.singleton.colorsByScoreType[spriteIndex - 5];
             gameObject.SetActive(true);
-            transform.SetParent(SingletonBehaviour<CanvasManager>.singleton.transform);
+            transform.SetParent(CanvasManager.singleton.transform);
             transform.localScale = Vector3.zero;
             _expanded = false;
 
@@ -57,7 +57,7 @@ namespace UI
             {
                 // recompute the position to align with other ui after the transformation
                 if (isWorldTrans)
-                    pos = SingletonBehaviour<CanvasManager>.singleton.WorldPosToCanvasPos(comingFrom.transform.position + Vector3.up * 2);
+                    pos = CanvasManager.singleton.WorldPosToCanvasPos(comingFrom.transform.position + Vector3.up * 2);
                 transform.position = pos;
             }));
 
@@ -65,7 +65,7 @@ namespace UI
             {
                 // recompute the position to align with other ui after the transformation
                 if (isWorldTrans)
-                    pos = SingletonBehaviour<CanvasManager>.singleton.WorldPosToCanvasPos(comingFrom.transform.position + Vector3.up * 2);
+                    pos = CanvasManager.singleton.WorldPosToCanvasPos(comingFrom.transform.position + Vector3.up * 2);
                 transform.position = pos;
             }));
 
@@ -83,13 +83,13 @@ namespace UI
                         task.phoneData.appearanceScore += _amount;
                         break;
                     case 8:
-                        SingletonBehaviour<GameManager>.singleton.researchCnt += _amount;
+                        GameManager.singleton.researchCnt += _amount;
                         break;
                     case 9:
                         task.attrDevelopData.developScore += _amount;
                         break;
                     case 10:
-                        SingletonBehaviour<GameManager>.singleton.refreshTokens += _amount;
+                        GameManager.singleton.refreshTokens += _amount;
                         break;
 
                 }
@@ -109,12 +109,12 @@ namespace UI
         private Vector3 GetTargetPos(TaskData task, int index)
         {
             if (index == 8)
-                return SingletonBehaviour<UIManager>.singleton.research.transform.position + Vector3.up * 0.1f;
+                return UIManager.singleton.research.transform.position + Vector3.up * 0.1f;
 
             if (index == 10)
-                return SingletonBehaviour<UIManager>.singleton.refreshTokens.transform.position + Vector3.up * 0.1f;
+                return UIManager.singleton.refreshTokens.transform.position + Vector3.up * 0.1f;
 
-            foreach (var p in SingletonBehaviour<PhoneListUI>.singleton.phoneUIItems)
+            foreach (var p in PhoneListUI.singleton.phoneUIItems)
             {
                 if (p.isActiveAndEnabled && p.phoneState == PhoneUIItem.PhoneState.Developing && p.taskUIItem.task == task)
                 {
@@ -125,9 +125,9 @@ namespace UI
                 }
             }
 
-            if (index == 9 && SingletonBehaviour<AttrDevelopUIItem>.singleton)
+            if (index == 9 && AttrDevelopUIItem.singleton)
             {
-                return SingletonBehaviour<AttrDevelopUIItem>.singleton.scoreText.rectTransform.position - Vector3.up * 0.1f;
+                return AttrDevelopUIItem.singleton.scoreText.rectTransform.position - Vector3.up * 0.1f;
             }
 
             return Vector3.zero;

@@ -44,11 +44,11 @@ namespace UI
                 switch (showType)
                 {
                     case ShowType.Hired:
-                        return SingletonBehaviour<EmployeeManager>.singleton.hiredEmployeesData;
+                        return EmployeeManager.singleton.hiredEmployeesData;
                     case ShowType.Backup:
-                        return SingletonBehaviour<EmployeeManager>.singleton.backupEmployees;
+                        return EmployeeManager.singleton.backupEmployees;
                     case ShowType.All:
-                        return SingletonBehaviour<EmployeeManager>.singleton.allEmployees;
+                        return EmployeeManager.singleton.allEmployees;
                     default:
                         return null;
                 }
@@ -122,13 +122,13 @@ namespace UI
             _onClosed = onClosed;
             if (!gameObject.activeSelf)
             {
-                SingletonBehaviour<UIManager>.singleton.Switch(gameObject, true);
+                UIManager.singleton.Switch(gameObject, true);
             }
         }
 
         public void Close()
         {
-            SingletonBehaviour<UIManager>.singleton.ClearShowing();
+            UIManager.singleton.ClearShowing();
         }
 
         private void OnEnable()

@@ -35,9 +35,9 @@ namespace UI
         void Start()
         {
             _empCnt = Util.GetInt("startEmp", 3);
-            if(_empCnt>SingletonBehaviour<EmployeeManager>.singleton.hiredEmployees.Count)
+            if(_empCnt>EmployeeManager.singleton.hiredEmployees.Count)
             {
-                _empCnt = SingletonBehaviour<EmployeeManager>.singleton.hiredEmployees.Count;
+                _empCnt = EmployeeManager.singleton.hiredEmployees.Count;
             }
             confirmButton.button.interactable = false;
             for (int i = 0; i < toggleButtons.Length; i++)
@@ -70,7 +70,7 @@ namespace UI
         {
             int[] ids = selectedEmployeeIds.ToArray();
             DataSerializer.Save2("SelectedEmployees", ids);
-            var empDatas = SingletonBehaviour<EmployeeManager>.singleton.hiredEmployees
+            var empDatas = EmployeeManager.singleton.hiredEmployees
                 .ToDictionary(x=>x.id,x=>x.employeeData);
             _abilities.Clear();
             _jobs.Clear();
@@ -87,13 +87,13 @@ namespace UI
 
         public void NextPage()
         {
-            if ((_page + 1) * employeeStatUis.Length >= SingletonBehaviour<EmployeeManager>.singleton.hiredEmployees.Count)
+            if ((_page + 1) * employeeStatUis.Length >= EmployeeManager.singleton.hiredEmployees.Count)
             {
                 return;
             }
             _page++;
             Refresh();
-            nextButton.interactable = (_page + 1) * employeeStatUis.Length < SingletonBehaviour<EmployeeManager>.singleton.hiredEmployees.Count;
+            nextButton.interactable = (_page + 1) * employeeStatUis.Length < EmployeeManager.singleton.hiredEmployees.Count;
         }
         public void PreviousPage()
         {
@@ -126,7 +126,7 @@ namespace UI
 
         private void Refresh()
         {
-            List<Employee> hiredEmployees = SingletonBehaviour<EmployeeManager>.singleton.hiredEmployees;
+            List<Employee> hiredEmployees = EmployeeManager.singleton.hiredEmployees;
             for (int i = 0; i < employeeStatUis.Length; i++)
             {
                 int d = _page * employeeStatUis.Length + i;
@@ -143,7 +143,7 @@ namespace UI
                 }
             }
             previousButton.interactable = _page > 0;
-            nextButton.interactable = (_page + 1) * employeeStatUis.Length < SingletonBehaviour<EmployeeManager>.singleton.hiredEmployees.Count;
+            nextButton.interactable = (_page + 1) * employeeStatUis.Length < EmployeeManager.singleton.hiredEmployees.Count;
         }
     }
 

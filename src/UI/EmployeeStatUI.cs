@@ -22,13 +22,13 @@ namespace UI
         {
             if (!globalStat)
             {
-                globalStat = Instantiate(SingletonBehaviour<EmployeeManager>.singleton.statUIPrefab, SingletonBehaviour<CanvasManager>.singleton.transform)
+                globalStat = Instantiate(EmployeeManager.singleton.statUIPrefab, CanvasManager.singleton.transform)
                 .GetComponent<EmployeeStatUI>();
                 globalStat.transform.localPosition = new Vector3(0, 0, -2000);
             }
             globalStat.Init(employeeData,true);
 
-            SingletonBehaviour<GameManager>.singleton.PauseGame();
+            GameManager.singleton.PauseGame();
         }
 
         public static void HideGlobalStat()
@@ -85,22 +85,22 @@ namespace UI
                 Util.SetString($"customName{employeeData.id}", employeeData.name);
             }
 
-            SingletonBehaviour<UIManager>.singleton.ToggleHotkey(!_changingName);
+            UIManager.singleton.ToggleHotkey(!_changingName);
 
             if (_changingName)
             {
-                SingletonBehaviour<CameraManager>.singleton.DisableMovement();
+                CameraManager.singleton.DisableMovement();
             }
             else
             {
-                SingletonBehaviour<CameraManager>.singleton.EnableMovement();
+                CameraManager.singleton.EnableMovement();
             }
         }
 
 
         public void Close()
         {
-            SingletonBehaviour<GameManager>.singleton.ResumeGame();
+            GameManager.singleton.ResumeGame();
 
             transform.DOKill();
             transform.DOScale(Vector3.zero, 0.2f).SetEase(Ease.OutSine)
@@ -122,13 +122,13 @@ namespace UI
 
             specialtyText.text = Util.Loc(((PhoneType) empData.specialty).ToString());
             specialtyHint.hint = Util.Loc("specialtyDesc",
-                SingletonBehaviour<EmployeeManager>.singleton.specialztyBoostValue, specialtyText.text);
+                EmployeeManager.singleton.specialztyBoostValue, specialtyText.text);
 
             if (empData.ability >= empData.talent)
                 abilityText.text += "(max)";
             salaryText.text = "" + empData.salary;
             exp.fillAmount = 1 - empData.neededExperience /
-                             SingletonBehaviour<EmployeeManager>.singleton.expNeededByAbility.Evaluate(empData.ability / 100f);
+                             EmployeeManager.singleton.expNeededByAbility.Evaluate(empData.ability / 100f);
             closeButton.SetActive(closeable);
             if (jumpButton) jumpButton.SetActive(!closeable);
             _employeeData = empData;
@@ -155,18 +155,18 @@ namespace UI
         public void JumpToPos()
         {
             Employee employee =
-                SingletonBehaviour<EmployeeManager>.singleton.hiredEmployees.Find(emp =>
+                EmployeeManager.singleton.hiredEmployees.Find(emp =>
                     emp.employeeData.id == employeeData.id);
 
             if (!employee)
                 return;
-            SingletonBehaviour<CameraManager>.singleton.JumpToPos(employee.transform.position);
-            SingletonBehaviour<UIManager>.singleton.ClearShowing(true);
-            SingletonBehaviour<ButtonHint>.singleton.Hide();
+            CameraManager.singleton.JumpToPos(employee.transform.position);
+            UIManager.singleton.ClearShowing(true);
+            ButtonHint.singleton.Hide();
         }
         private void RefreshJob()
         {
-            typeText.text = SingletonBehaviour<TranslationManager>.singleton.jobToChinese[(int)employeeData.type];
+            typeText.text = TranslationManager.singleton.jobToChinese[(int)employeeData.type];
             if (jobHint)
                 switch (employeeData.type)
                 {
@@ -191,7 +191,7 @@ namespace UI
 
             if (employeeData.type == EmployeeType.ProductManager)
             {
-                if (SingletonBehaviour<GameManager>.singleton.GetTransferCardCnt(TransferCardType.Common) <= 0)
+                if (GameManager.singleton.GetTransferCardCnt(TransferCardType.Common) <= 0)
                 {
                     Toast.instance.Show(LocalizationManager.Localize("noTransferCard"), 3);
                     return;
@@ -199,30 +199,30 @@ namespace UI
             }
             else
             {
-                if (SingletonBehaviour<GameManager>.singleton.GetTransferCardCnt(TransferCardType.Common) <= 0 && SingletonBehaviour<GameManager>.singleton.GetTransferCardCnt(TransferCardType.Special) <= 0)
+                if (GameManager.singleton.GetTransferCardCnt(TransferCardType.Common) <= 0 && GameManager.singleton.GetTransferCardCnt(TransferCardType.Special) <= 0)
                 {
                     Toast.instance.Show(LocalizationManager.Localize("noTransferCard"), 3);
                     return;
                 }
             }
-            SingletonBehaviour<TransferJobUI>.singleton.Show(employeeData, RefreshJob);
+            TransferJobUI.singleton.Show(employeeData, RefreshJob);
         }
 
         public void OnFireClicked()
         {
-            if (SingletonBehaviour<EmployeeManager>.singleton.hiredEmployees.Count <= 1)
+            if (EmployeeManager.singleton.hiredEmployees.Count <= 1)
             {
                 Toast.instance.Show(LocalizationManager.Localize("leastEmp"), 3);
                 return;
             }
 
-            if (SingletonBehaviour<GameManager>.singleton.currentMoney < _employeeData.salary * 3)
+            if (GameManager.singleton.currentMoney < _employeeData.salary * 3)
             {
                 Toast.instance.Show(LocalizationManager.Localize("notEnough"), 3);
                 fireButton.Resume();
                 return;
             }
-            SingletonBehaviour<EmployeeManager>.singleton.FireEmployee(_employeeData);
+            EmployeeManager.singleton.FireEmployee(_employeeData);
 
             onFired?.Invoke();
 

@@ -66,11 +66,11 @@ namespace UI
                            SelectableObject.SelectState.Hovered;
                 if (_hovered)
                 {
-                    SingletonBehaviour<EmployeeDetailUI>.singleton.Show(employee);
+                    EmployeeDetailUI.singleton.Show(employee);
                 }
                 else
                 {
-                    SingletonBehaviour<EmployeeDetailUI>.singleton.Hide(employee);
+                    EmployeeDetailUI.singleton.Hide(employee);
                 }
             }
         }

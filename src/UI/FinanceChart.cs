@@ -39,17 +39,17 @@ namespace UI
             var xAxis = lineChart.EnsureChartComponent<XAxis>();
             xAxis.ClearData();
 
-            foreach (var pair in SingletonBehaviour<StatisticsManager>.singleton.moneyPerMonth)
+            foreach (var pair in StatisticsManager.singleton.moneyPerMonth)
             {
                 xAxis.AddData($"{pair.Key/100}/{pair.Key%100:00}");
                 lineChart.AddData(0, pair.Value);
             }
 
-            if (SingletonBehaviour<StatisticsManager>.singleton.moneyPerMonth.Count <= 0)
+            if (StatisticsManager.singleton.moneyPerMonth.Count <= 0)
             {
-                var time = SingletonBehaviour<GameManager>.singleton.currentTime;
+                var time = GameManager.singleton.currentTime;
                 xAxis.AddData($"{time.Year}/{time.Month:00}");
-                lineChart.AddData(0, SingletonBehaviour<GameManager>.singleton.currentMoney);
+                lineChart.AddData(0, GameManager.singleton.currentMoney);
 
             }
             
@@ -59,16 +59,16 @@ namespace UI
             pieChart.UpdateDataName(0,3, Assets.SimpleLocalization.Scripts.LocalizationManager.Localize("prodMgr"));
             
             pieChart.UpdateData(0, 0,
-                SingletonBehaviour<EmployeeManager>.singleton.hiredEmployees.Count(employee =>
+                EmployeeManager.singleton.hiredEmployees.Count(employee =>
                     employee.employeeData.type == EmployeeType.HardwareEngineer));
             pieChart.UpdateData(0, 1,
-                SingletonBehaviour<EmployeeManager>.singleton.hiredEmployees.Count(employee =>
+                EmployeeManager.singleton.hiredEmployees.Count(employee =>
                     employee.employeeData.type == EmployeeType.SoftwareEngineer));
             pieChart.UpdateData(0, 2,
-                SingletonBehaviour<EmployeeManager>.singleton.hiredEmployees.Count(employee =>
+                EmployeeManager.singleton.hiredEmployees.Count(employee =>
                     employee.employeeData.type == EmployeeType.Designer));
             pieChart.UpdateData(0, 3,
-                SingletonBehaviour<EmployeeManager>.singleton.hiredEmployees.Count(employee =>
+                EmployeeManager.singleton.hiredEmployees.Count(employee =>
                     employee.employeeData.type == EmployeeType.ProductManager));
 
             var serie = radarChart.GetSerie<Radar>();
@@ -76,14 +76,14 @@ namespace UI
             var cood = radarChart.EnsureChartComponent<RadarCoord>();
             var phoneTypes = Enum.GetNames(typeof(PhoneType));
             var maxLevel = Math.Max(5,
-                SingletonBehaviour<ProficiencyManager>.singleton.levels.Max(level => level.level));
+                ProficiencyManager.singleton.levels.Max(level => level.level));
             for (var i = 0; i < phoneTypes.Length; i++)
             {
                 var phoneType = phoneTypes[i];
                 cood.UpdateIndicator(i,
                     Util.Loc(phoneType),
                     0, maxLevel);
-                serie.UpdateData(0, i, SingletonBehaviour<ProficiencyManager>.singleton.GetLevel((PhoneType) i));
+                serie.UpdateData(0, i, ProficiencyManager.singleton.GetLevel((PhoneType) i));
             }
 
             barChart.GetSerie<Bar>().serieName = Util.Loc("marketShare");
@@ -93,10 +93,10 @@ namespace UI
                 PhoneType phoneType = (PhoneType) i;
                 axis.UpdateData(i, Util.Loc(phoneType.ToString()));
                 barChart.UpdateData(0, i,
-                    SingletonBehaviour<SellCountCalculator>.singleton.GetMarketShare(phoneType));
+                    SellCountCalculator.singleton.GetMarketShare(phoneType));
             }
             var continentIndex = DataSerializer.Load<int>("continentIndex", 0);
-            var continent = SingletonBehaviour<SellCountCalculator>.singleton.continentData.allContinentData[continentIndex];
+            var continent = SellCountCalculator.singleton.continentData.allContinentData[continentIndex];
             var continentName = Util.Loc(continent.continentName);
             phoneTypeRatioChart.EnsureChartComponent<Title>().text =
                 Util.Loc("phoneTypeRatio") + "(" + continentName + ")";

@@ -25,7 +25,7 @@ namespace UI
             RefreshLoans();
             RefreshInvestments();
             RefreshInfos();
-            _ledgerYear = SingletonBehaviour<GameManager>.singleton.currentTime.Year;
+            _ledgerYear = GameManager.singleton.currentTime.Year;
             RefreshLedger();
         }
 
@@ -33,10 +33,10 @@ namespace UI
         {
             _stringBuilder.Clear();
             _stringBuilder.AppendLine(Util.Loc("companyRegion",
-                Util.Loc(SingletonBehaviour<SellCountCalculator>.singleton.currentContinent.continentName)));
+                Util.Loc(SellCountCalculator.singleton.currentContinent.continentName)));
             _stringBuilder.AppendLine(Util.Loc("companyDirection") + ": " +
-                                      Util.Loc(SingletonBehaviour<PerkManager>.singleton.currentPerk.perkName));
-            _stringBuilder.AppendLine(string.Format(Assets.SimpleLocalization.Scripts.LocalizationManager.Localize("totalEmployeeAbility"), SingletonBehaviour<EmployeeManager>.singleton.hiredEmployees.Sum(emp => emp.employeeData.ability)));
+                                      Util.Loc(PerkManager.singleton.currentPerk.perkName));
+            _stringBuilder.AppendLine(string.Format(Assets.SimpleLocalization.Scripts.LocalizationManager.Localize("totalEmployeeAbility"), EmployeeManager.singleton.hiredEmployees.Sum(emp => emp.employeeData.ability)));
             _stringBuilder.AppendLine(Util.Loc("salesBonus",StatAdditionManager.GetAddition(StatAddition.Stat.Sales)*100f));
             _stringBuilder.AppendLine(Util.Loc("fanConversionRateBonus", StatAdditionManager.GetAddition(StatAddition.Stat.Fan)*100f));
             _stringBuilder.AppendLine(Util.Loc("luckBonus", StatAdditionManager.GetAddition(StatAddition.Stat.Luck)*100f));
@@ -46,7 +46,7 @@ namespace UI
         private void RefreshLoans()
         {
             _stringBuilder.Clear();
-            foreach (Loan loan in SingletonBehaviour<LoanManager>.singleton.loans)
+            foreach (Loan loan in LoanManager.singleton.loans)
             {
                 _stringBuilder.AppendLine( string.Format(Assets.SimpleLocalization.Scripts.LocalizationManager.Localize("repaymentFunds"), loan.dueDay, loan.amount));
             }
@@ -60,7 +60,7 @@ namespace UI
         private void RefreshInvestments()
         {
             _stringBuilder.Clear();
-            foreach (Investment investment in SingletonBehaviour<LoanManager>.singleton.investments)
+            foreach (Investment investment in LoanManager.singleton.investments)
             {
                 _stringBuilder.AppendLine(string.Format(Assets.SimpleLocalization.Scripts.LocalizationManager.Localize("sellEquityPercentageGetFunding"), investment.investDay,investment.percent*100,investment.amount));
             }
@@ -76,11 +76,11 @@ namespace UI
             long expense = 0;
             ledgerTitle.text = Util.Loc("ledger",_ledgerYear);
             ledgerLPage.SetActive(
-                _ledgerYear > SingletonBehaviour<GameManager>.singleton.startTime.Year);
+                _ledgerYear > GameManager.singleton.startTime.Year);
             ledgerRPage.SetActive(
-                _ledgerYear < SingletonBehaviour<GameManager>.singleton.currentTime.Year);
+                _ledgerYear < GameManager.singleton.currentTime.Year);
             _stringBuilder.Clear();
-            foreach (StatisticsManager.Ledger ledger in SingletonBehaviour<StatisticsManager>.singleton.ledger)
+            foreach (StatisticsManager.Ledger ledger in StatisticsManager.singleton.ledger)
             {
                 if (ledger.date.Year == _ledgerYear)
                 {
@@ -107,8 +107,8 @@ namespace UI
         public void AddLedgerYear(int delta)
         {
             _ledgerYear += delta;
-            _ledgerYear = Mathf.Clamp(_ledgerYear, SingletonBehaviour<GameManager>.singleton.startTime.Year,
-                SingletonBehaviour<GameManager>.singleton.currentTime.Year);
+            _ledgerYear = Mathf.Clamp(_ledgerYear, GameManager.singleton.startTime.Year,
+                GameManager.singleton.currentTime.Year);
             RefreshLedger();
         }
     }

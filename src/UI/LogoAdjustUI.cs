@@ -22,7 +22,7 @@ namespace UI
             _size = sizeSlider.slider.value;
             // The horizontal extent grows by the front's horizontalRoundnessBack divided by 1.5;
             // with size 1 and roundness 0.3 the drag size is (0.7, 0.5).
-            var extra = SingletonBehaviour<PhoneParamController>.singleton.front.horizontalRoundnessBack / 1.5f;
+            var extra = PhoneParamController.singleton.front.horizontalRoundnessBack / 1.5f;
             dragMover.size = new Vector2(_size / 2f + extra, _size / 2f);
             sizeSlider.onSlided += OnSizeSlided;
             posSlider.OnValueChanged += OnPosChanged;
@@ -36,21 +36,21 @@ namespace UI
 
         private void OnPosChanged(Vector2 pos)
         {
-            var extra = SingletonBehaviour<PhoneParamController>.singleton.front.horizontalRoundnessBack / 1.5f;
+            var extra = PhoneParamController.singleton.front.horizontalRoundnessBack / 1.5f;
             // Passes half the size plus the roundness extra horizontally, half the size
             // vertically, and a quarter of the size as the last limit.
             Util.SetPosLimited(pos, logo, phoneCornerLocator.bottomRight, phoneCornerLocator.topLeft,
                 _size / 2f + extra, _size / 2f, _size / 4f);
-            SingletonBehaviour<PhoneParamController>.singleton.phoneParam.logoPos = logo.localPosition;
+            PhoneParamController.singleton.phoneParam.logoPos = logo.localPosition;
         }
 
         private void OnSizeSlided(float size)
         {
             logo.localScale = Vector3.one * size;
             _size = size;
-            var extra = SingletonBehaviour<PhoneParamController>.singleton.front.horizontalRoundnessBack / 1.5f;
+            var extra = PhoneParamController.singleton.front.horizontalRoundnessBack / 1.5f;
             dragMover.size = new Vector2(_size / 2f + extra, _size / 2f);
-            SingletonBehaviour<PhoneParamController>.singleton.phoneParam.logoSize = size;
+            PhoneParamController.singleton.phoneParam.logoSize = size;
         }
 
         /// <summary>

@@ -45,21 +45,21 @@ namespace UI
         {
             for (var i = 0; i < delay; i++)
             {
-                SingletonBehaviour<SoundEffectsManager>.singleton.hit.Play(Random.Range(0.8f, 1.2f));
+                SoundEffectsManager.singleton.hit.Play(Random.Range(0.8f, 1.2f));
                 scoreText.text = $"{Random.Range(1, 100)}";
                 yield return _waitForSeconds;
             }
 		
-            var expectedScore = SingletonBehaviour<SellCountCalculator>.singleton.qualityToExpectedScore.Evaluate(phoneData.qualityRatio);
+            var expectedScore = SellCountCalculator.singleton.qualityToExpectedScore.Evaluate(phoneData.qualityRatio);
             var scoreMoreThenNormalBasedOnQuality = phoneData.hardwareScore;
             if (rateScoreIndex == 1)
                 scoreMoreThenNormalBasedOnQuality = phoneData.softwareScore;
             if (rateScoreIndex == 2)
                 scoreMoreThenNormalBasedOnQuality = phoneData.appearanceScore;
-            var scoreDiffRatio = scoreMoreThenNormalBasedOnQuality / (SingletonBehaviour<PhoneDataManager>.singleton.phoneTypeData[(int) phoneData.phoneType].scoreWeight[rateScoreIndex] * expectedScore);
+            var scoreDiffRatio = scoreMoreThenNormalBasedOnQuality / (PhoneDataManager.singleton.phoneTypeData[(int) phoneData.phoneType].scoreWeight[rateScoreIndex] * expectedScore);
             var maxScore = qualityToHighestScore.Evaluate(phoneData.qualityRatio);
             var score = Mathf.RoundToInt(phoneScoreDiffRatioToScoreRatio.Evaluate(scoreDiffRatio) * 100);
-            score += Mathf.RoundToInt(priceRatioToScoreDelta.Evaluate(phoneData.price / SingletonBehaviour<SellCountCalculator>.singleton.costToExpectedPrice.Evaluate(phoneData.cost)));
+            score += Mathf.RoundToInt(priceRatioToScoreDelta.Evaluate(phoneData.price / SellCountCalculator.singleton.costToExpectedPrice.Evaluate(phoneData.cost)));
             score += Mathf.RoundToInt((phoneData.GetPhoneTypeMatchRatio() - 0.5f) * 20);
             if (phoneData.GetSloganMatchRatio() >= 0.85) score += 5;
             score += Random.Range(-randomRange, randomRange);

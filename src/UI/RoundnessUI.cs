@@ -27,9 +27,9 @@ namespace UI
             if (smoothnessSlider)
                 smoothnessSlider.onSlided += SetSmoothness;
 
-            SingletonBehaviour<PhoneParamController>.singleton.phoneParam.phoneAttachmentParams[attachmentIndex].size =
+            PhoneParamController.singleton.phoneParam.phoneAttachmentParams[attachmentIndex].size =
                 new Vector2(roundnessShapers[0].width, roundnessShapers[0].height);
-            SingletonBehaviour<PhoneParamController>.singleton.phoneParam.phoneAttachmentParams[attachmentIndex].roundness =
+            PhoneParamController.singleton.phoneParam.phoneAttachmentParams[attachmentIndex].roundness =
                 roundnessShapers[0].frontRoundness;
         }
         
@@ -57,14 +57,14 @@ namespace UI
                 shaper.Refresh();
             }
 
-            SingletonBehaviour<PhoneParamController>.singleton.phoneParam.phoneAttachmentParams[attachmentIndex]
+            PhoneParamController.singleton.phoneParam.phoneAttachmentParams[attachmentIndex]
                 .smoothness = smoothness;
         }
 
         private void SetPos(Vector2 pos)
         {
             Util.SetPosLimited(pos, transToMove, bottomLeft, topRight, roundnessShapers[0].width, roundnessShapers[0].height, 0);
-            SingletonBehaviour<PhoneParamController>.singleton.phoneParam.phoneAttachmentParams[attachmentIndex]
+            PhoneParamController.singleton.phoneParam.phoneAttachmentParams[attachmentIndex]
                 .localPos = transToMove.localPosition;
         }
 
@@ -80,7 +80,7 @@ namespace UI
                 shaper.width = width;
                 shaper.Refresh();
             }
-            SingletonBehaviour<PhoneParamController>.singleton.phoneParam.phoneAttachmentParams[attachmentIndex].size.x = width;
+            PhoneParamController.singleton.phoneParam.phoneAttachmentParams[attachmentIndex].size.x = width;
         }
 
         public void SetHeight(float height)
@@ -90,7 +90,7 @@ namespace UI
                 shaper.height = height;
                 shaper.Refresh();
             }
-            SingletonBehaviour<PhoneParamController>.singleton.phoneParam.phoneAttachmentParams[attachmentIndex].size.y = height;
+            PhoneParamController.singleton.phoneParam.phoneAttachmentParams[attachmentIndex].size.y = height;
         }
 
         public void SetRoundness(float roundness)
@@ -101,7 +101,7 @@ namespace UI
                 shaper.Refresh();
             }
 
-            SingletonBehaviour<PhoneParamController>.singleton.phoneParam.phoneAttachmentParams[attachmentIndex]
+            PhoneParamController.singleton.phoneParam.phoneAttachmentParams[attachmentIndex]
                 .roundness = roundness;
         }
         

@@ -34,8 +34,8 @@ namespace UI
             DataSerializer.ChangeProfile(saveId);
             if (DataSerializer.HasKey("money"))
             {
-                var continentName = SingletonBehaviour<MenuUI>.singleton.continentData.allContinentData[DataSerializer.Load<int>("continentIndex", 0)].continentName.Loc();
-                var perkName = SingletonBehaviour<MenuUI>.singleton.perkData.perks[DataSerializer.Load<int>("perkIndex", 0)].perkName.Loc();
+                var continentName = MenuUI.singleton.continentData.allContinentData[DataSerializer.Load<int>("continentIndex", 0)].continentName.Loc();
+                var perkName = MenuUI.singleton.perkData.perks[DataSerializer.Load<int>("perkIndex", 0)].perkName.Loc();
                 deleteBtn.SetActive(true);
                 companyName.text = DataSerializer.Load<string>("companyName", "");
                 saveInfo.text = DataSerializer.Load<DateTime>("time", DateTime.Now).ToLongDateString() + "\n" + 
@@ -57,7 +57,7 @@ namespace UI
 
         public void DeleteSave()
         {
-            SingletonBehaviour<Dialog>.singleton.Show("hint".Loc(), "sureDeleteSave".Loc(), "remove".Loc(), () =>
+            Dialog.singleton.Show("hint".Loc(), "sureDeleteSave".Loc(), "remove".Loc(), () =>
             {
                 DataSerializer.ChangeProfile(_index);
                 DataSerializer.DeleteAll();
@@ -74,11 +74,11 @@ namespace UI
             DataSerializer.ChangeProfile(_index);
             if (DataSerializer.HasKey("money"))
             {
-                SingletonBehaviour<MenuUI>.singleton.StartGame(false);
+                MenuUI.singleton.StartGame(false);
             }
             else
             {
-                SingletonBehaviour<MenuUI>.singleton.ChooseContinent();
+                MenuUI.singleton.ChooseContinent();
             }
         }
     }

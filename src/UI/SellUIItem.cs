@@ -18,8 +18,8 @@ namespace UI
 
         public void Init(SellingProduct sellingProduct)
         {
-            advertiseButton.SetActive(!SingletonBehaviour<SellCountCalculator>.singleton.GetIsAdvertised(sellingProduct));
-            SingletonBehaviour<SellCountCalculator>.singleton.onProductAdvertised += OnProductAdvertised;
+            advertiseButton.SetActive(!SellCountCalculator.singleton.GetIsAdvertised(sellingProduct));
+            SellCountCalculator.singleton.onProductAdvertised += OnProductAdvertised;
             _sellingProduct = sellingProduct;
             phoneName.text = sellingProduct.phoneData.phoneName;
             sellInfo.text = GenerateSellInfoString();
@@ -35,7 +35,7 @@ namespace UI
 
         private void OnDestroy()
         {
-            SingletonBehaviour<SellCountCalculator>.singleton.onProductAdvertised -= OnProductAdvertised;
+            SellCountCalculator.singleton.onProductAdvertised -= OnProductAdvertised;
         }
 
         private void OnProductAdvertised(SellingProduct sellingProduct)
@@ -61,14 +61,14 @@ namespace UI
 
         public void Advertise()
         {
-            SingletonBehaviour<AdvertiseUI>.singleton.Show(_sellingProduct);
+            AdvertiseUI.singleton.Show(_sellingProduct);
         }
 
         public void StopSelling()
         {
-            SingletonBehaviour<Dialog>.singleton.Show("stopSell".Loc(), "sureStopSell".Loc(_sellingProduct.phoneData.phoneName), "stopSell".Loc(), () =>
+            Dialog.singleton.Show("stopSell".Loc(), "sureStopSell".Loc(_sellingProduct.phoneData.phoneName), "stopSell".Loc(), () =>
             {
-                SingletonBehaviour<SellCountCalculator>.singleton.StopSelling(_sellingProduct);
+                SellCountCalculator.singleton.StopSelling(_sellingProduct);
             }, "cancel".Loc());
         }
     }

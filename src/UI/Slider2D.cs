@@ -111,7 +111,7 @@ namespace UI
         public void OnDrag(BaseEventData eventData)
         {
             targetPos = ((PointerEventData) eventData).position;
-            RectTransformUtility.ScreenPointToLocalPointInRectangle(container, targetPos, SingletonBehaviour<CameraManager>.singleton.canvasCamera, out targetPos);
+            RectTransformUtility.ScreenPointToLocalPointInRectangle(container, targetPos, CameraManager.singleton.canvasCamera, out targetPos);
             targetPos.x = Mathf.Clamp(targetPos.x, 0, width);
             targetPos.y = Mathf.Clamp(targetPos.y, 0, height);
         }

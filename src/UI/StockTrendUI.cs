@@ -20,7 +20,7 @@ namespace UI
             lineChart.EnsureChartComponent<Title>().text = companyInfo.name;
             lineChart.GetSerie(0).serieName = companyInfo.name;
             var axis = lineChart.EnsureChartComponent<XAxis>();
-            var startPos = SingletonBehaviour<GameManager>.singleton.gameTimeRatio;
+            var startPos = GameManager.singleton.gameTimeRatio;
             var middle = startPos - 0.1f;
             var deltaTime = (startPos - middle) / 20;
             for (int i = 0; i < 20; i++)
@@ -29,8 +29,8 @@ namespace UI
                 if (middle >= startPos) middle = startPos;
                 valueDic[i] = (long) (companyInfo.moneyCurve.Evaluate(middle) * OtherCompanyManager.singleton.moneyMulti);
                 lineChart.UpdateData(0, i, valueDic[i]);
-                DateTime camNow = new DateTime(Util.Lerp(SingletonBehaviour<GameManager>.singleton.startTime.Ticks,
-                    SingletonBehaviour<GameManager>.singleton.endTime.Ticks, middle));
+                DateTime camNow = new DateTime(Util.Lerp(GameManager.singleton.startTime.Ticks,
+                    GameManager.singleton.endTime.Ticks, middle));
                 axis.UpdateData(i, camNow.ToString("yyyy/MM/dd"));
             }
         }

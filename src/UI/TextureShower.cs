@@ -16,18 +16,18 @@ namespace UI
 
         private void OnTextureChanged(int id)
         {
-            if (id < 0 || id >= SingletonBehaviour<GameTextureManager>.singleton.textures.Count)
+            if (id < 0 || id >= GameTextureManager.singleton.textures.Count)
             {
                 image.texture = null;
                 return;
             }
-            if (SingletonBehaviour<GameTextureManager>.singleton.previews[id])
+            if (GameTextureManager.singleton.previews[id])
             {
-                image.texture = SingletonBehaviour<GameTextureManager>.singleton.previews[id];
+                image.texture = GameTextureManager.singleton.previews[id];
             }
             else
             {
-                image.texture = SingletonBehaviour<GameTextureManager>.singleton.textures[id];
+                image.texture = GameTextureManager.singleton.textures[id];
             }
         }
 

@@ -47,7 +47,7 @@ namespace UI
         {
             // Removal happens only in the confirm callback, followed by WarehouseUI.Refresh;
             // cancelling leaves the warehouse untouched.
-            SingletonBehaviour<Dialog>.singleton.Show(Util.Loc("sureToRemoveTitle"), Util.Loc("sureToRemove", Util.Loc(_gridItem.furName)), Util.Loc("confirmDelete"), () =>
+            Dialog.singleton.Show(Util.Loc("sureToRemoveTitle"), Util.Loc("sureToRemove", Util.Loc(_gridItem.furName)), Util.Loc("confirmDelete"), () =>
             {
               WarehouseManager.singleton.RemoveFromWarehouse(_gridItem.furnitureId);
               WarehouseUI.singleton.Refresh();
