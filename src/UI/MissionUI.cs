@@ -50,7 +50,7 @@ namespace UI
         {
             Mission currentMission = MissionManager.singleton.currentMission;
             description.text = $"{currentMission.description} ({currentMission.currentAmount}/{currentMission.targetAmount})";
-            progress.fillAmount = (float)currentMission.currentAmount / (float)currentMission.targetAmount;
+            progress.fillAmount = (float)currentMission.currentAmount / currentMission.targetAmount;
         }
 
         void OnMissionChanged()

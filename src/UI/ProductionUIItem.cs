@@ -33,7 +33,7 @@ namespace UI
 
         public void UpdateProgress()
         {
-            progress.fillAmount = (float) production.currentProductionCnt / (float) production.productionCnt;
+            progress.fillAmount = (float) production.currentProductionCnt / production.productionCnt;
             progressText.text = Util.Loc("producedUnits", production.currentProductionCnt);
         }
 
