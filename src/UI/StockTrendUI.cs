@@ -16,28 +16,28 @@ namespace UI
         {
             transform.DOKill();
             gameObject.SetActive(true);
-            transform.DOScale(UnityEngine.Vector3.one, 0.2f).SetEase(Ease.OutBack);
+            transform.DOScale(Vector3.one, 0.2f).SetEase(Ease.OutBack);
             lineChart.EnsureChartComponent<Title>().text = companyInfo.name;
             lineChart.GetSerie(0).serieName = companyInfo.name;
             var axis = lineChart.EnsureChartComponent<XAxis>();
-            var startPos = GameManager.singleton.gameTimeRatio;
-            var middle = startPos - 0.1f;
-            var deltaTime = (startPos - middle) / 20;
+            var nowRatio = GameManager.singleton.gameTimeRatio;
+            var sampleRatio = nowRatio - 0.1f;
+            var deltaTime = (nowRatio - sampleRatio) / 20;
             for (int i = 0; i < 20; i++)
             {
-                middle += deltaTime;
-                if (middle >= startPos) middle = startPos;
-                valueDic[i] = (long) (companyInfo.moneyCurve.Evaluate(middle) * OtherCompanyManager.singleton.moneyMulti);
+                sampleRatio += deltaTime;
+                if (sampleRatio >= nowRatio) sampleRatio = nowRatio;
+                valueDic[i] = (long) (companyInfo.moneyCurve.Evaluate(sampleRatio) * OtherCompanyManager.singleton.moneyMulti);
                 lineChart.UpdateData(0, i, valueDic[i]);
-                DateTime camNow = new DateTime(Util.Lerp(GameManager.singleton.startTime.Ticks,
-                    GameManager.singleton.endTime.Ticks, middle));
-                axis.UpdateData(i, camNow.ToString("yyyy/MM/dd"));
+                DateTime sampleDate = new DateTime(Util.Lerp(GameManager.singleton.startTime.Ticks,
+                    GameManager.singleton.endTime.Ticks, sampleRatio));
+                axis.UpdateData(i, sampleDate.ToString("yyyy/MM/dd"));
             }
         }
 
         public void Hide()
         {
-            transform.DOScale(UnityEngine.Vector3.zero, 0.2f).SetEase(Ease.OutSine).OnComplete(() =>
+            transform.DOScale(Vector3.zero, 0.2f).SetEase(Ease.OutSine).OnComplete(() =>
             {
                 gameObject.SetActive(false);
             });
