@@ -23,32 +23,31 @@ public static class Util
 
 	public static Vector3 GetGUIElementOffset(this RectTransform rect)
 	{
-		Rect rect2 = new Rect(0f, 0f, Screen.width, Screen.height);
-		Vector3[] array = new Vector3[4];
-		rect.GetWorldCorners(array);
-		float num = 0f;
+		Rect screenRect = new Rect(0f, 0f, Screen.width, Screen.height);
+		Vector3[] corners = new Vector3[4];
+		rect.GetWorldCorners(corners);
+		float x = 0f;
 		float y = 0f;
-		float z = 0f;
-		for (int i = 0; i < array.Length; i++)
+		for (int i = 0; i < corners.Length; i++)
 		{
-			if (array[i].x < rect2.xMin)
+			if (corners[i].x < screenRect.xMin)
 			{
-				num = rect2.xMin - array[i].x;
+				x = screenRect.xMin - corners[i].x;
 			}
-			if (array[i].x > rect2.xMax)
+			if (corners[i].x > screenRect.xMax)
 			{
-				num = rect2.xMax - array[i].x;
+				x = screenRect.xMax - corners[i].x;
 			}
-			if (array[i].y < rect2.yMin)
+			if (corners[i].y < screenRect.yMin)
 			{
-				y = rect2.yMin - array[i].y;
+				y = screenRect.yMin - corners[i].y;
 			}
-			if (array[i].y > rect2.yMax)
+			if (corners[i].y > screenRect.yMax)
 			{
-				y = rect2.yMax - array[i].y;
+				y = screenRect.yMax - corners[i].y;
 			}
 		}
-		return new Vector3(num, y, z);
+		return new Vector3(x, y, 0f);
 	}
 
 	public static Action<int> onResearchChanged;
@@ -88,11 +87,11 @@ public static class Util
 	public static PhoneData GetPreviousPhone()
 	{
 		PhoneData phoneData = null;
-		for (int num = TaskManager.singleton.onGoingTasks.Count - 1; num >= 0; num--)
+		for (int i = TaskManager.singleton.onGoingTasks.Count - 1; i >= 0; i--)
 		{
-			if (TaskManager.singleton.onGoingTasks[num].taskType == TaskType.PhoneDevelop)
+			if (TaskManager.singleton.onGoingTasks[i].taskType == TaskType.PhoneDevelop)
 			{
-				phoneData = TaskManager.singleton.onGoingTasks[num].phoneData;
+				phoneData = TaskManager.singleton.onGoingTasks[i].phoneData;
 				break;
 			}
 		}
@@ -187,19 +186,19 @@ public static class Util
 
 	public static float CalculateCurveArea(AnimationCurve curve, float stepSize)
 	{
-		float num = 0f;
-		for (int i = 0; (float)i < 1f / stepSize; i++)
+		float area = 0f;
+		for (int i = 0; i < 1f / stepSize; i++)
 		{
-			num += IntegralOnStep(stepSize * (float)i, curve.Evaluate(stepSize * (float)i), stepSize * (float)(i + 1), curve.Evaluate(stepSize * (float)(i + 1)));
+			area += IntegralOnStep(stepSize * i, curve.Evaluate(stepSize * i), stepSize * (i + 1), curve.Evaluate(stepSize * (i + 1)));
 		}
-		return num;
+		return area;
 	}
 
 	public static float IntegralOnStep(float x0, float y0, float x1, float y1)
 	{
-		float num = (y1 - y0) / (x1 - x0);
-		float num2 = y0 - num * x0;
-		return num / 2f * x1 * x1 + num2 * x1 - (num / 2f * x0 * x0 + num2 * x0);
+		float slope = (y1 - y0) / (x1 - x0);
+		float intercept = y0 - slope * x0;
+		return slope / 2f * x1 * x1 + intercept * x1 - (slope / 2f * x0 * x0 + intercept * x0);
 	}
 
 	public static void ChangeLayerRecursive(this Transform trans, int layer)
