@@ -212,66 +212,66 @@ public static class Util
 
 	public static void SetPosLimited(Vector2 targetPos, Transform transToMove, Transform bottomLeft, Transform topRight, float width, float height, float roundness = 0f)
 	{
-		Vector3 localPosition = bottomLeft.localPosition;
-		Vector3 localPosition2 = topRight.localPosition;
-		Vector2 vector = new Vector2((localPosition.x < localPosition2.x) ? 1 : (-1), (localPosition.y > localPosition2.y) ? 1 : (-1));
-		localPosition.x += width * vector.x;
-		localPosition2.x -= width * vector.x;
-		localPosition.y -= height * vector.y;
-		localPosition2.y += height * vector.y;
-		float num = Mathf.Lerp(localPosition.x, localPosition2.x, targetPos.x);
-		float num2 = Mathf.Lerp(localPosition.y, localPosition2.y, targetPos.y);
-		Vector3 localPosition3 = transToMove.localPosition;
+		Vector3 bottomLeftPos = bottomLeft.localPosition;
+		Vector3 topRightPos = topRight.localPosition;
+		Vector2 direction = new Vector2((bottomLeftPos.x < topRightPos.x) ? 1 : (-1), (bottomLeftPos.y > topRightPos.y) ? 1 : (-1));
+		bottomLeftPos.x += width * direction.x;
+		topRightPos.x -= width * direction.x;
+		bottomLeftPos.y -= height * direction.y;
+		topRightPos.y += height * direction.y;
+		float x = Mathf.Lerp(bottomLeftPos.x, topRightPos.x, targetPos.x);
+		float y = Mathf.Lerp(bottomLeftPos.y, topRightPos.y, targetPos.y);
+		Vector3 position = transToMove.localPosition;
 		if (roundness > 0f)
 		{
-			Vector2 vector2 = new Vector2(num, num2);
-			Vector2 vector3 = new Vector2(num, num2);
-			float num3 = Mathf.Max(localPosition2.x, localPosition.x);
-			float num4 = Mathf.Max(localPosition2.y, localPosition.y);
-			float num5 = Mathf.Min(localPosition2.x, localPosition.x);
-			float num6 = Mathf.Min(localPosition2.y, localPosition.y);
-			if (vector3.x > num3 - roundness)
+			Vector2 point = new Vector2(x, y);
+			Vector2 innerPoint = new Vector2(x, y);
+			float maxX = Mathf.Max(topRightPos.x, bottomLeftPos.x);
+			float maxY = Mathf.Max(topRightPos.y, bottomLeftPos.y);
+			float minX = Mathf.Min(topRightPos.x, bottomLeftPos.x);
+			float minY = Mathf.Min(topRightPos.y, bottomLeftPos.y);
+			if (innerPoint.x > maxX - roundness)
 			{
-				vector3.x = num3 - roundness;
+				innerPoint.x = maxX - roundness;
 			}
-			if (vector3.y > num4 - roundness)
+			if (innerPoint.y > maxY - roundness)
 			{
-				vector3.y = num4 - roundness;
+				innerPoint.y = maxY - roundness;
 			}
-			if (vector3.x < num5 + roundness)
+			if (innerPoint.x < minX + roundness)
 			{
-				vector3.x = num5 + roundness;
+				innerPoint.x = minX + roundness;
 			}
-			if (vector3.y < num6 + roundness)
+			if (innerPoint.y < minY + roundness)
 			{
-				vector3.y = num6 + roundness;
+				innerPoint.y = minY + roundness;
 			}
-			if ((vector2 - vector3).magnitude > roundness)
+			if ((point - innerPoint).magnitude > roundness)
 			{
-				vector2 = vector3 + (vector2 - vector3).normalized * roundness;
+				point = innerPoint + (point - innerPoint).normalized * roundness;
 			}
-			num = vector2.x;
-			num2 = vector2.y;
+			x = point.x;
+			y = point.y;
 		}
-		localPosition3.x = num;
-		localPosition3.y = num2;
-		transToMove.localPosition = localPosition3;
+		position.x = x;
+		position.y = y;
+		transToMove.localPosition = position;
 	}
 
 	public static Vector2 GetRatioByPos(Vector3 localPos, Transform bottomLeft, Transform topRight, float width, float height)
 	{
-		Vector3 localPosition = bottomLeft.localPosition;
-		Vector3 localPosition2 = topRight.localPosition;
-		Vector2 vector = new Vector2((localPosition.x < localPosition2.x) ? 1 : (-1), (localPosition.y > localPosition2.y) ? 1 : (-1));
-		localPosition.x += width * vector.x;
-		localPosition2.x -= width * vector.x;
-		localPosition.y -= height * vector.y;
-		localPosition2.y += height * vector.y;
-		float t = (localPos.x - localPosition.x) / (localPosition2.x - localPosition.x);
-		float t2 = (localPos.y - localPosition.y) / (localPosition2.y - localPosition.y);
-		float u = Mathf.Clamp01(t);
-		t2 = Mathf.Clamp01(t2);
-		return new Vector2(u, t2);
+		Vector3 bottomLeftPos = bottomLeft.localPosition;
+		Vector3 topRightPos = topRight.localPosition;
+		Vector2 direction = new Vector2((bottomLeftPos.x < topRightPos.x) ? 1 : (-1), (bottomLeftPos.y > topRightPos.y) ? 1 : (-1));
+		bottomLeftPos.x += width * direction.x;
+		topRightPos.x -= width * direction.x;
+		bottomLeftPos.y -= height * direction.y;
+		topRightPos.y += height * direction.y;
+		float tx = (localPos.x - bottomLeftPos.x) / (topRightPos.x - bottomLeftPos.x);
+		float ty = (localPos.y - bottomLeftPos.y) / (topRightPos.y - bottomLeftPos.y);
+		tx = Mathf.Clamp01(tx);
+		ty = Mathf.Clamp01(ty);
+		return new Vector2(tx, ty);
 	}
 
 	public static List<T> GetListOfType<T>(object data, FieldInfo[] fields = null) where T : class
@@ -281,8 +281,7 @@ public static class Util
 			fields = data.GetType().GetFields();
 		}
 		List<T> list = new List<T>();
-		FieldInfo[] array = fields;
-		foreach (FieldInfo fieldInfo in array)
+		foreach (FieldInfo fieldInfo in fields)
 		{
 			if (fieldInfo.FieldType == typeof(T))
 			{
@@ -298,8 +297,7 @@ public static class Util
 		{
 			fields = data.GetType().GetFields();
 		}
-		FieldInfo[] array = fields;
-		foreach (FieldInfo fieldInfo in array)
+		foreach (FieldInfo fieldInfo in fields)
 		{
 			if (fieldInfo.FieldType == typeof(T))
 			{
@@ -426,13 +424,13 @@ public static class Util
 
 	public static float CustomVariance(params int[] values)
 	{
-		int num = Mathf.Max(values);
-		int num2 = Mathf.Min(values);
-		if (num2 == 0)
+		int max = Mathf.Max(values);
+		int min = Mathf.Min(values);
+		if (min == 0)
         {
-			num2 = 1;
+			min = 1;
         }
-		return (float)num / (float)num2;
+		return (float)max / min;
 	}
 
 	public static bool IsDesk(this GridItem gridItem)
