@@ -64,17 +64,17 @@ public class RectangleSplitter : SingletonBehaviour<RectangleSplitter>
         {
             // This branch cuts the x span. On the full 50-wide grid the cut lands between 2 and
             // 41, which leaves a left part of 3 to 42 cells and a right part of at least 8.
-            int y = Random.Range(x1 + rectSizeRange.x, x2 - rectSizeRange.y + 1);
+            int cutX = Random.Range(x1 + rectSizeRange.x, x2 - rectSizeRange.y + 1);
 
-            Split(x1, y, y1, y2);
-            Split(y + 1, x2, y1, y2);
+            Split(x1, cutX, y1, y2);
+            Split(cutX + 1, x2, y1, y2);
         }
         else // 縦切り
         {
-            int x = Random.Range(y1 + rectSizeRange.x, y2 - rectSizeRange.y + 1);
+            int cutY = Random.Range(y1 + rectSizeRange.x, y2 - rectSizeRange.y + 1);
 
-            Split(x1, x2, y1, x);
-            Split(x1, x2, x + 1, y2);
+            Split(x1, x2, y1, cutY);
+            Split(x1, x2, cutY + 1, y2);
         }
     }
 
