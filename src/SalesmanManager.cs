@@ -29,14 +29,14 @@ public class SalesmanManager : SingletonBehaviour<SalesmanManager>
         DataSerializer.Save("awardData",
             awardSelectionUI.awardItems.Select(x => x.customData).ToList());
 
-        bool[] tos = new bool[awardSelectionUI.awardCnt];
+        bool[] bought = new bool[awardSelectionUI.awardCnt];
 
         for (int i = 0; i < awardSelectionUI.container.childCount; i++)
         {
-            tos[i] = !awardSelectionUI.container.GetChild(i).gameObject.activeSelf;
+            bought[i] = !awardSelectionUI.container.GetChild(i).gameObject.activeSelf;
         }
 
-        DataSerializer.Save("bought", tos);
+        DataSerializer.Save("bought", bought);
     }
 
     public void Load()
