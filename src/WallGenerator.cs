@@ -16,18 +16,18 @@ public class WallGenerator : MonoBehaviour
 
 	private void GenerateSingleWall(int index, Vector2 pos, Vector3 rot, int length)
 	{
-		GameObject gameObject = new GameObject(string.Format("Wall{0}", index));
-		gameObject.transform.SetParent(base.transform);
-		gameObject.transform.localPosition = new Vector3(pos.x, 0f, pos.y);
-		gameObject.transform.localRotation = Quaternion.Euler(rot);
+		GameObject wall = new GameObject(string.Format("Wall{0}", index));
+		wall.transform.SetParent(transform);
+		wall.transform.localPosition = new Vector3(pos.x, 0f, pos.y);
+		wall.transform.localRotation = Quaternion.Euler(rot);
 		for (int i = 0; i < length; i++)
 		{
 			if ((length % 2 != 1 || i != length / 2) && (length % 2 != 0 || (i != length / 2 && i != length / 2 - 1)))
 			{
 				Vector3 localPosition = new Vector3(-(length - 1) / 2f + i, 0f, 0f);
-				GameObject obj = Object.Instantiate(wallPrefab, gameObject.transform);
-				obj.transform.localPosition = localPosition;
-				obj.transform.localRotation = Quaternion.identity;
+				GameObject piece = Object.Instantiate(wallPrefab, wall.transform);
+				piece.transform.localPosition = localPosition;
+				piece.transform.localRotation = Quaternion.identity;
 			}
 		}
 	}
