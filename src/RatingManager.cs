@@ -66,7 +66,7 @@ public class RatingManager : SingletonBehaviour<RatingManager>
         // costEffect divides the phone's margin by the margin that the cost curve expects. For
         // cost 100, an expected price of 200 and a price of 150, it is 50 / 100 = 0.5, which
         // counts as a low price.
-        float costEffect = ((float)phoneData.price - (float)phoneData.cost) / (SellCountCalculator.singleton.costToExpectedPrice.Evaluate((float)phoneData.cost) - phoneData.cost);
+        float costEffect = ((float)phoneData.price - phoneData.cost) / (SellCountCalculator.singleton.costToExpectedPrice.Evaluate(phoneData.cost) - phoneData.cost);
         int currentLength = sb.Length;
 
         float expectedScore = SellCountCalculator.singleton.qualityToExpectedScore.Evaluate(phoneData.qualityRatio);

@@ -60,7 +60,7 @@ public class RougeMapGenerator : SingletonBehaviour<RougeMapGenerator>
                 if (!(isXBoundary || isYBoundary))
                     continue;
                 if (rectangleSplitter.roomGenerators[grid[i, j]].currentState ==
-                    global::RoomGenerator.RoomState.Hide)
+                    RoomGenerator.RoomState.Hide)
                 {
                     rectangleSplitter.roomGenerators[grid[i, j]].Preview();
                 }
