@@ -23,32 +23,31 @@ public static class Util
 
 	public static Vector3 GetGUIElementOffset(this RectTransform rect)
 	{
-		Rect rect2 = new Rect(0f, 0f, Screen.width, Screen.height);
-		Vector3[] array = new Vector3[4];
-		rect.GetWorldCorners(array);
-		float num = 0f;
+		Rect screenRect = new Rect(0f, 0f, Screen.width, Screen.height);
+		Vector3[] corners = new Vector3[4];
+		rect.GetWorldCorners(corners);
+		float x = 0f;
 		float y = 0f;
-		float z = 0f;
-		for (int i = 0; i < array.Length; i++)
+		for (int i = 0; i < corners.Length; i++)
 		{
-			if (array[i].x < rect2.xMin)
+			if (corners[i].x < screenRect.xMin)
 			{
-				num = rect2.xMin - array[i].x;
+				x = screenRect.xMin - corners[i].x;
 			}
-			if (array[i].x > rect2.xMax)
+			if (corners[i].x > screenRect.xMax)
 			{
-				num = rect2.xMax - array[i].x;
+				x = screenRect.xMax - corners[i].x;
 			}
-			if (array[i].y < rect2.yMin)
+			if (corners[i].y < screenRect.yMin)
 			{
-				y = rect2.yMin - array[i].y;
+				y = screenRect.yMin - corners[i].y;
 			}
-			if (array[i].y > rect2.yMax)
+			if (corners[i].y > screenRect.yMax)
 			{
-				y = rect2.yMax - array[i].y;
+				y = screenRect.yMax - corners[i].y;
 			}
 		}
-		return new Vector3(num, y, z);
+		return new Vector3(x, y, 0f);
 	}
 
 	public static Action<int> onResearchChanged;
@@ -88,11 +87,11 @@ public static class Util
 	public static PhoneData GetPreviousPhone()
 	{
 		PhoneData phoneData = null;
-		for (int num = TaskManager.singleton.onGoingTasks.Count - 1; num >= 0; num--)
+		for (int i = TaskManager.singleton.onGoingTasks.Count - 1; i >= 0; i--)
 		{
-			if (TaskManager.singleton.onGoingTasks[num].taskType == TaskType.PhoneDevelop)
+			if (TaskManager.singleton.onGoingTasks[i].taskType == TaskType.PhoneDevelop)
 			{
-				phoneData = TaskManager.singleton.onGoingTasks[num].phoneData;
+				phoneData = TaskManager.singleton.onGoingTasks[i].phoneData;
 				break;
 			}
 		}
@@ -187,19 +186,19 @@ public static class Util
 
 	public static float CalculateCurveArea(AnimationCurve curve, float stepSize)
 	{
-		float num = 0f;
-		for (int i = 0; (float)i < 1f / stepSize; i++)
+		float area = 0f;
+		for (int i = 0; i < 1f / stepSize; i++)
 		{
-			num += IntegralOnStep(stepSize * (float)i, curve.Evaluate(stepSize * (float)i), stepSize * (float)(i + 1), curve.Evaluate(stepSize * (float)(i + 1)));
+			area += IntegralOnStep(stepSize * i, curve.Evaluate(stepSize * i), stepSize * (i + 1), curve.Evaluate(stepSize * (i + 1)));
 		}
-		return num;
+		return area;
 	}
 
 	public static float IntegralOnStep(float x0, float y0, float x1, float y1)
 	{
-		float num = (y1 - y0) / (x1 - x0);
-		float num2 = y0 - num * x0;
-		return num / 2f * x1 * x1 + num2 * x1 - (num / 2f * x0 * x0 + num2 * x0);
+		float slope = (y1 - y0) / (x1 - x0);
+		float intercept = y0 - slope * x0;
+		return slope / 2f * x1 * x1 + intercept * x1 - (slope / 2f * x0 * x0 + intercept * x0);
 	}
 
 	public static void ChangeLayerRecursive(this Transform trans, int layer)
@@ -213,66 +212,66 @@ public static class Util
 
 	public static void SetPosLimited(Vector2 targetPos, Transform transToMove, Transform bottomLeft, Transform topRight, float width, float height, float roundness = 0f)
 	{
-		Vector3 localPosition = bottomLeft.localPosition;
-		Vector3 localPosition2 = topRight.localPosition;
-		Vector2 vector = new Vector2((localPosition.x < localPosition2.x) ? 1 : (-1), (localPosition.y > localPosition2.y) ? 1 : (-1));
-		localPosition.x += width * vector.x;
-		localPosition2.x -= width * vector.x;
-		localPosition.y -= height * vector.y;
-		localPosition2.y += height * vector.y;
-		float num = Mathf.Lerp(localPosition.x, localPosition2.x, targetPos.x);
-		float num2 = Mathf.Lerp(localPosition.y, localPosition2.y, targetPos.y);
-		Vector3 localPosition3 = transToMove.localPosition;
+		Vector3 bottomLeftPos = bottomLeft.localPosition;
+		Vector3 topRightPos = topRight.localPosition;
+		Vector2 direction = new Vector2((bottomLeftPos.x < topRightPos.x) ? 1 : (-1), (bottomLeftPos.y > topRightPos.y) ? 1 : (-1));
+		bottomLeftPos.x += width * direction.x;
+		topRightPos.x -= width * direction.x;
+		bottomLeftPos.y -= height * direction.y;
+		topRightPos.y += height * direction.y;
+		float x = Mathf.Lerp(bottomLeftPos.x, topRightPos.x, targetPos.x);
+		float y = Mathf.Lerp(bottomLeftPos.y, topRightPos.y, targetPos.y);
+		Vector3 position = transToMove.localPosition;
 		if (roundness > 0f)
 		{
-			Vector2 vector2 = new Vector2(num, num2);
-			Vector2 vector3 = new Vector2(num, num2);
-			float num3 = Mathf.Max(localPosition2.x, localPosition.x);
-			float num4 = Mathf.Max(localPosition2.y, localPosition.y);
-			float num5 = Mathf.Min(localPosition2.x, localPosition.x);
-			float num6 = Mathf.Min(localPosition2.y, localPosition.y);
-			if (vector3.x > num3 - roundness)
+			Vector2 point = new Vector2(x, y);
+			Vector2 innerPoint = new Vector2(x, y);
+			float maxX = Mathf.Max(topRightPos.x, bottomLeftPos.x);
+			float maxY = Mathf.Max(topRightPos.y, bottomLeftPos.y);
+			float minX = Mathf.Min(topRightPos.x, bottomLeftPos.x);
+			float minY = Mathf.Min(topRightPos.y, bottomLeftPos.y);
+			if (innerPoint.x > maxX - roundness)
 			{
-				vector3.x = num3 - roundness;
+				innerPoint.x = maxX - roundness;
 			}
-			if (vector3.y > num4 - roundness)
+			if (innerPoint.y > maxY - roundness)
 			{
-				vector3.y = num4 - roundness;
+				innerPoint.y = maxY - roundness;
 			}
-			if (vector3.x < num5 + roundness)
+			if (innerPoint.x < minX + roundness)
 			{
-				vector3.x = num5 + roundness;
+				innerPoint.x = minX + roundness;
 			}
-			if (vector3.y < num6 + roundness)
+			if (innerPoint.y < minY + roundness)
 			{
-				vector3.y = num6 + roundness;
+				innerPoint.y = minY + roundness;
 			}
-			if ((vector2 - vector3).magnitude > roundness)
+			if ((point - innerPoint).magnitude > roundness)
 			{
-				vector2 = vector3 + (vector2 - vector3).normalized * roundness;
+				point = innerPoint + (point - innerPoint).normalized * roundness;
 			}
-			num = vector2.x;
-			num2 = vector2.y;
+			x = point.x;
+			y = point.y;
 		}
-		localPosition3.x = num;
-		localPosition3.y = num2;
-		transToMove.localPosition = localPosition3;
+		position.x = x;
+		position.y = y;
+		transToMove.localPosition = position;
 	}
 
 	public static Vector2 GetRatioByPos(Vector3 localPos, Transform bottomLeft, Transform topRight, float width, float height)
 	{
-		Vector3 localPosition = bottomLeft.localPosition;
-		Vector3 localPosition2 = topRight.localPosition;
-		Vector2 vector = new Vector2((localPosition.x < localPosition2.x) ? 1 : (-1), (localPosition.y > localPosition2.y) ? 1 : (-1));
-		localPosition.x += width * vector.x;
-		localPosition2.x -= width * vector.x;
-		localPosition.y -= height * vector.y;
-		localPosition2.y += height * vector.y;
-		float t = (localPos.x - localPosition.x) / (localPosition2.x - localPosition.x);
-		float t2 = (localPos.y - localPosition.y) / (localPosition2.y - localPosition.y);
-		float u = Mathf.Clamp01(t);
-		t2 = Mathf.Clamp01(t2);
-		return new Vector2(u, t2);
+		Vector3 bottomLeftPos = bottomLeft.localPosition;
+		Vector3 topRightPos = topRight.localPosition;
+		Vector2 direction = new Vector2((bottomLeftPos.x < topRightPos.x) ? 1 : (-1), (bottomLeftPos.y > topRightPos.y) ? 1 : (-1));
+		bottomLeftPos.x += width * direction.x;
+		topRightPos.x -= width * direction.x;
+		bottomLeftPos.y -= height * direction.y;
+		topRightPos.y += height * direction.y;
+		float tx = (localPos.x - bottomLeftPos.x) / (topRightPos.x - bottomLeftPos.x);
+		float ty = (localPos.y - bottomLeftPos.y) / (topRightPos.y - bottomLeftPos.y);
+		tx = Mathf.Clamp01(tx);
+		ty = Mathf.Clamp01(ty);
+		return new Vector2(tx, ty);
 	}
 
 	public static List<T> GetListOfType<T>(object data, FieldInfo[] fields = null) where T : class
@@ -282,8 +281,7 @@ public static class Util
 			fields = data.GetType().GetFields();
 		}
 		List<T> list = new List<T>();
-		FieldInfo[] array = fields;
-		foreach (FieldInfo fieldInfo in array)
+		foreach (FieldInfo fieldInfo in fields)
 		{
 			if (fieldInfo.FieldType == typeof(T))
 			{
@@ -299,8 +297,7 @@ public static class Util
 		{
 			fields = data.GetType().GetFields();
 		}
-		FieldInfo[] array = fields;
-		foreach (FieldInfo fieldInfo in array)
+		foreach (FieldInfo fieldInfo in fields)
 		{
 			if (fieldInfo.FieldType == typeof(T))
 			{
@@ -427,13 +424,13 @@ public static class Util
 
 	public static float CustomVariance(params int[] values)
 	{
-		int num = Mathf.Max(values);
-		int num2 = Mathf.Min(values);
-		if (num2 == 0)
+		int max = Mathf.Max(values);
+		int min = Mathf.Min(values);
+		if (min == 0)
         {
-			num2 = 1;
+			min = 1;
         }
-		return (float)num / (float)num2;
+		return (float)max / min;
 	}
 
 	public static bool IsDesk(this GridItem gridItem)
