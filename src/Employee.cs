@@ -104,10 +104,10 @@ public class Employee : MonoBehaviour
 
     public int GetSalaryPerMonth()
     {
-        var t = GameManager.singleton.currentTime - employDate;
+        var employedFor = GameManager.singleton.currentTime - employDate;
         var now = GameManager.singleton.currentTime;
         var daysThisMonth = DateTime.DaysInMonth(now.Year, now.Month);
-        return t.Days >= daysThisMonth ? employeeData.salary : employeeData.salary * t.Days / daysThisMonth;
+        return employedFor.Days >= daysThisMonth ? employeeData.salary : employeeData.salary * employedFor.Days / daysThisMonth;
     }
 
     public void GetHired(bool autoAssignDesk = true)
@@ -137,7 +137,7 @@ public class Employee : MonoBehaviour
                 desk.employeeOnDesk = null;
         }
 
-        this.desk = workDesk;
+        desk = workDesk;
         workDesk.employeeOnDesk = this;
         transform.position = desk.chair.position;
         transform.rotation = desk.chair.rotation;
@@ -253,11 +253,11 @@ public class Employee : MonoBehaviour
     {
         materialPropertyBlock = new MaterialPropertyBlock();
 
-        this.employeeData = empData;
-        var def = transform.GetChild(0).GetChild((int)empData.skinIndex).GetComponent<SkinnedMeshRenderer>();
-        def.gameObject.SetActive(true);
+        employeeData = empData;
+        var skinRenderer = transform.GetChild(0).GetChild(empData.skinIndex).GetComponent<SkinnedMeshRenderer>();
+        skinRenderer.gameObject.SetActive(true);
         materialPropertyBlock.SetVector(BaseMapSt, new Vector4(1, 1, empData.skinOffset.x, empData.skinOffset.y));
-        def.SetPropertyBlock(materialPropertyBlock);
+        skinRenderer.SetPropertyBlock(materialPropertyBlock);
     }
 
     public void Fire()

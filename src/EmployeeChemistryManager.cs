@@ -6,7 +6,7 @@ using Office;
 
 public class EmployeeChemistryManager : MonoBehaviour
 {
-    public static System.Action onGoodChemistryAppear;
+    public static Action onGoodChemistryAppear;
 
     public Employee employee;
 
@@ -35,9 +35,9 @@ public class EmployeeChemistryManager : MonoBehaviour
 
     public void OnEnable()
     {
-        foreach (var v in ItemPlaceManager.singleton.itemPlacers)
+        foreach (var placer in ItemPlaceManager.singleton.itemPlacers)
         {
-            v.onGridChanged += Refresh;
+            placer.onGridChanged += Refresh;
         }
     }
 
@@ -105,7 +105,7 @@ public class EmployeeChemistryManager : MonoBehaviour
                         {
                             _adjacentEmployees[_adjacentCnt] = adjacentDesk.employeeOnDesk;
                             var chemistry = EmployeeManager.singleton.GetChemistry(employee.employeeData, adjacentDesk.employeeOnDesk.employeeData);
-                            this.chemistryBoost += chemistry;
+                            chemistryBoost += chemistry;
                             var first = Mathf.Min(employee.id,
                                 adjacentDesk.employeeOnDesk.id);
                             var second = Mathf.Max(employee.id,
@@ -193,9 +193,9 @@ public class EmployeeChemistryManager : MonoBehaviour
     {
         if (ItemPlaceManager.singleton)
         {
-            foreach (var v in ItemPlaceManager.singleton.itemPlacers)
+            foreach (var placer in ItemPlaceManager.singleton.itemPlacers)
             {
-                v.onGridChanged -= Refresh;
+                placer.onGridChanged -= Refresh;
             }
         }
     }
