@@ -54,8 +54,8 @@ public class EmployeeAnimator : MonoBehaviour
             _sitAnimTimer -= Time.deltaTime;
             if (_sitAnimTimer <= 0)
             {
-                _sitAnimTimer = UnityEngine.Random.Range(sitDuration.x, sitDuration.y);
-                employeeState = (EmployeeState)UnityEngine.Random.Range(0, 5);
+                _sitAnimTimer = Random.Range(sitDuration.x, sitDuration.y);
+                employeeState = (EmployeeState)Random.Range(0, 5);
             }
         }
     }

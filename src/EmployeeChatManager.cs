@@ -26,7 +26,7 @@ public class EmployeeChatManager : MonoBehaviour
 
     void Start()
     {
-        _timer = UnityEngine.Random.Range(talkTimerRange.x, talkTimerRange.y + 1);
+        _timer = Random.Range(talkTimerRange.x, talkTimerRange.y + 1);
         GameManager.singleton.onDayPassed += OnDayPassed;
     }
 
@@ -49,22 +49,22 @@ public class EmployeeChatManager : MonoBehaviour
 
         if (--_timer <= 0)
         {
-            _timer = UnityEngine.Random.Range(talkTimerRange.x, talkTimerRange.y + 1);
+            _timer = Random.Range(talkTimerRange.x, talkTimerRange.y + 1);
 
-            if (UnityEngine.Random.Range(0f, 1f) > talkProbByEmpCnt.Evaluate(EmployeeManager.singleton.hiredEmployees.Count))
+            if (Random.Range(0f, 1f) > talkProbByEmpCnt.Evaluate(EmployeeManager.singleton.hiredEmployees.Count))
                 return;
             if (employee.haveTask && employee.workStateMultiplier > 0)
             {
-                chatText.text = LocalizationManager.Localize(workingChats[UnityEngine.Random.Range(0, workingChats.Length)]);
+                chatText.text = LocalizationManager.Localize(workingChats[Random.Range(0, workingChats.Length)]);
             }
             else
             {
-                chatText.text = LocalizationManager.Localize(boredChats[UnityEngine.Random.Range(0, boredChats.Length)]);
+                chatText.text = LocalizationManager.Localize(boredChats[Random.Range(0, boredChats.Length)]);
             }
 
             transform.DOScale(Vector3.one, 0.2f).SetEase(Ease.OutBack);
 
-            _showTimer = UnityEngine.Random.Range(showDurationRange.x, showDurationRange.y + 1);
+            _showTimer = Random.Range(showDurationRange.x, showDurationRange.y + 1);
         }
     }
 }
