@@ -27,9 +27,9 @@ public class BuyItemPopout : MonoBehaviour
 
     void OnInput(string txt)
     {
-        if (int.TryParse(txt, out int temp))
+        if (int.TryParse(txt, out int count))
         {
-            slider.value = temp;
+            slider.value = count;
         }
     }
 

@@ -24,20 +24,20 @@ public class CameraGenerator : MonoBehaviour
 
     public void OnContainerThicknessChanged(float thickness)
     {
-        var temp = container.transform.localScale;
-        temp.z = thickness;
-        container.transform.localScale = temp;
+        var scale = container.transform.localScale;
+        scale.z = thickness;
+        container.transform.localScale = scale;
         PhoneParamController.singleton.phoneParam.containerThickness = thickness;
     }
 
-    public void SetCamDatas(List<Beans.CameraAttr> newCameraAttrs)
+    public void SetCamDatas(List<CameraAttr> newCameraAttrs)
     {
         cameraAttrs.Clear();
         cameraAttrs.AddRange(newCameraAttrs);
         GenerateCameras();
     }
 
-    public void SetCamData(Beans.CameraAttr cameraAttr, int index)
+    public void SetCamData(CameraAttr cameraAttr, int index)
     {
         cameraAttrs[index] = cameraAttr;
         SetupCamera(index);
@@ -73,9 +73,9 @@ public class CameraGenerator : MonoBehaviour
 
         for (int i = 0; i < cameraAttrs.Count; i++)
         {
-            GameObject obj = Instantiate(cameraPrefab, camerasParent);
-            obj.transform.localPosition = new Vector3(0, 0, 0);
-            cameras.Add(obj);
+            GameObject cameraObject = Instantiate(cameraPrefab, camerasParent);
+            cameraObject.transform.localPosition = new Vector3(0, 0, 0);
+            cameras.Add(cameraObject);
 
             cameras[i].SetActive(true);
             SetupCamera(i);

@@ -18,8 +18,8 @@ public class ChargeHoleMaker : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        Vector3 temp = chargeHoleObject.transform.localPosition;
-        temp.y = startY - phoneDeformer.sideRoundness * 0.1f;
-        chargeHoleObject.transform.localPosition = temp;
+        Vector3 holePos = chargeHoleObject.transform.localPosition;
+        holePos.y = startY - phoneDeformer.sideRoundness * 0.1f;
+        chargeHoleObject.transform.localPosition = holePos;
     }
 }
