@@ -197,9 +197,9 @@ public class ConferenceManager : SingletonBehaviour<ConferenceManager>
     public void StartConference()
     {
         hostSpeechText.text = string.Empty;
-        var c = awardTitle.text = companyName.text = phoneName.text = string.Empty;
-        volume.profile.TryGet(out ColorAdjustments tonemap);
-        tonemap.postExposure.value = exposure;
+        awardTitle.text = companyName.text = phoneName.text = string.Empty;
+        volume.profile.TryGet(out ColorAdjustments colorAdjustments);
+        colorAdjustments.postExposure.value = exposure;
         directionalLight.gameObject.SetActive(false);
         _defaultAmbient = RenderSettings.ambientLight;
         RenderSettings.ambientLight = Color.black;
@@ -249,8 +249,8 @@ public class ConferenceManager : SingletonBehaviour<ConferenceManager>
     private void OnDisable()
     {
         GameManager.singleton.ResumeGame();
-        volume.profile.TryGet(out ColorAdjustments tonemap);
-        tonemap.postExposure.value = 0;
+        volume.profile.TryGet(out ColorAdjustments colorAdjustments);
+        colorAdjustments.postExposure.value = 0;
         gameCanvas.SetActive(true);
         RenderSettings.ambientLight = _defaultAmbient;
         directionalLight.gameObject.SetActive(true);
@@ -385,22 +385,22 @@ public class ConferenceManager : SingletonBehaviour<ConferenceManager>
 
     private KeyValuePair<string, string> GetBestCostEfficiency()
     {
-        PhoneData cost = null;
+        PhoneData bestValue = null;
         foreach (var phone in _thisYearMyPhones)
         {
-            if (cost == null ||
-                phone.price - phone.cost < cost.price - cost.cost)
+            if (bestValue == null ||
+                phone.price - phone.cost < bestValue.price - bestValue.cost)
             {
-                cost = phone;
+                bestValue = phone;
             }
         }
 
-        if (cost != null &&
-            ((float)cost.price - (float)cost.cost) /
-            (SellCountCalculator.singleton.costToExpectedPrice.Evaluate(cost.cost) - cost.cost) <= 0.3f)
+        if (bestValue != null &&
+            ((float)bestValue.price - bestValue.cost) /
+            (SellCountCalculator.singleton.costToExpectedPrice.Evaluate(bestValue.cost) - bestValue.cost) <= 0.3f)
         {
             _wonAwardIndexes.Add(3);
-            return new KeyValuePair<string, string>(cost.phoneName, GameManager.singleton.companyName);
+            return new KeyValuePair<string, string>(bestValue.phoneName, GameManager.singleton.companyName);
         }
 
         var r = _thisYearPhones[Random.Range(0, _thisYearPhones.Count)];
@@ -411,7 +411,7 @@ public class ConferenceManager : SingletonBehaviour<ConferenceManager>
     {
         foreach (var phone in _thisYearMyPhones)
         {
-            var priceRatio = ((float)phone.price - (float)phone.cost) /
+            var priceRatio = ((float)phone.price - phone.cost) /
                              (SellCountCalculator.singleton.costToExpectedPrice.Evaluate(phone.cost) - phone.cost);
             if (phone != null && priceRatio >= 1.1f &&
                 phone.averageScore /
