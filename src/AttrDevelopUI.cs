@@ -47,8 +47,8 @@ public class AttrDevelopUI : MonoBehaviour
             var avgWorkDuration = (emp.workDurationRange.x + emp.workDurationRange.y) / 2;
             var abilityMulti = Mathf.Max(1, emp.abilityToWorkSpdCurve.Evaluate(emp.employeeData.ability) / 2);
             var boostMulti = emp.boostMultiplier;
-            var score2 = days * (abilityMulti * boostMulti * avgWorkDuration);
-            score += Mathf.RoundToInt(score2);
+            var empScore = days * (abilityMulti * boostMulti * avgWorkDuration);
+            score += Mathf.RoundToInt(empScore);
         }
 
         var quality = PhoneAttrDevelopManager.singleton.GetExpectedQualityByScore(attrInfos[dropdown.value].attrType, score);

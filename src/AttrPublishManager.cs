@@ -25,7 +25,7 @@ public class AttrPublishManager : MonoBehaviour
             }
         }
 
-        _allAttrItems.Sort((item, attrItem) => item.startTime.CompareTo(attrItem.startTime));
+        _allAttrItems.Sort((a, b) => a.startTime.CompareTo(b.startTime));
         GameManager.singleton.onDayPassed += OnDayPassed;
     }
 

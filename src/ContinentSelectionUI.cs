@@ -29,7 +29,7 @@ public class ContinentSelectionUI : SingletonBehaviour<ContinentSelectionUI> {
     private void Start() {
         LocalizationManager.OnLocalizationChanged += LocalizationManagerOnOnLocalizationChanged;
         for (var i = 0; i < _continentInfos.Length; i++) {
-            int ii = i;
+            int continentIndex = i;
             var continentInfo = _continentInfos[i];
             var entry = new EventTrigger.Entry();
             entry.eventID = EventTriggerType.PointerEnter;
@@ -41,7 +41,7 @@ public class ContinentSelectionUI : SingletonBehaviour<ContinentSelectionUI> {
             button.onClick.AddListener(() => {
                 Dialog.singleton.Show(Util.Loc("chooseContinent"),
                     Util.Loc("sureChooseContinent", Util.Loc(continentInfo.continentName)), Util.Loc("confirm"), () => {
-                        DataSerializer.Save("continentIndex", ii);
+                        DataSerializer.Save("continentIndex", continentIndex);
                         UI.MenuUI.singleton.ChooseMap();
                         gameObject.SetActive(false);
                     }, Util.Loc("cancel"));
@@ -49,11 +49,11 @@ public class ContinentSelectionUI : SingletonBehaviour<ContinentSelectionUI> {
         }
 
         pieChart.EnsureChartComponent<Title>().text = Util.Loc("phoneTypeRatio");
-        var serie0 = pieChart.GetSerie<Pie>();
-        serie0.serieName = Util.Loc("phoneType");
+        var pieSerie = pieChart.GetSerie<Pie>();
+        pieSerie.serieName = Util.Loc("phoneType");
         var pieNames = System.Enum.GetNames(typeof(PhoneType));
         for (var i = 0; i < pieNames.Length; i++) {
-            serie0.UpdateDataName(i, Util.Loc(pieNames[i]));
+            pieSerie.UpdateDataName(i, Util.Loc(pieNames[i]));
         }
     }
 
