@@ -1,6 +1,5 @@
 using Assets.SimpleLocalization.Scripts;
 using UnityEngine;
-using Vector2 = UnityEngine.Vector2;
 
 [System.Serializable]
 public class EmployeeData
