@@ -146,9 +146,9 @@ public class ItemPlacer : MonoBehaviour
     {
         if (!itemToPlace || !_isBought) return;
         ItemPlaceManager.singleton.currentHovered = this;
-        var t = hit.point;
-        var l = Mathf.RoundToInt((t.x - _startPos.x) / gridSize);
-        var s = Mathf.RoundToInt((t.z - _startPos.z) / gridSize);
+        var point = hit.point;
+        var x = Mathf.RoundToInt((point.x - _startPos.x) / gridSize);
+        var y = Mathf.RoundToInt((point.z - _startPos.z) / gridSize);
         if (!currentPreview)
         {
             AddPreviewItem(itemToPlace);
@@ -156,13 +156,13 @@ public class ItemPlacer : MonoBehaviour
 
         isDirty = false;
 
-        _currentArea = GetCurrentArea(currentPreview, l, s);
+        _currentArea = GetCurrentArea(currentPreview, x, y);
 
         CheckCanPlace(currentPreview);
 
-        _currentPos = new Vector2Int(l, s);
+        _currentPos = new Vector2Int(x, y);
         currentPreview.transform.position =
-            new Vector3(_startPos.x + l * gridSize, _startPos.y, _startPos.z + s * gridSize);
+            new Vector3(_startPos.x + x * gridSize, _startPos.y, _startPos.z + y * gridSize);
     }
 
     private RectInt GetCurrentArea(GridItem item, int i, int j)
@@ -420,24 +420,23 @@ public class ItemPlacer : MonoBehaviour
     {
         if (!gameObject.activeInHierarchy) return;
         saveData.Clear();
-        var dataArray = _grid;
-        var lastIndexOfDigit0 = dataArray.GetUpperBound(0);
-        var lastIndexOfDigit1 = dataArray.GetUpperBound(1);
-        for (var digit0 = dataArray.GetLowerBound(0); digit0 <= lastIndexOfDigit0; digit0++)
+        var maxX = _grid.GetUpperBound(0);
+        var maxY = _grid.GetUpperBound(1);
+        for (var x = _grid.GetLowerBound(0); x <= maxX; x++)
         {
-            for (var digit1 = dataArray.GetLowerBound(1); digit1 <= lastIndexOfDigit1; digit1++)
+            for (var y = _grid.GetLowerBound(1); y <= maxY; y++)
             {
-                var obj = _grid[digit0, digit1];
-                if (obj)
+                var item = _grid[x, y];
+                if (item)
                 {
-                    if (!saveData.ContainsKey(obj.gridCoord))
+                    if (!saveData.ContainsKey(item.gridCoord))
                     {
-                        saveData.TryAdd(obj.gridCoord, new SaveData()
+                        saveData.TryAdd(item.gridCoord, new SaveData()
                         {
-                            x = obj.gridCoord.x,
-                            y = obj.gridCoord.y,
-                            furnitureId = obj.furnitureId,
-                            rotation = obj.rotation
+                            x = item.gridCoord.x,
+                            y = item.gridCoord.y,
+                            furnitureId = item.furnitureId,
+                            rotation = item.rotation
                         });
                     }
                 }
