@@ -66,15 +66,15 @@ public class ItemPlaceManager : SingletonBehaviour<ItemPlaceManager>
         }
     }
 
-    private void OnItemPlaced(GridItem obj)
+    private void OnItemPlaced(GridItem item)
     {
-        if (!isPlacing) { onItemPlaced?.Invoke(obj); return; } // placed from code (new game, load): not the end of a player's placement
+        if (!isPlacing) { onItemPlaced?.Invoke(item); return; } // placed from code (new game, load): not the end of a player's placement
         WarehouseManager.singleton.HideWarehouseButton();
         
         GameManager.singleton.ResumeGame();
         enabled = false;
         CancelButton.singleton.Hide();
-        onItemPlaced?.Invoke(obj);
+        onItemPlaced?.Invoke(item);
         _onPlaced?.Invoke();
         UIManager.singleton.ShowMenu();
         Hint.singleton.Hide();
