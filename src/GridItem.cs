@@ -43,7 +43,7 @@ public class GridItem : MonoBehaviour
     {
         renderers = GetComponentsInChildren<MeshRenderer>();
         outline = GetComponent<Outline>();
-        selectableObject = this.GetComponent<SelectableObject>();
+        selectableObject = GetComponent<SelectableObject>();
         selectableObject.onSelected += OnSelected;
         selectableObject.onDeselected += OnDeselected;
     }
@@ -71,10 +71,10 @@ public class GridItem : MonoBehaviour
         GameManager.singleton.onGameSpeedChanged -= OnGameSpeedChanged;
     }
 
-    public void GetPlaced(ItemPlacer parent, RectInt aarea)
+    public void GetPlaced(ItemPlacer parent, RectInt placedArea)
     {
         parentPlacer = parent;
-        area = aarea;
+        area = placedArea;
     }
     
 
