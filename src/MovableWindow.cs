@@ -2,20 +2,20 @@ using UI;
 using UnityEngine;
 using UnityEngine.EventSystems;
 
-public class MovableWindow : MonoBehaviour, IDragHandler, IEventSystemHandler, IBeginDragHandler
+public class MovableWindow : MonoBehaviour, IDragHandler, IBeginDragHandler
 {
-    private Vector3 _startPos;
-    private Vector3 _startPos2;
+    private Vector3 _startMousePos;
+    private Vector3 _startWindowPos;
 
     public void OnDrag(PointerEventData eventData)
     {
-        Vector3 difference = CanvasManager.singleton.ScreenPosToCanvasPos(Input.mousePosition) - _startPos;
-        transform.position = _startPos2 + difference;
+        Vector3 difference = CanvasManager.singleton.ScreenPosToCanvasPos(Input.mousePosition) - _startMousePos;
+        transform.position = _startWindowPos + difference;
     }
 
     public void OnBeginDrag(PointerEventData eventData)
     {
-        _startPos = CanvasManager.singleton.ScreenPosToCanvasPos(Input.mousePosition);
-        _startPos2 = transform.position;
+        _startMousePos = CanvasManager.singleton.ScreenPosToCanvasPos(Input.mousePosition);
+        _startWindowPos = transform.position;
     }
 }
