@@ -88,7 +88,7 @@ public class MaterialCustomizer : MonoBehaviour
     }
 
     // 检查每一个格子是不是有东西，没有的话填0，然后按照输入的值来调整Texture的tiling和offset
-    public void ChangeTilingAndOffset(string a)
+    public void ChangeTilingAndOffset(string editedText)
     {
         if (string.IsNullOrEmpty(scaleX.text))
         {
