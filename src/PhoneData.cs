@@ -65,8 +65,7 @@ public class PhoneData
             }
             if (_attrDic.Count == 0 && allAttrs != null && allAttrs.Length != 0)
             {
-                AttrItem[] array = allAttrs;
-                foreach (AttrItem attrItem in array)
+                foreach (AttrItem attrItem in allAttrs)
                 {
                     _attrDic.Add(attrItem.type, attrItem);
                 }
@@ -75,13 +74,13 @@ public class PhoneData
         }
     }
 
-    public float averageScore => ((float)hardwareScore * PhoneDataManager.singleton.phoneTypeData[(int)phoneType].scoreWeight[0] + (float)softwareScore * PhoneDataManager.singleton.phoneTypeData[(int)phoneType].scoreWeight[1] + (float)appearanceScore * PhoneDataManager.singleton.phoneTypeData[(int)phoneType].scoreWeight[2]) / 3f;
+    public float averageScore => (hardwareScore * PhoneDataManager.singleton.phoneTypeData[(int)phoneType].scoreWeight[0] + softwareScore * PhoneDataManager.singleton.phoneTypeData[(int)phoneType].scoreWeight[1] + appearanceScore * PhoneDataManager.singleton.phoneTypeData[(int)phoneType].scoreWeight[2]) / 3f;
 
     private Dictionary<AttrType, AttrItem> _attrDic = new Dictionary<AttrType, AttrItem>();
 
     public void ClearScore()
     {
-        hardwareScore = (softwareScore = (appearanceScore = ProficiencyManager.singleton.GetAddition(this)));
+        hardwareScore = softwareScore = appearanceScore = ProficiencyManager.singleton.GetAddition(this);
     }
 
     public PhoneData()
@@ -106,7 +105,7 @@ public class PhoneData
         phoneAppearanceParam = new PhoneParam(original.phoneAppearanceParam);
         soldCnt = original.soldCnt;
         allAttrs = original.allAttrs.ToArray();
-        _attrDic = original._attrDic.ToDictionary((KeyValuePair<AttrType, AttrItem> x) => x.Key, (KeyValuePair<AttrType, AttrItem> x) => x.Value);
+        _attrDic = original._attrDic.ToDictionary(x => x.Key, x => x.Value);
         discountedCost = original.discountedCost;
         rateScoreSum = original.rateScoreSum;
         sloganIndex = original.sloganIndex;
@@ -173,7 +172,7 @@ public class PhoneData
 
     public float GetWeightThickQuality()
     {
-        return Mathf.Clamp01((float)(220 - weight) / 100f) * 50f + Mathf.Clamp01((9f - thickness) / 4f) * 50f;
+        return Mathf.Clamp01((220 - weight) / 100f) * 50f + Mathf.Clamp01((9f - thickness) / 4f) * 50f;
     }
 
     public float GetVariance()
@@ -188,7 +187,7 @@ public class PhoneData
             case 0:
                 return 0f;
             case 1:
-                return Mathf.Clamp01(1f - ((float)price / (float)cost - 1.1f) / 0.2f);
+                return Mathf.Clamp01(1f - ((float)price / cost - 1.1f) / 0.2f);
             case 2:
                 return GetHardwareQuality() / 100f;
             case 3:
@@ -210,18 +209,18 @@ public class PhoneData
     public float GetPhoneTypeMatchRatio()
     {
         PhoneDataManager.PhoneTypeData phoneTypeData = PhoneDataManager.singleton.phoneTypeData[(int)phoneType];
-        float num = 0f;
+        float matchRatio = 0f;
         for (int i = 0; i < phoneTypeData.requiredHardwares.Length; i++)
         {
-            if (GetRequirementMatchRatio(phoneTypeData.requiredHardwares[i]))
+            if (IsRequirementMatched(phoneTypeData.requiredHardwares[i]))
             {
-                num += phoneTypeData.requirementWeights[i];
+                matchRatio += phoneTypeData.requirementWeights[i];
             }
         }
-        return num;
+        return matchRatio;
     }
 
-    public bool GetRequirementMatchRatio(int reqIndex)
+    public bool IsRequirementMatched(int reqIndex)
     {
         switch (reqIndex)
         {
@@ -273,7 +272,7 @@ public class PhoneData
         PhoneDataManager.PhoneTypeData phoneTypeData = PhoneDataManager.singleton.phoneTypeData[(int)phoneType];
         for (int i = 0; i < phoneTypeData.requiredHardwares.Length; i++)
         {
-            if (GetRequirementMatchRatio(phoneTypeData.requiredHardwares[i]))
+            if (IsRequirementMatched(phoneTypeData.requiredHardwares[i]))
             {
                 PhoneDataManager.singleton.MarkRequirementKnown(phoneType, phoneTypeData.requiredHardwares[i]);
             }
@@ -282,31 +281,31 @@ public class PhoneData
 
     public KeyValuePair<string, string> GetPhoneTypeMatchParts()
     {
-        StringBuilder stringBuilder = new StringBuilder();
-        StringBuilder stringBuilder2 = new StringBuilder();
+        StringBuilder matchedParts = new StringBuilder();
+        StringBuilder missingParts = new StringBuilder();
         PhoneDataManager.PhoneTypeData phoneTypeData = PhoneDataManager.singleton.phoneTypeData[(int)phoneType];
         for (int i = 0; i < phoneTypeData.requiredHardwares.Length; i++)
         {
-            bool flag = GetRequirementMatchRatio(phoneTypeData.requiredHardwares[i]);
-            string text = Util.Loc(PhoneDataManager.singleton.requirementToText[phoneTypeData.requiredHardwares[i]]) + ",";
-            if (flag)
+            bool isMatched = IsRequirementMatched(phoneTypeData.requiredHardwares[i]);
+            string part = Util.Loc(PhoneDataManager.singleton.requirementToText[phoneTypeData.requiredHardwares[i]]) + ",";
+            if (isMatched)
             {
-                stringBuilder.Append(text);
+                matchedParts.Append(part);
             }
             else
             {
-                stringBuilder2.Append(text);
+                missingParts.Append(part);
             }
         }
-        if (stringBuilder2.Length > 0)
+        if (missingParts.Length > 0)
         {
-            stringBuilder2.Remove(stringBuilder2.Length - 1, 1);
+            missingParts.Remove(missingParts.Length - 1, 1);
         }
-        if (stringBuilder.Length > 0)
+        if (matchedParts.Length > 0)
         {
-            stringBuilder.Remove(stringBuilder.Length - 1, 1);
+            matchedParts.Remove(matchedParts.Length - 1, 1);
         }
-        return new KeyValuePair<string, string>(stringBuilder.ToString(), stringBuilder2.ToString());
+        return new KeyValuePair<string, string>(matchedParts.ToString(), missingParts.ToString());
     }
 
     public bool IsTooSimilarWithPreviousPhone()
@@ -335,9 +334,9 @@ public class PhoneData
 
     public void ClearData()
     {
-        thickness = (quality = (batteryTime = 0f));
+        thickness = quality = batteryTime = 0f;
         weight = 0;
-        cost = (discountedCost = 0);
+        cost = discountedCost = 0;
         quality = 0f;
         for (int i = 0; i < allAttrs.Length; i++)
         {

@@ -94,7 +94,7 @@ namespace Tests
             Assert.Equal(Mathf.RoundToInt(SellCountCalculator.singleton.qualityToExpectedScore.Evaluate(p.qualityRatio) * 1.2f) + "",
                 d.scoreTexts[0].text.Split(" / ")[1]); // the Senior phone's hardware weight
 
-            Assert.False(p.GetRequirementMatchRatio(16)); // a vibrator of quality 40 (0-100) is not a good one (0.8)
+            Assert.False(p.IsRequirementMatched(16)); // a vibrator of quality 40 (0-100) is not a good one (0.8)
             var soc = p.attrDic[AttrType.SocModule];
             var read = new PhoneData { allAttrs = p.allAttrs, batteryTime = p.batteryTime }; // as a save reads it back: no part looked up yet
             Assert.Equal(p.GetBatteryQuality(), read.GetBatteryQuality(), 3);
