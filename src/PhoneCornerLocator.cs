@@ -48,13 +48,13 @@ public class PhoneCornerLocator : MonoBehaviour
         {
             Awake();
         }
-        Vector3 vector = new Vector3(oTopLeft.x * face.width, oTopLeft.y * face.height, oTopLeft.z);
-        Vector3 vector2 = new Vector3(oBottomRight.x * face.width, oBottomRight.y * face.height, oBottomRight.z);
-        Vector3 vector3 = new Vector3(oBottomRight.x * face.width, oTopLeft.y * face.height, oBottomRight.z);
-        Vector3 vector4 = new Vector3(oTopLeft.x * face.width, oBottomRight.y * face.height, oBottomRight.z);
-        topLeft.localPosition = vector;
-        bottomRight.localPosition = vector2;
-        topRight.localPosition = vector3;
-        bottomLeft.localPosition = vector4;
+        Vector3 topLeftPos = new Vector3(oTopLeft.x * face.width, oTopLeft.y * face.height, oTopLeft.z);
+        Vector3 bottomRightPos = new Vector3(oBottomRight.x * face.width, oBottomRight.y * face.height, oBottomRight.z);
+        Vector3 topRightPos = new Vector3(oBottomRight.x * face.width, oTopLeft.y * face.height, oBottomRight.z);
+        Vector3 bottomLeftPos = new Vector3(oTopLeft.x * face.width, oBottomRight.y * face.height, oBottomRight.z);
+        topLeft.localPosition = topLeftPos;
+        bottomRight.localPosition = bottomRightPos;
+        topRight.localPosition = topRightPos;
+        bottomLeft.localPosition = bottomLeftPos;
     }
 }
