@@ -67,13 +67,13 @@ public class PhoneDataManager : SingletonBehaviour<PhoneDataManager>
         for(int i=0;i<unknownRequirements.Length;i++)
         {
             unknownRequirements[i] = new List<int>();
-            foreach (var tmp in phoneTypeData[i].requiredHardwares)
+            foreach (var req in phoneTypeData[i].requiredHardwares)
             {
-                if (phoneTypeData[i].defaultKnown.Contains(tmp))
+                if (phoneTypeData[i].defaultKnown.Contains(req))
                 {
                     continue;
                 }
-                unknownRequirements[i].Add(tmp);
+                unknownRequirements[i].Add(req);
             }
         }
         attrImportanceDic = attrTypeData.attrTypeToWeights.ToDictionary(x => x.attrType, x => x);

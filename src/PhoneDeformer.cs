@@ -196,8 +196,8 @@ public class PhoneDeformer : MonoBehaviour
             // radius roundness
             float rHor = z < 0 ? horizontalRoundnessFace : horizontalRoundnessBack;
             float r = z < 0 ? verticalRoundnessFace : verticalRoundnessBack;
-            float rad = z < 0 ? radVerticalFace : radVerticalBack;
-            float rad2 = z < 0 ? radHorizontalFace : radHorizontalBack;
+            float radVer = z < 0 ? radVerticalFace : radVerticalBack;
+            float radHor = z < 0 ? radHorizontalFace : radHorizontalBack;
 
             float sideWidth = z < 0 ? 2 * maxZ - frontThickness + minSideWidth : frontThickness;
 
@@ -219,7 +219,7 @@ public class PhoneDeformer : MonoBehaviour
 
             if (isVerDeformed)
             {
-                z += GetPointOnCircle(r, kVer) * sig * rad;
+                z += GetPointOnCircle(r, kVer) * sig * radVer;
                 
             }
 
@@ -241,7 +241,7 @@ public class PhoneDeformer : MonoBehaviour
 
             if (isHorDeformed)
             {
-                z += GetPointOnCircle(rHor, kHor) * sig * rad2;
+                z += GetPointOnCircle(rHor, kHor) * sig * radHor;
                 float maxR = Mathf.Max(rHor, r);
                 z = Mathf.Clamp(z, _vertices[i].z - maxR, _vertices[i].z + maxR);
             }

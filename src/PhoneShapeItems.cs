@@ -99,7 +99,7 @@ public class PhoneShapeItems : MonoBehaviour
         if (attrItem.type == AttrType.Keyboard)
         {
             var whole = attrItem.val.StartsWith(".who");
-            var num = attrItem.val.StartsWith(".key9");
+            var keyboard9 = attrItem.val.StartsWith(".key9");
             foreach (var go in wholeKeyboardRelated)
             {
                 go.SetActive(whole);
@@ -107,10 +107,10 @@ public class PhoneShapeItems : MonoBehaviour
 
             foreach (var go in keyboard9Related)
             {
-                go.SetActive(num);
+                go.SetActive(keyboard9);
             }
 
-            physicalBtnSlider.yRange.x = (whole || num) ? 0.28f : 0;
+            physicalBtnSlider.yRange.x = (whole || keyboard9) ? 0.28f : 0;
         }
 
         phone.localScale = new Vector3(0.5f, 0.5f, 0.5f * PhoneDataCreator.singleton.phoneData.thickness / defaultThickness);

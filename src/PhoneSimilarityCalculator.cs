@@ -193,8 +193,8 @@ public class PhoneSimilarityCalculator : SingletonBehaviour<PhoneSimilarityCalcu
         var yuv1 = RgbToYuv(a);
         var yuv2 = RgbToYuv(b);
 
-        float sim = (yuv1.x - yuv2.x) * (yuv1.x - yuv2.x) + (yuv1.y - yuv2.y) * (yuv1.y - yuv2.y) + (yuv1.z - yuv2.z) * (yuv1.z - yuv2.z);
-        return colorDistanceToSimilarity.Evaluate(sim);
+        float sqrDistance = (yuv1.x - yuv2.x) * (yuv1.x - yuv2.x) + (yuv1.y - yuv2.y) * (yuv1.y - yuv2.y) + (yuv1.z - yuv2.z) * (yuv1.z - yuv2.z);
+        return colorDistanceToSimilarity.Evaluate(sqrDistance);
     }
 
     private Vector3 RgbToYuv(Color color)
