@@ -1,4 +1,5 @@
 using System;
+using Cinemachine.Utility;
 using UI;
 using UnityEngine;
 using UnityEngine.UI;
@@ -260,9 +261,9 @@ public class PhoneParamController : SingletonBehaviour<PhoneParamController>
                 phoneParam.phoneColorParams[ii].textureId = id;
             };
 
-            materialChangers[i].onTilingAndOffsetChanged += vector4 =>
+            materialChangers[i].onTilingAndOffsetChanged += tilingAndOffset =>
             {
-                phoneParam.phoneColorParams[ii].tilingAndOffset = vector4;
+                phoneParam.phoneColorParams[ii].tilingAndOffset = tilingAndOffset;
             };
         }
     }
@@ -298,11 +299,11 @@ public class PhoneParamController : SingletonBehaviour<PhoneParamController>
     {
         foreach (var deformer in _phoneDeformers)
         {
-            if (Cinemachine.Utility.UnityVectorExtensions.IsNaN(importedPhoneParam.frontHorizontal))
+            if (importedPhoneParam.frontHorizontal.IsNaN())
             {
                 importedPhoneParam.frontHorizontal = new Vector2(0, 0);
             }
-            if (Cinemachine.Utility.UnityVectorExtensions.IsNaN(importedPhoneParam.frontVertical))
+            if (importedPhoneParam.frontVertical.IsNaN())
             {
                 importedPhoneParam.frontVertical = new Vector2(0, 0);
             }
