@@ -67,7 +67,7 @@ public class OfficeUnlocker : MonoBehaviour
 
     private void OnBuyClicked()
     {
-        var buyData = UI.UIManager.singleton.officeBuyData.officeItems[index];
+        var buyData = UIManager.singleton.officeBuyData.officeItems[index];
         Dialog.singleton.Show(LocalizationManager.Localize("unlockOffice"),
             string.Format(LocalizationManager.Localize("sureUnlockOffice"), buyData.price, LocalizationManager.Localize(buyData.title)),
             string.Format(LocalizationManager.Localize("unlockSprite8"), buyData.price),

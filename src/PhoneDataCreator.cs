@@ -46,10 +46,10 @@ public class PhoneDataCreator : SingletonBehaviour<PhoneDataCreator>
     {
         base.Awake();
         var slogans = new List<string>();
-        slogans.Add(Assets.SimpleLocalization.Scripts.LocalizationManager.Localize("none"));
+        slogans.Add(LocalizationManager.Localize("none"));
         for (int i = 1; i <= sloganCnt; i++)
         {
-            slogans.Add(Assets.SimpleLocalization.Scripts.LocalizationManager.Localize(string.Format("slogan{0}", i)));
+            slogans.Add(LocalizationManager.Localize(string.Format("slogan{0}", i)));
         }
         sloganDropdown.AddOptions(slogans);
         sloganDropdown.onValueChanged.AddListener(ChangeSlogan);
@@ -113,14 +113,14 @@ public class PhoneDataCreator : SingletonBehaviour<PhoneDataCreator>
     {
         if (TaskManager.singleton.onGoingTasks.Count + SellCountCalculator.singleton.sellingProducts.Count >= 3)
         {
-            Toast.instance.Show(Assets.SimpleLocalization.Scripts.LocalizationManager.Localize("maxThreePhones"), 3);
+            Toast.instance.Show(LocalizationManager.Localize("maxThreePhones"), 3);
             return;
         }
         foreach (var t in TaskManager.singleton.onGoingTasks)
         {
             if (t.taskType == TaskType.AttrDevelop)
             {
-                Toast.instance.Show(Assets.SimpleLocalization.Scripts.LocalizationManager.Localize("noDevelopWhileHardware"), 3);
+                Toast.instance.Show(LocalizationManager.Localize("noDevelopWhileHardware"), 3);
                 return;
             }
         }
@@ -275,7 +275,7 @@ public class PhoneDataCreator : SingletonBehaviour<PhoneDataCreator>
     public void OnPriceInputChanged()
     {
         int.TryParse(priceInput.text, out phoneData.price);
-        profitText.text = string.Format(Assets.SimpleLocalization.Scripts.LocalizationManager.Localize("profit"), phoneData.price - phoneData.discountedCost);
+        profitText.text = string.Format(LocalizationManager.Localize("profit"), phoneData.price - phoneData.discountedCost);
     }
 
     private void UpdateUI()
@@ -287,7 +287,7 @@ public class PhoneDataCreator : SingletonBehaviour<PhoneDataCreator>
         thicknessText.text = Util.Loc("millimeters", phoneData.thickness);
         qualityText.text = $"{PhoneDataManager.singleton.GetQuality(phoneData)}({phoneData.qualityRatio:0.00})";
         priceInput.text = SellCountCalculator.singleton.costToExpectedPrice.Evaluate(phoneData.cost).ToString("0");
-        profitText.text = string.Format(Assets.SimpleLocalization.Scripts.LocalizationManager.Localize("profit"), int.Parse(priceInput.text) - phoneData.discountedCost);
+        profitText.text = string.Format(LocalizationManager.Localize("profit"), int.Parse(priceInput.text) - phoneData.discountedCost);
         buttonText.text = string.Format(LocalizationManager.Localize("startDevelopment"),researchPriceByCost.Evaluate(phoneData.cost)); 
         var minQuality = PhoneDataManager.singleton.phoneTypeData[(int)phoneData.phoneType].minQuality;
         var expectedScore = SellCountCalculator.singleton.qualityToExpectedScore.Evaluate(phoneData.qualityRatio);
@@ -321,7 +321,7 @@ public class PhoneDataCreator : SingletonBehaviour<PhoneDataCreator>
     {
         if (!IsDataComplete())
         {
-            Toast.instance.Show(Assets.SimpleLocalization.Scripts.LocalizationManager.Localize("fillAllInformation"), 3);
+            Toast.instance.Show(LocalizationManager.Localize("fillAllInformation"), 3);
             return;
         }
         var minQuality = PhoneDataManager.singleton.phoneTypeData[(int)phoneData.phoneType].minQuality;
