@@ -233,9 +233,9 @@ public class PhoneDataCreator : SingletonBehaviour<PhoneDataCreator>
             phoneData.SetAttrAndUpdateInfo(attr.id, attr.GetSelectedAttr());
             onAttrValueChanged?.Invoke(attr.GetSelectedAttr());
         }
-        var i = PhoneGalleryManager.singleton.phoneParams.Count +
+        var phoneNumber = PhoneGalleryManager.singleton.phoneParams.Count +
             TaskManager.singleton.onGoingTasks.Count + SellCountCalculator.singleton.sellingProducts.Count + 1;
-        nameInput.text = $"{GameManager.singleton.companyName} {i}";
+        nameInput.text = $"{GameManager.singleton.companyName} {phoneNumber}";
         UpdateUI();
         yield return null;
         cameraParamsUI.Refresh();
