@@ -51,9 +51,8 @@ public class AddResearchAttrUI : SingletonBehaviour<AddResearchAttrUI>
         showTypeTab.onTabChanged += OnTabChanged;
         foreach (var mobileAttr in mobileAttrs)
         {
-            var obj = mobileAttr as object;
-            var fields = obj.GetType().GetFields();
-            foreach (var attrItemList in Util.GetListOfType<List<AttrItem>>(obj, fields))
+            var fields = mobileAttr.GetType().GetFields();
+            foreach (var attrItemList in Util.GetListOfType<List<AttrItem>>(mobileAttr, fields))
             foreach (var item in attrItemList)
             {
                 if (!_allAttrs.ContainsKey(item.type)) _allAttrs[item.type] = new List<AttrItem>();

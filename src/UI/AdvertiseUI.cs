@@ -94,13 +94,13 @@ public class AdvertiseUI : SingletonBehaviour<AdvertiseUI>
 
         var attrIndex = advertiseMethod.value;
         var addFanCnt = addFanCntByFee[advertiseFee.value];
-        addFanCnt = Mathf.FloorToInt(addFanCnt * addFanRatioByPhoneScore.Evaluate((float)_sellingProduct.phoneData.averageRate));
+        addFanCnt = Mathf.FloorToInt(addFanCnt * addFanRatioByPhoneScore.Evaluate(_sellingProduct.phoneData.averageRate));
         addFanCnt = Mathf.FloorToInt(addFanCnt * addFanRatioByPhoneQuality.Evaluate(_sellingProduct.phoneData.GetSpecifiedQuality(attrIndex)));
         addFanCnt = Mathf.FloorToInt(addFanCnt * randomCurve.Evaluate(Random.Range(0f, 1f)));
         GameManager.singleton.fanCnt += addFanCnt;
 
         var addSalesRatio = addSalesRatioByFee[advertiseFee.value];
-        addSalesRatio *= addSalesRatioByPhoneScore.Evaluate((float)_sellingProduct.phoneData.averageRate);
+        addSalesRatio *= addSalesRatioByPhoneScore.Evaluate(_sellingProduct.phoneData.averageRate);
         addSalesRatio *= randomCurve.Evaluate(Random.Range(0.2f, 0.8f));
         SellCountCalculator.singleton.AddSellRatio(_sellingProduct, addSalesRatio);
         var msg = Util.Loc("advertiseMsg", addFanCnt);

@@ -39,8 +39,7 @@ public class AttrSelector : MonoBehaviour
     {
         if (defaultData)
         {
-            var obj = defaultData as object;
-            if (obj.GetType().GetField(listName).GetValue(obj) is System.Collections.IList list)
+            if (defaultData.GetType().GetField(listName).GetValue(defaultData) is System.Collections.IList list)
                 Init(list.Cast<AttrItem>().ToList(), label.text);
         }
 

@@ -137,9 +137,8 @@ namespace UI
         {
             for (int i = 0; i < frontCameraAttrs.Count; i++)
             {
-                var index = i;
                 var dragMover = frontCameraGenerator.cameras[i].GetComponent<DragMover>();
-                dragMover.slider2D = cameraParamUIItems[index];
+                dragMover.slider2D = cameraParamUIItems[i];
                 dragMover.bottomLeft = phoneCornerLocator.bottomLeft;
                 dragMover.topRight = phoneCornerLocator.topRight;
 

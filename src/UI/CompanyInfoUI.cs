@@ -65,7 +65,7 @@ namespace UI
                 return;
             }
 
-            TutorialManager.enable = tutorialToggle.isOn ? true : false;
+            TutorialManager.enable = tutorialToggle.isOn;
             Util.SetInt("tutorialShown", 1);
             DataSerializer.Save("sandboxMode", sandboxToggle.isOn);
             DataSerializer.Save("companyName", inputField.text);

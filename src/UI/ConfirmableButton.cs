@@ -30,9 +30,9 @@ namespace UI
             _defaultColor = button.image.color;
             _defaultText = text.text;
             if (text.GetComponent<LocalizedTMP>())
-                _defaultText = Assets.SimpleLocalization.Scripts.LocalizationManager.Localize(text.GetComponent<LocalizedTMP>().localizationKey);
+                _defaultText = LocalizationManager.Localize(text.GetComponent<LocalizedTMP>().localizationKey);
             if (localizeKey.Length > 0)
-                confirmText = Assets.SimpleLocalization.Scripts.LocalizationManager.Localize(localizeKey);
+                confirmText = LocalizationManager.Localize(localizeKey);
         }
 
         public void OnClicked()
