@@ -113,8 +113,8 @@ public class AttrSelector : MonoBehaviour
             var attrItem = unfilteredAttrItems[i];
             if (AttrResearchManager.singleton.IsResearched(attrItem))
             {
-                var discount = attrItem.discountedPrice <= 0 ? "" : "<sprite=0>" + attrItem.discountedPrice.ToString("0");
-                options.Add(attrItem.name + discount);
+                var priceText = attrItem.discountedPrice <= 0 ? "" : "<sprite=0>" + attrItem.discountedPrice.ToString("0");
+                options.Add(attrItem.name + priceText);
                 filteredAttrItems.Add(attrItem);
             }
         }
@@ -158,8 +158,8 @@ public class AttrSelector : MonoBehaviour
             
             foreach (var item in attrs)
             {
-                var discount = item.discountedPrice <= 0 ? "" : "<sprite=0>" + item.discountedPrice.ToString("0");
-                options.Add(item.name + discount);
+                var priceText = item.discountedPrice <= 0 ? "" : "<sprite=0>" + item.discountedPrice.ToString("0");
+                options.Add(item.name + priceText);
             }
         }
 
@@ -170,8 +170,8 @@ public class AttrSelector : MonoBehaviour
             {
                 attrItem.discount =
                     BuyStockAwardManager.singleton.attrDiscounts[(int)attrItem.type];
-                var discount = attrItem.discountedPrice == 0 ? "" : "<sprite=0>" + attrItem.discountedPrice.ToString("0");
-                options.Add(attrItem.name + discount);
+                var priceText = attrItem.discountedPrice == 0 ? "" : "<sprite=0>" + attrItem.discountedPrice.ToString("0");
+                options.Add(attrItem.name + priceText);
                 filteredAttrItems.Add(attrItem);
             }
         }

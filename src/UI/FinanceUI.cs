@@ -80,19 +80,19 @@ namespace UI
             ledgerRPage.SetActive(
                 _ledgerYear < GameManager.singleton.currentTime.Year);
             _stringBuilder.Clear();
-            foreach (StatisticsManager.Ledger ledger in StatisticsManager.singleton.ledger)
+            foreach (StatisticsManager.Ledger entry in StatisticsManager.singleton.ledger)
             {
-                if (ledger.date.Year == _ledgerYear)
+                if (entry.date.Year == _ledgerYear)
                 {
                     _stringBuilder.AppendLine(
-                        $"{ledger.date.ToShortDateString()}  {Assets.SimpleLocalization.Scripts.LocalizationManager.Localize(ledger.reason)}  {ledger.amount:n0}");
-                    if (ledger.amount > 0)
+                        $"{entry.date.ToShortDateString()}  {Assets.SimpleLocalization.Scripts.LocalizationManager.Localize(entry.reason)}  {entry.amount:n0}");
+                    if (entry.amount > 0)
                     {
-                        income += ledger.amount;
+                        income += entry.amount;
                     }
                     else
                     {
-                        expense -= ledger.amount;
+                        expense -= entry.amount;
                     }
                 }
             }
