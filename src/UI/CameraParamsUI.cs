@@ -48,8 +48,8 @@ namespace UI
 
         public void Refresh()
         {
-            foreach (var item1 in cameraParamUIItems)
-                item1.OnValueChanged = null;
+            foreach (var slider in cameraParamUIItems)
+                slider.OnValueChanged = null;
 
             frontCameraAttrs.Clear();
             backCameraAttrs.Clear();
@@ -97,12 +97,12 @@ namespace UI
                 cameraParamUIItems[i].transform.parent.parent.gameObject.SetActive(true);
                 paramTexts[i].text = Util.Loc("frontCameraPosition", i + 1);
                 var index = i;
-                cameraParamUIItems[i].OnValueChanged += (Vector2 vector2) =>
+                cameraParamUIItems[i].OnValueChanged += (Vector2 pos) =>
                 {
-                    frontCameraGenerator.SetCamPos(index, vector2, phoneCornerLocator.bottomLeft,
+                    frontCameraGenerator.SetCamPos(index, pos, phoneCornerLocator.bottomLeft,
                         phoneCornerLocator.topRight,
                         PhoneParamController.singleton.front);
-                    PhoneParamController.singleton.phoneParam.cameraPositions[index] = vector2;
+                    PhoneParamController.singleton.phoneParam.cameraPositions[index] = pos;
                 };
                 cameraParamUIItems[index].Refresh(true);
             }
@@ -112,13 +112,13 @@ namespace UI
                 var index = i + backCamStartIndex;
                 cameraParamUIItems[index].transform.parent.parent.gameObject.SetActive(true);
                 paramTexts[index].text = Util.Loc("rearCameraPosition", i + 1);
-                cameraParamUIItems[index].OnValueChanged += (Vector2 vector2) =>
+                cameraParamUIItems[index].OnValueChanged += (Vector2 pos) =>
                 {
-                    backCameraGenerator.SetCamPos(index - backCamStartIndex, vector2, phoneCornerLocator.bottomRight,
+                    backCameraGenerator.SetCamPos(index - backCamStartIndex, pos, phoneCornerLocator.bottomRight,
                         phoneCornerLocator.topLeft,
                         PhoneParamController.singleton.front);
                     PhoneParamController.singleton.phoneParam.cameraPositions[
-                        index - backCamStartIndex + frontCameraAttrs.Count] = vector2;
+                        index - backCamStartIndex + frontCameraAttrs.Count] = pos;
                 };
                 cameraParamUIItems[index].Refresh(true);
             }

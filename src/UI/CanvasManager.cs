@@ -27,8 +27,8 @@ namespace UI
         public Vector3 ScreenPosToCanvasPos(Vector2 screenPos)
         {
             RectTransformUtility.ScreenPointToLocalPointInRectangle(transform as RectTransform, screenPos,
-                _self.worldCamera, out var vector);
-            return transform.TransformPoint(vector);
+                _self.worldCamera, out var localPoint);
+            return transform.TransformPoint(localPoint);
         }
 
         public Vector3 WorldToScreenPos(Vector3 pos)

@@ -23,9 +23,9 @@ namespace UI
             base.Awake();
             for (int i = 0; i < grid.childCount; i++)
             {
-                var i1 = i;
+                var childIndex = i;
                 grid.GetChild(i).GetComponent<Button>().onClick
-                    .AddListener(() => { OnTextureChosen(grid.GetChild(i1)); });
+                    .AddListener(() => { OnTextureChosen(grid.GetChild(childIndex)); });
             }
 
             gameObject.SetActive(false);

@@ -31,15 +31,15 @@ namespace UI
 
             for (var i = 0; i < companyInfo.phoneSellInfos.Count; i++)
             {
-                var one = companyInfo.phoneSellInfos[i];
-                if (Util.ParseIntDate(one.publishTime) > GameManager.singleton.currentTime)
+                var sellInfo = companyInfo.phoneSellInfos[i];
+                if (Util.ParseIntDate(sellInfo.publishTime) > GameManager.singleton.currentTime)
                     break;
                 var inst = i >= container.childCount ? Instantiate(itemPrefab, container) : container.GetChild(i).gameObject;
                 inst.SetActive(true);
                 var t = inst.transform;
-                t.GetChild(0).GetComponent<TextMeshProUGUI>().text = one.phoneName;
-                t.GetChild(1).GetComponent<TextMeshProUGUI>().text = Util.ParseIntDate(one.publishTime).ToString("yyyy/MM/dd");
-                t.GetChild(2).GetComponent<TextMeshProUGUI>().text = $"<sprite=0>{one.price}";
+                t.GetChild(0).GetComponent<TextMeshProUGUI>().text = sellInfo.phoneName;
+                t.GetChild(1).GetComponent<TextMeshProUGUI>().text = Util.ParseIntDate(sellInfo.publishTime).ToString("yyyy/MM/dd");
+                t.GetChild(2).GetComponent<TextMeshProUGUI>().text = $"<sprite=0>{sellInfo.price}";
             }
         }
     }

@@ -57,9 +57,9 @@ namespace UI
 
         private void Awake()
         {
-            foreach (var one in employeeStatUis)
+            foreach (var statUI in employeeStatUis)
             {
-                one.onFired += OnFired;
+                statUI.onFired += OnFired;
             }
 
             filterDropdown.ClearOptions();
@@ -83,9 +83,9 @@ namespace UI
 
         private void OnDestroy()
         {
-            foreach (var one in employeeStatUis)
+            foreach (var statUI in employeeStatUis)
             {
-                one.onFired -= OnFired;
+                statUI.onFired -= OnFired;
             }
         }
 

@@ -42,16 +42,16 @@ namespace UI
             confirmButton.button.interactable = false;
             for (int i = 0; i < toggleButtons.Length; i++)
             {
-                int ii = i;
+                int index = i;
                 toggleButtons[i].onToggled += (isOn) =>
                 {
                     if (isOn)
                     {
-                        selectedEmployeeIds.Add(employeeStatUis[ii].employeeData.id);
+                        selectedEmployeeIds.Add(employeeStatUis[index].employeeData.id);
                     }
                     else
                     {
-                        selectedEmployeeIds.Remove(employeeStatUis[ii].employeeData.id);
+                        selectedEmployeeIds.Remove(employeeStatUis[index].employeeData.id);
                     }
 
                     confirmButton.text.text = Util.Loc("selected", selectedEmployeeIds.Count, _empCnt);
@@ -129,12 +129,12 @@ namespace UI
             List<Employee> hiredEmployees = EmployeeManager.singleton.hiredEmployees;
             for (int i = 0; i < employeeStatUis.Length; i++)
             {
-                int d = _page * employeeStatUis.Length + i;
-                if (hiredEmployees.Count > d)
+                int index = _page * employeeStatUis.Length + i;
+                if (hiredEmployees.Count > index)
                 {
                     employeeStatUis[i].gameObject.SetActive(true);
-                    employeeStatUis[i].Init(hiredEmployees[d].employeeData);
-                    toggleButtons[i].SetIsOn(selectedEmployeeIds.Contains(hiredEmployees[d].id));
+                    employeeStatUis[i].Init(hiredEmployees[index].employeeData);
+                    toggleButtons[i].SetIsOn(selectedEmployeeIds.Contains(hiredEmployees[index].id));
                 }
                 else
                 {

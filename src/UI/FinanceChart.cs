@@ -73,14 +73,14 @@ namespace UI
 
             var serie = radarChart.GetSerie<Radar>();
             serie.UpdateDataName(0,Util.Loc("proficiency"));
-            var cood = radarChart.EnsureChartComponent<RadarCoord>();
+            var coord = radarChart.EnsureChartComponent<RadarCoord>();
             var phoneTypes = Enum.GetNames(typeof(PhoneType));
             var maxLevel = Math.Max(5,
                 ProficiencyManager.singleton.levels.Max(level => level.level));
             for (var i = 0; i < phoneTypes.Length; i++)
             {
                 var phoneType = phoneTypes[i];
-                cood.UpdateIndicator(i,
+                coord.UpdateIndicator(i,
                     Util.Loc(phoneType),
                     0, maxLevel);
                 serie.UpdateData(0, i, ProficiencyManager.singleton.GetLevel((PhoneType) i));
