@@ -42,7 +42,7 @@ namespace UI
             button.interactable = true;
             _amount = amount;
             Util.Play(SoundEffectsManager.singleton.contribute, Random.Range(0.8f, 1.2f));
-            bubble.color = ColorPalette.singleton.colorsByScoreType[spriteIndex - 5];
+            bubble.color = ColorPalette.singleton.colorsByScoreType[spriteIndex - (int)ProjectType.Hardware];
             gameObject.SetActive(true);
             transform.SetParent(CanvasManager.singleton.transform);
             transform.localScale = Vector3.zero;
@@ -73,19 +73,19 @@ namespace UI
             {
                 switch (spriteIndex)
                 {
-                    case 5:
+                    case (int)ProjectType.Hardware:
                         task.phoneData.hardwareScore += _amount;
                         break;
-                    case 6:
+                    case (int)ProjectType.Software:
                         task.phoneData.softwareScore += _amount;
                         break;
-                    case 7:
+                    case (int)ProjectType.Designer:
                         task.phoneData.appearanceScore += _amount;
                         break;
-                    case 8:
+                    case (int)ProjectType.Invest:
                         GameManager.singleton.researchCnt += _amount;
                         break;
-                    case 9:
+                    case (int)ProjectType.Performance:
                         task.attrDevelopData.developScore += _amount;
                         break;
                     case 10:
@@ -108,7 +108,7 @@ namespace UI
 
         private Vector3 GetTargetPos(TaskData task, int index)
         {
-            if (index == 8)
+            if (index == (int)ProjectType.Invest)
                 return UIManager.singleton.research.transform.position + Vector3.up * 0.1f;
 
             if (index == 10)
@@ -119,13 +119,13 @@ namespace UI
                 if (p.isActiveAndEnabled && p.phoneState == PhoneUIItem.PhoneState.Developing && p.taskUIItem.task == task)
                 {
                     var target = p.taskUIItem.hardwareScore;
-                    if (index == 6) target = p.taskUIItem.softwareScore;
-                    if (index == 7) target = p.taskUIItem.appearanceScore;
+                    if (index == (int)ProjectType.Software) target = p.taskUIItem.softwareScore;
+                    if (index == (int)ProjectType.Designer) target = p.taskUIItem.appearanceScore;
                     return target.rectTransform.position - Vector3.up * 0.1f;
                 }
             }
 
-            if (index == 9 && AttrDevelopUIItem.singleton)
+            if (index == (int)ProjectType.Performance && AttrDevelopUIItem.singleton)
             {
                 return AttrDevelopUIItem.singleton.scoreText.rectTransform.position - Vector3.up * 0.1f;
             }

@@ -88,7 +88,7 @@ namespace UI
 
             barChart.GetSerie<Bar>().serieName = Util.Loc("marketShare");
             var axis = barChart.EnsureChartComponent<YAxis>();
-            for (int i = 0; i < 8; i++)
+            for (int i = 0; i < phoneTypes.Length; i++)
             {
                 PhoneType phoneType = (PhoneType) i;
                 axis.UpdateData(i, Util.Loc(phoneType.ToString()));
