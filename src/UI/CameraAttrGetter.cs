@@ -19,7 +19,7 @@ namespace UI
         private void FillDropdownAttrItems(List<AttrItem> camAttrs, int maxCnt, int index)
         {
             for (int i = 0; i < maxCnt; i++)
-                Instantiate(dropDownPrefab, transform).GetComponent<AttrSelector>().Init(camAttrs, $"{"debug data"}{i + 1}");
+                Instantiate(dropDownPrefab, transform).GetComponent<AttrSelector>().Init(camAttrs, $"debug data{i + 1}");
         }
     }
 }

@@ -30,10 +30,10 @@ namespace UI
         private int _order;
         private int _filter;
         private int _page;
-        public System.Comparison<EmployeeData>[] orderFunctions = new[]
+        public Comparison<EmployeeData>[] orderFunctions = new[]
         {
-            new System.Comparison<EmployeeData>((a, b) => b.ability.CompareTo(a.ability)),
-            new System.Comparison<EmployeeData>((a, b) => a.personality.CompareTo(b.personality))
+            new Comparison<EmployeeData>((a, b) => b.ability.CompareTo(a.ability)),
+            new Comparison<EmployeeData>((a, b) => a.personality.CompareTo(b.personality))
         };
 
         public Action _onClosed;
