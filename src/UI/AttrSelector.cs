@@ -39,8 +39,7 @@ public class AttrSelector : MonoBehaviour
     {
         if (defaultData)
         {
-            var obj = defaultData as object;
-            if (obj.GetType().GetField(listName).GetValue(obj) is System.Collections.IList list)
+            if (defaultData.GetType().GetField(listName).GetValue(defaultData) is System.Collections.IList list)
                 Init(list.Cast<AttrItem>().ToList(), label.text);
         }
 
@@ -114,8 +113,8 @@ public class AttrSelector : MonoBehaviour
             var attrItem = unfilteredAttrItems[i];
             if (AttrResearchManager.singleton.IsResearched(attrItem))
             {
-                var discount = attrItem.discountedPrice <= 0 ? "" : "<sprite=0>" + attrItem.discountedPrice.ToString("0");
-                options.Add(attrItem.name + discount);
+                var priceText = attrItem.discountedPrice <= 0 ? "" : "<sprite=0>" + attrItem.discountedPrice.ToString("0");
+                options.Add(attrItem.name + priceText);
                 filteredAttrItems.Add(attrItem);
             }
         }
@@ -159,8 +158,8 @@ public class AttrSelector : MonoBehaviour
             
             foreach (var item in attrs)
             {
-                var discount = item.discountedPrice <= 0 ? "" : "<sprite=0>" + item.discountedPrice.ToString("0");
-                options.Add(item.name + discount);
+                var priceText = item.discountedPrice <= 0 ? "" : "<sprite=0>" + item.discountedPrice.ToString("0");
+                options.Add(item.name + priceText);
             }
         }
 
@@ -171,8 +170,8 @@ public class AttrSelector : MonoBehaviour
             {
                 attrItem.discount =
                     BuyStockAwardManager.singleton.attrDiscounts[(int)attrItem.type];
-                var discount = attrItem.discountedPrice == 0 ? "" : "<sprite=0>" + attrItem.discountedPrice.ToString("0");
-                options.Add(attrItem.name + discount);
+                var priceText = attrItem.discountedPrice == 0 ? "" : "<sprite=0>" + attrItem.discountedPrice.ToString("0");
+                options.Add(attrItem.name + priceText);
                 filteredAttrItems.Add(attrItem);
             }
         }
