@@ -120,11 +120,11 @@ namespace Office
                 var grid = itemPlacer.grid;
                 var upperBound0 = grid.GetUpperBound(0);
                 var upperBound1 = grid.GetUpperBound(1);
-                for (var num1 = grid.GetLowerBound(0); num1 <= upperBound0; ++num1)
+                for (var x = grid.GetLowerBound(0); x <= upperBound0; ++x)
                 {
-                    for (var num2 = grid.GetLowerBound(1); num2 <= upperBound1; ++num2)
+                    for (var y = grid.GetLowerBound(1); y <= upperBound1; ++y)
                     {
-                        var gridObj = grid[num1, num2];
+                        var gridObj = grid[x, y];
                         if (!gridObj || furnitures.Contains(gridObj))
                         {
                             continue;
@@ -162,12 +162,12 @@ namespace Office
 
         private void OnItemPlaced(GridItem gridItem)
         {
-            var deskDta = gridItem.GetComponent<WorkDesk>();
-            if (deskDta && !desks.Contains(deskDta))
+            var desk = gridItem.GetComponent<WorkDesk>();
+            if (desk && !desks.Contains(desk))
             {
                 desks.Add(gridItem.GetComponent<WorkDesk>());
             }
-            else if (!deskDta)
+            else if (!desk)
             {
                 furnitures.Add(gridItem);
             }
@@ -177,12 +177,12 @@ namespace Office
 
         private void OnItemDeleted(GridItem gridItem)
         {
-            var dataDesk = gridItem.GetComponent<WorkDesk>();
-            if (dataDesk && desks.Contains(dataDesk))
+            var desk = gridItem.GetComponent<WorkDesk>();
+            if (desk && desks.Contains(desk))
             {
-                desks.Remove(dataDesk);
+                desks.Remove(desk);
             }
-            else if (!dataDesk && furnitures.Contains(gridItem))
+            else if (!desk && furnitures.Contains(gridItem))
             {
                 furnitures.Remove(gridItem);
             }
