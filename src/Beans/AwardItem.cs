@@ -20,8 +20,7 @@ namespace Beans
     public class AwardItem
     {
         /// <summary>
-        /// The declaration order matters: price indexes an array by (int)rarity, and the loan and
-        /// transfer-card branches test for 0, which is Common.
+        /// The declaration order matters: price indexes an array by (int)rarity.
         /// </summary>
         public enum Rarity
         {
@@ -213,7 +212,7 @@ namespace Beans
                     // This builds a random permutation of the hired-employee indices by sorting on
                     // System.Random keys. It is evaluated lazily, only when the foreach below
                     // runs.
-                    var randomOrder = Enumerable.OrderBy(Enumerable.Range(0, EmployeeManager.singleton.hiredEmployees.Count), x => random.Next());
+                    var randomOrder = Enumerable.Range(0, EmployeeManager.singleton.hiredEmployees.Count).OrderBy(x => random.Next());
 
                     if (savedData >= 0)
                     {
@@ -297,16 +296,16 @@ namespace Beans
                     }
                     else
                     {
-                        List<GridItem> traitList =
+                        List<GridItem> furnitureList =
                             Office.OfficeFurnitureManager.singleton.GetFurnitureByRarity(rarity);
 
                         // The integer Range excludes its upper bound, so any list element can be
                         // picked. The rarity list must not be empty.
-                        int randomInt = Random.Range(0, traitList.Count);
+                        int randomInt = Random.Range(0, furnitureList.Count);
 
-                        title = traitList[randomInt].furName;
-                        description = traitList[randomInt].description;
-                        _customData = traitList[randomInt].furnitureId;
+                        title = furnitureList[randomInt].furName;
+                        description = furnitureList[randomInt].description;
+                        _customData = furnitureList[randomInt].furnitureId;
                     }
 
                     break;
@@ -325,7 +324,7 @@ namespace Beans
                     // half, capped at 50,000,000. The amount is the larger of that and extraData,
                     // and savedData is ignored. For example, income 60,000,000 on a Rare GetLoan
                     // card gives 30,000,000, described as 30,000,000 and 33,000,000.
-                    int ratio = (int)rarity == 0 ? 4 : 2;
+                    int ratio = rarity == Rarity.Common ? 4 : 2;
                     long yearlyMoney =
                         GameManager.singleton.GetLastYearIncome() / ratio;
                     if (yearlyMoney > 50000000)
@@ -347,7 +346,7 @@ namespace Beans
                 case AwardType.GetTransferCard:
                     // A Common card stores type 0 with an empty job name. Other rarities store
                     // type 1 with jobToChinese[0]. GiveAward casts this value to TransferCardType.
-                    if ((int) rarity == 0)
+                    if (rarity == Rarity.Common)
                     {
                         _customData = 0;
                         description = string.Format(LocalizationManager.Localize("getTransferCard"), "");
