@@ -162,13 +162,13 @@ namespace Beans
             {
                 for (int j = 0; j < cInfo.futureModels.Length; j++)
                 {
-                    for (int f = 2025; f < 2099; f++)
+                    for (int year = 2025; year < 2099; year++)
                     {
                         cInfo.phoneSellInfos.Add(new PhoneSellInfo
                         {
-                            phoneName = $"{cInfo.futureModels[j]}{cInfo.futureIndexes[j] + f - 2025}",
+                            phoneName = $"{cInfo.futureModels[j]}{cInfo.futureIndexes[j] + year - 2025}",
                             price = cInfo.futurePrices[j] + Random.Range(-3, 4) * 100,
-                            publishTime = cInfo.futureTimes[j] + (f - 2025) * 10000,
+                            publishTime = cInfo.futureTimes[j] + (year - 2025) * 10000,
                             companyName = cInfo.name
                         });
                     }
@@ -182,9 +182,9 @@ namespace Beans
         /// The last company entry is the player's, so each newly selling product is appended there
         /// as a release.
         /// </summary>
-        private void OnSellingProductAdded(SellingProduct obj)
+        private void OnSellingProductAdded(SellingProduct sellingProduct)
         {
-            PhoneData phoneData = obj.phoneData;
+            PhoneData phoneData = sellingProduct.phoneData;
              companyInfoList.Last().phoneSellInfos.Add(new PhoneSellInfo()
             {
                 companyName = GameManager.singleton.companyName, phoneName = phoneData.phoneName, price = phoneData.price,
@@ -290,7 +290,7 @@ namespace Beans
         public float currentMoney =>
             isSelf
                 ? (float)GameManager.singleton.currentMoney /
-                  (float)OtherCompanyManager.singleton.moneyMulti
+                  OtherCompanyManager.singleton.moneyMulti
                 : moneyCurve?.Evaluate(GameManager.singleton.GetTimeRatio()) ?? 0;
 
         public int CompareTo(CompanyInfo other)
