@@ -37,8 +37,8 @@ namespace Beans
             {
                 if (type == AttrType.TouchScreen && val.StartsWith('.'))
                 {
-                    string[] arr = val.Split(' ');
-                    return Util.Loc(arr[0], arr[1]);
+                    string[] parts = val.Split(' ');
+                    return Util.Loc(parts[0], parts[1]);
                 }
 
                 if (!val.StartsWith('.'))
