@@ -12,7 +12,7 @@ namespace EasyAspectRatio
         void Start()
         {
             float target = targetAspectRatio.x / targetAspectRatio.y;
-            float window = (float)Screen.width / (float)Screen.height;
+            float window = (float)Screen.width / Screen.height;
             float inset = window / target;
 
             Camera cam = GetComponent<Camera>();
