@@ -39,7 +39,7 @@ public class FloatingBubbleUI : MonoBehaviour {
         transform.SetAsFirstSibling();
         transform.position = CanvasManager.singleton.ScreenPosToCanvasPos(new Vector3(Random.Range(0, Screen.width),
             Random.Range(0, Screen.height), 0));
-        bg.color = ColorPalette.singleton.colorsByScoreType[spriteIndex - 5];
+        bg.color = ColorPalette.singleton.colorsByScoreType[spriteIndex - (int)ProjectType.Hardware];
         txt.text = $"<sprite={spriteIndex}>\n{amount}";
         txt.alpha = 1f;
         
@@ -91,23 +91,23 @@ public class FloatingBubbleUI : MonoBehaviour {
         seq.AppendInterval(0.2f);
         seq.Append(transform.DOMove(GetTargetPos(_task, _spriteIndex), 0.4f).SetEase(Ease.InCubic).OnComplete(
             () => {
-                if (_spriteIndex == 5) {
+                if (_spriteIndex == (int)ProjectType.Hardware) {
                     task.phoneData.hardwareScore += _amount;
                 }
 
-                if (_spriteIndex == 6) {
+                if (_spriteIndex == (int)ProjectType.Software) {
                     task.phoneData.softwareScore += _amount;
                 }
 
-                if (_spriteIndex == 7) {
+                if (_spriteIndex == (int)ProjectType.Designer) {
                     task.phoneData.appearanceScore += _amount;
                 }
 
-                if (_spriteIndex == 8) {
+                if (_spriteIndex == (int)ProjectType.Invest) {
                     GameManager.singleton.researchCnt += _amount;
                 }
 
-                if (_spriteIndex == 9) {
+                if (_spriteIndex == (int)ProjectType.Performance) {
                     task.attrDevelopData.developScore += _amount;
                 }
 
@@ -125,7 +125,7 @@ public class FloatingBubbleUI : MonoBehaviour {
     }
 
     private Vector3 GetTargetPos(TaskData task, int index) {
-        if (index == 8) {
+        if (index == (int)ProjectType.Invest) {
             return UIManager.singleton.research.transform.position + Vector3.up * 0.1f;
         }
 
@@ -137,11 +137,11 @@ public class FloatingBubbleUI : MonoBehaviour {
             if (phoneUIItem.isActiveAndEnabled && phoneUIItem.phoneState == PhoneUIItem.PhoneState.Developing &&
                 phoneUIItem.taskUIItem.task == task) {
                 var text = phoneUIItem.taskUIItem.hardwareScore;
-                if (index == 6) {
+                if (index == (int)ProjectType.Software) {
                     text = phoneUIItem.taskUIItem.softwareScore;
                 }
 
-                if (index == 7) {
+                if (index == (int)ProjectType.Designer) {
                     text = phoneUIItem.taskUIItem.appearanceScore;
                 }
 
@@ -149,7 +149,7 @@ public class FloatingBubbleUI : MonoBehaviour {
             }
         }
 
-        if (index == 9 && AttrDevelopUIItem.singleton) {
+        if (index == (int)ProjectType.Performance && AttrDevelopUIItem.singleton) {
             return AttrDevelopUIItem.singleton.scoreText.rectTransform.position - Vector3.up * 0.1f;
         }
 
